@@ -1,0 +1,45 @@
+using DevExpress.XtraPrinting;
+using System.Windows;
+using System.Windows.Controls;
+using System.IO;
+using DevExpress.Drawing;
+
+namespace LORRAVIA.Charting.Wpf
+{
+    /// <summary>
+    /// Interaction logic for PolarDiagramChartControl.xaml
+    /// </summary>
+    public partial class PolarDiagramChartControl : UserControl
+    {
+        public PolarDiagramChartControl()
+        {
+            InitializeComponent();
+            DataContextChanged += RadialDiagramChartControl_DataContextChanged;
+        }
+
+        /// <summary>
+        /// Each new data context that supports chart features gets this control's export method, so
+        /// the view model can ask for an image without holding the control.
+        /// </summary>
+        private void RadialDiagramChartControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            if(DataContext is ISupportChartFeatures supportChartFeatures)
+            {
+                supportChartFeatures.ChartToImageMemoryStream = ChartToImageStream;
+            }
+        }
+
+        /// <summary>
+        /// Writes the chart as a WMF metafile; the returned stream is left at the position where
+        /// writing ended, so readers must seek to zero first.
+        /// </summary>
+        private MemoryStream ChartToImageStream()
+        {
+            MemoryStream vstream = new MemoryStream();
+            ImageExportOptions IEO = new ImageExportOptions();
+            IEO.Format = DXImageFormat.Wmf;
+            ChartControl.ExportToImage(vstream, IEO);
+            return vstream;
+        }
+    }
+}

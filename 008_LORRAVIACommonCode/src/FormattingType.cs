@@ -1,0 +1,11 @@
+namespace LORRAVIA.CommonCode
+{
+    /// <summary>
+    /// Which part of a cell or text is formatted.
+    /// </summary>
+    public enum FormattingType
+    {
+        Background,
+        Font        
+    }
+}

@@ -1,0 +1,10 @@
+namespace LORRAVIA.CommonCode
+{
+    /// <summary>
+    /// A project identified by its title.
+    /// </summary>
+    public interface IProject
+    {
+        string Title { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace LORRAVIA.CommonCode;
+
+/// <summary>
+/// A unit's name paired with its displayed symbol.
+/// </summary>
+public interface IUnitSymbol
+{
+    public string Name { get; }
+    public string Symbol { get; }
+}

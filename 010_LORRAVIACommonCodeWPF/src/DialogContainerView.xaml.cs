@@ -1,0 +1,78 @@
+using System.Windows;
+using DevExpress.Xpf.Core;
+using LORRAVIA.CommonCode;
+
+namespace LORRAVIA.CommonCode_WPF
+{
+    public partial class DialogContainerView : BaseWindow
+    {
+        /// <summary>
+        /// Guards against running the close logic twice, because closing the view model and closing
+        /// the window each trigger the other.
+        /// </summary>
+        private bool closeWasInvoked;
+        public DialogContainerView(DialogViewModelBase vm, bool validate = false, Window parentWindow = null)
+        {
+            if (parentWindow != null)
+            {
+                this.Owner = parentWindow;
+            }
+            this.DataContext = vm;
+            if (validate)
+            {
+                vm.Closing += (o, e) =>
+                {
+                    if (!this.closeWasInvoked)
+                    {
+                        this.closeWasInvoked = true;
+                        // A failed validation after OK keeps the window open and clears the
+                        // result. The guard flag stays set, so this handler will not close the
+                        // window on a later view model close.
+                        if (vm.DialogResult && !this.ValidateParameters())
+                        {
+                            vm.InvalidateDialogResult();
+                            return;
+                        }
+                        this.Close();
+                    }
+                };
+            }
+            else
+            {
+                vm.Closing += (o, e) =>
+                {
+                    if (!this.closeWasInvoked)
+                    {
+                        this.closeWasInvoked = true;
+                        this.Close();
+                    }
+                };
+            }
+
+            InitializeComponent();
+            
+            // Resizable view models always switch to a manual size taken from the view model.
+            if (vm is LORRAVIA.CommonCode.IResizableDialogViewModel resizableViewModel)
+            {
+                this.ResizeMode = System.Windows.ResizeMode.CanResizeWithGrip;
+                this.SizeToContent = System.Windows.SizeToContent.Manual;
+                this.Width = resizableViewModel.DialogWidth;
+                this.Height = resizableViewModel.DialogHeight;
+            }
+            
+            // Closing the window directly, for example with the title bar button, tells the view
+            // model to close so that its Closing subscribers run.
+            this.Closing += (o, m) =>
+            {
+                if (!this.closeWasInvoked)
+                {
+                    if (this.DataContext is DialogViewModelBase viewModel)
+                    {
+                        this.closeWasInvoked = true;
+                        viewModel.Close();
+                    }
+                }
+            };
+        }
+    }
+}

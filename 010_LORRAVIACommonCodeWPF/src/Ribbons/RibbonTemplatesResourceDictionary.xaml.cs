@@ -1,0 +1,11 @@
+using System.Windows;
+
+namespace Ribbons
+{
+    public class RibbonTemplatesResourceDictionary : ResourceDictionary
+    {
+        public RibbonTemplatesResourceDictionary()
+        {
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace RSSeismic.View
+{
+    public partial class CopyLayerPropertiesUC : UserControl
+    {
+        /// <summary>
+        /// View only; behaviour comes from bindings to its data context.
+        /// </summary>
+        public CopyLayerPropertiesUC()
+        {
+            InitializeComponent();
+        }
+    }
+}

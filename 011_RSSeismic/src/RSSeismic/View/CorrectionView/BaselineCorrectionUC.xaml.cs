@@ -1,0 +1,19 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace RSSeismic.View.CorrectionView
+{
+    /// <summary>
+    /// Interaction logic for BaselineCorrectionUC.xaml
+    /// </summary>
+    public partial class BaselineCorrectionUC : UserControl
+    {
+        /// <summary>
+        /// Loads the XAML layout; no DataContext is set here, so it inherits one.
+        /// </summary>
+        public BaselineCorrectionUC()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,35 @@
+namespace RSSeismic.View.ResultsView {
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Windows.Controls;
+
+    /// <summary>
+    /// Interaction logic for ResponseSpectraSummaryUC.xaml
+    /// </summary>
+    public partial class ResponseSpectraSummaryUC : UserControl, IHaveChartControls {
+        public ResponseSpectraSummaryUC() {
+            InitializeComponent();
+        }
+        /// <summary>
+        /// The chart lives inside ResponeSpectraChart, whose handler wires export and zoom once
+        /// this context is set.
+        /// </summary>
+        public IList<DevExpress.Xpf.Charts.ChartControl> GetChartControls() {
+            return new List<DevExpress.Xpf.Charts.ChartControl>(1) {
+                this.ResponeSpectraChart.ResultsChart
+            };
+        }
+        /// <summary>
+        /// Context goes to the chart by position; a list whose length is not one is ignored and the
+        /// chart keeps its old context.
+        /// </summary>
+        public void UpdateChartContext(IList<object> context) {
+            if (GetChartControls().Count == context.Count) {
+                var chartControls = GetChartControls();
+                for (int i = 0; i < context.Count; i++) {
+                    chartControls[i].DataContext = context[i];
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace DeepSoilProject
+{
+    /// <summary>
+    /// Depth within a layer at which effective stress is evaluated.
+    /// </summary>
+    public enum EffectiveStressLocation
+    {
+        Top,
+        Middle,
+        Bottom
+    }
+}

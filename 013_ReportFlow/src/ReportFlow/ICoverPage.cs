@@ -1,0 +1,11 @@
+using DevExpress.XtraReports.UI;
+
+namespace ReportFlow;
+
+public interface ICoverPage
+{
+	/// <summary>
+	/// Options that describe how the cover page is built.
+	/// </summary>
+	public CoverPageOptions Options { get; }
+}
