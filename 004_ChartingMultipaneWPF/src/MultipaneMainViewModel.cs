@@ -5,7 +5,6 @@ using SciChart.Charting.Model.DataSeries;
 using SciChart.Charting.Visuals;
 using SciChart.Charting.Visuals.Axes;
 using SciChart.Charting.Visuals.RenderableSeries;
-using SciChart.Core.Extensions;
 using SciChart.Data.Model;
 using System.Globalization;
 using System.Windows;

@@ -681,7 +681,7 @@ namespace DeepSoilProject.ComputeFileWriter {
 			else if (MRDF.MRDFType == MRDFType.Darendeli) {
 				return $"{mrdfType} {p1} {p2}";
 			}
-			else if (MRDF.MRDFType == MRDFType.ELRARO) {
+			else if (MRDF.MRDFType == MRDFType.UIUC) {
 				return $"{mrdfType} {p1} {p2} {p3}";
 			}
 			else {

@@ -51,7 +51,7 @@ namespace LORRAVIA.CommonCode
 
             // The support dialog gets the same app info and clipboard this dialog was given.
             TechnicalSupportWindowViewModel settingsWindowVM = new(appInfo, clipboard);
-            dialogLauncher.ShowDialog(settingsWindowVM, showPrintButton:true);
+            dialogLauncher.ShowDialog(settingsWindowVM);
 
         }
     }

@@ -208,7 +208,7 @@ public partial class CoordinateDataGridVM : ObservableObject
     {
         RowsToAppendUCVM d = new();
 
-        WeakReferenceMessenger.Default.Send<DialogLauncherRequestMessage>().Response.ShowDialog(d, noSettings: true);
+        WeakReferenceMessenger.Default.Send<DialogLauncherRequestMessage>().Response.ShowDialog(d);
 
         if (d.DialogResult)
         {
@@ -254,7 +254,7 @@ public partial class CoordinateDataGridVM : ObservableObject
         // Filter is what changes the verbiage in the children of the drop down menu in the dialog window.
         string filter = "Text files (*.txt)|*.txt|CSV files (*.csv)|*.csv|All Files (*.*)|*.*";
 
-        if (dg.ShowOpenFileDialog(out var filenames, filter: filter))
+        if (dg.ShowOpenFileDialog(out var filenames, filterString: filter))
         {
             // Existing rows are cleared before the file is read, so an exception while reading or
             // parsing leaves the grid empty.

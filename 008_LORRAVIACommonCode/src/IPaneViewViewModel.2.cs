@@ -1,6 +1,6 @@
 namespace LORRAVIA.CommonCode
 {
-    public interface IPaneViewViewModel
+    public partial interface IPaneViewViewModel
     {
         /// <summary>
         /// Tells the main window whether the document is being shown or not. Typed manually instead of using notifyproperty changed, since

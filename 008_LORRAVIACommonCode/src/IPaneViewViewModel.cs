@@ -3,7 +3,7 @@ using CommunityToolkit.Mvvm.Messaging;
 
 namespace LORRAVIA.CommonCode;
 
-public interface IPaneViewViewModel
+public partial interface IPaneViewViewModel
 {
 }
 

@@ -4,20 +4,6 @@ using System.ComponentModel;
 namespace LORRAVIA.CommonCode
 {
     /// <summary>
-    /// A way to wait for the worker to complete, or send events from GUI to the worker.
-    /// </summary>
-    public interface ILongActionHandler
-    {
-        /// <summary>
-        /// ExecOnGUI runs a delegate on the GUI thread; ContinueRunning lets the GUI signal the
-        /// worker.
-        /// </summary>
-        bool ExecOnGUI(Delegate d);
-        bool WaitUntilComplete(int timeout = 1);
-        bool ContinueRunning { get; set; }
-    }
-
-    /// <summary>
     /// Interface for a timer.
     /// </summary>
     public interface IBenchmark

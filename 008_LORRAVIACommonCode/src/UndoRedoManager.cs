@@ -73,10 +73,10 @@ namespace LORRAVIA.CommonCode
 
 				bw.ReportProgress(0, "Begin");
 				result.Success = PerformAndAddActionToUndoStack(action, bw);
-				// ExitState is only set here if the action left it at Aborted; otherwise the value
+				// ExitState is only set here if the action left it at NotSet; otherwise the value
 				// set by the action stands.
-				if (result.ExitState == ExitState.Aborted)
-					result.ExitState = result.Success ? ExitState.Success : bw.CancellationPending ? ExitState.Cancelled : ExitState.Fail;
+				if (result.ExitState == ExitState.NotSet)
+					result.ExitState = result.Success ? ExitState.Completed : bw.CancellationPending ? ExitState.Cancelled : ExitState.Error;
 
 				bw.EventTimer?.Stop();
 			});

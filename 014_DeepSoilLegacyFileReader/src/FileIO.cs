@@ -77,7 +77,7 @@ namespace DeepSoilLegacyFileReader
                 currIndex++; //skip DAMPING_WATER
                 currIndex++; //skip its value
 
-                if (model.projectSettings.solutionType == eSolutionType.Frequency)
+                if (model.projectSettings.solutionType == eSolutionType.FrequencyDomain)
                 {
                     if (!ProcessFrequencyDomainInputs(input, ref currIndex, model)) return false;
                 }
@@ -229,13 +229,13 @@ namespace DeepSoilLegacyFileReader
             switch (input[currIndex].ToUpper())
             {
                 case "FREQUENCY":
-                    settings.solutionType = eSolutionType.Frequency;
+                    settings.solutionType = eSolutionType.FrequencyDomain;
 
                     settings.bedrockOutputDeconvolution = false;
                     break;
                 case "TIME+FREQUENCY":
                 case "TIME":
-                    settings.solutionType = eSolutionType.Time;
+                    settings.solutionType = eSolutionType.TimeDomain;
 
                     if (input[currIndex].EndsWith("+FREQUENCY", StringComparison.OrdinalIgnoreCase))
                     {
@@ -264,7 +264,7 @@ namespace DeepSoilLegacyFileReader
                     }
                     break;
                 case "DECONVOLUTION":
-                    settings.solutionType = eSolutionType.Frequency;
+                    settings.solutionType = eSolutionType.FrequencyDomain;
 
                     settings.bedrockOutputDeconvolution = true;
 
@@ -298,11 +298,11 @@ namespace DeepSoilLegacyFileReader
             switch (type.ToUpper())
             {
                 case "SHAKE_FI":
-                    return eComplexShearModulusFormulation.SHAKE_FI;
+                    return eComplexShearModulusFormulation.FREQUENCY_INDEPENDENT;
                 case "SHAKE_FD":
-                    return eComplexShearModulusFormulation.SHAKE_FD;
+                    return eComplexShearModulusFormulation.FREQUENCY_DEPENDENT;
                 case "KRAMER":
-                    return eComplexShearModulusFormulation.Kramer84_KM2;
+                    return eComplexShearModulusFormulation.SIMPLIFIED;
                 default:
                     throw new ArgumentException("Complex modulus type not supported.");
             }
@@ -341,12 +341,12 @@ namespace DeepSoilLegacyFileReader
                     //This option doesn't have the boundary conditions, use the defaults
                     settings.hystereticFormulation = eHystereticFormulation.Masing;
                     settings.generateExcessPWP = false;
-                    settings.analysisMode = eAnalysisMode.NonLinear;
+                    settings.analysisMode = eAnalysisMode.Nonlinear;
                     break;
                 case "NONLINEAR+PWP":
                     settings.hystereticFormulation = eHystereticFormulation.Masing;
                     settings.generateExcessPWP = true;
-                    settings.analysisMode = eAnalysisMode.NonLinear;
+                    settings.analysisMode = eAnalysisMode.Nonlinear;
 
                     currIndex++; //DISSIPATION
                     currIndex++; //this will be true or false.
@@ -417,7 +417,7 @@ namespace DeepSoilLegacyFileReader
                 case "NL_PARAMETERS":
                     break;
                 case "DISCRETE_POINTS":
-                    settings.defaultSoilModel = eSoilModel.DiscretePoint;
+                    settings.defaultSoilModel = eSoilModel.Points;
                     break;
                 default:
                     return false;
@@ -436,14 +436,14 @@ namespace DeepSoilLegacyFileReader
             switch (input[currIndex].ToUpper())
             {
                 case "FLEXIBLE":
-                    settings.stepControl = eStepControl.Flexible;
+                    settings.stepControl = eStepControl.FLEXIBLE;
                     currIndex++; //MAX_NUMBER_OF_STRAIN_INCREMENT
                     currIndex++;
                     // The file stores a fraction, so for example 0.01 becomes 1 percent.
                     settings.maxStrainIncrement = ParseAsDouble(input[currIndex]) * 100; //to make it as percent
                     break;
                 case "FIXED":
-                    settings.stepControl = eStepControl.Fixed;
+                    settings.stepControl = eStepControl.FIXED;
                     currIndex++; //NUMBER_OF_SUBINCREMENTS
                     currIndex++;
                     // int.Parse throws on a non-integer, which fails the load. Zero or negative
@@ -459,18 +459,18 @@ namespace DeepSoilLegacyFileReader
             currIndex++; //TIME_HISTORY_INTERPOLATION_METHOD
             currIndex++;
             // Any value other than LINEAR falls back to cubic spline.
-            settings.timeHistoryInterpolationMethod = input[currIndex].Equals("LINEAR", StringComparison.OrdinalIgnoreCase) ? eTimeHistoryInterpolationMethod.Linear : eTimeHistoryInterpolationMethod.CubicSpline;
+            settings.timeHistoryInterpolationMethod = input[currIndex].Equals("LINEAR", StringComparison.OrdinalIgnoreCase) ? eTimeHistoryInterpolationMethod.LINEAR : eTimeHistoryInterpolationMethod.CUBIC_SPLINE;
 
             currIndex++; //GLOBAL_DAMPING_MATRIX_TYPE should be here
             currIndex++;
             //Check to see if it is one of three, since RAYLEIGH1, RAYLEIGH2, or RAYLEIGH4 are the options
             if (input[currIndex].StartsWith("FREQ_IND", StringComparison.OrdinalIgnoreCase))
             {
-                dampingSettings.dampingMatrixType = Damping.eDampingMatrixType.FreqIndependent;
+                dampingSettings.dampingMatrixType = Damping.eDampingMatrixType.FrequencyIndependent;
             }
             else if (input[currIndex].StartsWith("RAYLEIGH", StringComparison.OrdinalIgnoreCase))
             {
-                dampingSettings.dampingMatrixType = Damping.eDampingMatrixType.Rayleigh;
+                dampingSettings.dampingMatrixType = Damping.eDampingMatrixType.RayleighDamping;
 
                 //The 1, 2, or 4 after the enum name is the option number
                 var optionNumber = int.Parse(input[currIndex].Substring(9));
@@ -479,13 +479,13 @@ namespace DeepSoilLegacyFileReader
                 currIndex++;
                 //Get the values
                 if (optionNumber == 1)
-                    dampingSettings.modeFrequencyOption = Damping.eModeFrequencyOption.Rayleigh1;
+                    dampingSettings.modeFrequencyOption = Damping.eModeFrequencyOption.One;
                 else if (optionNumber == 2)
-                    dampingSettings.modeFrequencyOption = Damping.eModeFrequencyOption.Rayleigh2;
+                    dampingSettings.modeFrequencyOption = Damping.eModeFrequencyOption.Two;
                 else
-                    dampingSettings.modeFrequencyOption = Damping.eModeFrequencyOption.Rayleigh4;
+                    dampingSettings.modeFrequencyOption = Damping.eModeFrequencyOption.Four;
 
-                dampingSettings.rayleighDampingType = input[currIndex].Equals("MODES", StringComparison.OrdinalIgnoreCase) ? Damping.eRayleighDampingType.Mode : Damping.eRayleighDampingType.Frequency;
+                dampingSettings.rayleighDampingType = input[currIndex].Equals("MODES", StringComparison.OrdinalIgnoreCase) ? Damping.eRayleighDampingType.Modes : Damping.eRayleighDampingType.Frequencies;
 
                 //Go through the options and add the values to the correct property
                 for (int i = 1; i <= optionNumber; i++)
@@ -507,7 +507,7 @@ namespace DeepSoilLegacyFileReader
             currIndex++; //UPDATE_DAMPING_MATRIX
             currIndex++;
             // Only a value of TRUE turns on matrix updates. Any other value means no update.
-            dampingSettings.matrixUpdateOption = input[currIndex].Equals("TRUE", StringComparison.OrdinalIgnoreCase) ? Damping.eMatrixUpdateOption.UpdateAfter10Percent : Damping.eMatrixUpdateOption.NoUpdate;
+            dampingSettings.matrixUpdateOption = input[currIndex].Equals("TRUE", StringComparison.OrdinalIgnoreCase) ? Damping.eMatrixUpdateOption.Update : Damping.eMatrixUpdateOption.DoNotUpdate;
 
             return true;
         }
@@ -528,7 +528,7 @@ namespace DeepSoilLegacyFileReader
             {
                 var layer = new DeepSoilFile.SoilLayer()
                 {
-                    soilModel = settings.analysisMode == eAnalysisMode.EquivalentLinear && settings.defaultSoilModel == eSoilModel.DiscretePoint ? eSoilModel.DiscretePoint : eSoilModel.Linear,
+                    soilModel = settings.analysisMode == eAnalysisMode.EquivalentLinear && settings.defaultSoilModel == eSoilModel.Points ? eSoilModel.Points : eSoilModel.Linear,
                     reductionFactorFormulation = eReductionFactorFormulation.None,
                     ReferenceCurve = new ReferenceCurve() { N = 10, OCR = 1, Frequency = 1, PI = 0, curveDynamics = new List<SoilLayerDynamics>() },
                     soilLayerDynamics = new List<SoilLayerDynamics>(),
@@ -573,7 +573,7 @@ namespace DeepSoilLegacyFileReader
                 currIndex++;
                 layer.ShearWaveVelocity = ParseAsDouble(input[currIndex]);
 
-                if (settings.defaultSoilModel == eSoilModel.DiscretePoint)
+                if (settings.defaultSoilModel == eSoilModel.Points)
                 {
                     if (!ProcessLayerDynamicPoints(input, ref currIndex, layer)) return false;
                 }
@@ -585,7 +585,7 @@ namespace DeepSoilLegacyFileReader
                 // Any single layer with a reduction factor switches the project-wide hysteretic
                 // formulation, and later layers never switch it back.
                 if (layer.reductionFactorFormulation != eReductionFactorFormulation.None)
-                    settings.hystereticFormulation = eHystereticFormulation.IwanDarendeli;
+                    settings.hystereticFormulation = eHystereticFormulation.NonMasing;
 
                 currIndex++; //WANT_SPECTRA
                 currIndex++;
@@ -759,7 +759,7 @@ namespace DeepSoilLegacyFileReader
                     layer.reductionFactorFormulation = eReductionFactorFormulation.None;
                     break;
                 case "UIUC":
-                    layer.reductionFactorFormulation = eReductionFactorFormulation.UIUC;
+                    layer.reductionFactorFormulation = eReductionFactorFormulation.MRDF_UIUC;
                     currIndex++; //P1
                     currIndex++;
                     layer.P1 = ParseAsDouble(input[currIndex]);
@@ -771,7 +771,7 @@ namespace DeepSoilLegacyFileReader
                     layer.P3 = ParseAsDouble(input[currIndex]);
                     break;
                 case "DARENDELI":
-                    layer.reductionFactorFormulation = eReductionFactorFormulation.Darendeli;
+                    layer.reductionFactorFormulation = eReductionFactorFormulation.MRDF_Darendeli;
                     currIndex++; //P1
                     currIndex++;
                     layer.P1 = ParseAsDouble(input[currIndex]);
@@ -834,7 +834,7 @@ namespace DeepSoilLegacyFileReader
                     layer.reductionFactorFormulation = eReductionFactorFormulation.None;
                     break;
                 case "UIUC":
-                    layer.reductionFactorFormulation = eReductionFactorFormulation.UIUC;
+                    layer.reductionFactorFormulation = eReductionFactorFormulation.MRDF_UIUC;
                     currIndex++; //P1
                     currIndex++;
                     layer.P1 = ParseAsDouble(input[currIndex]);
@@ -846,7 +846,7 @@ namespace DeepSoilLegacyFileReader
                     layer.P3 = ParseAsDouble(input[currIndex]);
                     break;
                 case "DARENDELI":
-                    layer.reductionFactorFormulation = eReductionFactorFormulation.Darendeli;
+                    layer.reductionFactorFormulation = eReductionFactorFormulation.MRDF_Darendeli;
                     currIndex++; //P1
                     currIndex++;
                     layer.P1 = ParseAsDouble(input[currIndex]);
@@ -891,7 +891,7 @@ namespace DeepSoilLegacyFileReader
                     layer.reductionFactorFormulation = eReductionFactorFormulation.None;
                     break;
                 case "UIUC":
-                    layer.reductionFactorFormulation = eReductionFactorFormulation.UIUC;
+                    layer.reductionFactorFormulation = eReductionFactorFormulation.MRDF_UIUC;
                     currIndex++; //P1
                     currIndex++;
                     layer.P1 = ParseAsDouble(input[currIndex]);
@@ -903,7 +903,7 @@ namespace DeepSoilLegacyFileReader
                     layer.P3 = ParseAsDouble(input[currIndex]);
                     break;
                 case "DARENDELI":
-                    layer.reductionFactorFormulation = eReductionFactorFormulation.Darendeli;
+                    layer.reductionFactorFormulation = eReductionFactorFormulation.MRDF_Darendeli;
                     currIndex++; //P1
                     currIndex++;
                     layer.P1 = ParseAsDouble(input[currIndex]);
@@ -962,23 +962,23 @@ namespace DeepSoilLegacyFileReader
             {
                 //TVP/VD
                 case "S_VD":
-                    layer.pwpModel = ePWPModel.TVPVD;
+                    layer.pwpModel = ePWPModel.Sand_Vucetic_Dobry;
                     break;
                 //Carstensen/MKZ_M
                 case "C_M":
-                    layer.pwpModel = ePWPModel.CarstensenMKZ_M;
+                    layer.pwpModel = ePWPModel.Clay_Matasovic;
                     break;
                 //GMP/MKZ_M
                 case "S_GMP":
-                    layer.pwpModel = ePWPModel.GMP_SuperimposeMKZ_M;
+                    layer.pwpModel = ePWPModel.Sand_GMP;
                     break;
                 //DISP/VD
                 case "S_BD":
-                    layer.pwpModel = ePWPModel.DispVD_BD;
+                    layer.pwpModel = ePWPModel.General_Berrill_Davis;
                     break;
                 //PA/MKZ_M
                 case "G_PA":
-                    layer.pwpModel = ePWPModel.PA_MKZ_M;
+                    layer.pwpModel = ePWPModel.Sand_Park_Ahn;
                     break;
                 default:
                     return false;
@@ -1015,7 +1015,7 @@ namespace DeepSoilLegacyFileReader
 
             // Each model reads its own fixed parameter list in file order. Parameters that belong
             // to other models are left unchanged on the layer.
-            if (layer.pwpModel == ePWPModel.TVPVD)
+            if (layer.pwpModel == ePWPModel.Sand_Vucetic_Dobry)
             {
                 currIndex++; //PARAMETER_f
                 currIndex++;
@@ -1041,7 +1041,7 @@ namespace DeepSoilLegacyFileReader
                 currIndex++;
                 layer.pwp_v = ParseAsDouble(input[currIndex]);
             }
-            else if (layer.pwpModel == ePWPModel.CarstensenMKZ_M)
+            else if (layer.pwpModel == ePWPModel.Clay_Matasovic)
             {
                 currIndex++; //PARAMETER_s
                 currIndex++;
@@ -1071,7 +1071,7 @@ namespace DeepSoilLegacyFileReader
                 currIndex++;
                 layer.pwp_gamma_tvp = ParseAsDouble(input[currIndex]);
             }
-            else if (layer.pwpModel == ePWPModel.GMP_SuperimposeMKZ_M)
+            else if (layer.pwpModel == ePWPModel.Sand_GMP)
             {
                 currIndex++; //PARAMETER_a
                 currIndex++;
@@ -1089,7 +1089,7 @@ namespace DeepSoilLegacyFileReader
                 currIndex++;
                 layer.pwp_v = ParseAsDouble(input[currIndex]);
             }
-            else if (layer.pwpModel == ePWPModel.DispVD_BD)
+            else if (layer.pwpModel == ePWPModel.General_Berrill_Davis)
             {
                 currIndex++; //PARAMETER_a
                 currIndex++;
@@ -1103,7 +1103,7 @@ namespace DeepSoilLegacyFileReader
                 currIndex++;
                 layer.pwp_v = ParseAsDouble(input[currIndex]);
             }
-            else if (layer.pwpModel == ePWPModel.PA_MKZ_M)
+            else if (layer.pwpModel == ePWPModel.Sand_Park_Ahn)
             {
                 currIndex++; //PARAMETER_a
                 currIndex++;
@@ -1144,7 +1144,7 @@ namespace DeepSoilLegacyFileReader
                 currIndex++;
 
                 //if it wasn't all, then only the bedrock is output
-                settings.layerOutputSetting = input[currIndex].Equals("TRUE", StringComparison.OrdinalIgnoreCase) ? eLayerOutputSetting.All : eLayerOutputSetting.Bedrock;
+                settings.layerOutputSetting = input[currIndex].Equals("TRUE", StringComparison.OrdinalIgnoreCase) ? eLayerOutputSetting.ALL_LAYERS : eLayerOutputSetting.BEDROCK_ONLY;
 
                 currIndex++; //BEDROCK_BOUNDARY
             }
@@ -1363,7 +1363,7 @@ namespace DeepSoilLegacyFileReader
                 currIndex++;
                 if (input[currIndex].Equals("TRUE", StringComparison.OrdinalIgnoreCase))
                 {
-                    layer.shearWaveVelocityVariation = eVaryWithDepthOption.DepthDependent;
+                    layer.shearWaveVelocityVariation = eVaryWithDepthOption.Vary_With_Depth;
 
                     currIndex++; //NUMBER_OF_PROPERTIES
                     currIndex++;
@@ -1388,7 +1388,7 @@ namespace DeepSoilLegacyFileReader
                 }
                 else
                 {
-                    layer.shearWaveVelocityVariation = DeepSoilFile.eVaryWithDepthOption.Constant;
+                    layer.shearWaveVelocityVariation = DeepSoilFile.eVaryWithDepthOption.Constant_Value;
                     currIndex++; //CV_STRENGTH
                     currIndex++;
                     currIndex++; //VALUE
@@ -1418,7 +1418,7 @@ namespace DeepSoilLegacyFileReader
                     currIndex++;
                     if (input[currIndex].Equals("TRUE", StringComparison.OrdinalIgnoreCase))
                     {
-                        layer.shearStrengthVariation = DeepSoilFile.eVaryWithDepthOption.DepthDependent;
+                        layer.shearStrengthVariation = DeepSoilFile.eVaryWithDepthOption.Vary_With_Depth;
 
                         currIndex++; //NUMBER_OF_PROPERTIES
                         currIndex++;
@@ -1442,7 +1442,7 @@ namespace DeepSoilLegacyFileReader
                     }
                     else
                     {
-                        layer.shearStrengthVariation = DeepSoilFile.eVaryWithDepthOption.Constant;
+                        layer.shearStrengthVariation = DeepSoilFile.eVaryWithDepthOption.Constant_Value;
                         currIndex++; //CV_STRENGTH
                         currIndex++;
 
@@ -1568,26 +1568,26 @@ namespace DeepSoilLegacyFileReader
             switch (method)
             {
                 case eRandomMethod.Geomatrix_AB:
-                    return eVelocityRandInputMethod.Geomatrix_AB;
+                    return eVelocityRandInputMethod.GeomatrixAB;
                 case eRandomMethod.Geomatrix_CD:
-                    return eVelocityRandInputMethod.Geomatrix_CD;
+                    return eVelocityRandInputMethod.GeomatrixCD;
                 case eRandomMethod.USGS_AB:
-                    return eVelocityRandInputMethod.USGS_AB;
+                    return eVelocityRandInputMethod.USGSAB;
                 case eRandomMethod.USGS_CD:
-                    return eVelocityRandInputMethod.USGS_CD;
+                    return eVelocityRandInputMethod.USGSCD;
                 case eRandomMethod.USGS_A:
-                    return eVelocityRandInputMethod.USGS_A;
+                    return eVelocityRandInputMethod.USGSA;
                 case eRandomMethod.USGS_B:
-                    return eVelocityRandInputMethod.USGS_B;
+                    return eVelocityRandInputMethod.USGSB;
                 case eRandomMethod.USGS_C:
-                    return eVelocityRandInputMethod.USGS_C;
+                    return eVelocityRandInputMethod.USGSC;
                 case eRandomMethod.USGS_D:
-                    return eVelocityRandInputMethod.USGS_D;
+                    return eVelocityRandInputMethod.USGSD;
                 case eRandomMethod.User:
-                    return eVelocityRandInputMethod.User;
+                    return eVelocityRandInputMethod.UserDefined;
                 default:
                     // NONE and any unlisted value map to User.
-                    return eVelocityRandInputMethod.User;
+                    return eVelocityRandInputMethod.UserDefined;
             }
         }
 
@@ -1691,15 +1691,15 @@ namespace DeepSoilLegacyFileReader
             //Bedrock might not get read in. 
             //if we just have the bedrock selected, then we will just show the bedrock
             if (numSelectedAsResult == 1 && layers[numLayers - 1].wantResultOutput)
-                model.projectSettings.layerOutputSetting = eLayerOutputSetting.Bedrock;
+                model.projectSettings.layerOutputSetting = eLayerOutputSetting.BEDROCK_ONLY;
             else if (numSelectedAsResult == numLayers)
                 //all selected, since it has the bedrock selected
-                model.projectSettings.layerOutputSetting = eLayerOutputSetting.All;
+                model.projectSettings.layerOutputSetting = eLayerOutputSetting.ALL_LAYERS;
             else if (numSelectedAsResult > 0)
                 //custom
-                model.projectSettings.layerOutputSetting = eLayerOutputSetting.UseLayerFlags;
+                model.projectSettings.layerOutputSetting = eLayerOutputSetting.SPECIFIC_LAYERS;
             else //something is wrong
-                model.projectSettings.layerOutputSetting = eLayerOutputSetting.Bedrock;
+                model.projectSettings.layerOutputSetting = eLayerOutputSetting.BEDROCK_ONLY;
         }
     }
 }

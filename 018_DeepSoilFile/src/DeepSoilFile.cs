@@ -2,7 +2,6 @@ using ProtoBuf;  // https://github.com/protobuf-net/protobuf-net; Use NuGet inst
 using ProtoBuf.Meta;
 using System.ComponentModel;
 using AppAPI;
-using Trace = AppAPI.Trace;
 
 namespace DeepSoilFile
 {
@@ -108,7 +107,9 @@ namespace DeepSoilFile
         [Description("Linear in time domain")]
         LINEAR = 0,
         [Description("Zero-padded in frequency-domain")]
-        ZERO_PADDED = 1
+        ZERO_PADDED = 1,
+        [Description("Cubic spline in time domain")]
+        CUBIC_SPLINE = 2
     }
 
     public enum eSolverType
@@ -165,7 +166,9 @@ namespace DeepSoilFile
         [Description("At specific depths")]
         SPECIFIC_DEPTH = 2,
         [Description("At specific layers")]
-        SPECIFIC_LAYERS = 3
+        SPECIFIC_LAYERS = 3,
+        [Description("Bedrock only")]
+        BEDROCK_ONLY = 4
     }
 
     /// <summary>

@@ -248,7 +248,7 @@ namespace MotionServiceDefinition {
             "ZRKYAQobR2V0TW90aW9uU3BlY3RyYWxEYXRhVGFibGVzEjsuTW90aW9uU2Vy",
             "dmljZURlZmluaXRpb24uR2V0TW90aW9uU3BlY3RyYWxEYXRhVGFibGVzUmVx",
             "dWVzdBo8Lk1vdGlvblNlcnZpY2VEZWZpbml0aW9uLkdldE1vdGlvblNwZWN0",
-            "cmFsRGF0YVRhYmxlc1Jlc3BvbnNlEpwBCiLorraVia3RpbWF0ZUthcHBhRnJvbUJv",
+            "cmFsRGF0YVRhYmxlc1Jlc3BvbnNlEpwBCiRFc3RpbWF0ZUthcHBhRnJvbUJv",
             "dW5kaW5nRnJlcXVlbmNpZXMSRC5Nb3Rpb25TZXJ2aWNlRGVmaW5pdGlvbi5F",
             "c3RpbWF0ZUthcHBhRnJvbUJvdW5kaW5nRnJlcXVlbmNpZXNSZXF1ZXN0Gi4u",
             "TW90aW9uU2VydmljZURlZmluaXRpb24uRXN0aW1hdGVLYXBwYVJlc3BvbnNl",

@@ -30,7 +30,7 @@ namespace ReportFlow
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
-        public void NotifyPropertyChanged(string propertyName)
+        public void NotifyPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
         {
             // With no subscribers this does nothing.
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using DevExpress.Xpf.Core;
-using ComponentModel.Api;
 
 namespace ReportFlow
 {

@@ -418,6 +418,9 @@ namespace ReportFlow
             {
                 foreach (LORRAVIAReportSection child_s in s.childSections)
                 {
+                    // Missing child sections are skipped, as missing top-level sections are in
+                    // CreateXtraReport.
+                    if (child_s == null) { continue; }
                     // Reset after each child, so a grandchild's header does not stay as parent for
                     // the next sibling.
                     parent = header;

@@ -15,7 +15,6 @@ using DevExpress.XtraReports.UI;
 using DevExpress.XtraPrinting.Drawing;
 using DevExpress.Xpf.Grid;
 using DevExpress.XtraPrinting;
-using DevExpress.XtraPrinting.DataNodes;
 using DevExpress.Mvvm.UI;
 using SeldaDor;
 
@@ -576,7 +575,7 @@ namespace ReportFlow
                     toc.LevelDefault.ForeColor = System.Drawing.Color.FromArgb(_sopts.DataColour.A, _sopts.DataColour.R, _sopts.DataColour.G, _sopts.DataColour.B);
                     toc.LevelTitle.ForeColor = System.Drawing.Color.FromArgb(_sopts.SectionTitleColour.A, _sopts.SectionTitleColour.R, _sopts.SectionTitleColour.G, _sopts.SectionTitleColour.B);
                     toc.LevelTitle.Font = new System.Drawing.Font(_sopts.Font.ToString(), heading_sz, System.Drawing.FontStyle.Bold);
-                    toc.LevelTitle.TextAlignment = _sopts.HeaderAlignment;
+                    toc.LevelTitle.TextAlignment = (DevExpress.XtraPrinting.TextAlignment)_sopts.HeaderAlignment;
                 }
                 if (xr.ControlType.Contains("CoverPage") && _sopts != null)
                 {

@@ -222,8 +222,8 @@ namespace SeldaDor
         {
             foreach (XObjectElement childObjectElement in xoMetadata.ObjectElements())
             {
-                String key = childObjectElement.Item<String>("MetadataName", "");
-                String val = childObjectElement.Item<String>("MetadataValue", "");
+                String key = childObjectElement.Item("MetadataName", "");
+                String val = childObjectElement.Item("MetadataValue", "");
                 // Missing name or value entries default to an empty string. More than one entry
                 // without a name collides on the empty key and throws.
                 this.Metadata.Add(key, val);

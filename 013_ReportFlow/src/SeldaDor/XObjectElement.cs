@@ -185,7 +185,7 @@ public class XObjectElement : XElement
 		=> (float)Item(name, (double)defaultValue);
 	public ulong Item(string name, ulong defaultValue)
 		=> (ulong)Item(name, (long)defaultValue);
-	public Enum Item<T>(string name, T defaultValue)
+	public T Item<T>(string name, T defaultValue)
 		where T : struct, IConvertible
 	{
 		// The struct/IConvertible constraint still admits non-enum types, so this runtime check is
@@ -199,12 +199,12 @@ public class XObjectElement : XElement
 			// Enums are stored as their file label string, not the numeric value.
 			var s = Item(name, EnumViewConverter.GetEnumFileLabel(defaultEnum));
 			var e = EnumViewConverter.GetEnumValueFromFileLabel(defaultEnum.GetType(), s);
-			return e;
+			return (T)(object)e;
 		}
 		else
 		{
 			Item(name, EnumViewConverter.GetEnumFileLabel(defaultEnum));
-			return defaultEnum;
+			return defaultValue;
 		}
 	}
 	public Color Item(string name, Color default_val)
