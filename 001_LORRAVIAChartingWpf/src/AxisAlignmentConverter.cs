@@ -17,7 +17,7 @@ namespace LORRAVIA.Charting.Wpf
             { AxisAlignment.Near, DevExpress.Xpf.Charts.AxisAlignment.Near },
             { AxisAlignment.Far, DevExpress.Xpf.Charts.AxisAlignment.Far },
             { AxisAlignment.Center, DevExpress.Xpf.Charts.AxisAlignment.Center },
-            { AxisAlignment.AutomaticWithFixedLimit, DevExpress.Xpf.Charts.AxisAlignment.AutomaticWithFixedLimit }
+            { AxisAlignment.Zero, DevExpress.Xpf.Charts.AxisAlignment.Zero }
         };
 
         /// <summary>

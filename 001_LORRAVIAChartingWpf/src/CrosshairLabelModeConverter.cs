@@ -13,14 +13,14 @@ namespace LORRAVIA.Charting.Wpf
     {
         private static Dictionary<ChartOptions.eCrosshairLabelMode, DevExpress.Xpf.Charts.CrosshairLabelMode> typeLookup = new Dictionary<ChartOptions.eCrosshairLabelMode, DevExpress.Xpf.Charts.CrosshairLabelMode>
         {
-            { ChartOptions.eCrosshairLabelMode.ShowIndicatorsLabels, DevExpress.Xpf.Charts.CrosshairLabelMode.ShowIndicatorsLabels },
-            { ChartOptions.eCrosshairLabelMode.ShowOnlyCommonLabel, DevExpress.Xpf.Charts.CrosshairLabelMode.ShowOnlyCommonLabel },
-            { ChartOptions.eCrosshairLabelMode.ShowCommonLabelAndIndicatorsLabels, DevExpress.Xpf.Charts.CrosshairLabelMode.ShowCommonLabelAndIndicatorsLabels }
+            { ChartOptions.eCrosshairLabelMode.ShowForEachSeries, DevExpress.Xpf.Charts.CrosshairLabelMode.ShowForEachSeries },
+            { ChartOptions.eCrosshairLabelMode.ShowForNearestSeries, DevExpress.Xpf.Charts.CrosshairLabelMode.ShowForNearestSeries },
+            { ChartOptions.eCrosshairLabelMode.ShowCommonForAllSeries, DevExpress.Xpf.Charts.CrosshairLabelMode.ShowCommonForAllSeries }
         };
 
         /// <summary>
-        /// The cast throws on null or on a value of another type; an unmapped mode shows both the
-        /// common label and the indicator labels.
+        /// The cast throws on null or on a value of another type; an unmapped mode shows a label for
+        /// each series.
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
@@ -29,7 +29,7 @@ namespace LORRAVIA.Charting.Wpf
             {
                 return result;
             }
-            return DevExpress.Xpf.Charts.CrosshairLabelMode.ShowCommonLabelAndIndicatorsLabels;
+            return DevExpress.Xpf.Charts.CrosshairLabelMode.ShowForEachSeries;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

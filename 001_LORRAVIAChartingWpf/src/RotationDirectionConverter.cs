@@ -15,7 +15,7 @@ namespace LORRAVIA.Charting.Wpf
         private static Dictionary<CircularChartOptions.eRotationDirection, CircularDiagramRotationDirection> typeLookup = new Dictionary<CircularChartOptions.eRotationDirection, CircularDiagramRotationDirection>
         {
             { CircularChartOptions.eRotationDirection.Clockwise, CircularDiagramRotationDirection.Clockwise },
-            { CircularChartOptions.eRotationDirection.Counterclockwise, CircularDiagramRotationDirection.Counterclockwise }
+            { CircularChartOptions.eRotationDirection.CounterClockwise, CircularDiagramRotationDirection.Counterclockwise }
         };
 
         /// <summary>

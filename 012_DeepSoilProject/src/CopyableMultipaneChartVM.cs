@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using CsvHelper;
-using DeepSoil.Services;
 using LORRAVIA.Charting;
 using LORRAVIA.CommonCode;
 using System.Collections.Generic;

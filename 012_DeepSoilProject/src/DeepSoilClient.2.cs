@@ -1,18 +1,5 @@
 using MeanProfileSoilLayerDataServiceDefinition;
 using Dallatix;
-using Dallatix.DataObjects;
-using Dallatix.DataObjects.CommonTypes;
-using Dallatix.DataObjects.PileAnalysis.DesignLoading.AxialLoading;
-using Dallatix.DataObjects.PileAnalysis.DesignLoading.LateralLoading;
-using Dallatix.DataObjects.PileAnalysis.Soil;
-using Dallatix.DDigPileGeneral;
-using Dallatix.DDigPileGeneral.Data.Loading;
-using Dallatix.DDigPileGeneral.Data.Loading.Pile.Axial;
-using Dallatix.DDigPileGeneral.Data.Loading.Pile.Capacity;
-using Dallatix.DDigPileGeneral.Data.Loading.Pile.Lateral;
-using Dallatix.DDigPileGeneral.GrpcServices;
-using Dallatix.DDigPileGeneral.Results;
-using Dallatix.ProtocolGenerator;
 
 namespace DeepSoilProject;
 

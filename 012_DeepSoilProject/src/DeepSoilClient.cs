@@ -1,16 +1,6 @@
 using System.Net.NetworkInformation;
 using MeanProfileSoilLayerDataServiceDefinition;
 using Dallatix;
-using Dallatix.DataObjects;
-using Dallatix.DataObjects.CommonTypes;
-using Dallatix.DDigPileGeneral;
-using Dallatix.DDigPileGeneral.Data.Loading;
-using Dallatix.DDigPileGeneral.Data.Loading.Pile.Axial;
-using Dallatix.DDigPileGeneral.Data.Loading.Pile.Capacity;
-using Dallatix.DDigPileGeneral.Data.Loading.Pile.Lateral;
-using Dallatix.DDigPileGeneral.GrpcServices;
-using Dallatix.DDigPileGeneral.Results;
-using Dallatix.ProtocolGenerator;
 using CreateCoSoilLayerSelectionRequest = MeanProfileSoilLayerDataServiceDefinition.CreateCoSoilLayerSelectionRequest;
 using CreateCoSoilLayerSelectionResponse = MeanProfileSoilLayerDataServiceDefinition.CreateCoSoilLayerSelectionResponse;
 using CreateCoSoilLayerSelectionResult = MeanProfileSoilLayerDataServiceDefinition.CreateCoSoilLayerSelectionResult;

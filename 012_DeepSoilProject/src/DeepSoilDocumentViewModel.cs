@@ -2,27 +2,16 @@ using CommunityToolkit.Mvvm.Collections;
 using CommunityToolkit.Mvvm.ComponentModel;
 using DevExpress.Mvvm.Native;
 using DeepSoilFile;
-using DeepSoilProject.Converters;
-using DeepSoilProject.IpcMessages;
-using DeepSoilProject.Models;
 using DeepSoilProject.ViewModels;
-using DeepSoilResults;
 using LORRAVIA.CommonCode;
-using LORRAVIA.CommonCode.ViewModels;
-using LORRAVIA.CommonCode.Tables;
 using System;
 using System.Timers;
 using System.Windows;
 using CommunityToolkit.Mvvm.Messaging;
-using DeepSoilProject.Messages;
 using System.Net.Mime;
 using EngineeringUnits;
-using DeepSoilComputeFileWriter;
-using DeepSoilFile.Units;
-using LORRAVIA.CommonCode.Tables.FormulaTokens;
 using Newtonsoft.Json.Linq;
 using CommunityToolkit.Mvvm.Input;
-using DeepSoilProject.Chart;
 using System.ComponentModel.DataAnnotations;
 
 namespace DeepSoilProject

@@ -1,9 +1,7 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using DeepSoilFile;
 using LORRAVIA.CommonCode;
-using DeepSoilProject.Chart;
 using DeepSoilProject.ViewModels;
-using LORRAVIA.CommonCode.ViewModels;
 using System;
 using EngineeringUnits;
 using CommunityToolkit.Mvvm.Input;

@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using DeepSoilFile;
 using DeepSoilProject.ViewModels;
-using DeepSoilProject.ViewModels.VisualizationUCViewModel;
 using Microsoft.Win32;
 using LORRAVIA.CommonCode;
 using LORRAVIA.IconLibrary;

@@ -10,7 +10,6 @@ using DeepSoilProject.ViewModels;
 using DeepSoilFile;
 using System.Net.Http.Json;
 using LORRAVIA.CommonCode;
-using LORRAVIA.EngineeringUnits;
 using QuasaLia;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;

@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using System;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
-using DeepSoilProject.Messages;
 using DeepSoilFile;
 using System.Net.NetworkInformation;
 

@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
-using DeepSoilProject.Extensions;
 using DeepSoilProject.Helpers;
 using DeepSoilProject.ViewModels;
 using EngineeringUnits;

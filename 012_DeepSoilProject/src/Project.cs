@@ -12,7 +12,6 @@ using DeepSoilProject.ViewModels;
 using DeepSoilFile;
 using EngineeringUnits;
 using LORRAVIA.CommonCode;
-using DeepSoilFile.Feature;
 
 namespace DeepSoilProject
 {

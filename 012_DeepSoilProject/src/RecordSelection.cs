@@ -1,11 +1,5 @@
-using CommonCode.Constants;
-using CommonCode.Enums;
-using CommonCode.Utilities.Exceptions;
 using DeepSoilFile;
-using DeepSoilFile.Enums;
-using DeepSoilFile.Site;
 using DeepSoilProject.Calculators;
-using DeepSoilProject.Calculators.Interfaces;
 using MathNet.Numerics.LinearAlgebra;
 using Newtonsoft.Json;
 using System;

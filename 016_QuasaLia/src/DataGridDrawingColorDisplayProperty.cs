@@ -1,5 +1,6 @@
 using System.Windows.Media;
 using System.Reflection;
+using LORRAVIA.CommonCode_WPF;
 
 namespace QuasaLia
 {

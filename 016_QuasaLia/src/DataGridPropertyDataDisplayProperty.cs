@@ -1,5 +1,6 @@
 using QuasaLia;
 using System.Reflection;
+using LORRAVIA.CommonCode_WPF;
 using System.Windows.Input;
 using System.Windows.Media;
 using System;
@@ -200,7 +201,7 @@ namespace QuasaLia
                 IFontProperty currentFontObj = PropertyClass as IFontProperty;
                 // A null PropertyClass, or one that is not an IFontProperty, is shown as Arial.
                 // Nothing is written back in that case.
-                return currentFontObj != null ? new System.Windows.Media.FontFamily(currentFontObj.font_name) : new System.Windows.Media.FontFamily("Arial");
+                return currentFontObj != null ? new System.Windows.Media.FontFamily(currentFontObj.get_font_name()) : new System.Windows.Media.FontFamily("Arial");
             }
             set
             {
@@ -208,7 +209,7 @@ namespace QuasaLia
                 if (currentFontObj != null)
                 {
                     // The family is stored by its ToString form. A null value would throw here.
-                    currentFontObj.font_name = value.ToString();
+                    currentFontObj.set_font_name(value.ToString());
                 }
             }
         }

@@ -33,7 +33,7 @@ namespace QuasaLia
             {
                 // The validator may overwrite error with its own message; that message is what the
                 // binding shows when the result is false.
-                result = _validator.ParseInput(stringValue, ref error);
+                result = _validator.ParseInput(stringValue, out error);
             }
 
             if (!result)
@@ -70,7 +70,7 @@ namespace QuasaLia
             }
             else
             {
-                result = _validator.ParseInput(stringValue, ref error);
+                result = _validator.ParseInput(stringValue, out error);
             }
 
             if (!result)

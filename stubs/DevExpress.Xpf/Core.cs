@@ -46,10 +46,8 @@ public static class ThemeManager
 
 public static class ApplicationThemeHelper
 {
-    public static string ApplicationThemeName { get; set; }
-
     /// <summary>
-    /// Takes the theme name stored for the application; this stand-in stores none, so the name stays as set.
+    /// Takes the theme name stored for the application; this stand-in stores none, so nothing changes.
     /// </summary>
     public static void UpdateApplicationThemeName()
     {

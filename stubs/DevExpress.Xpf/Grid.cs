@@ -201,7 +201,7 @@ public class TableView : DataViewBase
 
     public void CopyCellsToClipboard(IEnumerable<GridCell> cells) =>
         Clipboard.SetText(string.Join(Environment.NewLine, cells.GroupBy(c => c.RowHandle)
-            .Select(row => string.Join("\t", row.Select(c => DataControl.GetCellValue(c.RowHandle, c.Column)))));
+            .Select(row => string.Join("\t", row.Select(c => DataControl.GetCellValue(c.RowHandle, c.Column))))));
 
     /// <summary>
     /// Writes the clipboard's tab-separated lines into the rows from the first selected cell on; each row is
@@ -305,7 +305,7 @@ public class IndicatorColumnHeader : Button
 {
 }
 
-public class GridSelectionChangedEventArgs : EventArgs
+public class GridSelectionChangedEventArgs : RoutedEventArgs
 {
 }
 

@@ -1,3 +1,4 @@
+using LORRAVIA.CommonCode;
 using LORRAVIA.CommonCode.KeyboardShortcuts;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using LORRAVIA.CommonCode.SearchBar;
 using System.Windows.Input;
 using System.Windows;
-using DevExpress.Xpf.Docking.Base;
 
 namespace LORRAVIA.CommonCode_WPF.SearchBar
 {

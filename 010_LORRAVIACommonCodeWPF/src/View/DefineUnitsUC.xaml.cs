@@ -1,6 +1,5 @@
 namespace LORRAVIA.CommonCode_WPF.View
 {
-    using LORRAVIA.CommonCode.ViewModel;
     using LORRAVIA.CommonCode_WPF;
     using System.Windows.Controls;
     using System.Windows;

@@ -6,7 +6,6 @@ using LORRAVIA.CommonCode;
 
 namespace LORRAVIA.CommonCode_WPF.View
 {
-    using LORRAVIA.CommonCode.ViewModel;
     /// <summary>
     /// Interaction logic for VisibilityTreeUC.xaml
     /// </summary>

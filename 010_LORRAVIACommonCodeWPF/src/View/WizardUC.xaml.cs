@@ -1,6 +1,5 @@
 namespace LORRAVIA.CommonCode_WPF.View;
 
-using LORRAVIA.CommonCode.ViewModel;
 using System.Windows;
 using System.Windows.Controls;
 using LORRAVIA.CommonCode;

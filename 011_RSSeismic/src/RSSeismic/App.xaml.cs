@@ -20,13 +20,11 @@ using LORRAVIA.CommonCode_WPF;
 using LORRAVIA.CommonCode_WPF.Themes;
 using LORRAVIA.CommonCode_WPF.View;
 using LORRAVIA.IconLibrary;
-using QuasaLiaControls;
 using RSSeismic.ImportRSLog;
 using RSSeismic.View;
 using RSSeismic.View.CorrectionView;
 using RSSeismic.View.CurveFittingView;
 using RSSeismic.View.EstimateKappaView;
-using RSSeismic.View.LSDYNAView;
 using RSSeismic.View.ResultsView;
 using RSSeismic.View.SingleElementTestView;
 using RSSeismic.View.SingleMotionView;
@@ -53,7 +51,6 @@ using System.Windows.Threading;
 using Rectangle = System.Drawing.Rectangle;
 using Bitmap = System.Drawing.Bitmap;
 using DevExpress.Xpf.Grid;
-using RSSeismic.View.SoilModelView;
 using DevExpress.Xpf.Core.Native;
 
 namespace RSSeismic

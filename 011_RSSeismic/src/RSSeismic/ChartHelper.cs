@@ -10,7 +10,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Collections.Generic;
 using System.Linq;
-using LORRAVIA.CommonCode_WPF.Controls;
 
 namespace RSSeismic
 {

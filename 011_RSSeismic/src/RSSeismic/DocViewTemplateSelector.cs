@@ -4,7 +4,6 @@ using DevExpress.Xpf.Printing;
 using DeepSoilProject;
 using DeepSoilProject.ViewModels;
 using LORRAVIA.CommonCode;
-using LORRAVIA.Settings;
 using System.Windows;
 using System.Windows.Controls;
 

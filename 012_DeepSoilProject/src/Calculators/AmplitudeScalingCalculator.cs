@@ -1,7 +1,6 @@
 #nullable disable
 using Accord.Math;
 using DeepSoilFile;
-using DeepSoilProject.Models;
 using DeepSoilProject.ViewModels;
 using MathNet.Numerics;
 using MathNet.Numerics.Interpolation;

@@ -1,4 +1,3 @@
-using DeepSoilFile.Damping;
 using MathNet.Numerics;
 using MathNet.Numerics.IntegralTransforms;
 using MathNet.Numerics.LinearAlgebra.Complex;

@@ -8,8 +8,6 @@ using CommunityToolkit.Mvvm.Messaging;
 using DeepSoilFile;
 using DeepSoilProject.ComputeFileWriter;
 using DeepSoilProject.Helpers;
-using DeepSoilProject.Launchers;
-using DeepSoilProject.Managers;
 using DeepSoilProject.Results;
 using LORRAVIA.CommonCode;
 

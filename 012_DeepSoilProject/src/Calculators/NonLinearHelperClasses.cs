@@ -1,6 +1,4 @@
 using DeepSoilFile;
-using DeepSoilProject.Enums;
-using DeepSoilResults;
 using MathNet.Numerics.LinearAlgebra;
 using System;
 using System.Collections.Generic;

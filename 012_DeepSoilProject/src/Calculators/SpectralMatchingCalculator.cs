@@ -4,8 +4,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using DeepSoilFile;
-using DeepSoilProject.Plots;
-using DeepSoilProject.Services;
 using DeepSoilProject.ViewModels;
 using EngineeringUnits;
 using MathNet.Numerics.LinearAlgebra;

@@ -2,7 +2,6 @@ using System.Net;
 using System.Net.Http;
 using System.Text.Json;
 using System.Web;
-using DeepSoilComputeFileWriter;
 using Newtonsoft.Json.Linq;
 using DeepSoilProject.ViewModels;
 using DeepSoilFile;

@@ -1,7 +1,6 @@
 using CsvHelper;
 using CsvHelper.Configuration;
 using DeepSoilProject.Calculators;
-using DeepSoilProject.Menus;
 using DeepSoilProject.ViewModels;
 using EngineeringUnits;
 using MathNet.Numerics.LinearAlgebra;

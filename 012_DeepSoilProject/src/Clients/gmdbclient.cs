@@ -1,5 +1,4 @@
 using DeepSoilFile;
-using DeepSoilProject.Properties;
 using DeepSoilProject.ViewModels;
 using MathNet.Numerics.LinearAlgebra;
 using System.Data;

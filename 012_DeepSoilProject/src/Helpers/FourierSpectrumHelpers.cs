@@ -1,4 +1,3 @@
-using DeepSoilFile.SoilLibraries;
 using DeepSoilProject.ViewModels;
 using System;
 using System.Collections.Generic;

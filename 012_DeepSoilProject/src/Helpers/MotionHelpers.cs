@@ -6,7 +6,6 @@ using System.Linq;
 using System.Numerics;
 using DeepSoilProject.Calculators;
 using MathNet.Numerics.IntegralTransforms;
-using DeepSoilProject.Resources;
 
 namespace DeepSoilProject.Helpers;
 

@@ -1,4 +1,3 @@
-using DeepSoilProject.Resources;
 using DeepSoilProject.ViewModels;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using CommunityToolkit.Mvvm.Messaging;
 using System.Drawing;
-using DeepSoilProject.AppMath;
 
 namespace DeepSoilProject.Helpers
 {

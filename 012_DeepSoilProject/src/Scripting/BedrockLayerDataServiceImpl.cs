@@ -3,7 +3,6 @@ using DeepSoilFile;
 using DeepSoilProject.ViewModels;
 using DeepSoilResults;
 using Grpc.Core;
-using ProfilesServiceDefinition;
 using Dallatix.Scripting.RPCSupport;
 
 namespace DeepSoilProject.Scripting;

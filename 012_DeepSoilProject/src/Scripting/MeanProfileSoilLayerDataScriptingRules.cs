@@ -104,7 +104,7 @@ internal static class MeanProfileSoilLayerDataScriptingRules
     public static void ValidatePropertySet(
         Project project,
         string propertyName,
-        DeepSoilProject.CommonMessages.PropertyValue value,
+        CommonMessages.PropertyValue value,
         ISoilLayer liveLayer)
     {
         var runtimeProperty = PropertyServiceUtility.GetPropertyInfo(typeof(SoilLayer), propertyName);

@@ -217,7 +217,7 @@ internal static class MotionManagerScripting
 
         // An unspecified acceleration unit falls back to the unit parsed from the AT2 header. Any
         // other value overrides the file.
-        var acceleration = request.AccelerationUnit == MotionManagerServiceDefinition.AccelerationUnit.Unspecified
+        var acceleration = request.AccelerationUnit == MotionManagerServiceDefinition.MotionAccelerationUnit.Unspecified
             ? parsedAccelerationUnit
             : ScriptingConverters.ToRequiredAccelerationUnit(request.AccelerationUnit);
 

@@ -11,7 +11,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static DeepSoilProject.Scripting.MotionServiceDefinition;
+using MotionServiceDefinition;
 
 namespace DeepSoilProject.Scripting;
 

@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.Messaging;
 using Grpc.Core;
 using System;
 using CommonMessages;
-using static DeepSoilProject.Scripting.PreferencesServiceDefinition;
 using System.IO;
 
 namespace DeepSoilProject.Scripting;

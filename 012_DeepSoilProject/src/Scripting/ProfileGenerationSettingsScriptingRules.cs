@@ -24,7 +24,7 @@ internal static class ProfileGenerationSettingsScriptingRules
     public static void ValidatePropertySet(
         Project project,
         string propertyName,
-        DeepSoilProject.CommonMessages.PropertyValue value)
+        CommonMessages.PropertyValue value)
     {
         var settings = project.settings.profileGenerationSettings;
         var runtimeProperty = PropertyServiceUtility.GetPropertyInfo(typeof(AutoProfileGenerationSettings), propertyName);
@@ -96,7 +96,7 @@ internal static class ProfileGenerationSettingsScriptingRules
     public static void ApplyPropertySet(
         Project project,
         string propertyName,
-        DeepSoilProject.CommonMessages.PropertyValue value)
+        CommonMessages.PropertyValue value)
     {
         var runtimeProperty = PropertyServiceUtility.GetPropertyInfo(typeof(AutoProfileGenerationSettings), propertyName);
         propertyName = runtimeProperty.Name;

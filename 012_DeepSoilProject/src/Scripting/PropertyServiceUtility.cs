@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Security;
 using System.Text.RegularExpressions;
 using static Grpc.Core.Metadata;
-using static PropertyServiceDefinition;
 using CommonMessages;
 namespace DeepSoilProject.Scripting;
 

@@ -91,28 +91,28 @@ internal static class ScriptingConverters
         // is returned at the end.
         var parameters = new DeepSoilProject.ViewModels.REXELSpectraParametersVM(new DeepSoilProject.REXEL.RexelTargetSpectrumParameters());
 
-        if (rexel.SeismicCode != MotionManagerServiceDefinition.EC8SeismicCode.Unspecified)
+        if (rexel.SeismicCode != MotionManagerServiceDefinition.RexelSeismicCode.Unspecified)
             parameters.SeismicCode = (DeepSoilProject.ViewModels.eSeismicCode)((int)rexel.SeismicCode - 1);
-        if (rexel.SpectrumType != MotionManagerServiceDefinition.EC8SpectrumType.Unspecified)
+        if (rexel.SpectrumType != MotionManagerServiceDefinition.RexelSpectrumType.Unspecified)
             parameters.SpectrumType = (DeepSoilProject.REXEL.eEC8SpectrumType)((int)rexel.SpectrumType - 1);
         // Latitude, longitude and base PGA are optional fields, so Has* separates "not sent" from
         // an explicit 0.
         if (rexel.HasLatitude) parameters.Latitude = rexel.Latitude;
         if (rexel.HasLongitude) parameters.Longitude = rexel.Longitude;
-        if (rexel.SoilClass != MotionManagerServiceDefinition.EC8SoilClass.Unspecified)
+        if (rexel.SoilClass != MotionManagerServiceDefinition.RexelSoilClass.Unspecified)
             parameters.SoilClass = (DeepSoilProject.REXEL.eSoilClass)((int)rexel.SoilClass - 1);
-        if (rexel.TopographicClass != MotionManagerServiceDefinition.EC8TopographicClass.Unspecified)
+        if (rexel.TopographicClass != MotionManagerServiceDefinition.RexelTopographicClass.Unspecified)
             parameters.TopographicClass = (DeepSoilProject.REXEL.eTopographicClass)((int)rexel.TopographicClass - 1);
         if (rexel.HasBasePga) parameters.BasePGA = rexel.BasePga;
-        if (rexel.NominalLife != MotionManagerServiceDefinition.EC8NominalLife.Unspecified)
+        if (rexel.NominalLife != MotionManagerServiceDefinition.RexelNominalLife.Unspecified)
             parameters.NominalLife = (DeepSoilProject.REXEL.eNominalLife)((int)rexel.NominalLife - 1);
-        if (rexel.BuildingFunctional != MotionManagerServiceDefinition.EC8BuildingFunctional.Unspecified)
+        if (rexel.BuildingFunctional != MotionManagerServiceDefinition.RexelBuildingFunctional.Unspecified)
             parameters.BuildingFunctional = (DeepSoilProject.REXEL.eBuildingFunctional)((int)rexel.BuildingFunctional - 1);
-        if (rexel.LimitState != MotionManagerServiceDefinition.EC8LimitState.Unspecified)
+        if (rexel.LimitState != MotionManagerServiceDefinition.RexelLimitState.Unspecified)
             parameters.LimitState = (DeepSoilProject.REXEL.eLimitState)((int)rexel.LimitState - 1);
-        if (rexel.AggregationLevel != MotionManagerServiceDefinition.EC8AggregationLevel.Unspecified)
+        if (rexel.AggregationLevel != MotionManagerServiceDefinition.RexelAggregationLevel.Unspecified)
             parameters.AggregationLevel = (DeepSoilProject.REXEL.eAggregationLevel)((int)rexel.AggregationLevel - 1);
-        if (rexel.ProbabilityOfExceedance != MotionManagerServiceDefinition.EC8XYear.Unspecified)
+        if (rexel.ProbabilityOfExceedance != MotionManagerServiceDefinition.RexelProbabilityOfExceedance.RexelPoeUnspecified)
             parameters.ProbabilityOfExceedance = (DeepSoilProject.REXEL.eProbabilityOfExceedance)((int)rexel.ProbabilityOfExceedance - 1);
 
         return parameters.model;
@@ -130,7 +130,7 @@ internal static class ScriptingConverters
         var parameters = new DeepSoilProject.ViewModels.GroundMotionScaling.NSHMPDynamicHazardCurveParametersVM(
             new DeepSoilProject.NSHMP.NSHMPDynamicHazardCurveParameters());
 
-        if (nshmp.HazardModel != MotionManagerServiceDefinition.NSHMPHazardModel.Unspecified)
+        if (nshmp.HazardModel != MotionManagerServiceDefinition.NshmpHazardModel.Unspecified)
             parameters.HazardModel = (DeepSoilProject.NSHMP.eHazardModel)((int)nshmp.HazardModel - 1);
         // Longitude and latitude have no presence check, so an omitted value arrives as 0 and is
         // written as 0.
@@ -141,7 +141,7 @@ internal static class ScriptingConverters
         // Booleans cannot be told apart from "not sent", so false is always written.
         parameters.Truncate = nshmp.Truncate;
         parameters.Maxdir = nshmp.Maxdir;
-        if (nshmp.AnnualFrequencyOfExceedance != MotionManagerServiceDefinition.NSHMPAnnualFrequencyOfExceedance.Unspecified)
+        if (nshmp.AnnualFrequencyOfExceedance != MotionManagerServiceDefinition.NshmpAnnualFrequencyOfExceedance.NshmpAfeUnspecified)
             parameters.AFE = (DeepSoilProject.NSHMP.eAnnualFrequencyOfExceedance)((int)nshmp.AnnualFrequencyOfExceedance - 1);
 
         return parameters.model;

@@ -814,7 +814,7 @@ internal static class ScriptingProfileResultsLoader
 
     private static void ValidateResultSeriesKind(ResultsServiceDefinition.ResultSeriesKind kind)
     {
-        if (kind == ResultsServiceDefinition.ResultSeriesKind.ResultSeriesKindUnspecified)
+        if (kind == ResultsServiceDefinition.ResultSeriesKind.ResultSeriesUnspecified)
         {
             throw new RpcException(new Status(StatusCode.InvalidArgument, "Result series kind is required."));
         }

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using DeepSoilProject.ResultsServiceDefinition;
+using ResultsServiceDefinition;
 using DeepSoilProject.ViewModels;
 
 namespace DeepSoilProject.Scripting;

@@ -155,7 +155,7 @@ namespace DeepSoilProject.Scripting
             ElementTestLayerEntry entry = ElementTestLayerRegistry.Get(request.ProjectId, innerRequest.ObjectId);
 
             SingleElementTestScriptingRules.ValidatePropertyAccess(innerRequest.PropertyName);
-            string value = PropertyServiceUtility.GetValue(entry.Model, innerRequest.PropertyName);
+            PropertyValue value = PropertyServiceUtility.GetValue(entry.Model, innerRequest.PropertyName);
 
             return new GetPropertyResponse { Value = value };
         }

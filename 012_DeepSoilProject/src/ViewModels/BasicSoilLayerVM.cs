@@ -1,5 +1,4 @@
 using QuasaLia;
-using DeepSoilProject.Messages;
 using CommunityToolkit.Mvvm.Messaging;
 
 namespace DeepSoilProject.ViewModels

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DeepSoilFile;
-using DeepSoilProject.Messages;
 using CommunityToolkit.Mvvm;
 using CommunityToolkit.Mvvm.Messaging;
 

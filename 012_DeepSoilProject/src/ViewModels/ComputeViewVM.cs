@@ -3,7 +3,6 @@ using CommunityToolkit.Mvvm.Messaging;
 using DeepSoilFile;
 using DeepSoilProject.Helpers;
 using LORRAVIA.CommonCode;
-using LORRAVIA.Messaging.Messages;
 
 namespace DeepSoilProject.ViewModels;
 

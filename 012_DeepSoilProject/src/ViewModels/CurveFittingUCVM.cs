@@ -13,8 +13,6 @@ using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Linq;
-using DeepSoilResults;
-using LORRAVIA.DDA;
 
 
 namespace DeepSoilProject.ViewModels

@@ -1,7 +1,6 @@
 using CommonCode;
 using DeepSoilFile;
 using LORRAVIA.Charting;
-using LORRAVIA.DDA;
 using System.Drawing;
 
 

@@ -5,7 +5,6 @@ using LORRAVIA.CommonCode;
 using DeepSoilFile;
 using CommonCode;
 using System.Windows;
-using ImportRSLog;
 using System.Data.SQLite;
 using System.Collections;
 using CsvHelper;

@@ -1,7 +1,6 @@
 using System.Security.Policy;
 using DeepSoilFile;
 using LORRAVIA.CommonCode;
-using LORRAVIA.ListsWpfControlsCommonProps.VmWrappers;
 
 namespace DeepSoilProject.ViewModels
 {

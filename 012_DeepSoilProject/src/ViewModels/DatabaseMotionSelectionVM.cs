@@ -5,7 +5,6 @@ using DeepSoilProject.Calculators;
 using DeepSoilProject.Helpers;
 using DevExpress.Mvvm;
 using LORRAVIA.CommonCode;
-using LORRAVIA.GroundMotions;
 using LORRAVIA.Charting;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

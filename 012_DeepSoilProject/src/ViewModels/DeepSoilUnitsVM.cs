@@ -7,7 +7,6 @@ using EngineeringUnits.Units;
 using QuasaLia;
 using System.Linq;
 using LORRAVIA.CommonCode;
-using Dallatix.Units;
 using DeepSoilFile;
 
 namespace DeepSoilProject.ViewModels {

@@ -1,4 +1,3 @@
-using DeepSoilProject.Utils;
 using System.Collections.ObjectModel;
 
 namespace DeepSoilProject.ViewModels

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
-using DeepSoilResults;
 
 namespace DeepSoilProject.ViewModels
 {

@@ -3,8 +3,6 @@ using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using DeepSoil;
 using DeepSoilProject;
-using DeepSoilProject.Base;
-using DeepSoilProject.ChartHelpers;
 using DeepSoilProject.Helpers;
 using LORRAVIA.Charting;
 using System;

@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.Input;
 using DeepSoilProject.Calculators;
 using EngineeringUnits;
 using LORRAVIA.Charting;
-using LORRAVIA.Charting.Series;
 using System.Drawing;
 
 namespace DeepSoilProject.ViewModels

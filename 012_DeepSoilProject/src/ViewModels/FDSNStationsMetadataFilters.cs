@@ -1,4 +1,3 @@
-using DeepSoilComputeEngine.Units;
 using QuasaLia;
 using System.Text.Json.Serialization;
 

@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using DeepSoilFile;
 using LORRAVIA.CommonCode;
-using LORRAVIAGraph.CustomModels;
 using QuasaLia;
 
 namespace DeepSoilProject.ViewModels;

@@ -1,5 +1,4 @@
 using CommunityToolkit.Mvvm.ComponentModel;
-using DeepSoilComputeEngine.Units;
 using QuasaLia;
 using System.Text.Json.Serialization;
 

@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Linq;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using DeepSoilProject.Request_Messages;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.Native;
 using EngineeringUnits;

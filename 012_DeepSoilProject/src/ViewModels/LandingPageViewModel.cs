@@ -5,7 +5,6 @@ using System.Windows.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
-using DeepSoilProject.Request_Messages;
 using LORRAVIA.CommonCode;
 
 namespace DeepSoilProject.ViewModels

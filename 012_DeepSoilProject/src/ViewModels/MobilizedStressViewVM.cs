@@ -1,9 +1,7 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
 using DeepSoilFile;
-using DeepSoilProject.Enums;
 using DeepSoilProject.Helpers;
-using DeepSoilResults;
 using EngineeringUnits;
 using LORRAVIA.Charting;
 using System.Drawing;

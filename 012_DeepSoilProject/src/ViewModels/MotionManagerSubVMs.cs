@@ -4,7 +4,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using EngineeringUnits;
 using LORRAVIA.CommonCode;
-using Dallatix.Units;
 
 namespace DeepSoilProject.ViewModels
 {

@@ -1,8 +1,5 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using LORRAVIA.CommonCode;
-using LORRAVIA.CommonCode.Dialogs;
-using LORRAVIA.CommonCode.Controls;
-using Dallatix.Undo;
 using CommunityToolkit.Mvvm.Messaging;
 using System;
 using DeepSoilFile;

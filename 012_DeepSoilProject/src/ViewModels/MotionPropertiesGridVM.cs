@@ -2,8 +2,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using DeepSoilFile;
 using EngineeringUnits;
 using MathNet.Numerics.Providers.LinearAlgebra;
-using Dallatix.DeepSoil.Reveal.Units;
-using Dallatix.DeepSoil.Undo;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -7,7 +7,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
 using CommunityToolkit.Mvvm.Messaging.Messages;
 using DeepSoilFile;
-using DeepSoilFile.Version_2._1;
 using DeepSoilProject.Scripting;
 using Grpc.Core;
 

@@ -7,7 +7,6 @@ using DeepSoilProject.Helpers;
 using DevExpress.Mvvm;
 using LORRAVIA.Charting;
 using LORRAVIA.CommonCode;
-using RSSeismicEngineeringTools.DeepSoil;
 using System.CodeDom.Compiler;
 using System.ComponentModel;
 using System.Diagnostics;

@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using DevExpress.Mvvm;
-using DeepSoilResults;
 using LORRAVIA.Charting;
 using LORRAVIA.CommonCode;
 using System.ComponentModel;

@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
-using DeepSoilProject.Commands;
 using LORRAVIA.CommonCode;
 using System.Collections.Generic;
 using System.Drawing;

@@ -14,7 +14,6 @@ using System.Windows;
 using System.Runtime.InteropServices;
 using System.ComponentModel.DataAnnotations;
 using System.Collections;
-using LORRAVIA.CommonCode.LORRAVIAUnits;
 using CsvHelper;
 
 

@@ -18,16 +18,10 @@ using CommonCode;
 using LORRAVIA;
 using LORRAVIA.CommonCode;
 using LORRAVIA.Charting;
-using LORRAVIA.Charting.Models;
-using LORRAVIA.Charting.Controls.ViewModels;
-using LORRAVIA.Charting.SeriesOptions;
-using LORRAVIA.Charting.SeriesOptions.ViewModels;
 
 using Dallatix.Scripting.RPCSupport;
 
-using DeepSoilDataSharing.PublishDataMessages;
 using DeepSoilProject.Helpers;
-using DeepSoilProject.Models;
 using DeepSoil.ViewModels;
 using DeepSoilProject.Clients;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Drawing;
-using DeepSoilProject.Messages;
 using LORRAVIA.Charting;
 
 namespace DeepSoilProject.ViewModels

@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
 using DeepSoilFile;
-using DeepSoilProject.ViewModels.options;
 using LORRAVIA.CommonCode;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

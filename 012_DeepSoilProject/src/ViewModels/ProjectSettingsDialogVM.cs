@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using LORRAVIA.CommonCode;
 using System.ComponentModel;
-using Dallatix.Units;
 using System.Runtime.CompilerServices;
 using DeepSoilFile;
 using CommunityToolkit.Mvvm.Messaging;

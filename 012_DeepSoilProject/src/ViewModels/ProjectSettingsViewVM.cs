@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using DeepSoilFile;
 using LORRAVIA.CommonCode;
-using LORRAVIA.CommonCode.Messaging;
 using CommunityToolkit.Mvvm.Messaging;
 
 namespace DeepSoilProject.ViewModels

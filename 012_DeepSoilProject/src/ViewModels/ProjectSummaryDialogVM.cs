@@ -3,7 +3,6 @@ using LORRAVIA.CommonCode;
 using CommunityToolkit.Mvvm.Messaging;
 using DeepSoilFile;
 using System.Windows.Input;
-using LORRAVIA.ListsWpfControlsCommonProps.VmWrappers;
 
 namespace DeepSoilProject.ViewModels
 {

@@ -1,5 +1,4 @@
 using CommunityToolkit.Mvvm.Messaging;
-using DeepSoilProject.Request_Messages;
 using Dallatix.Scripting.RPCSupport;
 using System.Windows;
 

@@ -3,7 +3,6 @@ using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using DeepSoil;
 using DeepSoilFile;
-using DeepSoilProject.AppCode;
 using DeepSoilProject.Helpers;
 using LORRAVIA.CommonCode;
 using System;

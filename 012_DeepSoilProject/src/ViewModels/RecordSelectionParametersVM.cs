@@ -1,6 +1,4 @@
 using CommunityToolkit.Mvvm.ComponentModel;
-using DeepSoilResults;
-using RecordSelection;
 using LORRAVIA.CommonCode;
 using QuasaLia;
 

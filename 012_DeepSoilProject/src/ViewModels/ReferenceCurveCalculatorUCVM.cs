@@ -5,7 +5,6 @@ using Newtonsoft.Json;
 using LORRAVIA.CommonCode;
 using QuasaLia;
 using Dallatix;
-using Dallatix.Services.AppAPI.Common;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

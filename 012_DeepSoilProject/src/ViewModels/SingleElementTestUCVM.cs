@@ -5,7 +5,6 @@ using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using DeepSoilFile;
 using DeepSoilProject.Helpers;
-using DeepSoilProject.Services;
 using DeepSoilProject.ViewModels;
 using LORRAVIA.CommonCode;
 using QuasaLia;

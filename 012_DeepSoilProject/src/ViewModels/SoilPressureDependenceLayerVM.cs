@@ -1,7 +1,6 @@
 using QuasaLia;
 using CommunityToolkit.Mvvm.Messaging;
 using DeepSoilFile;
-using DeepSoilProject.Messages;
 
 namespace DeepSoilProject.ViewModels
 {

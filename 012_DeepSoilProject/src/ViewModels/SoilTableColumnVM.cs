@@ -1,4 +1,3 @@
-using DeepSoilProject.Messages;
 using CommunityToolkit.Mvvm.Messaging;
 
 namespace DeepSoilProject.ViewModels

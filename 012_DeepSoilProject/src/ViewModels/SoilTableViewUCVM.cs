@@ -2,8 +2,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using DeepSoilFile;
-using DeepSoilLibrary.Shared;
-using DeepSoilProject.Messages;
 using LORRAVIA.CommonCode;
 using System;
 using System.Collections;

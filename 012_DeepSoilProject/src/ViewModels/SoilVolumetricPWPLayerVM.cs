@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.Messaging;
 using DeepSoilFile;
-using DeepSoilProject.Messages;
 using QuasaLia;
 
 namespace DeepSoilProject.ViewModels

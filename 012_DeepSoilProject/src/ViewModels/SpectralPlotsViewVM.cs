@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
 using DeepSoilFile;
-using DeepSoilProject.Units;
 using LORRAVIA.Charting;
 using System.Collections.Concurrent;
 using System.Drawing;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommonCode;
-using DeepSoilFile.DataObjects.Motion;
 using DeepSoilProject.Calculators;
 using EngineeringUnits;
 using DeepSoilProject.Helpers;

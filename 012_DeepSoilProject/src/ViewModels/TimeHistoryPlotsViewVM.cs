@@ -2,13 +2,10 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using CommunityToolkit.Mvvm.ComponentModel;
 using DeepSoilFile;
-using DeepSoilProject.DataAccess;
-using DeepSoilProject.DeepSoilCustomService;
 using System.Linq;
 using DeepSoilProject.Helpers;
 using LORRAVIA.Charting;
 using Color = System.Drawing.Color;
-using DeepSoilProject.Messages;
 using CommunityToolkit.Mvvm.Messaging;
 using DeepSoilProject.Results;
 

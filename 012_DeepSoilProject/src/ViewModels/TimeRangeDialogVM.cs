@@ -1,7 +1,6 @@
 using System;
 using CommunityToolkit.Mvvm.ComponentModel;
 using LORRAVIA.CommonCode;
-using LORRAVIA.CommonCode.Controls;
 
 namespace DeepSoilProject.ViewModels
 {

@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using CommunityToolkit.Mvvm.Messaging.Messages;
 using DeepSoilFile;
-using DeepSoilProject.ViewModels.DeepSoilOutputs.GroundMotionScaling;
 using MathNet.Numerics;
 using MongoDB.Bson.Serialization.Serializers;
 using LORRAVIA.CommonCode;

@@ -29,9 +29,9 @@ namespace DeepSoilProject.ViewModels
             options.XAxisVM.axisOptions.Title = unitProvider.addUnitString("Time", unitProvider.TimeString, false);
             options.ShowOnlyInFocusedPane = true;
 
-            var units = new[] { unitProvider.acceleration, unitProvider.VelocityString, unitProvider.length };
+            var titles = new[] { unitProvider.addUnitString(quantities[0], unitProvider.acceleration, false), unitProvider.addUnitString(quantities[1], unitProvider.VelocityString, false), unitProvider.addUnitString(quantities[2], unitProvider.length, false) };
             panes = quantities.Select((q, i) => (IChartPane)new PaneViewModel() { Title = q, ShowYAxis = true, ShowXAxis = i == quantities.Length - 1 }).ToArray();
-            yAxes = quantities.Select((q, i) => (IAxis)new AxisViewModel(new AxisModel() { axisOptionsModel = new AxisOptionsModel() { Title = unitProvider.addUnitString(q, units[i], false), Interlaced = true, GridLinesVisible = true, TitleFont = new FontOptions() { FontSize = 13 } } })).ToArray();
+            yAxes = quantities.Select((q, i) => (IAxis)new AxisViewModel(new AxisModel() { axisOptionsModel = new AxisOptionsModel() { Title = titles[i], Interlaced = true, GridLinesVisible = true, TitleFont = new FontOptions() { FontSize = 13 } } })).ToArray();
             foreach (var pane in panes)
                 chart.panesSource.Add(pane);
             foreach (var axis in yAxes)

@@ -1,8 +1,5 @@
 namespace DeepSoilProject.DeepSoil.Services
 {
-    using DeepSoilComputeEngine.Workflow.ComputeHelpers.Results;
-    using DeepSoilComputeEngine.Workflow.ModelHelpers;
-    using DeepSoilResults;
     using global::ResultsServiceDefinition;
     using ProtoBuf.Grpc;
     using System;

@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using DeepSoilProject.NSHMP;
-using DeepSoilProject.ViewModels.FlexiblePile;
 using QuasaLia;
 using System;
 using System.ComponentModel;

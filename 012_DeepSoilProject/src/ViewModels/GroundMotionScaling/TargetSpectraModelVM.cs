@@ -1,6 +1,5 @@
 using DeepSoilProject.NSHMP;
 using DeepSoilProject.REXEL;
-using DeepSoilResults;
 using EngineeringUnits;
 using LORRAVIA.CommonCode;
 using System;

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Xpf.Grid;
-using RSSeismic.ViewModel.EvaluateKappaViewModels;
 
 namespace RSSeismic.View.CurveFittingView
 {

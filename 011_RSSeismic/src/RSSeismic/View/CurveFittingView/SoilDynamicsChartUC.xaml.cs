@@ -1,5 +1,4 @@
 using DevExpress.Xpf.Charts;
-using RSSeismic.ViewModel.SoilDynamics;
 using System.Windows;
 using System.Windows.Controls;
 

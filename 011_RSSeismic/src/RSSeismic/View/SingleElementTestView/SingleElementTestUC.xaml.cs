@@ -1,6 +1,5 @@
 using DeepSoilProject;
 using DeepSoilProject.ViewModels;
-using RSSeismic.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,7 +1,5 @@
 using DeepSoilProject.ViewModels;
 using DeepSoilProject;
-using RSSeismic.Helpers;
-using RSSeismic.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 
