@@ -31,9 +31,9 @@ namespace DeepSoilProject {
                 // the project enum without a case here fails when the description is built rather
                 // than passing a wrong domain.
                 return projectSettings.solutionType switch {
-                    eSolutionType.Frequency => ComputeFileWriter.AnalysisDomain.Frequency,
-                    eSolutionType.Time => ComputeFileWriter.AnalysisDomain.Time,
-                    eSolutionType.StrainControlled => ComputeFileWriter.AnalysisDomain.StrainControlled,
+                    eSolutionType.FrequencyDomain => ComputeFileWriter.AnalysisDomain.Frequency,
+                    eSolutionType.TimeDomain => ComputeFileWriter.AnalysisDomain.Time,
+                    eSolutionType.StrainDomain => ComputeFileWriter.AnalysisDomain.StrainControlled,
                     _ => throw new ArgumentException($"Unsupported solution type: {projectSettings.solutionType}")
                 };
             }
@@ -73,9 +73,9 @@ namespace DeepSoilProject {
         public ComputeFileWriter.ComplexShearModulusType complexShearModulusType {
             get {
                 return projectSettings.complexShearModulusFormulation switch {
-                    eComplexShearModulusFormulation.FrequencyIndependent => ComputeFileWriter.ComplexShearModulusType.FrequencyIndependent,
-                    eComplexShearModulusFormulation.FrequencyDependent => ComputeFileWriter.ComplexShearModulusType.FrequencyDependent,
-                    eComplexShearModulusFormulation.Simplified => ComputeFileWriter.ComplexShearModulusType.Simplified,
+                    eComplexShearModulusFormulation.FREQUENCY_INDEPENDENT => ComputeFileWriter.ComplexShearModulusType.FrequencyIndependent,
+                    eComplexShearModulusFormulation.FREQUENCY_DEPENDENT => ComputeFileWriter.ComplexShearModulusType.FrequencyDependent,
+                    eComplexShearModulusFormulation.SIMPLIFIED => ComputeFileWriter.ComplexShearModulusType.Simplified,
                     _ => throw new ArgumentException($"Unsupported complex shear modulus formulation: {projectSettings.complexShearModulusFormulation}")
                 };
             }
@@ -86,8 +86,8 @@ namespace DeepSoilProject {
         public ComputeFileWriter.IStepControl stepControl {
             get {
                 return projectSettings.stepControl switch {
-                    eStepControl.Flexible => new FlexibleStepControl(projectSettings),
-                    eStepControl.Fixed => new FixedStepControl(projectSettings),
+                    eStepControl.FLEXIBLE => new FlexibleStepControl(projectSettings),
+                    eStepControl.FIXED => new FixedStepControl(projectSettings),
                     _ => throw new ArgumentException($"Unsupported step control type: {projectSettings.stepControl}")
                 };
             }
@@ -96,8 +96,8 @@ namespace DeepSoilProject {
         public ComputeFileWriter.TimeHistoryInterpolationType timeHistoryInterpolationType {
             get {
                 return projectSettings.timeHistoryInterpolationMethod switch {
-                    eTimeHistoryInterpolationMethod.Linear => ComputeFileWriter.TimeHistoryInterpolationType.Linear,
-                    eTimeHistoryInterpolationMethod.ZeroPadded => ComputeFileWriter.TimeHistoryInterpolationType.ZeroPadded,
+                    eTimeHistoryInterpolationMethod.LINEAR => ComputeFileWriter.TimeHistoryInterpolationType.Linear,
+                    eTimeHistoryInterpolationMethod.ZERO_PADDED => ComputeFileWriter.TimeHistoryInterpolationType.ZeroPadded,
                     _ => throw new ArgumentException($"Unsupported time history interpolation type: {projectSettings.timeHistoryInterpolationMethod}")
                 };
             }
@@ -107,7 +107,7 @@ namespace DeepSoilProject {
             get {
                 return dampingSettings.dampingMatrixType switch {
                     Damping.eDampingMatrixType.FrequencyIndependent => new FrequencyIndependentDamping(dampingSettings),
-                    Damping.eDampingMatrixType.Rayleigh => new RayleighDamping(dampingSettings),
+                    Damping.eDampingMatrixType.RayleighDamping => new RayleighDamping(dampingSettings),
                     _ => throw new ArgumentException($"Unsupported damping matrix type: {dampingSettings.dampingMatrixType}")
                 };
             }
@@ -117,7 +117,7 @@ namespace DeepSoilProject {
         /// Only the per-step-during-iteration option turns on matrix updates; every other update
         /// option maps to false.
         /// </summary>
-        public bool shouldUpdateDampingMatrix => dampingSettings.matrixUpdateOption == Damping.eMatrixUpdateOption.EveryStepDuringIteration;
+        public bool shouldUpdateDampingMatrix => dampingSettings.matrixUpdateOption == Damping.eMatrixUpdateOption.Update;
 
         public bool applyWaterTable => projectSettings.applyWaterTable;
 
@@ -132,14 +132,14 @@ namespace DeepSoilProject {
         /// layer output other than None.
         /// </summary>
         public bool outputTopOfRock => projectSettings.bedrockOutputDeconvolution && (profile.bedrockLayer.Deconvolution ||
-            projectSettings.layerOutputSetting != ProjectSettings.eLayerOutputSettings.None);
+            projectSettings.layerOutputSetting != eLayerOutputSetting.SURFACE_ONLY);
 
         /// <summary>
         /// Any bedrock not marked as an elastic half-space is sent as rigid.
         /// </summary>
         public ComputeFileWriter.IBedrock bedrock => profile.bedrockLayer.ElasticHalfSpace ? new ElasticBedrock(profile.bedrockLayer) : new RigidBedrock(profile.bedrockLayer);
 
-        public bool isMRDF => projectSettings.hystereticFormulation == eHystereticFormulation.MRDF;
+        public bool isMRDF => projectSettings.hystereticFormulation == eHystereticFormulation.NonMasing;
 
         public ComputeFileWriter.IResponseSpectrum responseSpectrum => new ResponseSpectrum();
 

@@ -149,15 +149,15 @@ public class AnalysisTagUCVM : DialogViewModelBase
             }
 
             // Yee has no Masing/non-Masing split here, so it always maps to RsEl7.
-            if (settings.analysisMode is AnalysisMode.EquivalentLinear)
+            if (settings.analysisMode == AnalysisMode.EquivalentLinear)
             {
                 return settings.defaultSoilModel switch
                 {
-                    DeepSoilFile.eSoilModel.YeeFcn => AnalysisTagType.RsEl7,
-                    DeepSoilFile.eSoilModel.VuceticDobryFcn => settings.hystereticFormulation == HystereticFormulation.Masing
+                    DeepSoilFile.eSoilModel.Yee => AnalysisTagType.RsEl7,
+                    DeepSoilFile.eSoilModel.MKZ => settings.hystereticFormulation == HystereticFormulation.Masing
                         ? AnalysisTagType.RsEl2
                         : AnalysisTagType.RsEl3,
-                    DeepSoilFile.eSoilModel.ZhangFcn => settings.hystereticFormulation == HystereticFormulation.Masing
+                    DeepSoilFile.eSoilModel.GQ_H => settings.hystereticFormulation == HystereticFormulation.Masing
                         ? AnalysisTagType.RsEl4
                         : AnalysisTagType.RsEl5,
                     _ => settings.hystereticFormulation == HystereticFormulation.Masing
@@ -178,15 +178,15 @@ public class AnalysisTagUCVM : DialogViewModelBase
             {
                 return settings.defaultSoilModel switch
                 {
-                    DeepSoilFile.eSoilModel.VuceticDobryFcn => settings.hystereticFormulation == HystereticFormulation.Masing
-                        ? AnalysisTagType.RsTl2
-                        : AnalysisTagType.RsTl3,
-                    DeepSoilFile.eSoilModel.ZhangFcn => settings.hystereticFormulation == HystereticFormulation.Masing
-                        ? AnalysisTagType.RsTl4
-                        : AnalysisTagType.RsTl5,
+                    DeepSoilFile.eSoilModel.MKZ => settings.hystereticFormulation == HystereticFormulation.Masing
+                        ? AnalysisTagType.RsNl2
+                        : AnalysisTagType.RsNl3,
+                    DeepSoilFile.eSoilModel.GQ_H => settings.hystereticFormulation == HystereticFormulation.Masing
+                        ? AnalysisTagType.RsNl4
+                        : AnalysisTagType.RsNl5,
                     _ => settings.hystereticFormulation == HystereticFormulation.Masing
                         ? AnalysisTagType.RsTl0
-                        : AnalysisTagType.RsTl1
+                        : AnalysisTagType.RsNl1
                 };
             }
         }

@@ -371,7 +371,7 @@ namespace DeepSoilProject
 
             for (int i = 0; i < inputProfile.soilLayers.Count; i++)
             if (inputProfile.soilLayers[i] is IMeanProfileSoilLayer layerWithVelocityVariation &&
-                layerWithVelocityVariation.shearWaveVelocityVariation == eVaryWithDepthOption.DepthVarying)
+                layerWithVelocityVariation.shearWaveVelocityVariation == eVaryWithDepthOption.Vary_With_Depth)
                 {
                     for (int j = 0; j < layerWithVelocityVariation.shearWaveValues.Count; j++)
                     {
@@ -380,7 +380,7 @@ namespace DeepSoilProject
                     heightAcc += layerWithVelocityVariation.Thickness;
                 }
                 else if (inputProfile.soilLayers[i] is IMeanProfileSoilLayer layerWithoutVelocityVariation &&
-                    layerWithoutVelocityVariation.shearWaveVelocityVariation == eVaryWithDepthOption.Constant)
+                    layerWithoutVelocityVariation.shearWaveVelocityVariation == eVaryWithDepthOption.Constant_Value)
                 {
                     gVelProfile.Add((heightAcc, layerWithoutVelocityVariation.ShearWaveVelocity));
                     heightAcc += layerWithoutVelocityVariation.Thickness;
@@ -406,7 +406,7 @@ namespace DeepSoilProject
                     if (inputProfile.soilLayers[i] is not IMeanProfileSoilLayer layer)
                         break;
 
-                    if (layer.shearStrengthVariation == eVaryWithDepthOption.DepthVarying)
+                    if (layer.shearStrengthVariation == eVaryWithDepthOption.Vary_With_Depth)
                     {
                         for (int j = 0; j < layer.shearStrengthValues.Count; j++)
                         {
@@ -414,7 +414,7 @@ namespace DeepSoilProject
                         }
                         heightAcc += layer.Thickness;
                     }
-                    else if (layer.shearStrengthVariation == eVaryWithDepthOption.Constant)
+                    else if (layer.shearStrengthVariation == eVaryWithDepthOption.Constant_Value)
                     {
                         gStrengthProfile.Add((heightAcc, layer.ShearStrength));
                         heightAcc += layer.Thickness;
@@ -544,7 +544,7 @@ namespace DeepSoilProject
                     var bottomDepth = (s == nLayers) ? toHeight : baseDepth + newLayer.Thickness;
                     var newVel = GetAverageVelocity(velocityProfile, baseDepth, bottomDepth, k1);
 
-                    if (curLayer.soilModel is eSoilModel.Hyperbolic or eSoilModel.Yee)
+                    if (curLayer.soilModel is eSoilModel.GQ_H or eSoilModel.Yee)
                     {
                         var vel = GetAverageStrength(strengthProfile, baseDepth, bottomDepth, m1);
                         newLayer.ShearStrength = vel.Item2;
@@ -603,7 +603,7 @@ namespace DeepSoilProject
             currentLayer.ReferenceCurve.UpdateModulus(maxGmod);
 
             // Computes reference curve
-            var refDynamics = currentLayer.ReferenceCurve.SoilType != eSoilType.Rock ?
+            var refDynamics = currentLayer.ReferenceCurve.SoilType != eSoilType.UserDefined ?
                 currentLayer.ReferenceCurve.GenerateReferenceCurve() :
                 currentLayer.ReferenceCurve.curveDynamics
                     .Select(x => new RefCurveData(x.Strain, x.Ggmax, x.Damping, x.Strain))
@@ -663,7 +663,7 @@ namespace DeepSoilProject
             layer.ReferenceCurve.RandomizedDynamicCurvePoints = newRand;
 
             layer.TempReferenceCurve = refDynamicsData;
-            layer.reductionFactorFormulation = eReductionFactorFormulation.MRD;
+            layer.reductionFactorFormulation = eReductionFactorFormulation.MRDF_UIUC;
         }
 
 
@@ -759,9 +759,9 @@ namespace DeepSoilProject
                 // Any other formulation falls back to Darendeli.
                 short formulation = layer.reductionFactorFormulation switch
                 {
-                    eReductionFactorFormulation.MRD => DynamicCurveRandomization.FIT_MRDF,
-                    eReductionFactorFormulation.Darendeli => DynamicCurveRandomization.FIT_DARENDELI,
-                    eReductionFactorFormulation.Constant => DynamicCurveRandomization.FIT_NONE,
+                    eReductionFactorFormulation.MRDF_UIUC => DynamicCurveRandomization.FIT_MRDF,
+                    eReductionFactorFormulation.MRDF_Darendeli => DynamicCurveRandomization.FIT_DARENDELI,
+                    eReductionFactorFormulation.None => DynamicCurveRandomization.FIT_NONE,
                     _ => DynamicCurveRandomization.FIT_DARENDELI
                 };
 
@@ -780,7 +780,7 @@ namespace DeepSoilProject
 
                     success_fit = DSCurveYee.FitYee(dataInitialG.Length, dataInitialG, dataInitialS, dataInitialD, formulationYee, maxGmod, layer.ShearStrength, out fitResult) == 0;
                 }
-                else if (layer.soilModel == eSoilModel.Hyperbolic) // Hyperbolic M-D Curves
+                else if (layer.soilModel == eSoilModel.GQ_H) // Hyperbolic M-D Curves
                 {
                     // Starting guesses for the GQ fit, tried in order until one converges. If none
                     // converges, the last pass falls back to MKZ and changes the layer's model.
@@ -872,7 +872,7 @@ namespace DeepSoilProject
                                 }
                             }
                         }
-                        else if (layer.soilModel == eSoilModel.Hyperbolic)
+                        else if (layer.soilModel == eSoilModel.GQ_H)
                         {
                             layer.Theta1 = fitResult[41];
                             layer.Theta2 = fitResult[42];
@@ -953,8 +953,8 @@ namespace DeepSoilProject
 
             var refCurve = layerItem.ReferenceCurve;
             if (refCurve == null ||
-                refCurve.SoilType == eSoilType.Rock ||
-                refCurve.CurveModel == eCurveModel.Linear)
+                refCurve.SoilType == eSoilType.UserDefined ||
+                refCurve.CurveModel == eCurveModel.None)
                 return null;
 
             // Gmax uses the mean velocity at mid-depth, so it stays consistent with the mid-depth

@@ -11,9 +11,9 @@ namespace DeepSoilProject
     {
         DeepSoilFileBlobber blobber = new DeepSoilFileBlobber();
         /// <summary>
-        /// Only files whose header says version exactly 0.0.0 are read through this persister.
+        /// Only files whose header says exactly the version this persister saves are read through it.
         /// </summary>
-        public FileHeader Header { get; } = new FileHeader(PersisterConstants.ProjectFileExtensions.RSSESIMIC_FILE_EXT, new FileVersion(0, 0, 0), null);
+        public FileHeader Header { get; } = PersisterConstants.Header;
 
         public Model OpenFile(string fileName)
         {
@@ -61,9 +61,9 @@ namespace DeepSoilProject
             {
                 try
                 {
-                    // The header is a Fixed32 length-prefixed protobuf message at the start of the
+                    // The header is a Base128 length-prefixed protobuf message at the start of the
                     // stream. Junk data makes deserialisation throw, and that is mapped to false.
-                    AppAPI.FileHeader? fileHeader = ProtoBuf.Serializer.DeserializeWithLengthPrefix<AppAPI.FileHeader?>(stream, ProtoBuf.PrefixStyle.Fixed32);
+                    AppAPI.FileHeader? fileHeader = ProtoBuf.Serializer.DeserializeWithLengthPrefix<AppAPI.FileHeader?>(stream, ProtoBuf.PrefixStyle.Base128);
 
                     if (fileHeader == null)
                         return false;

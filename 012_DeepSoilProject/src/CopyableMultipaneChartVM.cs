@@ -16,12 +16,12 @@ public partial class CopyableMultipaneChartVM : ChartMultipaneViewModel
         ChartSeriesOptionsSync.Wire(this);
         MenuCommands = new List<ICommandAction>
         {
-            new MenuCommandAction("Copy chart image", CopyImageToClipboard, iconLibraryEntryName: "CopyChartImage"),
-            new MenuCommandAction("Copy data to clipboard", CopyDataToClipboard, iconLibraryEntryName: "ChartCopy"),
-            new MenuCommandAction("Export chart to Excel", ExportToExcel, iconLibraryEntryName: "Excel"),
-            new MenuCommandAction("Zoom all", ZoomAllCharts, iconLibraryEntryName: "EditZoomToFit"),
+            new MenuCommandAction("Copy chart image", CopyImageToClipboard, iconFile: "CopyChartImage"),
+            new MenuCommandAction("Copy data to clipboard", CopyDataToClipboard, iconFile: "ChartCopy"),
+            new MenuCommandAction("Export chart to Excel", ExportToExcel, iconFile: "Excel"),
+            new MenuCommandAction("Zoom all", ZoomAllCharts, iconFile: "EditZoomToFit"),
             new MenuSeparatorAction(),
-            new MenuCommandAction("Chart properties...", ShowChartPropertiesDialog, iconLibraryEntryName: "ChartProperties"),
+            new MenuCommandAction("Chart properties...", ShowChartPropertiesDialog, iconFile: "ChartProperties"),
         };
         // To prevent the chart from zooming into to "Empty" when all series are removed
         if (seriesDataSource is BatchObservableCollection<IChartSeries> batchCollection)
@@ -74,7 +74,7 @@ public partial class CopyableMultipaneChartVM : ChartMultipaneViewModel
         var dialogLauncher = WeakReferenceMessenger.Default.Send<DialogLauncherRequestMessage>().Response;
         if (dialogLauncher is not null)
         {
-            var vm = new DeepSoil.ViewModels.ChartPropertiesDialogUCVM(this);
+            var vm = new global::DeepSoil.ViewModels.ChartPropertiesDialogUCVM(this);
             dialogLauncher.ShowDialog(vm, true, false);
         }
     }

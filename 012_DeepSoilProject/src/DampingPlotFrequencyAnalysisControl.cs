@@ -67,13 +67,13 @@ namespace DeepSoilProject {
             get {
                 return dampingSettings.dampingMatrixType switch {
                     DeepSoilFile.Damping.eDampingMatrixType.FrequencyIndependent => new FrequencyIndependentDamping(dampingSettings),
-                    DeepSoilFile.Damping.eDampingMatrixType.Rayleigh => new RayleighDamping(dampingSettings),
+                    DeepSoilFile.Damping.eDampingMatrixType.RayleighDamping => new RayleighDamping(dampingSettings),
                     _ => throw new ArgumentException($"Unsupported damping matrix type: {dampingSettings.dampingMatrixType}")
                 };
             }
         }
 
-        public bool shouldUpdateDampingMatrix => dampingSettings.matrixUpdateOption == DeepSoilFile.Damping.eMatrixUpdateOption.EveryStepDuringIteration;
+        public bool shouldUpdateDampingMatrix => dampingSettings.matrixUpdateOption == DeepSoilFile.Damping.eMatrixUpdateOption.Update;
 
         public bool applyWaterTable => projectSettings.applyWaterTable;
         #endregion
@@ -88,7 +88,7 @@ namespace DeepSoilProject {
         public ComputeFileWriter.IBedrock bedrock => profile.bedrockLayer.ElasticHalfSpace ? new ElasticBedrock(profile.bedrockLayer) : new RigidBedrock(profile.bedrockLayer);
         #endregion
 
-        public bool isMRDF => projectSettings.hystereticFormulation == DeepSoilFile.eHystereticFormulation.MRDF;
+        public bool isMRDF => projectSettings.hystereticFormulation == DeepSoilFile.eHystereticFormulation.NonMasing;
 
         public ComputeFileWriter.IResponseSpectrum responseSpectrum => new ResponseSpectrum();
 

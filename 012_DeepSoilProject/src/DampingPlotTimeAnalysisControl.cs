@@ -64,8 +64,8 @@ namespace DeepSoilProject {
                 // max strain increment of 0 becomes 0.005 percent and a sub-increment count of 0
                 // becomes 2, so the plot still runs when the step setting is unset.
                 return projectSettings.stepControl switch {
-                    DeepSoilFile.eStepControl.Flexible => new FlexibleStepControl(projectSettings.maxStrainIncrement > 0 ? projectSettings.maxStrainIncrement : 0.005),
-                    DeepSoilFile.eStepControl.Fixed => new FixedStepControl(projectSettings.numSubIncrements > 0 ? projectSettings.numSubIncrements : 2),
+                    DeepSoilFile.eStepControl.FLEXIBLE => new FlexibleStepControl(projectSettings.maxStrainIncrement > 0 ? projectSettings.maxStrainIncrement : 0.005),
+                    DeepSoilFile.eStepControl.FIXED => new FixedStepControl(projectSettings.numSubIncrements > 0 ? projectSettings.numSubIncrements : 2),
                     _ => throw new ArgumentException($"Unsupported step control type: {projectSettings.stepControl}")
                 };
             }
@@ -79,13 +79,13 @@ namespace DeepSoilProject {
             get {
                 return dampingSettings.dampingMatrixType switch {
                     DeepSoilFile.Damping.eDampingMatrixType.FrequencyIndependent => new FrequencyIndependentDamping(dampingSettings),
-                    DeepSoilFile.Damping.eDampingMatrixType.Rayleigh => new RayleighDamping(dampingSettings),
+                    DeepSoilFile.Damping.eDampingMatrixType.RayleighDamping => new RayleighDamping(dampingSettings),
                     _ => throw new ArgumentException($"Unsupported damping matrix type: {dampingSettings.dampingMatrixType}")
                 };
             }
         }
 
-        public bool shouldUpdateDampingMatrix => dampingSettings.matrixUpdateOption == DeepSoilFile.Damping.eMatrixUpdateOption.EveryStepDuringIteration;
+        public bool shouldUpdateDampingMatrix => dampingSettings.matrixUpdateOption == DeepSoilFile.Damping.eMatrixUpdateOption.Update;
 
         public bool applyWaterTable => projectSettings.applyWaterTable;
         #endregion
@@ -100,7 +100,7 @@ namespace DeepSoilProject {
         public ComputeFileWriter.IBedrock bedrock => profile.bedrockLayer.ElasticHalfSpace ? new ElasticBedrock(profile.bedrockLayer) : new RigidBedrock(profile.bedrockLayer);
         #endregion
 
-        public bool isMRDF => projectSettings.hystereticFormulation == DeepSoilFile.eHystereticFormulation.MRDF;
+        public bool isMRDF => projectSettings.hystereticFormulation == DeepSoilFile.eHystereticFormulation.NonMasing;
 
         public ComputeFileWriter.IResponseSpectrum responseSpectrum => new ResponseSpectrum();
 

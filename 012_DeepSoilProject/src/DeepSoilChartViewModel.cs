@@ -442,7 +442,7 @@ namespace DeepSoilProject
         {
             // The dialog only opens if some recipient answers the launcher request.
             if (WeakReferenceMessenger.Default.Send(new DialogLauncherRequestMessage()).Response is { } launcher)
-                launcher.ShowDialog(new DeepSoil.ViewModels.ChartPropertiesDialogUCVM(chartViewModel), true, false);
+                launcher.ShowDialog(new global::DeepSoil.ViewModels.ChartPropertiesDialogUCVM(chartViewModel), true, false);
         }
 
         /// <summary>

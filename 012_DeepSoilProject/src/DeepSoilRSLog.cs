@@ -8,6 +8,7 @@ using Newtonsoft.Json.Linq;
 
 using Dallatix.ImportRSLog;
 
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -574,7 +575,7 @@ namespace DeepSoilProject
                         // datapoint was collected.
                         if (projectSettings.automaticProfileGeneration && soilLayer.shearStrengthValues is not null && soilLayer.shearStrengthValues.Any())//after looking at each sample set the shear strength variation
                         {
-                            soilLayer.shearStrengthVariation = eVaryWithDepthOption.Datapoints;
+                            soilLayer.shearStrengthVariation = eVaryWithDepthOption.Vary_With_Depth;
                         }
                         // --- Shear Wave Velocity (Peb01 / “shearWaveValues”) ---
                         // Get all Peb01 tests that fall within this layer's depth range
@@ -615,7 +616,7 @@ namespace DeepSoilProject
                                             });
                                         }
                                     }
-                                    soilLayer.shearWaveVelocityVariation = eVaryWithDepthOption.Datapoints;
+                                    soilLayer.shearWaveVelocityVariation = eVaryWithDepthOption.Vary_With_Depth;
                                 }
 
 

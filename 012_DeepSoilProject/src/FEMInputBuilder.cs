@@ -2,6 +2,7 @@ using DeepSoilFile;
 using DeepSoilProject.Helpers;
 using DeepSoilProject.ViewModels;
 using System.Globalization;
+using System.IO;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 
@@ -47,7 +48,7 @@ namespace DeepSoilProject
                 var layer = layerInputs[i];
                 var soilLayer = soilLayers[i];
 
-                if (layer.BulkModulusDefinition == eBulkModulusDefinition.Bulk_Modulus)
+                if (layer.BulkModulusDefinition == eBulkModulusDefinition.BulkModulus)
                 {
                     double bulkModulus = layer.DefinitionRatio;
 
@@ -540,7 +541,7 @@ namespace DeepSoilProject
                 return ComputeBulkModulusFromVp(density, layer.ShearWaveVelocity, layer.PWaveVelocity);
             }
 
-            if (layerInputs[layerIndex].BulkModulusDefinition == eBulkModulusDefinition.Bulk_Modulus)
+            if (layerInputs[layerIndex].BulkModulusDefinition == eBulkModulusDefinition.BulkModulus)
             {
                 return layerInputs[layerIndex].DefinitionRatio;
             }

@@ -1,4 +1,5 @@
 using DeepSoilFile;
+using DeepSoilProject.FEM;
 using DeepSoilProject.Helpers;
 using DeepSoilProject.ViewModels;
 using System.Linq;
@@ -18,10 +19,10 @@ namespace DeepSoilProject
             // Unrecognised settings fall back to output at every layer.
             return setting switch
             {
-                eLayerOutputSetting.Surface => eFEMOutputMode.SurfaceOnly,
-                eLayerOutputSetting.All => eFEMOutputMode.AllLayers,
-                eLayerOutputSetting.DepthBased => eFEMOutputMode.SpecificDepths,
-                eLayerOutputSetting.LayerBased => eFEMOutputMode.SpecificLayers,
+                eLayerOutputSetting.SURFACE_ONLY => eFEMOutputMode.SurfaceOnly,
+                eLayerOutputSetting.ALL_LAYERS => eFEMOutputMode.AllLayers,
+                eLayerOutputSetting.SPECIFIC_DEPTH => eFEMOutputMode.SpecificDepths,
+                eLayerOutputSetting.SPECIFIC_LAYERS => eFEMOutputMode.SpecificLayers,
                 _ => eFEMOutputMode.AllLayers
             };
         }

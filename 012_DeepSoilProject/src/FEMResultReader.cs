@@ -31,7 +31,7 @@ namespace DeepSoilProject
             IMotion motion,
             IList<ISelectableLayer> layers,
             bool generateExcessPWP,
-            eInputMotionConfiguration inputMotionConfiguration = eInputMotionConfiguration.Synthetic,
+            eInputMotionConfiguration inputMotionConfiguration = eInputMotionConfiguration.UniDirectional,
             bool enableDisplacementAnimation = false,
             bool loadMotionLevelData = true)
         {
@@ -168,12 +168,12 @@ namespace DeepSoilProject
             IMotion motion,
             eInputMotionConfiguration inputMotionConfiguration)
         {
-            if (inputMotionConfiguration == eInputMotionConfiguration.Synthetic)
+            if (inputMotionConfiguration == eInputMotionConfiguration.UniDirectional)
             {
                 return FemMotionComponent.X;
             }
 
-            if (inputMotionConfiguration == eInputMotionConfiguration.Three_Directions)
+            if (inputMotionConfiguration == eInputMotionConfiguration.TriDirectional)
             {
                 ViewModels.MotionTripletVM? triplet = motionProvider.GetMotionTriplet(motion);
                 if (triplet == null)

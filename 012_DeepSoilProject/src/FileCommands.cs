@@ -12,7 +12,7 @@ using System.Windows;
 
 namespace DeepSoilProject
 {
-    public sealed class FileCommands : CommandList
+    public sealed partial class FileCommands : CommandList
     {
         public static string TutorialsFolderPath = "Tutorials";
         public static string PRODUCT_NAME = "RSSeismic";

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Text.Json;
-using static DeepSoilProject.ViewModels.GroundMotionDatabaseHelpers;
 using DeepSoilProject.ViewModels;
 using DeepSoilFile;
 using System.Net.Http.Json;
@@ -21,7 +20,7 @@ namespace DeepSoilProject
 {
     public static class GroundMotionDatabaseHelpers
     {
-        public static async Task<(HttpResponseMessage response, string error)> TryGetResponseFromRequest(HttpClient httpClient, Uri uri)
+        public static async Task<(HttpResponseMessage response, string error)> TryGetResponseFromRequest(this HttpClient httpClient, Uri uri)
         {
             // On any failure the caller gets this empty placeholder response with a non-empty
             // error. Callers must check error before trusting the response status or content.
@@ -57,7 +56,7 @@ namespace DeepSoilProject
             return (response, error);
         }
 
-        public static async Task<(HttpResponseMessage response, string error)> TryGetResponseFromPostRequest(HttpClient httpClient, Uri uri, HttpContent content)
+        public static async Task<(HttpResponseMessage response, string error)> TryGetResponseFromPostRequest(this HttpClient httpClient, Uri uri, HttpContent content)
         {
             // Same contract as the GET helper: a placeholder response plus a non-empty error on
             // failure, and an empty error on success.
@@ -89,7 +88,7 @@ namespace DeepSoilProject
 
             return (response, error);
         }
-        public static DataTable ColumnarJsonToDataTable(string json, IEnumerable<string>? onlyColumns = null)
+        public static DataTable ColumnarJsonToDataTable(this string json, IEnumerable<string>? onlyColumns = null)
         {
             using var doc = JsonDocument.Parse(json);
             var root = doc.RootElement;
@@ -248,7 +247,7 @@ namespace DeepSoilProject
         }
 
 
-        public static string GetDataRowStringSafe(DataRow row, string column)
+        public static string GetDataRowStringSafe(this DataRow row, string column)
         {
             var val = row[column];
             // Both DBNull and a null ToString result become "", so callers never receive null.

@@ -107,11 +107,11 @@ namespace DeepSoilProject
         {
             return new ApplicationInfo(
                 systemInformation: systemInformation,
-                productName: FileCommands.PRODUCT_NAME,
+                programName: FileCommands.PRODUCT_NAME,
                 majorVersion: FileCommands.MAJOR_VERSION,
-                iconUri: "/RSSeismic;component/Icons/AppIcon.svg",
-                logoPath: "DallatixLogoWithText",
-                description: "1-D Wave Propagation Program\nfor Geotechnical Site Response");
+                programIconSource: "/RSSeismic;component/Icons/AppIcon.svg",
+                dallatixIconSource: "DallatixLogoWithText",
+                programTagLine: "1-D Wave Propagation Program\nfor Geotechnical Site Response");
         }
 
 
@@ -136,9 +136,8 @@ namespace DeepSoilProject
 
             var technicalSupportWindowViewModel = new TechnicalSupportWindowViewModel(
                 appInfo: GetApplicationInfo(systemInformation),
-                clipboard: clipboard,
-                onOpenClosed: null);            
-            dialogLauncher.ShowDialog(technicalSupportWindowViewModel, waitForUserInteraction: true, deferExcecution: false);
+                clipboard: clipboard);            
+            dialogLauncher.ShowDialog(technicalSupportWindowViewModel, waitForClose: true);
         }
 
         [RelayCommand]
@@ -148,7 +147,7 @@ namespace DeepSoilProject
             var clipboard = WeakReferenceMessenger.Default.Send(new ClipboardRequestMessage()).Response;
 
             var aboutWindowViewModel = new AboutWindowViewModel(GetApplicationInfo(systemInformation), clipboard, dialogLauncher);
-            dialogLauncher.ShowDialog(aboutWindowViewModel, waitForUserInteraction: true, deferExcecution: false);
+            dialogLauncher.ShowDialog(aboutWindowViewModel, waitForClose: true);
         }
 
         [RelayCommand]
@@ -239,9 +238,9 @@ namespace DeepSoilProject
             var dialogLauncher = WeakReferenceMessenger.Default.Send(new DialogLauncherRequestMessage()).Response;
 
             return new CheckForUpdates(
-                licenseData: licenseData,
+                licenseInfo: licenseData,
                 registryInfo: new RegistryInfo(
-                    appInfo: GetApplicationInfo(systemInformation)),
+                    appInformation: GetApplicationInfo(systemInformation)),
                 dialogLauncher: dialogLauncher);
         }
 
@@ -252,7 +251,7 @@ namespace DeepSoilProject
             var key = FileCommands.GetRegistryKey();
             if (key != null)
             {
-                GetCheckForUpdates().check_for_updates(key, silent: true);
+                GetCheckForUpdates().check_for_updates(key, showErrors: false);
             }
         }
 

@@ -1133,7 +1133,7 @@ namespace DeepSoilProject
             if (modulusCurve == null) return new List<Tuple<string, string>>();
             // Non-I-Soil curves keep only a fixed subset of points: indices 0, 2–7, 9, 10 and 12.
             // This needs at least 13 points. StrainPercent × 0.01 turns percent into strain.
-            if (soilLayers[layerIndex].soilModel != DeepSoilFile.eSoilModel.Isoil2009)
+            if (soilLayers[layerIndex].soilModel != DeepSoilFile.eSoilModel.GQ_H)
             {
                 var pairs = new List<Tuple<string, string>>();
                 pairs.Add(Tuple.Create((THICKNESS_FACTOR * modulusCurve[0].StrainPercent).ToString("E").PadLeft(20), modulusCurve[0].Strength.ToString("E").PadLeft(20)));

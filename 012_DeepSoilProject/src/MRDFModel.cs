@@ -20,9 +20,9 @@ public class MRDFModel : IMRDF
     public MRDFType MRDFType =>
         model.reductionFactorFormulation switch
         {
-            eReductionFactorFormulation.AssumeSameSoilTypeAsModel => MRDFType.None,
-            eReductionFactorFormulation.Darendeli => MRDFType.Darendeli,
-            eReductionFactorFormulation.Uiuc => MRDFType.UIUC,
+            eReductionFactorFormulation.None => MRDFType.None,
+            eReductionFactorFormulation.MRDF_Darendeli => MRDFType.Darendeli,
+            eReductionFactorFormulation.MRDF_UIUC => MRDFType.UIUC,
             _ => throw new ArgumentException(
                 $"Unsupported reduction factor formulation type: {model.reductionFactorFormulation}")
         };

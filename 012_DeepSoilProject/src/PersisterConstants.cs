@@ -10,8 +10,7 @@ namespace DeepSoilProject
         /// </summary>
         public static readonly FileVersion RSSeismicFileVersion = new FileVersion(MajorVersion, MinorVersion, PatchVersion);
         /// <summary>
-        /// Header written by the blob save path. It carries version 1.0.1, not the 0.0.0 that
-        /// BlobPersister accepts when reading.
+        /// Header written by the blob save path; BlobPersister accepts the same when reading.
         /// </summary>
         public static readonly FileHeader Header = new FileHeader(ProjectFileExtensions.RSSESIMIC_FILE_EXT, RSSeismicFileVersion, null);
         

@@ -105,7 +105,7 @@ public partial class PreferencesUCVM : DialogViewModelBase, IResizableDialogView
     {
         // Passing null builds a provider with no preferences, which falls back to the single
         // default motion folder.
-        var tempRecentViewModels = new OptionDirectoryProvider(null);
+        var tempRecentViewModels = new OptionDirectoryProvider(preferences: null);
         
         // Populate MotionDirectoryList with the items from the temporary list
         MotionDirectoryList.Clear(); // Clear the current items

@@ -197,12 +197,12 @@ public class ProfilePlotsUCVM : ObservableObject
             var vsAxis = (AxisViewModel)shearWaveChart.secondaryYAxis!;
             vsAxis.axisOptions.Title = vsPaneTitle;
             var pVelData = profilePlotCalculator.PWaveVelocityData
-                .Select(x => new ChartDoubleData(x.Depth, x.PWaveVelocity)).ToArray();
+                .Select(x => new ChartDoubleData(x.Depth, x.Velocity)).ToArray();
             seriesToAdd.Add(CreateStepLineOnPane(pVelData, shearWaveVelPane, vsAxis, Color.Green, $"P-wave velocity ({velUnit})"));
             // The axis Max set in CreateChartPane already includes the margin. The larger of it
             // and the P-wave peak is taken so both series fit on the one shared axis.
             var dataMax = Math.Max(vsAxis.Max ?? double.MinValue,
-                profilePlotCalculator.PWaveVelocityData.Max(x => x.PWaveVelocity));
+                profilePlotCalculator.PWaveVelocityData.Max(x => x.Velocity));
             ApplyPaneYRange(vsAxis, dataMax);
         }
         seriesToAdd.Add(CreateMaxFrequency(soilLayerMultipaneChartVM));
@@ -213,10 +213,10 @@ public class ProfilePlotsUCVM : ObservableObject
         {
             var pdAxis = (AxisViewModel)smallStrainChart.secondaryYAxis!;
             var softsoilData = profilePlotCalculator.DminVolumetricData
-                .Select(x => new ChartDoubleData(x.Depth, x.DminVolumetric)).ToArray();
+                .Select(x => new ChartDoubleData(x.Depth, x.Damping)).ToArray();
             seriesToAdd.Add(CreateStepLineOnPane(softsoilData, smallStrainPane, pdAxis, Color.Green, "Dmin volumetric (%)"));
             var dataMax = Math.Max(pdAxis.Max ?? double.MinValue,
-                profilePlotCalculator.DminVolumetricData.Max(x => x.DminVolumetric));
+                profilePlotCalculator.DminVolumetricData.Max(x => x.Damping));
             ApplyPaneYRange(pdAxis, dataMax);
         }
         seriesToAdd.Add(CreateImpliedShearStrength(soilLayerMultipaneChartVM));
@@ -268,21 +268,21 @@ public class ProfilePlotsUCVM : ObservableObject
     }
     private IChartSeries CreateImpliedShearStrength(ChartMultipaneViewModel chartViewModel)
     {
-        var data = profilePlotCalculator.StrengthData.Select(x => new ChartDoubleData(x.depth, x.strength)).ToList();
+        var data = profilePlotCalculator.StrengthData.Select(x => new ChartDoubleData(x.Depth, x.Strength)).ToList();
         var tempMaxVal = MaxOrDefault(profilePlotCalculator.StrengthData) * marginValue;
         var chart = CreateChartPane(data, chartViewModel, $"Implied shear strength ({units?.pressure?.Unit})", impliedShearStrengthPane, tempMaxVal);
         return chart;
     }
     private IChartSeries CreateNormalizedShearStrength(ChartMultipaneViewModel chartViewModel)
     {
-        var data = profilePlotCalculator.NormStrengthData.Select(x => new ChartDoubleData(x.depth, x.strength)).ToList();
+        var data = profilePlotCalculator.NormStrengthData.Select(x => new ChartDoubleData(x.Depth, x.NormalizedStrength)).ToList();
         var tempMaxVal = MaxOrDefault(profilePlotCalculator.NormStrengthData) * marginValue;
         var chart = CreateChartPane(data, chartViewModel, "Normalized implied shear strength", normalizedShearStrengthPane, tempMaxVal);
         return chart;
     }
     private IChartSeries CreateImpliedFrictionAngle(ChartMultipaneViewModel chartViewModel)
     {
-        var data = profilePlotCalculator.FrictionAngleData.Select(x => new ChartDoubleData(x.depth, x.frictionAngle)).ToList();
+        var data = profilePlotCalculator.FrictionAngleData.Select(x => new ChartDoubleData(x.Depth, x.Angle)).ToList();
         var tempMaxVal = MaxOrDefault(profilePlotCalculator.FrictionAngleData) * marginValue;
         var chart = CreateChartPane(data, chartViewModel, "Implied friction angle (deg)", impliedFrictionAnglePane, tempMaxVal);
         return chart;

@@ -11,6 +11,7 @@ using DeepSoilProject.Scripting;
 using DeepSoilProject.ViewModels;
 using DeepSoilFile;
 using EngineeringUnits;
+using Units = EngineeringUnits.Units;
 using LORRAVIA.CommonCode;
 
 namespace DeepSoilProject
@@ -59,7 +60,7 @@ namespace DeepSoilProject
                 persistentProjectData.bProfilesViewed = true;
             }
 
-            ProfileResultDirectoryProvider = new ProfileResultDirectoryProvider(DeepSoilFile.eInputMotionConfiguration.Uni_Directional);
+            ProfileResultDirectoryProvider = new ProfileResultDirectoryProvider(DeepSoilFile.eInputMotionConfiguration.UniDirectional);
 
             operationManager = new OperationManager(messenger);
             operationInfoVM = new OperationInfoVM(operationManager, messenger);
@@ -135,7 +136,7 @@ namespace DeepSoilProject
         {
             // Only layers using this soil model carry a reference stress that needs conversion;
             // other layers are left untouched.
-            if (soilLayer.soilModel != eSoilModel.Mononobe_Okabe_Zhang)
+            if (soilLayer.soilModel != eSoilModel.MKZ)
                 return;
             // The stored value is read as megapascals and rewritten in the project's pressure
             // unit. For example, 0.1 MPa becomes 100 kPa in metric projects. Running this twice on
@@ -410,7 +411,7 @@ namespace DeepSoilProject
             {
                 //generate results only for the first layer
 
-                case eLayerOutputSetting.Specified_Depths:
+                case eLayerOutputSetting.SURFACE_ONLY:
                     foreach (var profile in profileList)
                     {
                         // These loops do not check soilLayers for null, unlike the index loop
@@ -428,7 +429,7 @@ namespace DeepSoilProject
                     break;
 
                 // Generate results for all layers
-                case eLayerOutputSetting.All_Layers:
+                case eLayerOutputSetting.ALL_LAYERS:
                     foreach (var profile in profileList)
                     {
                         foreach (var layer in profile.soilLayers)
@@ -439,7 +440,7 @@ namespace DeepSoilProject
                     break;
 
                 // Generate results for some layers
-                case eLayerOutputSetting.Selected_Depths:
+                case eLayerOutputSetting.SPECIFIC_DEPTH:
                     foreach (var profile in profileList)
                     {
                         //clear all wantResultOutput flags
@@ -487,7 +488,7 @@ namespace DeepSoilProject
                     break;
 
                 // Generate results for profiles only
-                case eLayerOutputSetting.Profiles_Only:
+                case eLayerOutputSetting.SPECIFIC_LAYERS:
                     break;
                 default:
                     break;
@@ -556,8 +557,8 @@ namespace DeepSoilProject
                     if (motion.Type != eMotionVMType.Complementary_Equivalent_Linear)
                     {
                         // check motion in tri-directional and bi-directional mode to ensure horizontal components are present
-                        bool isTriDirectional = settings.inputMotionConfiguration == DeepSoilFile.eInputMotionConfiguration.Tri_Directional;
-                        bool isBiDirectional = settings.inputMotionConfiguration == DeepSoilFile.eInputMotionConfiguration.Bi_Directional;
+                        bool isTriDirectional = settings.inputMotionConfiguration == DeepSoilFile.eInputMotionConfiguration.TriDirectional;
+                        bool isBiDirectional = settings.inputMotionConfiguration == DeepSoilFile.eInputMotionConfiguration.BiDirectional;
 
                         MotionTripletVM? currentTriplet = null;
                         HorizontalMotionPairVM? currentMotionPair = null;
@@ -591,7 +592,7 @@ namespace DeepSoilProject
 
                         // Nonlinear total-stress complementary motions always go to the
                         // one-dimensional engine, even when the solver is FEM.
-                        if (settings.solverType == DeepSoilFile.eSolverType.FEM && motion.Type != eMotionVMType.Complementary_Nonlinear_Total_stress)
+                        if (settings.solverType == DeepSoilFile.eSolverType.FiniteElementMethod && motion.Type != eMotionVMType.Complementary_Nonlinear_Total_stress)
                         {
                             string localInputMotionXFilePath = System.IO.Path.Combine(motionDir, DeepSoilProject.Results.MotionResultDirectory.InputMotionXFileName);
                             string localInputMotionYFilePath = System.IO.Path.Combine(motionDir, DeepSoilProject.Results.MotionResultDirectory.InputMotionYFileName);
@@ -648,13 +649,13 @@ namespace DeepSoilProject
 
                                 // Create the FEM input builder
                                 var inputBuilder = new FEMInputBuilder(
-                                    SoilLayers: profile.soilLayers,
-                                    units: units,
+                                    soilLayers: profile.soilLayers,
+                                    unitProvider: units,
                                     bedrockLayer: profile.bedrockLayer,
-                                    femLayers: femLayers);
+                                    layerInputs: femLayers);
 
                                 // Validate
-                                bool isEquivalentLinear = settings.analysisMode == eAnalysisMode.Equivalent_Linear;
+                                bool isEquivalentLinear = settings.analysisMode == eAnalysisMode.EquivalentLinear;
                                 // An invalid profile stops preparation of every task, including
                                 // those already collected, because the exception propagates to the
                                 // caller.
@@ -675,8 +676,8 @@ namespace DeepSoilProject
                                 };
                                 femOptions.PpMode = settings.generateExcessPWP ? FEMBuildOptions.PpModeBiot : FEMBuildOptions.PpModeTotalStress;
                                 femOptions.DrainageSurface = settings.topProfilePermeable;
-                                femOptions.IsUniDirectional = settings.inputMotionConfiguration == DeepSoilFile.eInputMotionConfiguration.Uni_Directional;
-                                femOptions.IsMasing = settings.hystereticFormulation == DeepSoilFile.eHystereticFormulation.Ramberg_Osgoodlike;
+                                femOptions.IsUniDirectional = settings.inputMotionConfiguration == DeepSoilFile.eInputMotionConfiguration.UniDirectional;
+                                femOptions.IsMasing = settings.hystereticFormulation == DeepSoilFile.eHystereticFormulation.Masing;
                                 femOptions.IsLinear = isEquivalentLinear;
                                 femOptions.OutputMode = FEMLayerOutputMapping.ToFEMOutputMode(settings.layerOutputSetting);
                                 femOptions.OutputLayerIndices = FEMLayerOutputMapping.GetSelectedLayerIndices(profile);
@@ -689,7 +690,7 @@ namespace DeepSoilProject
 
                                 // Serialize and write the combined JSON input file
                                 string femInputFilePath = System.IO.Path.Combine(motionDir, DeepSoilProject.Results.MotionResultDirectory.FEMInputFileName);
-                                inputBuilder.WriteJson(femInputFilePath, femOptions, includeCsv: false);
+                                inputBuilder.WriteJson(femInputFilePath, femOptions, copyMotionFiles: false);
 
                                 string femExePath = System.IO.Path.Combine(local_execRoot, _FEMengineExecutableName);
                                 // Each FEM task reserves two threads; the thread count in the
@@ -835,7 +836,7 @@ namespace DeepSoilProject
         public void PreCompute()
         {
             // generatePWP only works with SRS * modes
-            if (settings.analysisMode != eAnalysisMode.Simplified_SRSc)
+            if (settings.analysisMode != eAnalysisMode.Nonlinear)
             {
                 settings.generateExcessPWP = false;
             }

@@ -259,7 +259,7 @@ namespace DeepSoilProject
             };
             // The wizard is modal, so everything below runs after it closes. Nothing is imported
             // unless the last page reports that it finished.
-            dialogLauncher.ShowDialog(vm, modal: true);
+            dialogLauncher.ShowDialog(vm, waitForClose: true);
 
             if (testHoleSelectionVM.DidFinish)
             {
@@ -376,7 +376,7 @@ namespace DeepSoilProject
 
             var dialogLauncher = WeakReferenceMessenger.Default.Send<DialogLauncherRequestMessage>().Response;
             SelectMotionsUCVM vm = new SelectMotionsUCVM(motionProvider.motionList, motionToUse);
-            dialogLauncher.ShowDialog(vm, modal: true);
+            dialogLauncher.ShowDialog(vm, waitForClose: true);
             return vm.DialogResult ? vm.SelectedMotion : null;
         }
 
@@ -396,7 +396,7 @@ namespace DeepSoilProject
 
             var dialogLauncher = WeakReferenceMessenger.Default.Send<DialogLauncherRequestMessage>().Response;
             SelectMotionPairsUCVM vm = new SelectMotionPairsUCVM(motionProvider.MotionPairs.ToList(), motionToUse);
-            dialogLauncher.ShowDialog(vm, modal: true);
+            dialogLauncher.ShowDialog(vm, waitForClose: true);
             return vm.DialogResult ? vm.SelectedMotion : null;
         }
 
@@ -416,7 +416,7 @@ namespace DeepSoilProject
 
             var dialogLauncher = WeakReferenceMessenger.Default.Send<DialogLauncherRequestMessage>().Response;
             SelectMotionTripletsUCVM vm = new SelectMotionTripletsUCVM(motionProvider.MotionTriplets.ToList(), motionToUse);
-            dialogLauncher.ShowDialog(vm, modal: true);
+            dialogLauncher.ShowDialog(vm, waitForClose: true);
             return vm.DialogResult ? vm.SelectedMotion : null;
         }
 
@@ -473,7 +473,7 @@ namespace DeepSoilProject
             {
                 var dialogLauncher = WeakReferenceMessenger.Default.Send<DialogLauncherRequestMessage>().Response;
                 EstimateKappaUCVM vm = new EstimateKappaUCVM(selectedMotion, units);
-                dialogLauncher.ShowDialog(vm, modal: true);
+                dialogLauncher.ShowDialog(vm, waitForClose: true);
             }
         }
 
@@ -492,7 +492,7 @@ namespace DeepSoilProject
             {
                 var dialogLauncher = WeakReferenceMessenger.Default.Send<DialogLauncherRequestMessage>().Response;
                 BaselineCorrectionUCVM vm = new BaselineCorrectionUCVM(selectedMotion, units, 1, false);
-                dialogLauncher.ShowDialog(vm, modal: true);
+                dialogLauncher.ShowDialog(vm, waitForClose: true);
             }
         }
 
@@ -511,7 +511,7 @@ namespace DeepSoilProject
             {
                 var dialogLauncher = WeakReferenceMessenger.Default.Send<DialogLauncherRequestMessage>().Response;
                 TimestepReductionUCVM vm = new TimestepReductionUCVM(selectedMotion, units);
-                dialogLauncher.ShowDialog(vm, modal: true);
+                dialogLauncher.ShowDialog(vm, waitForClose: true);
             }
         }
 
@@ -530,7 +530,7 @@ namespace DeepSoilProject
             {
                 var dialogLauncher = WeakReferenceMessenger.Default.Send<DialogLauncherRequestMessage>().Response;
                 SingleMotionViewUCVM vm = new SingleMotionViewUCVM(selectedMotion, units);
-                dialogLauncher.ShowDialog(vm, modal: true);
+                dialogLauncher.ShowDialog(vm, waitForClose: true);
             }
         }
 
@@ -553,7 +553,7 @@ namespace DeepSoilProject
                 {
                     var dialogLauncher = WeakReferenceMessenger.Default.Send<DialogLauncherRequestMessage>().Response;
                     MotionPairViewUCVM vm = new MotionPairViewUCVM(selectedMotionPair, units);
-                    dialogLauncher.ShowDialog(vm, modal: true);
+                    dialogLauncher.ShowDialog(vm, waitForClose: true);
                 }
             }
         }
@@ -577,7 +577,7 @@ namespace DeepSoilProject
                 {
                     var dialogLauncher = WeakReferenceMessenger.Default.Send<DialogLauncherRequestMessage>().Response;
                     MotionTripletViewUCVM vm = new MotionTripletViewUCVM(selectedMotionTriplet, units);
-                    dialogLauncher.ShowDialog(vm, modal: true);
+                    dialogLauncher.ShowDialog(vm, waitForClose: true);
                 }
             }
         }
@@ -646,7 +646,7 @@ namespace DeepSoilProject
                 DialogWidth = 900,
                 DialogHeight = 700,
             };
-            dialogLauncher.ShowDialog(vm, modal: true);
+            dialogLauncher.ShowDialog(vm, waitForClose: true);
             // Cleanup runs after the modal wizard returns, whether it finished or was cancelled.
             resultsVM.Cleanup();
         }
@@ -680,7 +680,7 @@ namespace DeepSoilProject
                 var dialogLauncher = WeakReferenceMessenger.Default.Send<DialogLauncherRequestMessage>().Response;
                 // The export uses the engine's motion list, not the motion provider's list.
                 ExportResultsToExcelUCVM exportUcVm = new ExportResultsToExcelUCVM(p.profileList, p.DeepSoilEngine.motionList);
-                dialogLauncher.ShowDialog(exportUcVm, modal: true);
+                dialogLauncher.ShowDialog(exportUcVm, waitForClose: true);
             }
         }
 
@@ -691,7 +691,7 @@ namespace DeepSoilProject
             {
                 var dialogLauncher = WeakReferenceMessenger.Default.Send<DialogLauncherRequestMessage>().Response;
                 LSDYNAExportUCVM ucVm = new LSDYNAExportUCVM(p.activeProfile.soilLayers, p.motionProvider, p.units, p.activeProfile.bedrockLayer, eDYNAExportType.MAT79);
-                dialogLauncher.ShowDialog(ucVm, modal: true);
+                dialogLauncher.ShowDialog(ucVm, waitForClose: true);
             }
         }
 
@@ -702,7 +702,7 @@ namespace DeepSoilProject
             {
                 var dialogLauncher = WeakReferenceMessenger.Default.Send<DialogLauncherRequestMessage>().Response;
                 LSDYNAExportUCVM ucVm = new LSDYNAExportUCVM(p.activeProfile.soilLayers, p.motionProvider, p.units, p.activeProfile.bedrockLayer, eDYNAExportType.ISoil);
-                dialogLauncher.ShowDialog(ucVm, modal: true);
+                dialogLauncher.ShowDialog(ucVm, waitForClose: true);
             }
         }
 
@@ -713,7 +713,7 @@ namespace DeepSoilProject
             {
                 var dialogLauncher = WeakReferenceMessenger.Default.Send<DialogLauncherRequestMessage>().Response;
                 S2iMeanSpectrumExportUCVM ucVm = new S2iMeanSpectrumExportUCVM(p.activeProfile, p.DeepSoilEngine.motionList, p.units, p.projectSettings, p.DeepSoilEngine, p.ProfileResultDirectoryProvider);
-                dialogLauncher.ShowDialog(ucVm, modal: true);
+                dialogLauncher.ShowDialog(ucVm, waitForClose: true);
             }
         }
         #endregion

@@ -65,7 +65,7 @@ namespace DeepSoilProject
             }
         }
 
-        public static async Task<ImportRSLog.Company> RequestCompany(string rsLogServer, string company)
+        public static async Task<Dallatix.ImportRSLog.ImportRSLog.Company> RequestCompany(string rsLogServer, string company)
         {
             // The company name is appended to the path as given, so it must already be in a form a
             // URL path accepts.
@@ -86,7 +86,7 @@ namespace DeepSoilProject
             // When the status is not successful the body is read but discarded, and callers get
             // null rather than an exception.
             if (WebCalls.IsSuccessful(response.StatusCode))
-                return JsonConvert.DeserializeObject<ImportRSLog.Company>(responseString, JsonSettings);
+                return JsonConvert.DeserializeObject<Dallatix.ImportRSLog.ImportRSLog.Company>(responseString, JsonSettings);
             else
                 return null;
         }

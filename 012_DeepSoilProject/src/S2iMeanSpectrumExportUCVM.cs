@@ -3,6 +3,7 @@ using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using DeepSoilProject.Results;
 using DeepSoilProject.ViewModels;
+using DeepSoilProject.ViewModels.Motions;
 using EngineeringUnits;
 using LORRAVIA.CommonCode;
 

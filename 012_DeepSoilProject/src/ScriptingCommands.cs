@@ -2,6 +2,7 @@ using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using DeepSoilFile;
 using LORRAVIA.CommonCode;
+using CommandManager = LORRAVIA.CommonCode.CommandManager;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;

@@ -23,11 +23,11 @@ namespace DeepSoilProject {
         public ComputeFileWriter.ISoilModel soilModel {
             get {
                 return model.soilModel switch {
-                    DeepSoilFile.eSoilModel.GQH => new GQHModel(model),
+                    DeepSoilFile.eSoilModel.GQ_H => new GQHModel(model),
                     DeepSoilFile.eSoilModel.MKZ => new MKZModel(model, units),
                     DeepSoilFile.eSoilModel.Linear => new LinearModel(model),
-                    DeepSoilFile.eSoilModel.DiscretePoint => new DiscretePointsModel(model),
-                    DeepSoilFile.eSoilModel.HyperbolicYee => new YeeModel(model),
+                    DeepSoilFile.eSoilModel.Points => new DiscretePointsModel(model),
+                    DeepSoilFile.eSoilModel.Yee => new YeeModel(model),
                     _ => throw new ArgumentException($"Unsupported soil model type: {model.soilModel}"),
                 };
             }
@@ -42,12 +42,12 @@ namespace DeepSoilProject {
         public ComputeFileWriter.IPWPModel PWPModel {
             get {
                 return model.pwpModel switch {
-                    DeepSoilFile.ePWPModel.Vucetic => new SandVuceticDobryPWPModel(model),
-                    DeepSoilFile.ePWPModel.Matasovic => new ClayMatasovicPWPModel(model),
-                    DeepSoilFile.ePWPModel.SeedIdriss => new SandGMPPWPModel(model),
-                    DeepSoilFile.ePWPModel.ParkAhn => new SandParkAhnPWPModel(model),
-                    DeepSoilFile.ePWPModel.Generalized => new GeneralBerrillDavisPWPModel(model),
-                    DeepSoilFile.ePWPModel.BGD => null,
+                    DeepSoilFile.ePWPModel.Sand_Vucetic_Dobry => new SandVuceticDobryPWPModel(model),
+                    DeepSoilFile.ePWPModel.Clay_Matasovic => new ClayMatasovicPWPModel(model),
+                    DeepSoilFile.ePWPModel.Sand_GMP => new SandGMPPWPModel(model),
+                    DeepSoilFile.ePWPModel.Sand_Park_Ahn => new SandParkAhnPWPModel(model),
+                    DeepSoilFile.ePWPModel.General_Berrill_Davis => new GeneralBerrillDavisPWPModel(model),
+                    DeepSoilFile.ePWPModel.None => null,
                     _ => throw new ArgumentException($"Unsupported pwp model type: {model.pwpModel}"),
                 };
             }

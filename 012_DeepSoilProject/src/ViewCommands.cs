@@ -3,6 +3,7 @@ using CommunityToolkit.Mvvm.Messaging;
 using DeepSoilFile;
 using LORRAVIA.IconLibrary;
 using LORRAVIA.CommonCode;
+using CommandManager = LORRAVIA.CommonCode.CommandManager;
 using LORRAVIA.CommonCode.Themes;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;

@@ -27,8 +27,8 @@ namespace DeepSoilProject {
         public ComputeFileWriter.RayleighDampingType type {
             get {
                 return ds.rayleighDampingType switch {
-                    DeepSoilFile.Damping.eRayleighDampingType.UseModes => ComputeFileWriter.RayleighDampingType.Modes,
-                    DeepSoilFile.Damping.eRayleighDampingType.UseFrequencies => ComputeFileWriter.RayleighDampingType.Frequencies,
+                    DeepSoilFile.Damping.eRayleighDampingType.Modes => ComputeFileWriter.RayleighDampingType.Modes,
+                    DeepSoilFile.Damping.eRayleighDampingType.Frequencies => ComputeFileWriter.RayleighDampingType.Frequencies,
                     _ => throw new ArgumentException($"Unsupported Rayleigh damping type: {ds.rayleighDampingType}")
                 };
             }
@@ -39,9 +39,9 @@ namespace DeepSoilProject {
                 // The list length follows the chosen option, giving 1, 2 or 4 values taken in
                 // order from modeFreq1 onward; unused slots are never sent.
                 return ds.modeFrequencyOption switch {
-                    DeepSoilFile.Damping.eModeFrequencyOption.UseOnePoint => new List<double>() { ds.modeFreq1 },
-                    DeepSoilFile.Damping.eModeFrequencyOption.UseTwoPoints => new List<double>() { ds.modeFreq1, ds.modeFreq2 },
-                    DeepSoilFile.Damping.eModeFrequencyOption.UseFourPoints => new List<double>() { ds.modeFreq1, ds.modeFreq2, ds.modeFreq3, ds.modeFreq4 },
+                    DeepSoilFile.Damping.eModeFrequencyOption.One => new List<double>() { ds.modeFreq1 },
+                    DeepSoilFile.Damping.eModeFrequencyOption.Two => new List<double>() { ds.modeFreq1, ds.modeFreq2 },
+                    DeepSoilFile.Damping.eModeFrequencyOption.Four => new List<double>() { ds.modeFreq1, ds.modeFreq2, ds.modeFreq3, ds.modeFreq4 },
                     _ => throw new ArgumentException("Unsupported Rayleigh mode/frequency option")
                 };
             }

@@ -23,5 +23,9 @@ namespace DeepSoilProject
         [Display(Name = "Engineering Strong Motion Database (ESM)")]
         [Description("Engineering Strong Motion Database (ESM)")]
         fdsn = 2,
+
+        [Display(Name = "GeoNet")]
+        [Description("GeoNet")]
+        GeoNet = 3,
     }
 }

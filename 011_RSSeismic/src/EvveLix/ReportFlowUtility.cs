@@ -150,7 +150,7 @@ namespace EvveLix
                 reportProgress(this.baseProgress * this.sectionCount++);
             // The damping section is only added in Damping analysis mode, and it adds no progress
             // step of its own.
-            if (Proj.settings.analysisMode == DeepSoilFile.eAnalysisMode.Damping)
+            if (Proj.settings.analysisMode == DeepSoilFile.eAnalysisMode.Nonlinear)
                 sections.Add(AddDampingDefinition());
 
             sections.Add(AddComputeOptions());
@@ -184,7 +184,7 @@ namespace EvveLix
             if (this.Proj?.summary == null)
                 return null;
 
-            LORRAVIAReportSection section = new("Project Summary", LORRAVIAReportSection.eSectionLevel.Two);
+            LORRAVIAReportSection section = new("Project Summary", LORRAVIAReportSection.eSectionLevel.SUB_SECTION);
 
             String projectName = this.Proj.summary?.ProjectTitle;
             if (projectName != null)
@@ -232,7 +232,7 @@ namespace EvveLix
             if (this.Proj.projectSettings == null)
                 return null;
 
-            LORRAVIAReportSection section = new("Project Setup", LORRAVIAReportSection.eSectionLevel.One, canHaveFormattedTexts: true);
+            LORRAVIAReportSection section = new("Project Setup", LORRAVIAReportSection.eSectionLevel.MAIN_SECTION, canHaveFormattedTexts: true);
 
             DeepSoilUnitsVM? units = this.Proj?.units;
             if (units == null)
@@ -263,11 +263,11 @@ namespace EvveLix
             // The heading is plural only when the project settings allow more than one profile;
             // every profile in the list is listed either way.
             LORRAVIAReportSection section = new(this.Proj.projectSettings.multipleProfiles ? "Profiles" : "Profile",
-                LORRAVIAReportSection.eSectionLevel.One, canHaveFormattedTexts: true);
+                LORRAVIAReportSection.eSectionLevel.MAIN_SECTION, canHaveFormattedTexts: true);
             int profileNumber = 1;
             foreach (IProfile profile in this.Proj.profileList)
             {
-                LORRAVIAReportSection profileSection = new(String.Format("Profile {0}: {1}", profileNumber, profile.Name), LORRAVIAReportSection.eSectionLevel.Two);
+                LORRAVIAReportSection profileSection = new(String.Format("Profile {0}: {1}", profileNumber, profile.Name), LORRAVIAReportSection.eSectionLevel.SUB_SECTION);
 
                 IList<ISoilLayer> layers = profile.soilLayers;
 
@@ -305,7 +305,7 @@ namespace EvveLix
             if (!profile.soilLayers.Any())
                 return null;
 
-            LORRAVIAReportSection section = new("Soil Layers", LORRAVIAReportSection.eSectionLevel.Two);
+            LORRAVIAReportSection section = new("Soil Layers", LORRAVIAReportSection.eSectionLevel.SUB_SECTION);
             for (int i = 0; i < profile.soilLayers.Count; i++)
             {
                 profile.soilLayers[i].Index1Based = i + 1;
@@ -317,7 +317,7 @@ namespace EvveLix
 
         public LORRAVIAReportSection? AddSoilLayer(ISoilLayer soilLayer)
         {
-            LORRAVIAReportSection section = new(String.Empty, LORRAVIAReportSection.eSectionLevel.Four);
+            LORRAVIAReportSection section = new(String.Empty, LORRAVIAReportSection.eSectionLevel.BOLD_TEXT_SECTION);
 
             // Properties
             IQuasaLia properties = soilLayer as IQuasaLia;
@@ -326,7 +326,7 @@ namespace EvveLix
 
             // The strain table is written for discrete models even when the dynamics list is
             // empty, because their points come from DiscretePoints.
-            bool hasDynamicProperties = soilLayer.soilLayerDynamics.Any() || soilLayer.soilModel == eSoilModel.Discrete;
+            bool hasDynamicProperties = soilLayer.soilLayerDynamics.Any() || soilLayer.soilModel == eSoilModel.Points;
             if (hasDynamicProperties)
             {
                 // Reference curve
@@ -334,15 +334,15 @@ namespace EvveLix
                     section.addSection(AddReferenceCurve(soilLayer.ReferenceCurve));
 
                 // Ggmax and damping
-                section.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.SMALLFONTBOLD,
+                section.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.MULTIPLE_HEADER,
                     ["Shear Strain (%)", "G/Gmax (-)", "Damping Ratio (%)"]));
-                foreach ((double strain, double ggmax, double damping) in soilLayer.soilModel == eSoilModel.Discrete ?
+                foreach ((double strain, double ggmax, double damping) in soilLayer.soilModel == eSoilModel.Points ?
                     soilLayer.DiscretePoints.Select(p => (p.Strain, p.Ggmax, p.Damping)) :
                     soilLayer.soilLayerDynamics.Select(p => (p.Strain, p.Ggmax, p.Damping)))
                 {
                     // Each row holds the three values as numbers, in the order of the header row
                     // above: strain, G/Gmax and damping.
-                    section.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.SMALLFONT, new double[] { strain, ggmax, damping }));
+                    section.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.DATA_ROW, new double[] { strain, ggmax, damping }));
                 }
             }
 
@@ -351,7 +351,7 @@ namespace EvveLix
 
         public LORRAVIAReportSection? AddReferenceCurve(IReferenceCurve curve)
         {
-            LORRAVIAReportSection section = new(String.Empty, LORRAVIAReportSection.eSectionLevel.Four);
+            LORRAVIAReportSection section = new(String.Empty, LORRAVIAReportSection.eSectionLevel.BOLD_TEXT_SECTION);
             // Properties
             IQuasaLia properties = curve as IQuasaLia;
             if (properties != null)
@@ -362,7 +362,7 @@ namespace EvveLix
 
         public LORRAVIAReportSection? AddBedrock(IBedrockLayer bedrock)
         {
-            LORRAVIAReportSection section = new("Bedrock Layer", LORRAVIAReportSection.eSectionLevel.Two);
+            LORRAVIAReportSection section = new("Bedrock Layer", LORRAVIAReportSection.eSectionLevel.SUB_SECTION);
             IQuasaLia bedrockProps = new BedrockPropVM(bedrock);
             if (bedrockProps != null)
                 PropertyDataToLORRAVIAReportSection(section, [Tuple.Create(bedrockProps, "Basic properties")], this.Proj.units);
@@ -372,7 +372,7 @@ namespace EvveLix
 
         public LORRAVIAReportSection? AddMotions()
         {
-            LORRAVIAReportSection section = new("Motions", LORRAVIAReportSection.eSectionLevel.One, canHaveFormattedTexts: true);
+            LORRAVIAReportSection section = new("Motions", LORRAVIAReportSection.eSectionLevel.MAIN_SECTION, canHaveFormattedTexts: true);
             foreach (IMotion motion in this.Proj.motionProvider.motionList)
                 if (motion.isSelected)
                     section.addSection(this.AddMotion(motion));
@@ -386,9 +386,9 @@ namespace EvveLix
             if (units == null)
                 return null;
 
-            LORRAVIAReportSection section = new(motion.Name, LORRAVIAReportSection.eSectionLevel.Two);
+            LORRAVIAReportSection section = new(motion.Name, LORRAVIAReportSection.eSectionLevel.SUB_SECTION);
 
-            section.addDataRow(new(LORRAVIAInfoTableRow.eRowType.SMALLFONTITALIC, ["Basic summary"]));
+            section.addDataRow(new(LORRAVIAInfoTableRow.eRowType.SUB_HEADER, ["Basic summary"]));
             // Basic metrics
             section.addDataRow(LORRAVIAInfoTableRow.addDescriptionRow(["Number of points (N)", motion.numPoints.ToString()]));
             section.addDataRow(LORRAVIAInfoTableRow.addDescriptionRow(["Time step (Δt)", units.addUnitString(motion.timeStep.ToString(), units.TimeString)]));
@@ -412,16 +412,16 @@ namespace EvveLix
             if (settings == null)
                 return null;
 
-            LORRAVIAReportSection section = new("Compute Options", LORRAVIAReportSection.eSectionLevel.One, canHaveFormattedTexts: true);
+            LORRAVIAReportSection section = new("Compute Options", LORRAVIAReportSection.eSectionLevel.MAIN_SECTION, canHaveFormattedTexts: true);
             // Only the listed frequency-domain solution types get an options block;
             // FullyCoupledNonlinear and any other type add nothing here.
             switch (settings.solutionType)
             {
-                case eSolutionType.CoupledEffectiveStressEquivalentLinear:
+                case eSolutionType.TimeDomain:
                 case eSolutionType.FrequencyDomain:
                     section.addSection(this.AddFrequencyDomainOptions(settings));
                     break;
-                case eSolutionType.FullyCoupledNonlinear:
+                case eSolutionType.StrainDomain:
                     break;
             }
             section.addSection(this.AddOutputOptions(settings));
@@ -432,7 +432,7 @@ namespace EvveLix
 
         public LORRAVIAReportSection? AddFrequencyDomainOptions(ProjectSettings settings)
         {
-            LORRAVIAReportSection section = new("Frequency domain", LORRAVIAReportSection.eSectionLevel.Two);
+            LORRAVIAReportSection section = new("Frequency domain", LORRAVIAReportSection.eSectionLevel.SUB_SECTION);
 
             section.addDataRow(LORRAVIAInfoTableRow.addDescriptionRow(["Number of iterations", settings.numIterations.ToString()]));
             section.addDataRow(LORRAVIAInfoTableRow.addDescriptionRow(["Effective shear strain ratio (SSR)", settings.effShearStrainRatio.ToString()]));
@@ -442,7 +442,7 @@ namespace EvveLix
 
         public LORRAVIAReportSection? AddTimeDomainOptions(ProjectSettings settings)
         {
-            LORRAVIAReportSection section = new("Frequency domain", LORRAVIAReportSection.eSectionLevel.Two);
+            LORRAVIAReportSection section = new("Frequency domain", LORRAVIAReportSection.eSectionLevel.SUB_SECTION);
 
             section.addDataRow(LORRAVIAInfoTableRow.addDescriptionRow(["Step control", settings.stepControl.GetDescription()]));
             section.addDataRow(LORRAVIAInfoTableRow.addDescriptionRow(["Maximum strain increment (%)", settings.maxStrainIncrement.ToString()]));
@@ -455,12 +455,12 @@ namespace EvveLix
 
         public LORRAVIAReportSection? AddOutputOptions(ProjectSettings settings)
         {
-            LORRAVIAReportSection section = new("Output settings", LORRAVIAReportSection.eSectionLevel.Two);
+            LORRAVIAReportSection section = new("Output settings", LORRAVIAReportSection.eSectionLevel.SUB_SECTION);
 
-            section.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.TABLEFONT, ["Layers"]));
+            section.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.DATA_TITLE_LEFT, ["Layers"]));
             section.addDataRow(LORRAVIAInfoTableRow.addDescriptionRow(["Output type:", settings.layerOutputSetting.GetDescription()]));
 
-            section.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.TABLEFONT, ["Bedrock"]));
+            section.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.DATA_TITLE_LEFT, ["Bedrock"]));
             section.addDataRow(LORRAVIAInfoTableRow.addDescriptionRow(["Output devonvolution result at top of rock", YesNoString(settings.bedrockOutputDeconvolution)]));
 
             section.addDataRow(LORRAVIAInfoTableRow.addDescriptionRow(["Output displacement animation", YesNoString(settings.displacementAnimation)]));
@@ -470,7 +470,7 @@ namespace EvveLix
 
         public LORRAVIAReportSection? AddOuputLayersList(Project project)
         {
-            LORRAVIAReportSection section = new("Output Layers", LORRAVIAReportSection.eSectionLevel.Two);
+            LORRAVIAReportSection section = new("Output Layers", LORRAVIAReportSection.eSectionLevel.SUB_SECTION);
 
             // Output layers always come from the active profile, even when the project has several
             // profiles. If that profile has no layers, the section is dropped.
@@ -491,17 +491,17 @@ namespace EvveLix
             if (damping == null)
                 return null;
 
-            LORRAVIAReportSection section = new("Damping Formulation", LORRAVIAReportSection.eSectionLevel.One, canHaveFormattedTexts: true);
+            LORRAVIAReportSection section = new("Damping Formulation", LORRAVIAReportSection.eSectionLevel.MAIN_SECTION, canHaveFormattedTexts: true);
             section.addDataRow(LORRAVIAInfoTableRow.addDescriptionRow(["Damping matrix type", damping.dampingMatrixType.GetDescription()]));
 
-            if (damping.dampingMatrixType == Damping.eDampingMatrixType.Rayleigh)
+            if (damping.dampingMatrixType == Damping.eDampingMatrixType.RayleighDamping)
                 section.addSection(this.AddRayleighDamping(damping));
 
             LORRAVIAReportSection solutionSetting = new(
-                "Solution settings", LORRAVIAReportSection.eSectionLevel.Two);
+                "Solution settings", LORRAVIAReportSection.eSectionLevel.SUB_SECTION);
             solutionSetting.addDataRow(LORRAVIAInfoTableRow.addDescriptionRow(["Show frequency domain solution", YesNoString(damping.showFreqDomainSolution)]));
             solutionSetting.addDataRow(LORRAVIAInfoTableRow.addDescriptionRow(["Show time domain solution", YesNoString(damping.showTimeDomainSolution)]));
-            solutionSetting.addDataRow(LORRAVIAInfoTableRow.addDescriptionRow(["Damping matrix update", YesNoString(damping.matrixUpdateOption == Damping.eMatrixUpdateOption.FirstIterPerIncrement)]));
+            solutionSetting.addDataRow(LORRAVIAInfoTableRow.addDescriptionRow(["Damping matrix update", YesNoString(damping.matrixUpdateOption == Damping.eMatrixUpdateOption.Update)]));
             section.addSection(solutionSetting);
 
             return section;
@@ -509,22 +509,22 @@ namespace EvveLix
 
         public LORRAVIAReportSection? AddRayleighDamping(Damping damping)
         {
-            LORRAVIAReportSection section = new("Rayleigh damping", LORRAVIAReportSection.eSectionLevel.Two);
+            LORRAVIAReportSection section = new("Rayleigh damping", LORRAVIAReportSection.eSectionLevel.SUB_SECTION);
 
-            section.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.TABLEFONT, ["Settings"]));
+            section.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.DATA_TITLE_LEFT, ["Settings"]));
             section.addDataRow(LORRAVIAInfoTableRow.addDescriptionRow(["Damping type", damping.rayleighDampingType.GetDescription()]));
             section.addDataRow(LORRAVIAInfoTableRow.addDescriptionRow(["Damping option", damping.modeFrequencyOption.GetDescription()]));
 
-            section.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.TABLEFONT, ["Values"]));
+            section.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.DATA_TITLE_LEFT, ["Values"]));
             // Labels read "Mode n" for mode-based damping and "Frequency n" otherwise.
-            String modeOrFreq = damping.rayleighDampingType == Damping.eRayleighDampingType.ModeBased ?
+            String modeOrFreq = damping.rayleighDampingType == Damping.eRayleighDampingType.Modes ?
                 "Mode " :
                 "Frequency ";
             // First gives 1 value and First2 gives 2; every other option is taken as 4.
             int numLayers = damping.modeFrequencyOption switch
             {
-                Damping.eModeFrequencyOption.First => 1,
-                Damping.eModeFrequencyOption.First2 => 2,
+                Damping.eModeFrequencyOption.One => 1,
+                Damping.eModeFrequencyOption.Two => 2,
                 _ => 4,
             };
             for (int i = 1; i <= numLayers; i++)
@@ -544,7 +544,7 @@ namespace EvveLix
         /// </summary>
         public Boolean showConvergenceInfo =>
             (this.Proj.settings.solutionType == eSolutionType.FrequencyDomain && this.Proj.settings.analysisMode == DeepSoilFile.eAnalysisMode.EquivalentLinear)
-            || (this.Proj.settings.solutionType == eSolutionType.CoupledEffectiveStressEquivalentLinear && this.Proj.settings.analysisMode == DeepSoilFile.eAnalysisMode.Damping
+            || (this.Proj.settings.solutionType == eSolutionType.TimeDomain && this.Proj.settings.analysisMode == DeepSoilFile.eAnalysisMode.Nonlinear
                 && this.Proj.settings.equivalentLinear);
 
         /// <summary>
@@ -554,7 +554,7 @@ namespace EvveLix
         /// </summary>
         public LORRAVIAReportSection? AddResults(Action<int> reportProgress = null)
         {
-            LORRAVIAReportSection section = new("Results", LORRAVIAReportSection.eSectionLevel.One);
+            LORRAVIAReportSection section = new("Results", LORRAVIAReportSection.eSectionLevel.MAIN_SECTION);
             IProfile profile = this.Proj.activeProfile;
             String compWorkDir;
             if (!profile.soilLayers.Any() || !this.Proj.TryGetComputeWorkingDirectory(out compWorkDir)
@@ -609,20 +609,20 @@ namespace EvveLix
 
         public LORRAVIAReportSection? AddTimeHistoryInfo(IList<ISelectableLayer> soilLayers, IList<IMotion> motions, IndividualProfileResultsProvider results)
         {
-            LORRAVIAReportSection section = new("Time History", LORRAVIAReportSection.eSectionLevel.Two, canHaveFormattedTexts: true);
+            LORRAVIAReportSection section = new("Time History", LORRAVIAReportSection.eSectionLevel.SUB_SECTION, canHaveFormattedTexts: true);
             DeepSoilUnitsVM units = this.Proj.units;
 
             this.AddChartImage(section, nameof(TimeHistoryPlotsResultsUC));
 
-            LORRAVIAReportSection timeHistorySection = new(String.Empty, LORRAVIAReportSection.eSectionLevel.Four);
+            LORRAVIAReportSection timeHistorySection = new(String.Empty, LORRAVIAReportSection.eSectionLevel.BOLD_TEXT_SECTION);
             foreach (ISelectableLayer soilLayer in soilLayers)
             {
-                timeHistorySection.addDataRow(new(LORRAVIAInfoTableRow.eRowType.SMALLFONTITALIC, [String.Format("{0}) {1}:",
+                timeHistorySection.addDataRow(new(LORRAVIAInfoTableRow.eRowType.SUB_HEADER, [String.Format("{0}) {1}:",
                     soilLayer.Layer.Index1Based, soilLayer.Layer.Name)]));
 
                 foreach (IMotion motion in motions)
                 {
-                    timeHistorySection.addDataRow(new(LORRAVIAInfoTableRow.eRowType.TABLEFONT, [String.Format("{0}", motion.Name)]));
+                    timeHistorySection.addDataRow(new(LORRAVIAInfoTableRow.eRowType.DATA_TITLE_LEFT, [String.Format("{0}", motion.Name)]));
 
                     IList<ChartDoubleData> acData = results.GetAccelerationData(motion, soilLayer);
                     // Each min–max row is formatted as "min - max (unit)" with up to three
@@ -649,7 +649,7 @@ namespace EvveLix
                 }
 
                 // Add spacing line between layers
-                timeHistorySection.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.NORMALFONT, [" "]));
+                timeHistorySection.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.DESC_ROW, [" "]));
             }
 
             section.addSection(timeHistorySection);
@@ -658,17 +658,17 @@ namespace EvveLix
 
         public LORRAVIAReportSection? AddStressStrainInfo(IList<ISelectableLayer> soilLayers, IList<IMotion> motions, IndividualProfileResultsProvider results)
         {
-            LORRAVIAReportSection section = new("Stress-strain", LORRAVIAReportSection.eSectionLevel.Two, canHaveFormattedTexts: true);
+            LORRAVIAReportSection section = new("Stress-strain", LORRAVIAReportSection.eSectionLevel.SUB_SECTION, canHaveFormattedTexts: true);
             this.AddChartImage(section, nameof(ShearStrainPlotsResultsUC));
 
-            LORRAVIAReportSection stressStrainSection = new(String.Empty, LORRAVIAReportSection.eSectionLevel.Four);
+            LORRAVIAReportSection stressStrainSection = new(String.Empty, LORRAVIAReportSection.eSectionLevel.BOLD_TEXT_SECTION);
             foreach (ISelectableLayer soilLayer in soilLayers)
             {
-                stressStrainSection.addDataRow(new(LORRAVIAInfoTableRow.eRowType.SMALLFONTITALIC, [String.Format("{0}) {1}:",
+                stressStrainSection.addDataRow(new(LORRAVIAInfoTableRow.eRowType.SUB_HEADER, [String.Format("{0}) {1}:",
                     soilLayer.Layer.Index1Based, soilLayer.Layer.Name)]));
                 foreach (IMotion motion in motions)
                 {
-                    stressStrainSection.addDataRow(new(LORRAVIAInfoTableRow.eRowType.TABLEFONT, [String.Format("- {0}:", motion.Name)]));
+                    stressStrainSection.addDataRow(new(LORRAVIAInfoTableRow.eRowType.DATA_TITLE_LEFT, [String.Format("- {0}:", motion.Name)]));
 
                     // Max shear strain
                     IList<ChartDoubleData> maxShearStrain = results.GetShearStrainData(motion, soilLayer);
@@ -684,7 +684,7 @@ namespace EvveLix
                 }
 
                 // Add spacing line between layers
-                stressStrainSection.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.NORMALFONT, [" "]));
+                stressStrainSection.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.DESC_ROW, [" "]));
             }
 
             section.addSection(stressStrainSection);
@@ -693,19 +693,19 @@ namespace EvveLix
 
         public LORRAVIAReportSection? AddSpectralInfo(IList<ISelectableLayer> soilLayers, IList<IMotion> motions, IndividualProfileResultsProvider results)
         {
-            LORRAVIAReportSection section = new("Spectral Data", LORRAVIAReportSection.eSectionLevel.Two, canHaveFormattedTexts: true);
+            LORRAVIAReportSection section = new("Spectral Data", LORRAVIAReportSection.eSectionLevel.SUB_SECTION, canHaveFormattedTexts: true);
             DeepSoilUnitsVM units = this.Proj.units;
 
             this.AddChartImage(section, nameof(SpectralPlotsResultsUC));
 
-            LORRAVIAReportSection spectralSection = new(String.Empty, LORRAVIAReportSection.eSectionLevel.Four);
+            LORRAVIAReportSection spectralSection = new(String.Empty, LORRAVIAReportSection.eSectionLevel.BOLD_TEXT_SECTION);
             foreach (ISelectableLayer soilLayer in soilLayers)
             {
-                spectralSection.addDataRow(new(LORRAVIAInfoTableRow.eRowType.SMALLFONTITALIC, [String.Format("{0}) {1}:",
+                spectralSection.addDataRow(new(LORRAVIAInfoTableRow.eRowType.SUB_HEADER, [String.Format("{0}) {1}:",
                     soilLayer.Layer.Index1Based, soilLayer.Layer.Name)]));
                 foreach (IMotion motion in motions)
                 {
-                    spectralSection.addDataRow(new(LORRAVIAInfoTableRow.eRowType.TABLEFONT, [String.Format("- {0}:", motion.Name)]));
+                    spectralSection.addDataRow(new(LORRAVIAInfoTableRow.eRowType.DATA_TITLE_LEFT, [String.Format("- {0}:", motion.Name)]));
 
                     // Max spectral acceleration
                     IList<ChartDoubleData> rsData = results.GetRSData(motion, soilLayer);
@@ -726,7 +726,7 @@ namespace EvveLix
                     spectralSection.addDataRow(LORRAVIAInfoTableRow.addDescriptionRow(["Fourier amplitude ratio: ", minMax]));
                 }
                 // Add spacing line between layers
-                spectralSection.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.NORMALFONT, [" "]));
+                spectralSection.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.DESC_ROW, [" "]));
             }
 
             section.addSection(spectralSection);
@@ -735,16 +735,16 @@ namespace EvveLix
 
         public LORRAVIAReportSection? AddProfileInfo(IList<IMotion> motions, IndividualProfileResultsProvider results)
         {
-            LORRAVIAReportSection section = new("Profile Data", LORRAVIAReportSection.eSectionLevel.Two, canHaveFormattedTexts: true);
+            LORRAVIAReportSection section = new("Profile Data", LORRAVIAReportSection.eSectionLevel.SUB_SECTION, canHaveFormattedTexts: true);
             DeepSoilUnitsVM units = this.Proj.units;
 
             this.AddChartImage(section, nameof(ProfilePlotsResultsUC));
 
             foreach (IMotion motion in motions)
             {
-                LORRAVIAReportSection profileSection = new(String.Empty, LORRAVIAReportSection.eSectionLevel.Four);
+                LORRAVIAReportSection profileSection = new(String.Empty, LORRAVIAReportSection.eSectionLevel.BOLD_TEXT_SECTION);
 
-                profileSection.addDataRow(new(LORRAVIAInfoTableRow.eRowType.TABLEFONT, [String.Format("- {0}:", motion.Name)]));
+                profileSection.addDataRow(new(LORRAVIAInfoTableRow.eRowType.DATA_TITLE_LEFT, [String.Format("- {0}:", motion.Name)]));
 
                 // Max acceleration
                 IList<ChartDoubleData> pgaData = results.GetPGAData(motion);
@@ -790,16 +790,16 @@ namespace EvveLix
 
         public LORRAVIAReportSection? AddMobilizedStressInfo(IList<IMotion> motions, IndividualProfileResultsProvider results)
         {
-            LORRAVIAReportSection section = new("Mobilized Stress", LORRAVIAReportSection.eSectionLevel.Two, canHaveFormattedTexts: true);
+            LORRAVIAReportSection section = new("Mobilized Stress", LORRAVIAReportSection.eSectionLevel.SUB_SECTION, canHaveFormattedTexts: true);
             DeepSoilUnitsVM units = this.Proj.units;
 
             this.AddChartImage(section, nameof(MobilizedStressResultsUC));
 
-            LORRAVIAReportSection mobilizedStressSection = new(String.Empty, LORRAVIAReportSection.eSectionLevel.Four);
+            LORRAVIAReportSection mobilizedStressSection = new(String.Empty, LORRAVIAReportSection.eSectionLevel.BOLD_TEXT_SECTION);
 
             foreach (IMotion motion in motions)
             {
-                mobilizedStressSection.addDataRow(new(LORRAVIAInfoTableRow.eRowType.TABLEFONT, [String.Format("- {0}:", motion.Name)]));
+                mobilizedStressSection.addDataRow(new(LORRAVIAInfoTableRow.eRowType.DATA_TITLE_LEFT, [String.Format("- {0}:", motion.Name)]));
 
                 IList<ChartDoubleData> mobStressData = results.GetMobilizedStressData(motion);
                 String minMax = String.Format(this.MIN_MAX_TEMPLATE, mobStressData.Min(x => x.Value), mobStressData.Max(x => x.Value),
@@ -823,7 +823,7 @@ namespace EvveLix
 
         public LORRAVIAReportSection? AddDisplacementInfo(IList<IMotion> motions, IndividualProfileResultsProvider results)
         {
-            LORRAVIAReportSection section = new("Displacement", LORRAVIAReportSection.eSectionLevel.Two, canHaveFormattedTexts: true);
+            LORRAVIAReportSection section = new("Displacement", LORRAVIAReportSection.eSectionLevel.SUB_SECTION, canHaveFormattedTexts: true);
             DeepSoilUnitsVM units = this.Proj.units;
 
             this.AddChartImage(section, nameof(DisplacementAnimationUC));
@@ -833,22 +833,22 @@ namespace EvveLix
 
         public LORRAVIAReportSection? AddResponseSpectraInfo(IList<ISelectableLayer> soilLayers, IList<IMotion> motions, IndividualProfileResultsProvider results)
         {
-            LORRAVIAReportSection section = new("Response Spectra", LORRAVIAReportSection.eSectionLevel.Two, canHaveFormattedTexts: true);
+            LORRAVIAReportSection section = new("Response Spectra", LORRAVIAReportSection.eSectionLevel.SUB_SECTION, canHaveFormattedTexts: true);
             DeepSoilUnitsVM units = this.Proj.units;
 
             this.AddChartImage(section, nameof(ResponseSpectraSummaryUC));
 
-            LORRAVIAReportSection spectralSection = new(String.Empty, LORRAVIAReportSection.eSectionLevel.Four);
+            LORRAVIAReportSection spectralSection = new(String.Empty, LORRAVIAReportSection.eSectionLevel.BOLD_TEXT_SECTION);
             foreach (ISelectableLayer soilLayer in soilLayers)
             {
-                spectralSection.addDataRow(new(LORRAVIAInfoTableRow.eRowType.SMALLFONTITALIC, [String.Format("{0}) {1}:",
+                spectralSection.addDataRow(new(LORRAVIAInfoTableRow.eRowType.SUB_HEADER, [String.Format("{0}) {1}:",
                     soilLayer.Layer.Index1Based, soilLayer.Layer.Name)]));
                 foreach (IMotion motion in motions)
                 {
-                    spectralSection.addDataRow(new(LORRAVIAInfoTableRow.eRowType.TABLEFONT, [String.Format("- {0}:", motion.Name)]));
+                    spectralSection.addDataRow(new(LORRAVIAInfoTableRow.eRowType.DATA_TITLE_LEFT, [String.Format("- {0}:", motion.Name)]));
 
                     // Spectral acceleration
-                    IList<(Double time, Double accel)> spectralData = motion.Type == eMotionVMType.Input ?
+                    IList<(Double time, Double accel)> spectralData = motion.Type == eMotionVMType.Standard ?
                         motion.SourceMotion.spectralAccelerationPeriodData :
                         motion.spectralAccelerationPeriodData;
                     String minMax = String.Format(this.MIN_MAX_TEMPLATE, spectralData.Min(x => x.accel), spectralData.Max(x => x.accel),
@@ -863,7 +863,7 @@ namespace EvveLix
                 }
 
                 // Add spacing line between layers
-                spectralSection.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.NORMALFONT, [" "]));
+                spectralSection.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.DESC_ROW, [" "]));
             }
 
             section.addSection(spectralSection);
@@ -872,18 +872,18 @@ namespace EvveLix
 
         public LORRAVIAReportSection? AddConvergenceInfo(IList<IMotion> motions, IndividualProfileResultsProvider results)
         {
-            LORRAVIAReportSection section = new("Convergence", LORRAVIAReportSection.eSectionLevel.Two, canHaveFormattedTexts: true);
+            LORRAVIAReportSection section = new("Convergence", LORRAVIAReportSection.eSectionLevel.SUB_SECTION, canHaveFormattedTexts: true);
             DeepSoilUnitsVM units = this.Proj.units;
 
             this.AddChartImage(section, nameof(CheckConvergenceUC));
 
             // Convergence rows are written only for input motions.
             foreach (IMotion motion in motions)
-                if (motion.Type == eMotionVMType.Input)
+                if (motion.Type == eMotionVMType.Standard)
                 {
-                    LORRAVIAReportSection convergenceSection = new(String.Empty, LORRAVIAReportSection.eSectionLevel.Four);
+                    LORRAVIAReportSection convergenceSection = new(String.Empty, LORRAVIAReportSection.eSectionLevel.BOLD_TEXT_SECTION);
 
-                    convergenceSection.addDataRow(new(LORRAVIAInfoTableRow.eRowType.TABLEFONT, [String.Format("- {0}:", motion.Name)]));
+                    convergenceSection.addDataRow(new(LORRAVIAInfoTableRow.eRowType.DATA_TITLE_LEFT, [String.Format("- {0}:", motion.Name)]));
 
                     // Convergence strain
                     IList<List<Double>> maxShearStrain = results.GetStrainConvergenceData(motion);
@@ -934,7 +934,7 @@ namespace EvveLix
                 try
                 {
                     ChartHelper.SaveImageStreamToFile(imageStream, fileName);
-                    rs.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.PICTURE, [fileName]));
+                    rs.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.IMAGE_ROW, [fileName]));
                 }
                 catch { }
             }
@@ -951,7 +951,7 @@ namespace EvveLix
                         return;
 
                     ChartHelper.SaveBitmapSourceToFile(imgSource, fileName);
-                    rs.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.PICTURE, [fileName]));
+                    rs.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.IMAGE_ROW, [fileName]));
                 }
                 catch { }
             }
@@ -980,7 +980,7 @@ namespace EvveLix
             int i = 0;
             foreach (Tuple<IQuasaLia, String> prop in props)
             {
-                rs.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.SMALLFONTITALIC, [prop.Item2]));
+                rs.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.SUB_HEADER, [prop.Item2]));
                 PropertyDataToLORRAVIAReportSection_Recursive(rs, prop.Item1, prop.Item1, trees[i++], units, colHeaders);
             }
         }
@@ -1012,7 +1012,7 @@ namespace EvveLix
                         RFCIDNode inode = node as RFCIDNode;
                         if (inode != null)
                         {
-                            rs.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.SMALLFONTITALIC, [inode.nodeValue]));
+                            rs.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.SUB_HEADER, [inode.nodeValue]));
                             // An ID branch is only a grouping heading, so its children are still
                             // read from the same current property and parent.
                             PropertyDataToLORRAVIAReportSection_Recursive(rs, currProp, parentProp, tree, units, colHeaders);
@@ -1041,7 +1041,7 @@ namespace EvveLix
                             if (key.PropertyType != typeof(System.Windows.Media.Color))
                             {
                                 String value = PropertyDataTable<Property>.GetCellValue(currProp, key);
-                                rs.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.NORMALFONT, [keyStr, value]));
+                                rs.addDataRow(new LORRAVIAInfoTableRow(LORRAVIAInfoTableRow.eRowType.DESC_ROW, [keyStr, value]));
                             }
                             else
                             {

@@ -290,7 +290,7 @@ namespace RSSeismic
 
             // Pore-pressure output is skipped for rock-outcrop motions and when excess PWP is not
             // generated.
-            if (Proj.settings.generateExcessPWP && motion.Type != eMotionVMType.RockOutCrop)
+            if (Proj.settings.generateExcessPWP && motion.Type != eMotionVMType.Complementary_Nonlinear_Total_stress)
                 WriteChartDoubleData(xlSheet, results.GetPWPRatioData(motion, soilLayer), "Excess PWP",
                     ref row, ref col);
 
@@ -327,12 +327,12 @@ namespace RSSeismic
             col++;
 
             // For rock-outcrop motions the spectra come from the source motion.
-            var rsValues = (motion.Type == eMotionVMType.RockOutCrop ? motion.SourceMotion.spectralAccelerationPeriodData : motion.spectralAccelerationPeriodData)
+            var rsValues = (motion.Type == eMotionVMType.Complementary_Nonlinear_Total_stress ? motion.SourceMotion.spectralAccelerationPeriodData : motion.spectralAccelerationPeriodData)
                 .Select(t => new ChartDoubleData(t.Item1, t.Item2)).ToList();
             WriteChartDoubleData(xlSheet, rsValues, units.addUnitString("5% Damped Spectral Acceleration",
                 units.acceleration), ref row, ref col, true, units.addUnitString("Period", units.TimeString));
             col++;
-            var fasValues = (motion.Type == eMotionVMType.RockOutCrop ? motion.SourceMotion.fourierAmplitudeFrequencyData : motion.fourierAmplitudeFrequencyData)
+            var fasValues = (motion.Type == eMotionVMType.Complementary_Nonlinear_Total_stress ? motion.SourceMotion.fourierAmplitudeFrequencyData : motion.fourierAmplitudeFrequencyData)
                 .Select(t => new ChartDoubleData(t.Item1, t.Item2)).ToList();
             WriteChartDoubleData(xlSheet, fasValues, units.addUnitString("Fourier Amplitude", units.AmplitudeString),
                 ref row, ref col, true, units.addUnitString("Frequency", units.frequency));
@@ -380,7 +380,7 @@ namespace RSSeismic
                 ref row, ref col, true, units.addUnitString("Depth", units.length));
             col++;
 
-            if (Proj.settings.generateExcessPWP && motion.Type != eMotionVMType.RockOutCrop)
+            if (Proj.settings.generateExcessPWP && motion.Type != eMotionVMType.Complementary_Nonlinear_Total_stress)
                 WriteChartDoubleData(xlSheet, results.GetMaxPWPRatioData(motion), "Max. PWP Ratio",
                     ref row, ref col, true, units.addUnitString("Depth", units.length));
         }

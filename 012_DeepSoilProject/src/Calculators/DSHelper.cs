@@ -689,14 +689,14 @@ namespace DeepSoilProject.Calculators
         }
 
         public static void CalculateRayleigh(int numLayers, double[] velocities, double[] thicknesses, int numModesOrFrequencies,
-            eRayleighDampingType rayleighDampingType, double[] modesOrFrequencies,
+            DeepSoilFile.Damping.eRayleighDampingType rayleighDampingType, double[] modesOrFrequencies,
             double[] freqOut, double[] dampingOut)
         {
             // Each row holds (1/w)*w^(2*pow)/2 for one target, so solving against a vector of ones
             // finds coefficients that give unit damping ratio at each target.
             var coefMatrix = DenseMatrix.Create(numModesOrFrequencies, numModesOrFrequencies, Complex.Zero);
             double v, h;
-            if (rayleighDampingType == eRayleighDampingType.Mode)
+            if (rayleighDampingType == DeepSoilFile.Damping.eRayleighDampingType.Modes)
             {
                 double sum = velocities[0] * thicknesses[0];
                 double hsum = thicknesses[0];

@@ -45,7 +45,7 @@ public class DampingCalculator
         this.unitProvider = unitProvider;
         this.motion = motion;
         this.profile = profile;
-        ProfileResultDirectoryProvider = new ProfileResultDirectoryProvider(eInputMotionConfiguration.OutcropWithBedrock);
+        ProfileResultDirectoryProvider = new ProfileResultDirectoryProvider(eInputMotionConfiguration.UniDirectional);
     }
     public void PlotDomainSolution(
         bool isPlotTimeDomain,
@@ -157,7 +157,7 @@ public class DampingCalculator
 
     private IDeepSoilEngineResult RunEngine(string engineDir, string inputFile, string workingDir, string args)
     {
-        return DeepSoilEngine.RunCompute(engineDir, inputFile, workingDir, args);
+        return DeepSoilEngine.RunCompute(engineDir, inputFile, workingDir, args, null, default, false);
     }
 
     private IList<(double x, double y)> ReadFasFile(string workingDir)
@@ -260,16 +260,16 @@ public class DampingCalculator
 
         // The options are checked independently. Any option other than these three leaves the mode
         // list empty, and a count of zero is passed on.
-        if (dampingSettings.modeFrequencyOption == DeepSoilFile.Damping.eModeFrequencyOption.TwoModesWithOneModeDataInput)
+        if (dampingSettings.modeFrequencyOption == DeepSoilFile.Damping.eModeFrequencyOption.One)
         {
             modeFrequencies.Add(dampingSettings.modeFreq1);
         }
-        if (dampingSettings.modeFrequencyOption == DeepSoilFile.Damping.eModeFrequencyOption.TwoModesWithTwoModeDataInput)
+        if (dampingSettings.modeFrequencyOption == DeepSoilFile.Damping.eModeFrequencyOption.Two)
         {
             modeFrequencies.Add(dampingSettings.modeFreq1);
             modeFrequencies.Add(dampingSettings.modeFreq2);
         }
-        if (dampingSettings.modeFrequencyOption == DeepSoilFile.Damping.eModeFrequencyOption.FourModesWithFourModeDataInput)
+        if (dampingSettings.modeFrequencyOption == DeepSoilFile.Damping.eModeFrequencyOption.Four)
         {
             modeFrequencies.Add(dampingSettings.modeFreq1);
             modeFrequencies.Add(dampingSettings.modeFreq2);

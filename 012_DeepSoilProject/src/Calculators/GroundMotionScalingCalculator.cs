@@ -422,7 +422,7 @@ namespace DeepSoilProject.Calculators
                 Math.Min(standardDeviation.Count, logSpaceCenterSpectrum.Count), geomeanSpectrumMotion.spectralAccelerationPeriodData.Count);
             for(int i = 0; i < minCount; i++)
             {
-                double period = geomeanSpectrumMotion.spectralAccelerationPeriodData[i].Period;
+                double period = geomeanSpectrumMotion.spectralAccelerationPeriodData[i].period;
                 double y0 = logSpaceCenterSpectrum[i];
                 // ±σ in log space is a multiplicative band. Example: Sa 0.4 with σ 0.5 gives
                 // 0.4·e^0.5 ≈ 0.659 and 0.4·e^−0.5 ≈ 0.243.

@@ -140,19 +140,19 @@ namespace DeepSoilProject.Calculators
 
                 switch (Layer.pwpModel)
                 {
-                    case ePWPModel.SandVuceticDobry:
+                    case ePWPModel.Sand_Vucetic_Dobry:
                         SandVuceticDobry(j);
                         break;
-                    case ePWPModel.ClayVuceticMatasovic:
+                    case ePWPModel.Clay_Matasovic:
                         ClayVuceticMatasovic(j);
                         break;
-                    case ePWPModel.SandGMP:
+                    case ePWPModel.Sand_GMP:
                         SandGMP(j);
                         break;
-                    case ePWPModel.SandParkAhn:
+                    case ePWPModel.Sand_Park_Ahn:
                         SandParkAhn(j);
                         break;
-                    case ePWPModel.GeneralBerrillDavis:
+                    case ePWPModel.General_Berrill_Davis:
                         GeneralBerrillDavis(j);
                         break;
                     default:
@@ -174,7 +174,7 @@ namespace DeepSoilProject.Calculators
             for (int i = 0; i < Layers.Count; i++)
             {
                 ISoilLayer Layer = Layers[i];
-                if (Layer.pwpModel == ePWPModel.SandGMP)
+                if (Layer.pwpModel == ePWPModel.Sand_GMP)
                 {
                     // For pwp_FC of 35 or more, a fines-content term lowers the exponent. PEC is
                     // stored as exp of that value, so it is always positive. SandGMP divides by

@@ -73,7 +73,7 @@ namespace DeepSoilProject.Calculators {
             currentHyperbolicData.layerMaxStrain = Vector<double>.Build.Dense(1);
             currentHyperbolicData.UpdateNonLinearData(1);
             currentStressStrainData = new StressStrainCalculationData(1);
-            currentStressStrainData.state = [MassCalculations.eStressStrainState.Backbone];
+            currentStressStrainData.state = [eStressStrainState.Backbone];
             currentPWPData = new PWPCalculationData(1);
             // Must run after currentPWPData is recreated so the calculator sees the fresh
             // one-element holders.

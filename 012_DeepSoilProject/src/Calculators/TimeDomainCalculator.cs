@@ -170,11 +170,11 @@ namespace DeepSoilProject.Calculators
 
             // Padded splits use cached densified motions; linear splits give equal shares of the
             // step change.
-            Func<IMotion, int, int, Vector<double>> GetAccelIncrements = projectSettings.timeHistoryInterpolationMethod == eTimeHistoryInterpolationMethod.Padded
+            Func<IMotion, int, int, Vector<double>> GetAccelIncrements = projectSettings.timeHistoryInterpolationMethod == eTimeHistoryInterpolationMethod.ZERO_PADDED
                 ? GetAccelIncrementsPadded
                 : GetAccelIncrementsLinear;
 
-            if (projectSettings.stepControl == eStepControl.FixedSubIncrements)
+            if (projectSettings.stepControl == eStepControl.FIXED)
             {
                 BAE = projectSettings.numSubIncrements;
                 TimeIncrement = inputMotion.timeStep / BAE;
@@ -192,7 +192,7 @@ namespace DeepSoilProject.Calculators
 
             for (int i = 1; i < inputMotion.numPoints; i++)
             {
-                if (projectSettings.stepControl == eStepControl.VariableStepMSSS)
+                if (projectSettings.stepControl == eStepControl.FLEXIBLE)
                 {
                     // This is a prediction pass only (saveValues false). It returns the largest
                     // per-layer strain change a whole motion step would cause, and nothing is
@@ -261,7 +261,7 @@ namespace DeepSoilProject.Calculators
             // because firstRun is false.
             if (TimeIncrement <= MIN_TIME_INCREMENT)
             {
-                projectSettings.timeHistoryInterpolationMethod = eTimeHistoryInterpolationMethod.Linear;
+                projectSettings.timeHistoryInterpolationMethod = eTimeHistoryInterpolationMethod.LINEAR;
                 TimeAnalysis(false);
                 return;
             }
@@ -301,7 +301,7 @@ namespace DeepSoilProject.Calculators
                 for (int i = 0; i < Layers.Count; i++)
                 {
                     ISoilLayer layer = Layers[i];
-                    if (layer.soilModel != eSoilModel.Elastic)
+                    if (layer.soilModel != eSoilModel.Linear)
                     {
                         CalculateHystereticModel(i);
                     }
@@ -354,7 +354,7 @@ namespace DeepSoilProject.Calculators
         {
             if (!Explicit)
             {
-                if (projectSettings.timeHistoryInterpolationMethod == eTimeHistoryInterpolationMethod.Padded && ZeroPaddedRedo)
+                if (projectSettings.timeHistoryInterpolationMethod == eTimeHistoryInterpolationMethod.ZERO_PADDED && ZeroPaddedRedo)
                 {
                     PrepareZeroPaddedRedo();
                 }
@@ -478,7 +478,7 @@ namespace DeepSoilProject.Calculators
         {
             // Rebuilt whenever K changes (nonlinear) or Δt changes from step to step (variable
             // stepping).
-            if (AnalysisMode == AnalysisMode.Nonlinear || projectSettings.stepControl == eStepControl.VariableStepMSSS)
+            if (AnalysisMode == AnalysisMode.Nonlinear || projectSettings.stepControl == eStepControl.FLEXIBLE)
             {
                 stiffnessIteration = Stiffness + (2 / timeStep * Damping) + (4 / Math.Pow(timeStep, 2) * mass);
             }
@@ -618,7 +618,7 @@ namespace DeepSoilProject.Calculators
                 if (layerIndex < Layers.Count)
                 {
                     ISoilLayer layer = Layers[layerIndex];
-                    if (layer.soilModel == eSoilModel.HardinDrnevich)
+                    if (layer.soilModel == eSoilModel.MKZ)
                     {
                         // Hardin-Drnevich small-strain damping is scaled down by effective
                         // vertical stress in kPa raised to d.
@@ -716,7 +716,7 @@ namespace DeepSoilProject.Calculators
                     {
                         ISoilLayer layer = Layers[layerIndex];
 
-                        if (layer.soilModel == eSoilModel.HardinDrnevich)
+                        if (layer.soilModel == eSoilModel.MKZ)
                         {
                             dLayer = Layers[layerIndex].DMin / Math.Pow(layer.EffectiveVerticalStress * unitProvider.StressToKpa, layer.d);
                         }
@@ -795,7 +795,7 @@ namespace DeepSoilProject.Calculators
             // product.
             for (int i = 0; i < ModeRatio.RowCount; ++i)
             {
-                ModeRatio[i, i] = 2 * (Layers[i].soilModel == eSoilModel.HardinDrnevich ?
+                ModeRatio[i, i] = 2 * (Layers[i].soilModel == eSoilModel.MKZ ?
                     Layers[i].DMin / Math.Pow(Layers[i].EffectiveVerticalStress * unitProvider.StressToKpa, Layers[i].d) : Layers[i].DMin);
                 // 1/√(φᵀMφ) scales each mode to unit modal mass.
                 normPhiMPhi[i, i] = Math.Sqrt(1 / normPhiMPhi[i, i]);
@@ -1366,8 +1366,8 @@ namespace DeepSoilProject.Calculators
 
                 // Settings switch to one linear increment per point so a rerun integrates the
                 // densified motion directly.
-                projectSettings.timeHistoryInterpolationMethod = eTimeHistoryInterpolationMethod.Linear;
-                projectSettings.stepControl = eStepControl.FixedSubIncrements;
+                projectSettings.timeHistoryInterpolationMethod = eTimeHistoryInterpolationMethod.LINEAR;
+                projectSettings.stepControl = eStepControl.FIXED;
                 projectSettings.numSubIncrements = 1;
             }
         }
@@ -1465,14 +1465,14 @@ namespace DeepSoilProject.Calculators
                 var output = Layers[i].output;
                 output.Update
                 (
-                    timeIndex: Index,
-                    acceleration: -(currentHyperbolicData.acc[i] / unitProvider.Gravity) + (inputMotion.accelerationData[Index]),
-                    strain: (currentHyperbolicData.strain[i]) * 100,
-                    stress: (currentHyperbolicData.stress[i] / Layers[i].EffectiveVerticalStress),
-                    velocity: -(currentHyperbolicData.vel[i]) + (Explicit && Bedrock.ElasticHalfSpace ? currentHyperbolicData.vel.Last() : 0),
-                    displacement: -(currentHyperbolicData.u[i]) + (Explicit && Bedrock.ElasticHalfSpace ? currentHyperbolicData.u.Last() : 0),
-                    pwp: currentPWPData.pwp[i],
-                    displayPps: projectSettings.generateExcessPWP && (solutionType == SolutionType.TimeDomain || solutionType == SolutionType.StrainDomain)
+                    index: Index,
+                    accVal: -(currentHyperbolicData.acc[i] / unitProvider.Gravity) + (inputMotion.accelerationData[Index]),
+                    strainVal: (currentHyperbolicData.strain[i]) * 100,
+                    stressVal: (currentHyperbolicData.stress[i] / Layers[i].EffectiveVerticalStress),
+                    velVal: -(currentHyperbolicData.vel[i]) + (Explicit && Bedrock.ElasticHalfSpace ? currentHyperbolicData.vel.Last() : 0),
+                    disVal: -(currentHyperbolicData.u[i]) + (Explicit && Bedrock.ElasticHalfSpace ? currentHyperbolicData.u.Last() : 0),
+                    pwpVal: currentPWPData.pwp[i],
+                    updatePWP: projectSettings.generateExcessPWP && (solutionType == SolutionType.TimeDomain || solutionType == SolutionType.StrainDomain)
                 );
             }
 
@@ -1501,12 +1501,12 @@ namespace DeepSoilProject.Calculators
 
             switch (layer.reductionFactorFormulation)
             {
-                case eReductionFactorFormulation.Standard:
+                case eReductionFactorFormulation.MRDF_UIUC:
                     // The standard form is P1 − P2·(1 − G/Gmax)^P3, and the power form is
                     // P1·(G/Gmax)^P2.
                     data.reductionFactor[index] = layer.P1 - layer.P2 * Math.Pow(1.0 - secantStiffness, layer.P3);
                     break;
-                case eReductionFactorFormulation.Power:
+                case eReductionFactorFormulation.MRDF_Darendeli:
                     data.reductionFactor[index] = layer.P1 * Math.Pow(secantStiffness, layer.P2);
                     break;
             }
@@ -1531,19 +1531,19 @@ namespace DeepSoilProject.Calculators
             S2 = SoilLayerHelpers.InvalidDouble(S2) ? 0 : S2;
 
             double analyticalStress = 0;
-            if (layer.soilModel == eSoilModel.HardinDrnevich)
+            if (layer.soilModel == eSoilModel.MKZ)
             {
                 // The Hardin-Drnevich backbone softens as |γ/γref|^S grows.
                 analyticalStress = (strain * layer.ShearModulus * modDeg) / (1 + layer.Beta * Math.Pow(S3, layer.S) * Math.Pow(Math.Abs(strain / layer.ReferenceStrain), layer.S));
             }
-            else if (layer.soilModel == eSoilModel.Hyperbolic)
+            else if (layer.soilModel == eSoilModel.GQ_H)
             {
                 double expRefStrain = Math.Pow(Math.Abs(strain) / layer.ReferenceStrain, layer.A);
                 double expo = layer.Theta1 + (layer.Theta2 * layer.Theta4 * Math.Pow(expRefStrain, layer.Theta5)) / (Math.Pow(layer.Theta3, layer.Theta5) + layer.Theta4 * Math.Pow(expRefStrain, layer.Theta5));
                 expRefStrain = Math.Pow(S3 * Math.Abs(strain) / layer.ReferenceStrain, layer.A);
                 analyticalStress = Math.Pow(2 / (1 + expRefStrain + Math.Sqrt(Math.Pow(1 + expRefStrain, 2) - 4 * stressDeg * expo * expRefStrain)), 1.0 / layer.A) * layer.ShearModulus * modDeg * strain;
             }
-            else if (layer.soilModel == eSoilModel.MKZ)
+            else if (layer.soilModel == eSoilModel.Yee)
             {
                 // MKZ applies up to gamma1. Beyond it, a second branch tends toward
                 // ShearStrength·stressDeg.
@@ -1592,7 +1592,7 @@ namespace DeepSoilProject.Calculators
                 layer.ShearModulus = SoilLayerHelpers.CalculateShearModulus(layer.ShearWaveVelocity, layer.UnitWeight, unitProvider.Gravity);
             }
 
-            if (layer.soilModel == eSoilModel.HardinDrnevich)
+            if (layer.soilModel == eSoilModel.MKZ)
             {
                 DMIN = DMIN / Math.Pow(layer.EffectiveVerticalStress * unitProvider.StressToKpa, layer.d);
             }
@@ -1624,10 +1624,10 @@ namespace DeepSoilProject.Calculators
                     double secantStiffness = Last_Stress / layer.ShearModulus / STRAINS[i];
                     switch (layer.reductionFactorFormulation)
                     {
-                        case eReductionFactorFormulation.Power:
+                        case eReductionFactorFormulation.MRDF_Darendeli:
                             reductionFactor = layer.P1 * Math.Pow(secantStiffness, layer.P2);
                             break;
-                        case eReductionFactorFormulation.Standard:
+                        case eReductionFactorFormulation.MRDF_UIUC:
                             reductionFactor = layer.P1 - layer.P2 * Math.Pow(1.0 - secantStiffness, layer.P3);
                             break;
                     }

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Text.Json;
@@ -28,7 +29,13 @@ namespace DeepSoilProject.Clients
 
         public string Description => "<FlowDocument xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\"><Paragraph>California Geological Survey and U.S. Geological Survey (2005). Center for Engineering Strong Motion Data (CESMD). U.S. Geological Survey <Hyperlink NavigateUri=\"https://doi.org/10.5066/P13HTZQS\">https://doi.org/10.5066/P13HTZQS</Hyperlink>.<LineBreak /><LineBreak />Link to the webpage: <Hyperlink NavigateUri=\"https://www.strongmotioncenter.org/index.html\">https://www.strongmotioncenter.org/index.html</Hyperlink><LineBreak /><LineBreak />Use of this database/API is subject to the provider’s Terms of Use. Please review and comply with them before connecting.</Paragraph></FlowDocument>";
 
-        public string BaseURL => @"www.strongmotioncenter.org/wserv/records/query";
+        /// <summary>
+        /// Address of the service, protocol included. A setting may point it at another server;
+        /// BaseURL and Protocol are read from it.
+        /// </summary>
+        public static string BaseUrl { get; set; } = @"https://www.strongmotioncenter.org/wserv/records/query";
+
+        public string BaseURL => BaseUrl[Protocol.Length..];
 
         public string RegisterURL => @"www.strongmotioncenter.org/cgi-bin/CESMD/register.pl";
 
@@ -36,7 +43,7 @@ namespace DeepSoilProject.Clients
 
         public string HomeSiteURL => BaseURL;
 
-        public string Protocol => "https://";
+        public string Protocol => BaseUrl[..(BaseUrl.IndexOf("://") + 3)];
 
         public List<KeyValuePair<string, string>> References => new(){
             new KeyValuePair<string, string>(@"https://doi.org/10.5066/P13HTZQS", "California Geological Survey and U.S. Geological Survey (2005). Center for Engineering Strong Motion Data (CESMD). U.S. Geological Survey"),

@@ -17,12 +17,20 @@ namespace DeepSoilProject.Clients
         public const string GEONET_NAME = "GeoNet";
         public const string GEONET_NETWORK_CODE = "";
 
+        public eGroundMotionDatabase Database => eGroundMotionDatabase.GeoNet;
         public eDatabaseAccessMethod AccessMethod => eDatabaseAccessMethod.None;
         public string Name { get { return GEONET_NAME; } }
         public string Description { get { return string.Empty; } }
-        public string BaseURL { get { return "https://data.geonet.org.nz/seismic-products/strong-motion/volume-products"; } }
+        /// <summary>
+        /// Address of the service, protocol included. A setting may point it at another server;
+        /// BaseURL is this address and Protocol is read from it.
+        /// </summary>
+        public static string BaseUrl { get; set; } = @"https://data.geonet.org.nz/seismic-products/strong-motion/volume-products";
+
+        public string BaseURL { get { return BaseUrl; } }
         public string RegisterURL { get { return ""; } }
         public string HomeSiteURL { get { return ""; } }
+        public string Protocol => BaseUrl[..(BaseUrl.IndexOf("://") + 3)];
         public System.Net.Http.HttpClient httpClient { get; }
 
         public List<KeyValuePair<string, string>> References => new List<KeyValuePair<string, string>>();

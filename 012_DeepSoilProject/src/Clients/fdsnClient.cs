@@ -129,12 +129,18 @@ namespace DeepSoilProject.Clients{
         public string Name => Database.GetDescription();
 
         public string Description => @"<FlowDocument xmlns=""http://schemas.microsoft.com/winfx/2006/xaml/presentation""><Paragraph>Lucia Luzi, Rodolfo Puglia, Emiliano Russo, Maria D'Amico, Chiara Felicetta, Francesca Pacor, Giovanni Lanzano, Ulubey Çeken, John Clinton, Giovanni Costa, Llambro Duni, Esmael Farzanegan, Philippe Gueguen, Constantin Ionescu, Ioannis Kalogeras, Haluk Özener, Damiano Pesaresi, Reinoud Sleeman, Angelo Strollo, Mehdi Zare; The Engineering Strong‐Motion Database: A Platform to Access Pan‐European Accelerometric Data. Seismological Research Letters 2016;; 87 (4): 987–997. doi: <Hyperlink NavigateUri=""https://doi.org/10.1785/0220150278"">https://doi.org/10.1785/0220150278</Hyperlink><LineBreak /><LineBreak />Link to the webpage: <Hyperlink NavigateUri=""https://esm-db.eu/#/waveform/search"">https://esm-db.eu/#/waveform/search</Hyperlink><LineBreak /><LineBreak />Use of this database/API is subject to the providers Terms of Use. Please review and comply with them before connecting.</Paragraph></FlowDocument>";
-        public string BaseURL => "esm-db.eu/esmws";
+        /// <summary>
+        /// Address of the service, protocol included. A setting may point it at another server;
+        /// BaseURL and Protocol are read from it.
+        /// </summary>
+        public static string BaseUrl { get; set; } = @"https://esm-db.eu/esmws";
+
+        public string BaseURL => BaseUrl[Protocol.Length..];
         public string RegisterURL => @"https://esm-db.eu/#/home";
 
         public string HomeSiteURL => @"https://esm-db.eu/#/waveform/search";
 
-        public string Protocol => "https://";
+        public string Protocol => BaseUrl[..(BaseUrl.IndexOf("://") + 3)];
 
         public HttpClient httpClient { get; }
 
@@ -177,7 +183,7 @@ namespace DeepSoilProject.Clients{
 
             // Replace runs before the null-coalescing operator, so the default is used only
             // through the whitespace check below, when the filter string comes back empty.
-            string? filtersStr = filters.ApplyFilters(Database, applyCountryAsNode: true)
+            string? filtersStr = filters.ApplyFilters(Database, useDisplayAtr: true)
                                  .Replace("+LIKE+", "=") ?? defaultFiltersStr;
             if (string.IsNullOrWhiteSpace(filtersStr))
                 filtersStr = defaultFiltersStr;
@@ -401,9 +407,9 @@ namespace DeepSoilProject.Clients{
                 && !string.IsNullOrWhiteSpace(v)
                 && v != "[NULL]";
 
-        public async Task<(List<MotionRequestInfo> pool,
-                   List<MotionTriplet> waveCache,
-                   Matrix<double> lnGeo)> BuildCandidatePool(
+        public async Task<(List<MotionRequestInfo> rows,
+                   List<MotionTriplet> MotionTriplets,
+                   Matrix<double> rsMatrix)> BuildCandidatePool(
            IList<MotionRequestInfo> rows,
            List<double> targetPeriods,
            List<int> ix,

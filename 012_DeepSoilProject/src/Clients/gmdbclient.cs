@@ -5,13 +5,14 @@ using System.Data;
 using System.Globalization;
 using System.IO;
 using System.Net;
+using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Runtime;
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using static DeepSoilProject.Clients.GroundMotionDatabaseHelpers;
+using static DeepSoilProject.GroundMotionDatabaseHelpers;
 
 namespace DeepSoilProject.Clients;
 
@@ -40,13 +41,19 @@ public class GMDBClient : IGroundMotionDatabaseClient, IBuildCandidatePoolForSel
 		+ "</Paragraph>"
 		+ "</FlowDocument>";
 
-	public string BaseURL => "nga-gm.org";
+	/// <summary>
+	/// Address of the service, protocol included. A setting may point it at another server;
+	/// BaseURL and Protocol are read from it.
+	/// </summary>
+	public static string BaseUrl { get; set; } = @"https://nga-gm.org";
+
+	public string BaseURL => BaseUrl[Protocol.Length..];
 
 	public string RegisterURL => "nga-gm.org/users/add";
 
 	public string HomeSiteURL => BaseURL;
 
-	public string Protocol => "https://";
+	public string Protocol => BaseUrl[..(BaseUrl.IndexOf("://") + 3)];
 
 	public HttpClient httpClient { get; }
 
@@ -261,7 +268,7 @@ public class GMDBClient : IGroundMotionDatabaseClient, IBuildCandidatePoolForSel
 				{
 					// Matched ids are removed from the allow list as rows are accepted, so later
 					// passes see only ids not yet returned.
-					motionAllowList?.TryRemoveIds(tsmetaId: targetTsmetaId, motionId: motionId, eventId: string.Empty, stationId: stationId, pathId: pathId);
+					motionAllowList?.TryRemoveIds(timeSeriesMetadataId: targetTsmetaId, motionId: motionId, eventId: string.Empty, stationId: stationId, pathId: pathId);
 					// Numeric fields that are missing or fail to parse become 0. A 0 here cannot
 					// be told apart from a real zero.
 					_ = double.TryParse(row.GetDataRowStringSafe("magnitude"), NumberStyles.Any, CultureInfo.InvariantCulture, out double magnitude);
@@ -428,7 +435,7 @@ public class GMDBClient : IGroundMotionDatabaseClient, IBuildCandidatePoolForSel
 		}
 	}
 
-	public async Task<(List<MotionRequestInfo> pool, List<MotionTriplet> waveCache, Matrix<double> sampleBigLog)> BuildCandidatePool(IList<MotionRequestInfo> rows, List<double> targetPeriods, List<int> ix, RecordSelection.SelectionParams par, IProvideUnits unitProvider)
+	public async Task<(List<MotionRequestInfo> rows, List<MotionTriplet> MotionTriplets, Matrix<double> rsMatrix)> BuildCandidatePool(IList<MotionRequestInfo> rows, List<double> targetPeriods, List<int> ix, RecordSelection.SelectionParams par, IProvideUnits unitProvider)
 	{
 		int nPeriods = targetPeriods.Count;
 		double damping = par.Damping;

@@ -1,5 +1,6 @@
 using DeepSoilProject.Results;
 using System.Data.SQLite;
+using System.IO;
 
 namespace DeepSoilProject.FEM;
 

@@ -59,8 +59,8 @@ namespace DeepSoilProject.Helpers
                 // point is added at all.
                 if (strainPath == strainPathData.First())
                 {
-                    strainsList.Add(new SoilStrainRecord(index: totalStrainCounter,
-                        gammaMax: strainPath.StartingStrain));
+                    strainsList.Add(new SoilStrainRecord(step: totalStrainCounter,
+                        strain: strainPath.StartingStrain));
                 }
 
                 int itsIncrements = strainPath.Increments;
@@ -74,8 +74,8 @@ namespace DeepSoilProject.Helpers
                     {
                         totalStrainCounter++;
                         double intermediateStrain = strainPath.StartingStrain + (strainScale * i);
-                        strainsList.Add(new SoilStrainRecord(index: totalStrainCounter,
-                            gammaMax: intermediateStrain));
+                        strainsList.Add(new SoilStrainRecord(step: totalStrainCounter,
+                            strain: intermediateStrain));
                     }
 
                     // The counter moves on for the end point only when increments exist. With 0
@@ -83,8 +83,8 @@ namespace DeepSoilProject.Helpers
                     totalStrainCounter++;
                 }
 
-                strainsList.Add(new SoilStrainRecord(index: totalStrainCounter,
-                    gammaMax: strainPath.EndingStrain));
+                strainsList.Add(new SoilStrainRecord(step: totalStrainCounter,
+                    strain: strainPath.EndingStrain));
             }
 
             return strainsList.ToList<ISoilStrain>();
@@ -248,13 +248,13 @@ namespace DeepSoilProject.Helpers
         /// <remarks>Done after estimated effective stress calculations.</remarks>
         public static void CalculateReferenceStrain(ISoilLayer layer, IProvideUnits unitProvider)
         {
-            if (layer.soilModel == eSoilModel.equivalentLinear)
+            if (layer.soilModel == eSoilModel.GQ_H)
             {
                 // Hard coded equivalent linear
                 layer.ReferenceStrain = layer.ShearStrength / layer.ShearModulus;
                 //eq(3) slac , bardet 1997
             }
-            else if (layer.soilModel == eSoilModel.hyperbolicModulus)
+            else if (layer.soilModel == eSoilModel.MKZ)
             {
                 // Hard coded hyperbolic (Unload-Reload-Modulus)
                 layer.ReferenceStrain *= Math.Pow(layer.EffectiveVerticalStress / layer.ReferenceStress, layer.b);
@@ -561,7 +561,7 @@ namespace DeepSoilProject.Helpers
             ISoilLayer thisLayer = layerCollection[layerIndex];
             double sigma_v0 = thisLayer.EffectiveVerticalStress;
             double shearModulus = thisLayer.ShearModulus;
-            if (thisLayer.soilModel == eSoilModel.rockLike)//default
+            if (thisLayer.soilModel == eSoilModel.Linear)//default
             {
                 // Strains are in percent, hence the 0.010 factor when converting to stress. G/Gmax
                 // is fixed at 1, so this is a linear curve.
@@ -575,7 +575,7 @@ namespace DeepSoilProject.Helpers
                     points.Add(new SoilDynamicPoint(strain, 1.0, thisLayer.DMin, shearStrength, frictionAngle));
                 }
             }
-            else if (thisLayer.soilModel == eSoilModel.customizedDiscrete)
+            else if (thisLayer.soilModel == eSoilModel.Points)
             {
                 // Custom Conditions
                 points.Capacity = thisLayer.DiscretePoints.Count;
@@ -616,7 +616,7 @@ namespace DeepSoilProject.Helpers
                 double dt = 0.0;
                 double dMin = thisLayer.DMin;
 
-                if (thisLayer.soilModel == eSoilModel.hyperbolicModulus)
+                if (thisLayer.soilModel == eSoilModel.MKZ)
                 {
                     // Hard coded hyperbolic (Unload-Reload-Modulus)   
                     dt = thisLayer.ReferenceStrain * Math.Pow(sigma_v0 / thisLayer.ReferenceStress, thisLayer.b);
@@ -628,7 +628,7 @@ namespace DeepSoilProject.Helpers
                         ggmaxArray[i] = 1d / (1d + thisLayer.Beta * Math.Pow(gammaArray[i] / dt, thisLayer.S));
                     }
                 }
-                else if (thisLayer.soilModel == eSoilModel.equivalentLinear)
+                else if (thisLayer.soilModel == eSoilModel.GQ_H)
                 {
 
                     // Hard coded equivalent linear
@@ -649,7 +649,7 @@ namespace DeepSoilProject.Helpers
                         ggmaxArray[i] = 2 / (1 + gammar + Math.Sqrt(Math.Pow(1 + gammar, 2) - 4 * th * gammar));
                     }
                 }
-                else if (thisLayer.soilModel == eSoilModel.darendeliArchiveInfoModifiedHyperbolic)
+                else if (thisLayer.soilModel == eSoilModel.Yee)
                 {
                     // Hard coded general hyperbolic (GapNL) 
                     for (int i = 1; i < gammaArray.Length; i++)
@@ -690,11 +690,11 @@ namespace DeepSoilProject.Helpers
                     // rule. Index 0 is strain 0 with zero stress.
                     ratioInitial += (dampingRaceInitial + thisTan) * 0.5 * 0.01 * (gammaArray[i] - gammaArray[i - 1]);
 
-                    if (thisLayer.reductionFactorFormulation == eReductionFactorFormulation.NonMasing1)
+                    if (thisLayer.reductionFactorFormulation == eReductionFactorFormulation.MRDF_Darendeli)
                     {
                         reductionFactor = thisLayer.P1 * Math.Pow(ggmaxArray[i], thisLayer.P2);
                     }
-                    else if (thisLayer.reductionFactorFormulation == eReductionFactorFormulation.Original)
+                    else if (thisLayer.reductionFactorFormulation == eReductionFactorFormulation.MRDF_UIUC)
                     {
                         // Any formulation other than NonMasing1 or Original keeps the previous
                         // factor, which starts at 1.0.
@@ -792,7 +792,7 @@ namespace DeepSoilProject.Helpers
 
             switch (layerOutputSetting)
             {
-                case eLayerOutputSetting.Minimal:
+                case eLayerOutputSetting.SURFACE_ONLY:
                     foreach (var layer in layers)
                         layer.wantResultOutput = false;
 
@@ -801,12 +801,12 @@ namespace DeepSoilProject.Helpers
                         layers.First().wantResultOutput = true;
                     break;
 
-                case eLayerOutputSetting.Full:
+                case eLayerOutputSetting.ALL_LAYERS:
                     foreach (var layer in layers)
                         layer.wantResultOutput = true;
                     break;
 
-                case eLayerOutputSetting.Custom:
+                case eLayerOutputSetting.SPECIFIC_DEPTH:
                     foreach (var layer in layers)
                         layer.wantResultOutput = false;
 

@@ -1,4 +1,5 @@
 using System.Net.Http;
+using System.IO;
 using System.IO.Compression;
 using System.Text.Json;
 using DeepSoilProject.ViewModels;

@@ -1,4 +1,5 @@
 using System.Collections.Concurrent;
+using DeepSoilProject.ViewModels.Motions;
 
 namespace DeepSoilProject.Results
 {
@@ -22,13 +23,13 @@ namespace DeepSoilProject.Results
                 return new ComputeBatchResult
                 {
                     AtLeastOneSuccess = false,
-                    ErrorTracker = new global::ResultsErrorTracker(),
+                    ErrorTracker = new ResultsErrorTracker(),
                     WasCancelled = options.IsCancellationRequested?.Invoke() == true
                 };
             }
 
             int atLeastOneSuccess = 0;
-            var resultsErrorTracker = new global::ResultsErrorTracker();
+            var resultsErrorTracker = new ResultsErrorTracker();
             var taskProgress = new ConcurrentDictionary<IComputeTask, int>();
             var progressTasks = new List<System.Threading.Tasks.Task>();
             // Computed but not used below; the core budget alone limits concurrency.

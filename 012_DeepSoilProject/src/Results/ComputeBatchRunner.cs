@@ -1,4 +1,5 @@
 using DeepSoilFile;
+using DeepSoilProject.ViewModels.Motions;
 
 namespace DeepSoilProject.Results
 {

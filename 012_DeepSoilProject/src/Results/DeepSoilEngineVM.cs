@@ -135,6 +135,8 @@ namespace DeepSoilProject.Results
             }
         }
 
+        public bool Validate(IProjectSettings settings, out string error) => project.motionProvider.Validate(settings, out error);
+
         public IOptionDirectoryProvider? optionDirectoryProvider
         {
             get { return project.motionProvider.optionDirectoryProvider; }

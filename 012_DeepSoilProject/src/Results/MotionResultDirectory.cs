@@ -13,9 +13,9 @@ namespace DeepSoilProject.Results
     /// folder naming so no call site has to re-derive them.
     /// <para>
     /// Folder naming (<see cref="GetMotionFolderName"/>): in
-    /// <see cref="eInputMotionConfiguration.TwoMotionsPerAnalysis"/> a motion that has a source
+    /// <see cref="eInputMotionConfiguration.BiDirectional"/> a motion that has a source
     /// motion gets the id of its horizontal pair (e.g. <c>Motion_1833_1_MIN</c>); in
-    /// <see cref="eInputMotionConfiguration.ThreeMotionsPerAnalysis"/> it gets its event prefix;
+    /// <see cref="eInputMotionConfiguration.TriDirectional"/> it gets its event prefix;
     /// otherwise it falls back to the motion's own name (e.g. <c>Motion_Complementary Max</c>).
     /// </para>
     /// <para>
@@ -40,7 +40,7 @@ namespace DeepSoilProject.Results
         /// the same text share one folder. Null profile or motion throws ArgumentNullException
         /// before any path is built.
         /// </summary>
-        public MotionResultDirectory(string workingDirectory, IProfile profile, IMotion motion, eInputMotionConfiguration motionConfiguration = eInputMotionConfiguration.OneMotionPerAnalysis)
+        public MotionResultDirectory(string workingDirectory, IProfile profile, IMotion motion, eInputMotionConfiguration motionConfiguration = eInputMotionConfiguration.UniDirectional)
         {
             var profileFolder = GetProfileFolderName(profile);
             var motionFolder = GetMotionFolderName(motion, motionConfiguration);
@@ -109,8 +109,8 @@ namespace DeepSoilProject.Results
             // Only vertical motions that point to a source motion are grouped under their
             // horizontal pair's id. This keeps both components of a two-motion analysis in one
             // folder.
-            if (motionConfiguration == eInputMotionConfiguration.TwoMotionsPerAnalysis
-                && motion.Type == DeepSoilProject.ViewModels.eMotionVMType.VerticalMotion
+            if (motionConfiguration == eInputMotionConfiguration.BiDirectional
+                && motion.Type == DeepSoilProject.ViewModels.eMotionVMType.Standard
                 && motion.SourceMotion != null)
             {
                 var pair = HorizontalMotionPair.GenerateMotionPairs(new List<IMotion> { motion, motion.SourceMotion }).FirstOrDefault();
@@ -122,8 +122,8 @@ namespace DeepSoilProject.Results
 
             // Vertical motions in a three-motion analysis share a folder keyed by the event
             // prefix, for example a normalized name "1833_1_UP" becomes folder "Motion_1833_1".
-            if (motionConfiguration == eInputMotionConfiguration.ThreeMotionsPerAnalysis
-                && motion.Type == DeepSoilProject.ViewModels.eMotionVMType.VerticalMotion)
+            if (motionConfiguration == eInputMotionConfiguration.TriDirectional
+                && motion.Type == DeepSoilProject.ViewModels.eMotionVMType.Standard)
             {
                 var eventPrefix = GetMotionEventPrefix(motion);
                 if (eventPrefix != null)

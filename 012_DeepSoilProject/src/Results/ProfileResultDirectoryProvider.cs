@@ -19,7 +19,7 @@ namespace DeepSoilProject.Results
         /// </summary>
         private string _workingDirectory { get; set; } = string.Empty;
 
-        public ProfileResultDirectoryProvider(eInputMotionConfiguration inputMotionConfiguration = eInputMotionConfiguration.OneMotionPerAnalysis)
+        public ProfileResultDirectoryProvider(eInputMotionConfiguration inputMotionConfiguration = eInputMotionConfiguration.UniDirectional)
         {
             _motionConfiguration = inputMotionConfiguration;
         }
@@ -29,7 +29,7 @@ namespace DeepSoilProject.Results
         /// profile and motion pair. It must use the same configuration that GetDirectory uses
         /// later, or computed paths will not match the folders that were created.
         /// </summary>
-        public void InitializeForCompute(string workingDirectory, IEnumerable<IProfile> profiles, IEnumerable<IMotion> motions, eInputMotionConfiguration motionConfiguration = eInputMotionConfiguration.OneMotionPerAnalysis, bool clearWorkingDirectory = true)
+        public void InitializeForCompute(string workingDirectory, IEnumerable<IProfile> profiles, IEnumerable<IMotion> motions, eInputMotionConfiguration motionConfiguration = eInputMotionConfiguration.UniDirectional, bool clearWorkingDirectory = true)
         {
             if (string.IsNullOrWhiteSpace(workingDirectory))
                 throw new ArgumentException("Working directory cannot be null.", nameof(workingDirectory));

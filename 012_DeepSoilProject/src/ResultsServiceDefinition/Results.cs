@@ -89,7 +89,7 @@ namespace ResultsServiceDefinition {
 
     /// <summary>Field number for the "Kind" field.</summary>
     public const int KindFieldNumber = 4;
-    private global::ResultsServiceDefinition.ResultSeriesKind kind_ = global::ResultsServiceDefinition.ResultSeriesKind.Acceleration;
+    private global::ResultsServiceDefinition.ResultSeriesKind kind_ = global::ResultsServiceDefinition.ResultSeriesKind.ResultSeriesUnspecified;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute, global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public global::ResultsServiceDefinition.ResultSeriesKind Kind {
       get { return kind_; }
@@ -138,7 +138,7 @@ namespace ResultsServiceDefinition {
       if (ModelID.Length != 0) hash ^= ModelID.GetHashCode();
       if (ProfileName.Length != 0) hash ^= ProfileName.GetHashCode();
       if (MotionName.Length != 0) hash ^= MotionName.GetHashCode();
-      if (Kind != global::ResultsServiceDefinition.ResultSeriesKind.Acceleration) hash ^= Kind.GetHashCode();
+      if (Kind != global::ResultsServiceDefinition.ResultSeriesKind.ResultSeriesUnspecified) hash ^= Kind.GetHashCode();
       if (LayerID.Length != 0) hash ^= LayerID.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
@@ -180,7 +180,7 @@ namespace ResultsServiceDefinition {
       // Acceleration is the default value and is never written. A request for Acceleration and a
       // request that leaves Kind unset are the same bytes on the wire, so the server cannot tell
       // them apart.
-      if (Kind != global::ResultsServiceDefinition.ResultSeriesKind.Acceleration) {
+      if (Kind != global::ResultsServiceDefinition.ResultSeriesKind.ResultSeriesUnspecified) {
         // Tag 32 is field 4 with wire type 0, a varint, computed as (4 << 3) | 0. The enum goes on
         // the wire as its integer value, so any enum number that has already been sent must keep
         // its meaning.
@@ -213,7 +213,7 @@ namespace ResultsServiceDefinition {
       }
       // This must skip exactly the fields that InternalWriteTo skips. If the two disagree, the
       // size reserved for the message will not match the bytes actually written.
-      if (Kind != global::ResultsServiceDefinition.ResultSeriesKind.Acceleration) {
+      if (Kind != global::ResultsServiceDefinition.ResultSeriesKind.ResultSeriesUnspecified) {
         size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Kind);
       }
       if (LayerID.Length != 0) {
@@ -241,7 +241,7 @@ namespace ResultsServiceDefinition {
       if (other.MotionName.Length != 0) {
         MotionName = other.MotionName;
       }
-      if (other.Kind != global::ResultsServiceDefinition.ResultSeriesKind.Acceleration) {
+      if (other.Kind != global::ResultsServiceDefinition.ResultSeriesKind.ResultSeriesUnspecified) {
         Kind = other.Kind;
       }
       if (other.LayerID.Length != 0) {

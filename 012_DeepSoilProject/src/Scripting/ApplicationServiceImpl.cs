@@ -1,7 +1,6 @@
 using System;
 using CommunityToolkit.Mvvm.Messaging;
 using DeepSoilFile;
-using DeepSoilResults;
 using DeepSoilProject.Helpers;
 using DeepSoilProject.ViewModels;
 using LORRAVIA.CommonCode;

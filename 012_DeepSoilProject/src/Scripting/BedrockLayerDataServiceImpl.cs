@@ -1,7 +1,6 @@
 using CommonMessages;
 using DeepSoilFile;
 using DeepSoilProject.ViewModels;
-using DeepSoilResults;
 using Grpc.Core;
 using Dallatix.Scripting.RPCSupport;
 

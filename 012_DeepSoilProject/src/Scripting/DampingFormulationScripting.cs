@@ -92,7 +92,7 @@ internal static class DampingFormulationScripting
     {
         RequireDampingFormulationApplicable(projectSettings);
         RequireRayleighAllowed(projectSettings);
-        if (damping.dampingMatrixType != Damping.eDampingMatrixType.Rayleigh)
+        if (damping.dampingMatrixType != Damping.eDampingMatrixType.RayleighDamping)
         {
             throw Invalid("ApplyRecommendedFrequencies requires Rayleigh damping.");
         }
@@ -124,7 +124,7 @@ internal static class DampingFormulationScripting
     {
         RequireDampingFormulationApplicable(project.settings);
         RequireRayleighAllowed(project.settings);
-        if (project.dampingSettings.dampingMatrixType != Damping.eDampingMatrixType.Rayleigh)
+        if (project.dampingSettings.dampingMatrixType != Damping.eDampingMatrixType.RayleighDamping)
         {
             throw Invalid("Damping curve preview requires Rayleigh damping.");
         }
@@ -133,7 +133,7 @@ internal static class DampingFormulationScripting
         // layers. Points under MinPlotFrequencyHz are dropped before the table is built.
         var points = CreateCalculator(project, profile, motion: null)
             .PlotDampingCurve(profile.soilLayers)
-            .Where(point => point.pointX >= MinPlotFrequencyHz)
+            .Where(point => point.Item1 >= MinPlotFrequencyHz)
             .ToList();
 
         return BuildTwoColumnTable(
@@ -329,8 +329,8 @@ internal static class DampingFormulationScripting
     }
 
     private static bool IsNonlinearFem(ProjectSettings settings) =>
-        settings.solverType == eSolverType.Nonlinear &&
-        settings.analysisMode == eAnalysisMode.FiniteElement;
+        settings.solverType == eSolverType.FiniteElementMethod &&
+        settings.analysisMode == eAnalysisMode.Nonlinear;
 
     private static RpcException Invalid(string message)
         => new(new Status(StatusCode.InvalidArgument, message));
@@ -397,7 +397,7 @@ internal static class DampingFormulationScripting
     {
         Damping.eDampingMatrixType.FrequencyIndependent =>
             DampingFormulationServiceDefinition.DampingMatrixType.FrequencyIndependent,
-        Damping.eDampingMatrixType.Rayleigh =>
+        Damping.eDampingMatrixType.RayleighDamping =>
             DampingFormulationServiceDefinition.DampingMatrixType.Rayleigh,
         _ => DampingFormulationServiceDefinition.DampingMatrixType.Unspecified,
     };
@@ -408,7 +408,7 @@ internal static class DampingFormulationScripting
         DampingFormulationServiceDefinition.DampingMatrixType.FrequencyIndependent =>
             Damping.eDampingMatrixType.FrequencyIndependent,
         DampingFormulationServiceDefinition.DampingMatrixType.Rayleigh =>
-            Damping.eDampingMatrixType.Rayleigh,
+            Damping.eDampingMatrixType.RayleighDamping,
         _ => throw Invalid("dampingMatrixType must be specified."),
     };
 

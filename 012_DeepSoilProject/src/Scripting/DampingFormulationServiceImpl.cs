@@ -1,6 +1,5 @@
 using DeepSoilFile;
 using DeepSoilProject.ViewModels;
-using DeepSoilResults;
 using Grpc.Core;
 using Dallatix.Scripting.RPCSupport;
 using DampingFormulationServiceDefinition;
@@ -202,13 +201,13 @@ public class DampingFormulationServiceImpl(ScriptingData scriptingData)
             var project = ModelBase.GetProjectFromId(request.ModelID);
             var profile = DampingFormulationScripting.ResolveProfile(project, request.ProfileName);
             var selectedMotion = DampingFormulationScripting.ResolveMotion(project, request.MotionName);
-            // The frequency-domain and time-domain calls differ only in the isFrequencyDomain flag
+            // The frequency-domain and time-domain calls differ only in the frequencyDomain flag
             // passed here.
             var (ftfTable, saTable) = DampingFormulationScripting.BuildDomainSolutionTables(
                 project,
                 profile,
                 selectedMotion,
-                isFrequencyDomain: true);
+                frequencyDomain: true);
 
             return new GetFrequencyDomainSolutionTablesResponse
             {
@@ -239,7 +238,7 @@ public class DampingFormulationServiceImpl(ScriptingData scriptingData)
                 project,
                 profile,
                 selectedMotion,
-                isFrequencyDomain: false);
+                frequencyDomain: false);
 
             return new GetTimeDomainSolutionTablesResponse
             {

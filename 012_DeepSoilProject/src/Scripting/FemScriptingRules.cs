@@ -45,7 +45,7 @@ internal static class FemScriptingRules
         nameof(SoilLayer.Dmin_volumetric),
     };
 
-    public static bool IsFemSolver(ProjectSettings settings) =>
+    public static bool IsFemSolver(this ProjectSettings settings) =>
         settings.solverType == eSolverType.FiniteElementMethod;
 
     public static bool IsFemPwpContext(ProjectSettings settings) =>
@@ -90,8 +90,8 @@ internal static class FemScriptingRules
                 if (soilModel != eSoilModel.Linear)
                     throw Invalid("FEM linear analysis requires the 'Linear' soil model.");
                 break;
-            case eAnalysisMode.NonLinearEffectiveStress:
-                if (soilModel != eSoilModel.I_soil)
+            case eAnalysisMode.Nonlinear:
+                if (soilModel != eSoilModel.GQ_H)
                     throw Invalid("FEM nonlinear analysis requires the 'GQ_H & I-soil' soil model.");
                 break;
             case eAnalysisMode.EquivalentLinear:
@@ -114,8 +114,8 @@ internal static class FemScriptingRules
                 if (soilModel != eSoilModel.Linear)
                     throw Invalid("FEM linear analysis requires the Linear default soil model.");
                 break;
-            case eAnalysisMode.NonLinearEffectiveStress:
-                if (soilModel != eSoilModel.I_soil)
+            case eAnalysisMode.Nonlinear:
+                if (soilModel != eSoilModel.GQ_H)
                     throw Invalid("FEM nonlinear analysis requires the I-soil default soil model.");
                 break;
             case eAnalysisMode.EquivalentLinear:
@@ -149,8 +149,8 @@ internal static class FemScriptingRules
         settings.defaultSoilModel = settings.analysisMode switch
         {
             eAnalysisMode.Linear => eSoilModel.Linear,
-            eAnalysisMode.NonLinearEffectiveStress => eSoilModel.I_soil,
-            _ => eSoilModel.I_soil,
+            eAnalysisMode.Nonlinear => eSoilModel.GQ_H,
+            _ => eSoilModel.GQ_H,
         };
     }
 

@@ -59,4 +59,10 @@ public static class GRPCUtility
         
         return programEnumValue;
     }
+
+    /// <summary>
+    /// Reads the attribute of type TAttribute placed on the enum member of the given value.
+    /// </summary>
+    public static TAttribute GetAttribute<TAttribute>(this Enum enumValue) where TAttribute : Attribute =>
+        enumValue.GetType().GetField(enumValue.ToString())!.GetCustomAttribute<TAttribute>()!;
 }

@@ -321,7 +321,7 @@ internal static class MeanProfileSoilLayerDataScriptingRules
 
     private static bool StrengthFieldsAvailable(ISoilLayer liveLayer)
     {
-        return liveLayer.soilModel is eSoilModel.I_soil or eSoilModel.GQ_H;
+        return liveLayer.soilModel is eSoilModel.GQ_H or eSoilModel.GQ_H;
     }
 
     private static void ReanchorAllVaryWithDepthTables(IProfile profile)

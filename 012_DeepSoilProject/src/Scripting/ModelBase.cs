@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.Messaging;
 using DeepSoilProject.ViewModels;
 using DeepSoil.ViewModels;
 using Grpc.Core;
-using Utility;
 
 namespace DeepSoilProject.Scripting;
 

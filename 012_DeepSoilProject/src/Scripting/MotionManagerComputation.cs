@@ -1,4 +1,3 @@
-using DeepSoilScripting;
 
 namespace DeepSoilProject.Scripting;
 

@@ -3,8 +3,6 @@ namespace DeepSoilProject.Scripting;
 using DeepSoilFile;
 using DeepSoilProject.Calculators;
 using DeepSoilProject.Clients;
-using DeepSoilProject.GroundMotionScaling.Message.Requests;
-using DeepSoilProject.ProtobufServices.MotionServiceDefinition;
 using DeepSoilProject.ViewModels;
 using DeepSoilProject.ViewModels.GroundMotionScaling;
 using CommunityToolkit.Mvvm.Messaging;
@@ -341,7 +339,7 @@ internal static class MotionManagerScripting
 
         // A password is required only for username and password access. Other access methods get
         // an empty string in its place.
-        if (client.AccessMethod == DeepSoilFile.eDatabaseAccessMethod.UsernamePassword)
+        if (client.AccessMethod == eDatabaseAccessMethod.UsernamePassword)
         {
             RequireNonEmpty(request.Password, PasswordRequiredMessage);
         }
@@ -358,7 +356,7 @@ internal static class MotionManagerScripting
 
         // An empty token counts as failure unless the database needs no authentication. In that
         // case a null or blank token is stored as it is.
-        if (string.IsNullOrWhiteSpace(token) && client.AccessMethod != DeepSoilFile.eDatabaseAccessMethod.NoAuthentication)
+        if (string.IsNullOrWhiteSpace(token) && client.AccessMethod != eDatabaseAccessMethod.None)
         {
             throw new RpcException(new Status(StatusCode.Unauthenticated, AuthenticationFailedMessage));
         }

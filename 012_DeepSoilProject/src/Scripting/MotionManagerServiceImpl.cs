@@ -3,7 +3,6 @@ using Grpc.Core;
 using MotionServiceDefinition;
 using MotionManagerServiceDefinition;
 using Dallatix.Scripting.RPCSupport;
-using PropertyChangeUndo._Scripting;
 
 namespace DeepSoilProject.Scripting
 {

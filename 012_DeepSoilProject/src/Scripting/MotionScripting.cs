@@ -1,7 +1,6 @@
 using CommonMessages;
 using DeepSoilProject.Calculators;
 using DeepSoilProject.Helpers;
-using DeepSoilProject.Services;
 using DeepSoilProject.ViewModels;
 using EngineeringUnits;
 using Google.Protobuf;

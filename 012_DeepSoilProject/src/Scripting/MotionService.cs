@@ -2,8 +2,6 @@ using DeepSoilProject.Helpers;
 using DeepSoilProject.Results;
 using DeepSoilProject.ViewModels;
 using DeepSoil.ViewModels;
-using Prefer;
-using Utility;
 
 namespace DeepSoilProject.Scripting;
 

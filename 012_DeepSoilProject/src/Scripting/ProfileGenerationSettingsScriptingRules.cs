@@ -111,7 +111,7 @@ internal static class ProfileGenerationSettingsScriptingRules
             var option = RPCHelpers.ParseEnumValue<eVelocityRandInputMethod>(value, propertyName);
             // Going through the view model rather than writing the field directly lets the
             // dependent fields update with the chosen method.
-            ucvm.VelocityRand_InputMethod = LORRAVIA.CommonCode.EnumViewModel<eVelocityRandInputMethod, VelocityRandInputMethod>.FromEnumValue(option);
+            ucvm.VelocityRand_InputMethod = CommonCode.EnumViewModel<eVelocityRandInputMethod, VelocityRandInputMethod>.FromEnumValue(option);
             return;
         }
 
@@ -132,8 +132,8 @@ internal static class ProfileGenerationSettingsScriptingRules
             return false;
 
         return project.meanProfile.soilLayers.Any(layer =>
-            layer.ReferenceCurve.CurveModel != eCurveModel.Darendeli2001 &&
-            layer.ReferenceCurve.CurveModel != eCurveModel.udef);
+            layer.ReferenceCurve.CurveModel != eCurveModel.Darendeli_2001 &&
+            layer.ReferenceCurve.CurveModel != eCurveModel.None);
     }
 
     private static void ValidateThicknessRange(

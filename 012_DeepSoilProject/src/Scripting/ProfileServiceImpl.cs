@@ -8,11 +8,9 @@ using System.Runtime.CompilerServices;
 
 using AppAPI;
 using DeepSoilProject.ViewModels;
-using DeepSoilResults;
 using DeepSoilFile;
 using Newtonsoft.Json;
 using CommunityToolkit.Mvvm.Input;
-using DeepSoilComputeFileWriter.Utilities;
 using Grpc.Core;
 
 namespace DeepSoilProject.Scripting

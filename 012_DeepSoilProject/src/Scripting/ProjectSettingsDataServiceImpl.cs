@@ -174,7 +174,7 @@ namespace DeepSoilProject.Scripting
                     $"Property '{propertyName}' is not available through SetProperty/GetProperty. " +
                     (propertyName.Equals(nameof(Project.units), StringComparison.OrdinalIgnoreCase)
                         ? "Use ChangeUnitSystem to switch between metric and imperial."
-                        : propertyName.Equals(nameof(Project.profileGenerationSettings), StringComparison.OrdinalIgnoreCase)
+                        : propertyName.Equals(nameof(DeepSoilFile.ProjectSettings.profileGenerationSettings), StringComparison.OrdinalIgnoreCase)
                             ? "Use ProfileGenerationSettingsService."
                             : "This property is not supported for scripting yet.")));
             }

@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Messaging;
 using CommonMessages;
 using DeepSoilFile;
 using Grpc.Core;
@@ -46,8 +47,8 @@ internal static class ProjectSettingsScriptingRules
 
         // With a fixed timestep and smallest-timestep interpolation the strain increment limit is
         // not used, so it is zeroed.
-        if (settings.stepControl == eStepControl.FixedTimestep &&
-            settings.timeHistoryInterpolationMethod == eTimeHistoryInterpolationMethod.SmallestTimestep)
+        if (settings.stepControl == eStepControl.FIXED &&
+            settings.timeHistoryInterpolationMethod == eTimeHistoryInterpolationMethod.ZERO_PADDED)
             settings.maxStrainIncrement = 0;
 
         // Motion pairing and triplet refresh only runs when the input motion configuration itself
@@ -59,11 +60,11 @@ internal static class ProjectSettingsScriptingRules
         // Other configurations leave the motion selection untouched.
         switch (project.settings.inputMotionConfiguration)
         {
-            case eInputMotionConfiguration.Single5wComponents:
+            case eInputMotionConfiguration.BiDirectional:
                 motionProvider.DeselectMotionsNotInAnyPair();
                 motionProvider.UpdateMotionPairs();
                 break;
-            case eInputMotionConfiguration.Triple5wComponents:
+            case eInputMotionConfiguration.TriDirectional:
                 motionProvider.DeselectMotionsNotInAnyTriplet();
                 motionProvider.UpdateMotionTriplets();
                 break;
@@ -110,21 +111,21 @@ internal static class ProjectSettingsScriptingRules
     {
         switch (settings.analysisMode)
         {
-            case eAnalysisMode.LINEAR:
+            case eAnalysisMode.Linear:
                 settings.defaultSoilModel = eSoilModel.Linear;
                 break;
-            case eAnalysisMode.EQUIVALENT_LINEAR:
+            case eAnalysisMode.EquivalentLinear:
                 settings.solutionType = eSolutionType.FrequencyDomain;
                 // Equivalent linear cannot use the Linear model, so it is replaced by GQ_H; any
                 // other model the user chose is kept.
                 if (settings.defaultSoilModel is eSoilModel.Linear)
                     settings.defaultSoilModel = eSoilModel.GQ_H;
                 break;
-            case eAnalysisMode.NONLINEAR:
+            case eAnalysisMode.Nonlinear:
                 settings.solutionType = eSolutionType.TimeDomain;
                 // Nonlinear accepts neither Linear nor Discrete points, so both fall back to the
                 // default nonlinear model.
-                if (settings.defaultSoilModel is eSoilModel.Linear or eSoilModel.DiscretePoints)
+                if (settings.defaultSoilModel is eSoilModel.Linear or eSoilModel.Points)
                     settings.defaultSoilModel = DefaultNonlinearSoilModel;
                 break;
         }
@@ -137,8 +138,8 @@ internal static class ProjectSettingsScriptingRules
             settings.solutionType = eSolutionType.TimeDomain;
             // FEM runs only in the time domain, so equivalent linear mode is switched to
             // nonlinear.
-            if (settings.analysisMode == eAnalysisMode.EQUIVALENT_LINEAR)
-                settings.analysisMode = eAnalysisMode.NONLINEAR;
+            if (settings.analysisMode == eAnalysisMode.EquivalentLinear)
+                settings.analysisMode = eAnalysisMode.Nonlinear;
 
             settings.nonlinearTotalStress = true;
             settings.bottomProfilePermeable = false;
@@ -147,7 +148,7 @@ internal static class ProjectSettingsScriptingRules
         {
             // Leaving the FEM solver resets the motion configuration to the single one-component
             // setup.
-            settings.inputMotionConfiguration = eInputMotionConfiguration.Single1wComponent;
+            settings.inputMotionConfiguration = eInputMotionConfiguration.UniDirectional;
         }
     }
 
@@ -158,7 +159,7 @@ internal static class ProjectSettingsScriptingRules
     {
         // Outside nonlinear mode every pore pressure and complementary option is cleared, giving a
         // fixed state from which the other checks start.
-        if (settings.analysisMode != eAnalysisMode.NONLINEAR)
+        if (settings.analysisMode != eAnalysisMode.Nonlinear)
         {
             settings.equivalentLinear = false;
             settings.nonlinearTotalStress = false;
@@ -239,7 +240,7 @@ internal static class ProjectSettingsScriptingRules
 
             case nameof(ProjectSettings.generateExcessPWP):
                 RPCHelpers.RequireBoolValue(value, propertyName);
-                if (value.BoolValue && settings.analysisMode != eAnalysisMode.NONLINEAR)
+                if (value.BoolValue && settings.analysisMode != eAnalysisMode.Nonlinear)
                     throw Invalid("Generate excess pore water pressure is only available for nonlinear analysis.");
                 break;
 
@@ -248,7 +249,7 @@ internal static class ProjectSettingsScriptingRules
                 // Checks the settings as they stand before this change, so excess pore pressure
                 // must be enabled first.
                 if (value.BoolValue &&
-                    (settings.analysisMode != eAnalysisMode.NONLINEAR || !settings.generateExcessPWP))
+                    (settings.analysisMode != eAnalysisMode.Nonlinear || !settings.generateExcessPWP))
                     throw Invalid(
                         "Enable dissipation requires nonlinear analysis with generateExcessPWP enabled.");
                 break;
@@ -302,11 +303,11 @@ internal static class ProjectSettingsScriptingRules
         FemScriptingRules.ValidateSolutionTypeForFem(settings, solutionType);
         // The new solution type must fit the current analysis mode; switching mode first lets the
         // coupling set the domain.
-        if (settings.analysisMode == eAnalysisMode.EQUIVALENT_LINEAR && solutionType != eSolutionType.FrequencyDomain)
+        if (settings.analysisMode == eAnalysisMode.EquivalentLinear && solutionType != eSolutionType.FrequencyDomain)
             throw Invalid("Equivalent linear analysis requires frequency domain solution type. " +
                           "Change analysisMode or set solutionType to FrequencyDomain.");
 
-        if (settings.analysisMode == eAnalysisMode.NONLINEAR && solutionType != eSolutionType.TimeDomain)
+        if (settings.analysisMode == eAnalysisMode.Nonlinear && solutionType != eSolutionType.TimeDomain)
             throw Invalid("Nonlinear analysis requires time domain solution type. " +
                           "Change analysisMode or set solutionType to TimeDomain.");
     }
@@ -317,30 +318,30 @@ internal static class ProjectSettingsScriptingRules
         FemScriptingRules.ValidateDefaultSoilModelForFem(settings, soilModel);
         // Each analysis mode limits which default soil model is allowed, matching the replacements
         // made in ApplyAnalysisModeCoupling.
-        if (settings.analysisMode == eAnalysisMode.LINEAR && soilModel != eSoilModel.Linear)
+        if (settings.analysisMode == eAnalysisMode.Linear && soilModel != eSoilModel.Linear)
             throw Invalid("Linear analysis requires the Linear default soil model.");
 
-        if (settings.analysisMode == eAnalysisMode.NONLINEAR && soilModel == eSoilModel.DiscretePoints)
+        if (settings.analysisMode == eAnalysisMode.Nonlinear && soilModel == eSoilModel.Points)
             throw Invalid("Discrete points default soil model is not available for nonlinear analysis.");
 
-        if (settings.analysisMode == eAnalysisMode.EQUIVALENT_LINEAR && soilModel == eSoilModel.Linear)
+        if (settings.analysisMode == eAnalysisMode.EquivalentLinear && soilModel == eSoilModel.Linear)
             throw Invalid("Linear default soil model is not available for equivalent linear analysis.");
     }
 
     private static void ValidateHystereticFormulationSet(PropertyValue value, ProjectSettings settings)
     {
         RPCHelpers.ParseEnumValue<eHystereticFormulation>(value, "hystereticFormulation");
-        if (settings.analysisMode == eAnalysisMode.LINEAR)
+        if (settings.analysisMode == eAnalysisMode.Linear)
             throw Invalid("Hysteretic formulation is not used for linear analysis.");
 
-        if (settings.defaultSoilModel == eSoilModel.DiscretePoints)
+        if (settings.defaultSoilModel == eSoilModel.Points)
             throw Invalid(
                 "Hysteretic formulation is not available when the default soil model is Discrete points.");
     }
 
     private static void RequireNonlinearTimeDomain(ProjectSettings settings, string featureName)
     {
-        if (settings.analysisMode != eAnalysisMode.NONLINEAR)
+        if (settings.analysisMode != eAnalysisMode.Nonlinear)
             throw Invalid($"{featureName} is only available for nonlinear analysis.");
 
         if (settings.solutionType != eSolutionType.TimeDomain)
@@ -349,7 +350,7 @@ internal static class ProjectSettingsScriptingRules
 
     private static bool IsTopBottomPermeableContextValid(ProjectSettings settings)
     {
-        return settings.analysisMode == eAnalysisMode.NONLINEAR &&
+        return settings.analysisMode == eAnalysisMode.Nonlinear &&
                settings.generateExcessPWP &&
                settings.enableDissipation;
     }

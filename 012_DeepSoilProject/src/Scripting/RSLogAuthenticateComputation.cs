@@ -1,4 +1,3 @@
-using DeepSoilProject.Calculators.RSLog;
 using DeepSoilProject.ViewModels;
 using Grpc.Core;
 using Newtonsoft.Json;

@@ -71,12 +71,12 @@ namespace DeepSoilProject.Scripting
                 // Do not register yet; caller must verify.
                 return new RSLogAuthenticateComputation(
                     Success: true,
-                    Message: string.Empty,
+                    ErrorMessage: string.Empty,
                     TwoFactorRequired: true);
             }
 
             RegisterSession(server, login);
-            return new RSLogAuthenticateComputation(Success: true, Message: string.Empty, TwoFactorRequired: false);
+            return new RSLogAuthenticateComputation(Success: true, ErrorMessage: string.Empty, TwoFactorRequired: false);
         }
 
         internal static RSLogAuthenticateComputation VerifyTwoFactor(
@@ -119,7 +119,7 @@ namespace DeepSoilProject.Scripting
             }
 
             RegisterSession(server, login);
-            return new RSLogAuthenticateComputation(Success: true, Message: string.Empty, TwoFactorRequired: false);
+            return new RSLogAuthenticateComputation(Success: true, ErrorMessage: string.Empty, TwoFactorRequired: false);
         }
 
         internal static RSLogListProjectsComputation ListProjectsFromAccount(bool onlyProjectsWithTestHoles)
@@ -131,12 +131,12 @@ namespace DeepSoilProject.Scripting
             {
                 return new RSLogListProjectsComputation(
                     Success: false,
-                    Message: "Could not obtain project list.",
+                    ErrorMessage: "Could not obtain project list.",
                     Projects: Array.Empty<RSLogServiceDefinition.RSLogProjectInfo>());
             }
 
             var projects = MapProjects(list.ProjectList, onlyProjectsWithTestHoles);
-            return new RSLogListProjectsComputation(Success: true, Message: string.Empty, Projects: projects);
+            return new RSLogListProjectsComputation(Success: true, ErrorMessage: string.Empty, Projects: projects);
         }
 
         internal static RSLogListBoreholesComputation ListBoreholesFromAccount(string projectId)
@@ -152,7 +152,7 @@ namespace DeepSoilProject.Scripting
 
             return new RSLogListBoreholesComputation(
                 Success: true,
-                Message: string.Empty,
+                ErrorMessage: string.Empty,
                 Boreholes: MapBoreholes(boreholes.TestHoleList));
         }
 
@@ -177,15 +177,15 @@ namespace DeepSoilProject.Scripting
             {
                 return new RSLogListPiezometerGroundwaterComputation(
                     Success: false,
-                    Message: "Could not obtain groundwater measurement list.",
-                    GroundwaterMeasurements: Array.Empty<RSLogServiceDefinition.GroundwaterMeasurementInfo>());
+                    ErrorMessage: "Could not obtain groundwater measurement list.",
+                    Measurements: Array.Empty<RSLogServiceDefinition.GroundwaterMeasurementInfo>());
             }
 
             var items = vm.GroundwaterMeasurements.Select(ToGroundwaterMeasurementInfo).ToList();
             return new RSLogListPiezometerGroundwaterComputation(
                 Success: true,
-                Message: string.Empty,
-                GroundwaterMeasurements: items);
+                ErrorMessage: string.Empty,
+                Measurements: items);
         }
 
         internal static RSLogListProjectsComputation ListProjectsFromFile(
@@ -200,12 +200,12 @@ namespace DeepSoilProject.Scripting
             {
                 return new RSLogListProjectsComputation(
                     Success: false,
-                    Message: "Could not obtain project list.",
+                    ErrorMessage: "Could not obtain project list.",
                     Projects: Array.Empty<RSLogServiceDefinition.RSLogProjectInfo>());
             }
 
             var projects = MapProjects(list.ProjectList, onlyProjectsWithTestHoles);
-            return new RSLogListProjectsComputation(Success: true, Message: string.Empty, Projects: projects);
+            return new RSLogListProjectsComputation(Success: true, ErrorMessage: string.Empty, Projects: projects);
         }
 
         internal static RSLogListBoreholesComputation ListBoreholesFromFile(string jsonFilePath, string projectId)
@@ -219,7 +219,7 @@ namespace DeepSoilProject.Scripting
 
             return new RSLogListBoreholesComputation(
                 Success: true,
-                Message: string.Empty,
+                ErrorMessage: string.Empty,
                 Boreholes: MapBoreholes(boreholes.TestHoleList));
         }
 
@@ -253,7 +253,7 @@ namespace DeepSoilProject.Scripting
 
         internal static RSLogImportBoreholesComputation ImportBoreholes(
             RSLogServiceDefinition.ImportBoreholesRequest request,
-            DeepSoilProject.Model.Project project)
+            DeepSoilProject.Project project)
         {
             ArgumentNullException.ThrowIfNull(request);
             ArgumentNullException.ThrowIfNull(project);
@@ -384,7 +384,7 @@ namespace DeepSoilProject.Scripting
         /// Converts selected RSLog boreholes into profiles and applies them to <paramref name="project"/>.
         /// </summary>
         internal static RSLogImportBoreholesComputation ConvertAndApplyBoreholes(
-            DeepSoilProject.Model.Project project,
+            DeepSoilProject.Project project,
             IReadOnlyList<RSLogBorehole> boreholes,
             RSLogServiceDefinition.ProfileMergeMode mergeMode,
             bool setMeanProfileFromFirst,
@@ -437,8 +437,8 @@ namespace DeepSoilProject.Scripting
             {
                 return new RSLogImportBoreholesComputation(
                     Success: false,
-                    Message: "No boreholes were imported.",
-                    ProfileNames: Array.Empty<string>(),
+                    ErrorMessage: "No boreholes were imported.",
+                    ImportedProfileNames: Array.Empty<string>(),
                     FailedBoreholeIds: failedIds,
                     Warnings: warnings);
             }
@@ -478,8 +478,8 @@ namespace DeepSoilProject.Scripting
 
             return new RSLogImportBoreholesComputation(
                 Success: true,
-                Message: string.Empty,
-                ProfileNames: imported.Select(p => p.Name).ToList(),
+                ErrorMessage: string.Empty,
+                ImportedProfileNames: imported.Select(p => p.Name).ToList(),
                 FailedBoreholeIds: failedIds,
                 Warnings: warnings);
         }
@@ -683,7 +683,7 @@ namespace DeepSoilProject.Scripting
 
         private static void ApplyUnitMismatchPolicy(
             RSLogServiceDefinition.UnitMismatchPolicy policy,
-            DeepSoilProject.Model.Project project,
+            DeepSoilProject.Project project,
             Dallatix.ImportRSLog.RSLogProject rsLogProject,
             List<string> warnings)
         {
@@ -720,7 +720,7 @@ namespace DeepSoilProject.Scripting
 
         private static void ApplyAutoProfilePolicy(
             RSLogServiceDefinition.AutoProfilePolicy policy,
-            DeepSoilProject.Model.Project project,
+            DeepSoilProject.Project project,
             IReadOnlyList<RSLogBorehole> availableBoreholes,
             IReadOnlyList<RSLogServiceDefinition.BoreholeImportSpec> specs,
             List<string> warnings)
@@ -848,12 +848,12 @@ namespace DeepSoilProject.Scripting
         }
 
         private static List<DeepSoilFile.Profile> BuildAppendedProfileList(
-            DeepSoilProject.Model.Project project,
+            DeepSoilProject.Project project,
             IList<DeepSoilFile.Profile> imported)
         {
             // Pending layer edits in each existing profile view model are first pushed back into
             // its model. Otherwise Append would copy stale models.
-            foreach (DeepSoilProject.ViewModels.IProfile profile in project.profileList)
+            foreach (DeepSoilProject.IProfile profile in project.profileList)
             {
                 profile.soilLayersToModel();
             }
@@ -874,7 +874,7 @@ namespace DeepSoilProject.Scripting
         }
 
         private static void ApplyMeanProfileFromImport(
-            DeepSoilProject.Model.Project project,
+            DeepSoilProject.Project project,
             DeepSoilFile.Profile sourceProfile)
         {
             if (project.meanProfile is DeepSoilProject.ViewModels.MeanProfileVM mean)

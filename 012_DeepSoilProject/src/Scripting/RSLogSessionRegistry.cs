@@ -7,7 +7,7 @@ internal sealed class RSLogSession
 {
     public required string Server { get; init; }
 
-    public required ImportRSLog.Login Login { get; init; }
+    public required Dallatix.ImportRSLog.ImportRSLog.Login Login { get; init; }
 }
 
 internal static class RSLogSessionRegistry

@@ -13,8 +13,8 @@ internal static class ReferenceCurveDataScriptingRules
     public static readonly HashSet<string> BlockedPropertyNames = new(StringComparer.OrdinalIgnoreCase)
     {
         nameof(IReferenceCurve.curveDynamics),
-        nameof(IReferenceCurve.randomizedDynamicCurvePoints),
-        nameof(IReferenceCurve.wantResultOutput),
+        nameof(ReferenceCurve.randomizedDynamicCurvePoints),
+        nameof(ReferenceCurve.wantResultOutput),
     };
 
     /// <summary>
@@ -23,13 +23,13 @@ internal static class ReferenceCurveDataScriptingRules
     /// </summary>
     public static void ValidateLayerAccess(Project project, ISoilLayer layer)
     {
-        if (project.settings.analysisMode == eAnalysisMode.LINEAR)
+        if (project.settings.analysisMode == eAnalysisMode.Linear)
         {
             throw new RpcException(new Status(StatusCode.InvalidArgument,
                 "Reference curve scripting is not available for linear analysis mode."));
         }
 
-        if (layer.soilModel is eSoilModel.Linear or eSoilModel.DiscretePoints)
+        if (layer.soilModel is eSoilModel.Linear or eSoilModel.Points)
         {
             throw new RpcException(new Status(StatusCode.InvalidArgument,
                 $"Reference curve scripting is not available when the layer soil model is {layer.soilModel}."));
@@ -101,10 +101,10 @@ internal static class ReferenceCurveDataScriptingRules
         if (propertyName.Equals(nameof(IReferenceCurve.curveDynamics), StringComparison.OrdinalIgnoreCase))
             return "Use GetCurvePoints/SetCurvePoints instead.";
 
-        if (propertyName.Equals(nameof(IReferenceCurve.randomizedDynamicCurvePoints), StringComparison.OrdinalIgnoreCase))
+        if (propertyName.Equals(nameof(ReferenceCurve.randomizedDynamicCurvePoints), StringComparison.OrdinalIgnoreCase))
             return "Randomized dynamic curve points are not supported for scripting yet.";
 
-        if (propertyName.Equals(nameof(IReferenceCurve.wantResultOutput), StringComparison.OrdinalIgnoreCase))
+        if (propertyName.Equals(nameof(ReferenceCurve.wantResultOutput), StringComparison.OrdinalIgnoreCase))
             return "Use the layer wantResultOutput property through SoilLayerDataService instead.";
 
         return "This property is not supported for scripting.";

@@ -593,7 +593,7 @@ namespace DeepSoilProject.Scripting
             // to it.
             if (project.projectSettings.solverType == SolverType.FiniteElementMethod &&
                 project.motionProvider is MotionProvider motionProvider &&
-                motion.Type == eMotionVMType.Equivalent_Linear)
+                motion.Type == eMotionVMType.Complementary_Equivalent_Linear)
             {
                 // Bidirectional pairs: only the H2 member is redirected. An H1 motion falls
                 // through and returns itself.

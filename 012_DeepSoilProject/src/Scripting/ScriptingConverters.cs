@@ -1,13 +1,9 @@
 using System.Globalization;
 using DeepSoilFile;
-using DeepSoilLegacyFileReader.Parameters;
-using DeepSoilProject.Compute;
 using DeepSoilProject.Helpers;
 using DeepSoilProject.NSHMP;
 using DeepSoilProject.REXEL;
 using DeepSoilProject.ViewModels;
-using DeepSoilResults;
-using DeepSoilScripting;
 using EngineeringUnits.Units;
 using Grpc.Core;
 
@@ -83,7 +79,7 @@ internal static class ScriptingConverters
     /// parameter object.
     /// </summary>
     internal static DeepSoilProject.REXEL.RexelTargetSpectrumParameters ToRexelParameters(
-        MotionManagerServiceDefinition.RexelTargetSpectra rexel)
+        this MotionManagerServiceDefinition.RexelTargetSpectra rexel)
     {
         ArgumentNullException.ThrowIfNull(rexel);
 
@@ -123,7 +119,7 @@ internal static class ScriptingConverters
     /// default.
     /// </summary>
     internal static DeepSoilProject.NSHMP.NSHMPDynamicHazardCurveParameters ToNshmpParameters(
-        MotionManagerServiceDefinition.NshmpTargetSpectra nshmp)
+        this MotionManagerServiceDefinition.NshmpTargetSpectra nshmp)
     {
         ArgumentNullException.ThrowIfNull(nshmp);
 
@@ -151,7 +147,7 @@ internal static class ScriptingConverters
     /// When all four fields are zero, or the message is null, the defaults are returned untouched.
     /// </summary>
     internal static DeepSoilProject.ViewModels.AmplitudeScalingApproachVM ToAmplitudeApproach(
-        MotionManagerServiceDefinition.AmplitudeScalingParams? amplitude)
+        this MotionManagerServiceDefinition.AmplitudeScalingParams? amplitude)
     {
         var defaults = new DeepSoilProject.ViewModels.AmplitudeScalingApproachVM();
 
@@ -199,8 +195,8 @@ internal static class ScriptingConverters
         {
             response.ScaleFactors.Add(new MotionManagerServiceDefinition.PairScaleFactor
             {
-                PairId = scaleFactor.pairId,
-                ScaleFactor = scaleFactor.scaleFactor
+                PairId = scaleFactor.MotionName,
+                ScaleFactor = scaleFactor.ScaleFactor
             });
         }
 
@@ -249,7 +245,7 @@ internal static class ScriptingConverters
     /// <summary>
     /// Unspecified and any unknown value are rejected, because a search needs a concrete database.
     /// </summary>
-    internal static eGroundMotionDatabase ToDeepSoilDatabase(MotionManagerServiceDefinition.GroundMotionDatabase database)
+    internal static eGroundMotionDatabase ToDeepSoilDatabase(this MotionManagerServiceDefinition.GroundMotionDatabase database)
     {
         return database switch
         {
@@ -264,7 +260,7 @@ internal static class ScriptingConverters
     /// Each numeric pair becomes nullable min and max bounds. Absent strings become empty strings,
     /// which the search side receives instead of null.
     /// </summary>
-    internal static DatabaseSearchFilterValues ToSearchFilterValues(MotionManagerServiceDefinition.DatabaseSearchFilters filters)
+    internal static DatabaseSearchFilterValues ToSearchFilterValues(this MotionManagerServiceDefinition.DatabaseSearchFilters filters)
     {
         ArgumentNullException.ThrowIfNull(filters);
 
@@ -470,7 +466,7 @@ internal static class ScriptingConverters
     /// outputFolder is carried through unchanged, and a blank database name falls back to "GMDB".
     /// </summary>
     internal static MotionRequestInfo ToMotionRequestInfo(
-        MotionManagerServiceDefinition.DatabaseRecordInfo record,
+        this MotionManagerServiceDefinition.DatabaseRecordInfo record,
         string outputFolder)
     {
         ArgumentNullException.ThrowIfNull(record);

@@ -1,7 +1,3 @@
-using DeepSoilProject.Messaging.ApplicationSettingsMessages;
-using DeepSoilProject.Messaging.ProfileMessages;
-using DeepSoilProject.Messaging.RequestChangesMessages;
-using DeepSoilProject.Messaging.RequestProjectInformationMessages;
 using Grpc.Core;
 using Dallatix.Scripting.RPCSupport;
 using System;

@@ -1,6 +1,7 @@
 using DeepSoilFile;
 using DeepSoilProject.Results;
 using DeepSoilProject.ViewModels;
+using DeepSoilProject.ViewModels.Motions;
 using Grpc.Core;
 
 namespace DeepSoilProject.Scripting;
@@ -69,7 +70,7 @@ internal static class ScriptingProfileResultsLoader
     public static bool ShouldIncludeTopOfRockInResults(IProfile profile, IProjectSettings settings)
     {
         return settings.bedrockOutputDeconvolution
-            && settings.layerOutputSetting != eLayerOutputSetting.SelectionOnlySurface
+            && settings.layerOutputSetting != eLayerOutputSetting.SURFACE_ONLY
             && profile.soilLayers.Last(layer => layer.wantResultOutput) != profile.soilLayers.FirstOrDefault();
     }
 

@@ -59,13 +59,13 @@ internal static class SingleElementTestScriptingRules
     public static void ValidateElementTestProjectContext(Project project)
     {
         var settings = project.settings;
-        if (settings.analysisMode != eAnalysisMode.NONLINEAR)
+        if (settings.analysisMode != eAnalysisMode.Nonlinear)
         {
             throw new RpcException(new Status(StatusCode.FailedPrecondition,
                 "Single element test requires Nonlinear analysis mode."));
         }
 
-        if (settings.solverType != eSolverType.LumpedMass)
+        if (settings.solverType != eSolverType.LumpedMassModel)
         {
             throw new RpcException(new Status(StatusCode.FailedPrecondition,
                 "Single element test requires the Lumped Mass solver."));
@@ -87,12 +87,12 @@ internal static class SingleElementTestScriptingRules
                 "Element test layer clone is required."));
         }
 
-        if (clone.soilModel is eSoilModel.Linear or eSoilModel.DiscretePoints)
+        if (clone.soilModel is eSoilModel.Linear or eSoilModel.Points)
         {
             warnings.Add(
                 $"Source soil model '{clone.soilModel}' is not supported for single element test; " +
-                $"the clone was remapped to {eSoilModel.Hyperbolic}.");
-            clone.soilModel = eSoilModel.Hyperbolic;
+                $"the clone was remapped to {eSoilModel.MKZ}.");
+            clone.soilModel = eSoilModel.MKZ;
         }
 
         // Element test layer is always below the groundwater table.
@@ -162,7 +162,7 @@ internal static class SingleElementTestScriptingRules
         if (propertyName.Equals(nameof(SoilLayer.ShearModulus), StringComparison.OrdinalIgnoreCase))
             return "Set ShearWaveVelocity and UnitWeight instead; shear modulus is derived when needed.";
         // The layer alpha value is exposed under the name S in the allowed property list.
-        if (propertyName.Equals(nameof(SoilLayer.alpha), StringComparison.OrdinalIgnoreCase))
+        if (propertyName.Equals(nameof(ISoilLayer.alpha), StringComparison.OrdinalIgnoreCase))
             return "Yee alpha maps to property 'S' (same as SoilLayer setAlpha).";
         if (propertyName.Equals("EffectiveStress", StringComparison.OrdinalIgnoreCase) ||
             propertyName.Equals("testSoilModel", StringComparison.OrdinalIgnoreCase) ||
@@ -297,9 +297,9 @@ internal static class SingleElementTestScriptingRules
     /// <summary>Soil models supported by the element test.</summary>
     private static readonly HashSet<eSoilModel> AllowedElementTestSoilModels =
     [
-        eSoilModel.Hyperbolic,
+        eSoilModel.MKZ,
         eSoilModel.GQ_H,
-        eSoilModel.Elastic,
+        eSoilModel.Yee,
     ];
 
     /// <summary>

@@ -29,7 +29,7 @@ internal static class SoilLayerCurveDataScriptingRules
                 "Soil layer dynamics are computed automatically when the layer soil model is Linear."));
         }
 
-        if (layer.soilModel == eSoilModel.Discrete_points)
+        if (layer.soilModel == eSoilModel.Points)
         {
             throw new RpcException(new Status(
                 StatusCode.InvalidArgument,
@@ -39,11 +39,11 @@ internal static class SoilLayerCurveDataScriptingRules
 
     public static void ValidateDiscretePointsAccess(ISoilLayer layer)
     {
-        if (layer.soilModel != eSoilModel.Discrete_points)
+        if (layer.soilModel != eSoilModel.Points)
         {
             throw new RpcException(new Status(
                 StatusCode.InvalidArgument,
-                $"Discrete points scripting is only available when the layer soil model is {eSoilModel.Discrete_points}."));
+                $"Discrete points scripting is only available when the layer soil model is {eSoilModel.Points}."));
         }
     }
 
@@ -82,7 +82,7 @@ internal static class SoilLayerCurveDataScriptingRules
                 $"Unknown fitting procedure '{fittingProcedureName}'."));
         }
 
-        if (requestedProcedure == eFittingProcedureModel.NONE)
+        if (requestedProcedure == eFittingProcedureModel.None)
         {
             throw new RpcException(new Status(
                 StatusCode.InvalidArgument,

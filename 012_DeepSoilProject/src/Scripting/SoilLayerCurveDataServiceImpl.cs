@@ -269,7 +269,7 @@ namespace DeepSoilProject.Scripting
 
                 // The limits are applied only for GQH layers, and they must be applied before Fit
                 // runs.
-                if (resolved.Layer.soilModel == eSoilModel.GQH)
+                if (resolved.Layer.soilModel == eSoilModel.GQ_H)
                 {
                     FitLimitsVM.ApplyToFitModel(
                         SoilLayerCurveDataScriptingRules.ResolveGqHFittingLimits(request.GqHLimits));
@@ -333,9 +333,9 @@ namespace DeepSoilProject.Scripting
             // Extended.
             fitResult.reductionFactorFormulation = procedure switch
             {
-                eFittingProcedureModel.MEA => eReductionFactorFormulation.EqRd,
-                eFittingProcedureModel.LinearRampFit => eReductionFactorFormulation.Linear,
-                _ => eReductionFactorFormulation.Extended,
+                eFittingProcedureModel.MRDF_UIUC => eReductionFactorFormulation.MRDF_UIUC,
+                eFittingProcedureModel.MRDF_Derendeli => eReductionFactorFormulation.MRDF_Darendeli,
+                _ => eReductionFactorFormulation.None,
             };
 
             fitResult.UnitWeight = unitWeight;
@@ -352,7 +352,7 @@ namespace DeepSoilProject.Scripting
         /// </summary>
         private static void SyncDynamicsFromDiscretePoints(ISoilLayer layer)
         {
-            if (layer.soilModel != eSoilModel.DISCRETE)
+            if (layer.soilModel != eSoilModel.Points)
             {
                 return;
             }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using DeepSoilFile;
 using DeepSoilProject.ViewModels;
 using Grpc.Core;
+using SoilLayerData = DeepSoilFile.SoilLayer;
 
 namespace DeepSoilProject.Scripting;
 
@@ -190,7 +191,7 @@ internal static class SoilLayerDataScriptingRules
                 "Linear analysis mode requires the Linear soil model."));
         }
 
-        if (settings.analysisMode == eAnalysisMode.Equivalent_Linear && soilModel == eSoilModel.Linear)
+        if (settings.analysisMode == eAnalysisMode.EquivalentLinear && soilModel == eSoilModel.Linear)
         {
             throw new RpcException(new Status(
                 StatusCode.InvalidArgument,
@@ -198,7 +199,7 @@ internal static class SoilLayerDataScriptingRules
         }
 
         if (settings.analysisMode == eAnalysisMode.Nonlinear
-            && soilModel is eSoilModel.Linear or eSoilModel.Discrete_points)
+            && soilModel is eSoilModel.Linear or eSoilModel.Points)
         {
             throw new RpcException(new Status(
                 StatusCode.InvalidArgument,

@@ -1,5 +1,4 @@
 using System;
-using DeepSoilFile.SoilLayers;
 using DeepSoilProject.ViewModels;
 using Grpc.Core;
 

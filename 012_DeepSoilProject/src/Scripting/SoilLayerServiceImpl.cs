@@ -1,4 +1,3 @@
-using DeepSoilComputeFileWriter.AppDataCommonTypes;
 using Grpc.Core;
 using Dallatix.Scripting.RPCSupport;
 using System;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using CommonCode;
 using LORRAVIA.CommonCode;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
@@ -362,8 +363,8 @@ namespace DeepSoilProject.ViewModels
                     // are the ones the confirmation message says will change curve.
                     anyDarendeli = profile != null ?
                         profile.soilLayers.Any(x =>
-                            x.ReferenceCurve.CurveModel != DeepSoilFile.eCurveModel.NONE
-                            && x.ReferenceCurve.CurveModel != DeepSoilFile.eCurveModel.GHE) : false;
+                            x.ReferenceCurve.CurveModel != DeepSoilFile.eCurveModel.None
+                            && x.ReferenceCurve.CurveModel != DeepSoilFile.eCurveModel.Darendeli_2001) : false;
                 }
 
                 // The confirmation is shown only when switching on and some layer would be

@@ -230,7 +230,7 @@ namespace DeepSoilProject.ViewModels
 
         private void SaveCorrectedMotion()
         {
-            IDialogLauncher dialogLauncher = WeakReferenceMessenger.Default.Send<DialogLauncherRequestMessage>();
+            IDialogLauncher dialogLauncher = WeakReferenceMessenger.Default.Send<DialogLauncherRequestMessage>().Response;
             var deepSoilPreferences = WeakReferenceMessenger.Default.Send<PreferencesRequestMessage<DeepSoilPreferences>>().Response;
 
             var defaultFileName = "motion.txt";
@@ -286,7 +286,7 @@ namespace DeepSoilProject.ViewModels
             ILongActionHandler longActionHandler = null;
             try
             {
-                longActionHandler = WeakReferenceMessenger.Default.Send<LongActionHandlerRequestMessage>();
+                longActionHandler = WeakReferenceMessenger.Default.Send<LongActionHandlerRequestMessage>().Response;
             }
             catch (Exception)
             {
@@ -295,7 +295,7 @@ namespace DeepSoilProject.ViewModels
 
             if (longActionHandler != null)
             {
-                longActionHandler.SetupLongAction("Saving motion...", true);
+                longActionHandler.SetupLongAction("Saving motion...", true, false);
 
                 DoWorkEventHandler dowork = (sender, workArgs) => {
                     try

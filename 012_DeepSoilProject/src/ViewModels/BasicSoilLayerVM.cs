@@ -31,12 +31,12 @@ namespace DeepSoilProject.ViewModels
             tree.AddNodeToRoot(nameof(EffectiveVerticalStress));
             if (isNonLinearAnalysis)
             {
-                // Only the MKZ and GMZ models take a shear strength input; other models add
+                // Only the GQ/H and Yee models take a shear strength input; other models add
                 // nothing here.
                 switch (soilModel)
                 {
-                    case DeepSoilFile.eSoilModel.MKZ:
-                    case DeepSoilFile.eSoilModel.GMZ:
+                    case DeepSoilFile.eSoilModel.GQ_H:
+                    case DeepSoilFile.eSoilModel.Yee:
                         tree.AddNodeToRoot(nameof(ShearStrength));
                         break;
                 }

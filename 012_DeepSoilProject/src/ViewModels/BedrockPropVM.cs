@@ -130,7 +130,7 @@ namespace DeepSoilProject.ViewModels
         }
 
 
-        [DisplayProperty("Shear wave velocity", stringValueBinding: "VelocityString")]
+        [DisplayProperty("Shear wave velocity", propertyUnit: "VelocityString")]
         public double ShearWaveVelocity
         {
             get => model.ShearWaveVelocity;
@@ -144,7 +144,7 @@ namespace DeepSoilProject.ViewModels
             set => SetProperty(model.PWaveVelocity, value, model, (m, v) => m.PWaveVelocity = v);
         }
 
-        [DisplayProperty("Unit weight", unitType: "unit_weight")]
+        [DisplayProperty("Unit weight", propertyUnit: "unit_weight")]
         public double UnitWeight
         {
             get => model.UnitWeight;
@@ -175,7 +175,7 @@ namespace DeepSoilProject.ViewModels
             get => "Yes";
         }
 
-        [DisplayProperty("Halfspace Cv", unitType: "kinematic_acceleration")]
+        [DisplayProperty("Halfspace Cv", propertyUnit: "kinematic_acceleration")]
         public double HalfspaceCV
         {
             get => model.HalfspaceCV;

@@ -16,7 +16,7 @@ namespace DeepSoilProject.ViewModels
         /// </summary>
         [DisplayProperty("Network code")]
         [JsonPropertyName("netid")]
-        public FilterOptionsList<(string key, string value)> NetworkCode { get; set; } = new(NetIds, allowMultiples: true);
+        public FilterOptionsList<(string key, string value)> NetworkCode { get; set; } = new(NetIds, mutipleSelections: true);
 
         /// <summary>
         /// An empty string is the default for no station name entered.

@@ -120,7 +120,7 @@ namespace DeepSoilProject.ViewModels
             };
             // SetData receives argument and value field names; the caller passes depth as the
             // argument and strain as the value.
-            ser.SetData(argName: argName, valName: valName, data);
+            ser.SetData(argumentMemberName: argName, valueMemberName: valName, data);
             ser.NumData = data.Count;
             return ser;
         }

@@ -14,7 +14,7 @@ namespace DeepSoilProject.ViewModels
     /// Most properties wrap IProjectSettings directly through SetProperty's model overload, so the
     /// values live in the project settings and not in this class.
     /// </summary>
-    public class ComputeOptionsVM : DialogViewModelBase, IResizableDialogViewModel
+    public partial class ComputeOptionsVM : DialogViewModelBase, IResizableDialogViewModel
     {
         private IProjectSettings model;//Project Settings
         private IProvideUnits units;//Project Units
@@ -55,7 +55,7 @@ namespace DeepSoilProject.ViewModels
 
             //Sets bedrock deconvolution output settings to false when the project is first loaded
             //Only occurs if the layer output setting is for all layers
-            if (projectSettings.layerOutputSetting == eLayerOutputSetting.AllLayers)
+            if (projectSettings.layerOutputSetting == eLayerOutputSetting.ALL_LAYERS)
             {
                 if (!profilesProvider.activeProfile.bedrockLayer.Deconvolution)
                 {
@@ -74,7 +74,7 @@ namespace DeepSoilProject.ViewModels
                 // Flexible step control with Zero interpolation forces the max strain increment to
                 // 0. Setting it raises this handler again for maxStrainIncrement, which only
                 // refreshes ZeroMaxStrainInc, so it does not loop.
-                if(stepControl == eStepControl.Flexible && timeHistoryInterpolationMethod == eTimeHistoryInterpolationMethod.Zero)
+                if(stepControl == eStepControl.FLEXIBLE && timeHistoryInterpolationMethod == eTimeHistoryInterpolationMethod.ZERO_PADDED)
                 {
                     maxStrainIncrement = 0;
                     // The empty property name refreshes every binding, so controls tied to the
@@ -207,14 +207,14 @@ namespace DeepSoilProject.ViewModels
         /// </summary>
         public Boolean isFlexible
         {
-            get { return stepControl == eStepControl.Flexible; }
+            get { return stepControl == eStepControl.FLEXIBLE; }
             set
             {
                 // A radio button reports false when its partner is checked, so only a true value
                 // changes the step control. The partner's true value makes the switch.
                 if (value)
                 {
-                    stepControl = eStepControl.Flexible;
+                    stepControl = eStepControl.FLEXIBLE;
                     OnPropertyChanged(nameof(isFlexible));
                     OnPropertyChanged(nameof(isFixed));
                     // isFlexibleEnabled depends on the step control, so it is refreshed together
@@ -231,14 +231,14 @@ namespace DeepSoilProject.ViewModels
         /// </summary>
         public Boolean isFixed
         {
-            get { return stepControl == eStepControl.Fixed; }
+            get { return stepControl == eStepControl.FIXED; }
             set
             {
                 // isFlexibleEnabled is not raised here, so it only updates through another
                 // refresh.
                 if (value)
                 {
-                    stepControl = eStepControl.Fixed;
+                    stepControl = eStepControl.FIXED;
                     OnPropertyChanged(nameof(isFlexible));
                     OnPropertyChanged(nameof(isFixed));
                 }
@@ -260,14 +260,14 @@ namespace DeepSoilProject.ViewModels
         /// </summary>
         public Boolean isImplicit
         {
-            get { return integrationScheme == eIntegrationScheme.Implicit; }
+            get { return integrationScheme == eIntegrationScheme.IMPLICIT_NEWMARK; }
             set
             {
                 // As with the step control pair, false is ignored and only the checked button
                 // writes the scheme.
                 if (value)
                 {
-                    integrationScheme = eIntegrationScheme.Implicit;
+                    integrationScheme = eIntegrationScheme.IMPLICIT_NEWMARK;
                     OnPropertyChanged(nameof(isImplicit));
                     OnPropertyChanged(nameof(isExplicit));
                 }
@@ -280,12 +280,12 @@ namespace DeepSoilProject.ViewModels
         /// </summary>
         public Boolean isExplicit
         {
-            get { return integrationScheme == eIntegrationScheme.Explicit; }
+            get { return integrationScheme == eIntegrationScheme.EXPLICIT_HEUN; }
             set
             {
                 if (value)
                 {
-                    integrationScheme = eIntegrationScheme.Explicit;
+                    integrationScheme = eIntegrationScheme.EXPLICIT_HEUN;
                     OnPropertyChanged(nameof(isImplicit));
                     OnPropertyChanged(nameof(isExplicit));
                 }
@@ -305,14 +305,14 @@ namespace DeepSoilProject.ViewModels
         /// </summary>
         public Boolean isTimeLinear
         {
-            get { return timeHistoryInterpolationMethod == eTimeHistoryInterpolationMethod.Linear; }
+            get { return timeHistoryInterpolationMethod == eTimeHistoryInterpolationMethod.LINEAR; }
             set
             {
                 // Selecting Linear does not restore a max strain increment that was cleared
                 // earlier.
                 if (value)
                 {
-                    timeHistoryInterpolationMethod = eTimeHistoryInterpolationMethod.Linear;
+                    timeHistoryInterpolationMethod = eTimeHistoryInterpolationMethod.LINEAR;
                     OnPropertyChanged(nameof(isTimeLinear));
                     OnPropertyChanged(nameof(isTimeZero));
                 }
@@ -323,14 +323,14 @@ namespace DeepSoilProject.ViewModels
         /// </summary> 
         public Boolean isTimeZero
         {
-            get { return timeHistoryInterpolationMethod == eTimeHistoryInterpolationMethod.Zero; }
+            get { return timeHistoryInterpolationMethod == eTimeHistoryInterpolationMethod.ZERO_PADDED; }
             set
             {
                 // With flexible step control this choice zeroes maxStrainIncrement through the
                 // property-changed handler.
                 if (value)
                 {
-                    timeHistoryInterpolationMethod = eTimeHistoryInterpolationMethod.Zero;
+                    timeHistoryInterpolationMethod = eTimeHistoryInterpolationMethod.ZERO_PADDED;
                     OnPropertyChanged(nameof(isTimeLinear));
                     OnPropertyChanged(nameof(isTimeZero));
                 }
@@ -372,8 +372,8 @@ namespace DeepSoilProject.ViewModels
                 }
             }
         }
-        public Boolean isSpecificLayers => layerOutputSetting == eLayerOutputSetting.SpecificLayers;
-        public Boolean isSpecificDepth => layerOutputSetting == eLayerOutputSetting.SpecificDepth;
+        public Boolean isSpecificLayers => layerOutputSetting == eLayerOutputSetting.SPECIFIC_LAYERS;
+        public Boolean isSpecificDepth => layerOutputSetting == eLayerOutputSetting.SPECIFIC_DEPTH;
         [RelayCommand]
         private void defineLayersSettings()
         {
@@ -427,7 +427,7 @@ namespace DeepSoilProject.ViewModels
         /// output setting, bedrock output deconvolution
         /// is enabled
         /// </summary>
-        public Boolean BedrockOutputDeconvolutionEnabled => model.layerOutputSetting != eLayerOutputSetting.AllLayers 
+        public Boolean BedrockOutputDeconvolutionEnabled => model.layerOutputSetting != eLayerOutputSetting.ALL_LAYERS 
             || profilesProvider.activeProfile.bedrockLayer.Deconvolution;
         /// <summary>
         /// Bedrock output deconvolution date from the model.

@@ -6,7 +6,7 @@ using LORRAVIA.CommonCode;
 
 namespace DeepSoilProject.ViewModels;
 
-public class ComputeViewVM : ViewVM
+public partial class ComputeViewVM : ViewVM
 {
     Project project;
     IProjectSettings projectSettings;

@@ -235,7 +235,7 @@ namespace DeepSoilProject.ViewModels
         {
             // Saving reference points only applies to the discrete-points model; other models
             // return without closing the dialog.
-            if (soilLayer.soilModel != eSoilModel.DoPoints)
+            if (soilLayer.soilModel != eSoilModel.Points)
             {
                 return;
             }
@@ -310,7 +310,7 @@ namespace DeepSoilProject.ViewModels
         {
             // Rebuilds soilLayerDynamics from the discrete points; strain is in percent, so 0.1%
             // strain, Ggmax 0.5, G 1000 gives strength 0.001*0.5*1000 = 0.5.
-            if (soilLayer.soilModel == eSoilModel.DoPoints)
+            if (soilLayer.soilModel == eSoilModel.Points)
             {
                 if (soilLayer is SoilLayerVM sl)
                 {
@@ -441,7 +441,7 @@ namespace DeepSoilProject.ViewModels
         /// For a chosen, non-None profile on a non-points model this is true; in every other case
         /// it falls back to whether user-defined data is valid.
         /// </summary>
-        public bool FittingProcedureEnabled => ReferenceCurveCalculator.SelectedCurveProfile is eCurveModel profile && profile != eCurveModel.None && soilLayer.soilModel != eSoilModel.DoPoints ? true : ReferenceCurveCalculator.UserDefinedDataValid;
+        public bool FittingProcedureEnabled => ReferenceCurveCalculator.SelectedCurveProfile is eCurveModel profile && profile != eCurveModel.None && soilLayer.soilModel != eSoilModel.Points ? true : ReferenceCurveCalculator.UserDefinedDataValid;
 
         public bool FitResultAvailable => FittingProcedureCalculator?.FittingProcedureVM == null ? false : true;
 

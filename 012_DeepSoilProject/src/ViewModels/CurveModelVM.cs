@@ -31,13 +31,13 @@ namespace DeepSoilProject.ViewModels
         public static readonly CurveModelVM Andrus_2003 = new CurveModelVM(eCurveModel.Andrus_2003, "Andrus, 2003", AndrusFunction);
         public static readonly CurveModelVM Darendeli_2001 = new CurveModelVM(eCurveModel.Darendeli_2001, "Darendeli, 2001", DarendeliFunction);
         public static readonly CurveModelVM Menq_2003 = new CurveModelVM(eCurveModel.Menq_2003, "Menq, 2003 (Coarse Material)", MenqFunction);
-        public static readonly CurveModelVM Roblee_Chiou_2004 = new CurveModelVM(eCurveModel.Roblee_and_Chiou_2004, "Roblee and Chiou, 2004", RobleeChiouFunction);
-        public static readonly CurveModelVM Seed_Idriss_Upper_Limit = new CurveModelVM(eCurveModel.Seed_and_Idriss_1970_Upper_Limit, "Seed and Idriss, 1970 (Upper Limit)", SeedIdrissUpperFunction);
-        public static readonly CurveModelVM Seed_Idriss_Mean = new CurveModelVM(eCurveModel.Seed_and_Idriss_1970_Mean, "Seed and Idriss, 1970 (Mean)", SeedIdrissMeanFunction);
-        public static readonly CurveModelVM Seed_Idriss_Lower_Limit = new CurveModelVM(eCurveModel.Seed_and_Idriss_1970_Lower_Limit, "Seed and Idriss, 1970 (Lower Limit)", SeedIdrissLowerFunction);
+        public static readonly CurveModelVM Roblee_Chiou_2004 = new CurveModelVM(eCurveModel.Roblee_Chiou_2004, "Roblee and Chiou, 2004", RobleeChiouFunction);
+        public static readonly CurveModelVM Seed_Idriss_Upper_Limit = new CurveModelVM(eCurveModel.Seed_Idriss_Upper_Limit, "Seed and Idriss, 1970 (Upper Limit)", SeedIdrissUpperFunction);
+        public static readonly CurveModelVM Seed_Idriss_Mean = new CurveModelVM(eCurveModel.Seed_Idriss_Mean, "Seed and Idriss, 1970 (Mean)", SeedIdrissMeanFunction);
+        public static readonly CurveModelVM Seed_Idriss_Lower_Limit = new CurveModelVM(eCurveModel.Seed_Idriss_Lower_Limit, "Seed and Idriss, 1970 (Lower Limit)", SeedIdrissLowerFunction);
         public static readonly CurveModelVM Zhang_2005 = new CurveModelVM(eCurveModel.Zhang_2005, "Zhang, 2005", ZhangFunction);
-        public static readonly CurveModelVM Vucetic_Dobry_1991 = new CurveModelVM(eCurveModel.Vucetic_and_Dobry_1991, "Vucetic and Dobry, 1991", VuceticDobryFunction);
-        public static readonly CurveModelVM Rollins_2020 = new CurveModelVM(eCurveModel.Rollins_et_al_2020, "Rollins et al., 2020", RollinsFunction);
+        public static readonly CurveModelVM Vucetic_Dobry_1991 = new CurveModelVM(eCurveModel.Vucetic_Dobry_1991, "Vucetic and Dobry, 1991", VuceticDobryFunction);
+        public static readonly CurveModelVM Rollins_2020 = new CurveModelVM(eCurveModel.Rollins_2020, "Rollins et al., 2020", RollinsFunction);
         public static readonly CurveModelVM Alemu_2025 = new CurveModelVM(eCurveModel.Alemu_2025, "Alemu et al., 2025 ", AlemuFunction);
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System.Security.Policy;
 using DeepSoilFile;
+using CommonCode;
 using LORRAVIA.CommonCode;
 
 namespace DeepSoilProject.ViewModels

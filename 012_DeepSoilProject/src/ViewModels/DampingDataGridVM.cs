@@ -118,7 +118,7 @@ namespace DeepSoilProject.ViewModels
 
             DampingEntries.Clear();
 
-            string headerName = Damping.rayleighDampingType == Damping.eRayleighDampingType.Mode ? "Mode" : "Frequency";
+            string headerName = Damping.rayleighDampingType == Damping.eRayleighDampingType.Modes ? "Mode" : "Frequency";
             var is2Mode = Damping.modeFrequencyOption == Damping.eModeFrequencyOption.Two;
             var is4Mode = Damping.modeFrequencyOption == Damping.eModeFrequencyOption.Four;
 

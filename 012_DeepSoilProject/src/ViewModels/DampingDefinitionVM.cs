@@ -175,7 +175,7 @@ namespace DeepSoilProject.ViewModels
         {
             // Only frequency-dependent damping gets the third pane. Both collections are cleared
             // and rebuilt in display order, so panes and Y axes stay paired by position.
-            if(DampingMatrixType == Damping.eDampingMatrixType.frequencyDependentPhiDamping)
+            if(DampingMatrixType == Damping.eDampingMatrixType.RayleighDamping)
             {
                 chartVM.panesSource.Clear();
                 chartVM.yAxisSource.Clear();
@@ -544,7 +544,7 @@ namespace DeepSoilProject.ViewModels
             // acceleration unit may have changed.
             yAxisSpectralAcceleration.axisOptions.Title = unitProvider.addUnitString("Spectral Acceleration", unitProvider.acceleration);
 
-            if (damping.dampingMatrixType == Damping.eDampingMatrixType.frequencyDependentPhiDamping)
+            if (damping.dampingMatrixType == Damping.eDampingMatrixType.RayleighDamping)
             {
                 returnVal = BuildNormalizedSeries(isDrawNormalizedSeries);
             }
@@ -554,7 +554,7 @@ namespace DeepSoilProject.ViewModels
                 // Clearing is skipped for frequency-dependent damping because the normalized
                 // series was just added above and would be lost. In that case the placeholders
                 // remain next to the new series.
-                if (!isPlotTime && damping.dampingMatrixType != Damping.eDampingMatrixType.frequencyDependentPhiDamping)
+                if (!isPlotTime && damping.dampingMatrixType != Damping.eDampingMatrixType.RayleighDamping)
                 {
                     chartViewModel.seriesDataSource.Clear();
                     chartViewModel.Options.clearSeriesOptions();
@@ -563,7 +563,7 @@ namespace DeepSoilProject.ViewModels
             }
             if (isPlotTime)
             {
-                if (!isPlotFreq && damping.dampingMatrixType != Damping.eDampingMatrixType.frequencyDependentPhiDamping)
+                if (!isPlotFreq && damping.dampingMatrixType != Damping.eDampingMatrixType.RayleighDamping)
                 {
                     chartViewModel.seriesDataSource.Clear();
                     chartViewModel.Options.clearSeriesOptions();

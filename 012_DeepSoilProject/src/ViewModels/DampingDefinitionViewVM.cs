@@ -275,14 +275,14 @@ namespace DeepSoilProject.ViewModels
             var res = true;
             // Both branches check all four values, including ones whose grid entries are disabled,
             // so a NaN in an unused slot also blocks plotting.
-            if (RayleighDampingType == Damping.eRayleighDampingType.Mode)
+            if (RayleighDampingType == Damping.eRayleighDampingType.Modes)
             {
                 res = !(double.IsNaN(Damping.modeFreq1) ||
                     double.IsNaN(Damping.modeFreq2) ||
                     double.IsNaN(Damping.modeFreq3) ||
                     double.IsNaN(Damping.modeFreq4));
             }
-            else if (RayleighDampingType == Damping.eRayleighDampingType.Frequency)
+            else if (RayleighDampingType == Damping.eRayleighDampingType.Frequencies)
             {
                 res = !(double.IsNaN(Damping.modeFreq1) ||
                     double.IsNaN(Damping.modeFreq2) ||
@@ -376,37 +376,37 @@ namespace DeepSoilProject.ViewModels
             // This pair of bools and the pairs below map one two-valued enum onto radio buttons;
             // setting either one of a pair to false selects the other value.
             get => DampingMatrixType == Damping.eDampingMatrixType.FrequencyIndependent;
-            set => DampingMatrixType = value ? Damping.eDampingMatrixType.FrequencyIndependent : Damping.eDampingMatrixType.Rayleigh;
+            set => DampingMatrixType = value ? Damping.eDampingMatrixType.FrequencyIndependent : Damping.eDampingMatrixType.RayleighDamping;
         }
 
         public bool IsRayleighDamping
         {
-            get => DampingMatrixType == Damping.eDampingMatrixType.Rayleigh;
-            set => DampingMatrixType = value ? Damping.eDampingMatrixType.Rayleigh : Damping.eDampingMatrixType.FrequencyIndependent;
+            get => DampingMatrixType == Damping.eDampingMatrixType.RayleighDamping;
+            set => DampingMatrixType = value ? Damping.eDampingMatrixType.RayleighDamping : Damping.eDampingMatrixType.FrequencyIndependent;
         }
 
         public bool IsNotUpdateMatrix
         {
-            get => MatrixUpdateOption == Damping.eMatrixUpdateOption.No;
-            set => MatrixUpdateOption = value ? Damping.eMatrixUpdateOption.No : Damping.eMatrixUpdateOption.Yes;
+            get => MatrixUpdateOption == Damping.eMatrixUpdateOption.DoNotUpdate;
+            set => MatrixUpdateOption = value ? Damping.eMatrixUpdateOption.DoNotUpdate : Damping.eMatrixUpdateOption.Update;
         }
 
         public bool IsUpdateMatrix
         {
-            get => MatrixUpdateOption == Damping.eMatrixUpdateOption.Yes;
-            set => MatrixUpdateOption = value ? Damping.eMatrixUpdateOption.Yes : Damping.eMatrixUpdateOption.No;
+            get => MatrixUpdateOption == Damping.eMatrixUpdateOption.Update;
+            set => MatrixUpdateOption = value ? Damping.eMatrixUpdateOption.Update : Damping.eMatrixUpdateOption.DoNotUpdate;
         }
 
         public bool IsModeSelected
         {
-            get => RayleighDampingType == Damping.eRayleighDampingType.Mode;
-            set => RayleighDampingType = value ? Damping.eRayleighDampingType.Mode : Damping.eRayleighDampingType.Frequency;
+            get => RayleighDampingType == Damping.eRayleighDampingType.Modes;
+            set => RayleighDampingType = value ? Damping.eRayleighDampingType.Modes : Damping.eRayleighDampingType.Frequencies;
         }
 
         public bool IsFrequencySelected
         {
-            get => RayleighDampingType == Damping.eRayleighDampingType.Frequency;
-            set => RayleighDampingType = value ? Damping.eRayleighDampingType.Frequency : Damping.eRayleighDampingType.Mode;
+            get => RayleighDampingType == Damping.eRayleighDampingType.Frequencies;
+            set => RayleighDampingType = value ? Damping.eRayleighDampingType.Frequencies : Damping.eRayleighDampingType.Modes;
         }
 
         /// <summary>
@@ -414,7 +414,7 @@ namespace DeepSoilProject.ViewModels
         /// </summary>
         public bool IsApplyFrequencyButtonEnabled
         {
-            get => RayleighDampingType == Damping.eRayleighDampingType.Frequency && IsRayleighDamping;
+            get => RayleighDampingType == Damping.eRayleighDampingType.Frequencies && IsRayleighDamping;
         }
 
         public bool IsFEM { get; set; }

@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.IO;
 using System.Collections.ObjectModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
@@ -54,6 +55,17 @@ public partial class DatabaseServiceSelectionVM : ObservableObject,
     // declare to notify new page
     public Action OnLoadSearchParamters;
     #endregion
+
+    public DatabaseServiceSelectionVM(IDeepsoilPreferences preferences)
+    {
+        this.preferences = preferences;
+        InputDirectories = new ObservableCollection<string>(preferences?.motionDirectories ?? new List<string>());
+        OutputFolderPath = InputDirectories.FirstOrDefault() ?? string.Empty;
+        Databases = Enum.GetValues<eGroundMotionDatabase>().ToList();
+        // SelectedDatabase starts at its default value, so the change hook does not run for it.
+        CreateDatabaseClient();
+        LoginVM = new DatabaseLoginVM(DatabaseClient);
+    }
 
     #region Commands
     /// <summary>
@@ -175,7 +187,7 @@ public partial class DatabaseServiceSelectionVM : ObservableObject,
         }
 
         // access token could be empty if authentication is not needed. (for validation only)
-        if ( string.IsNullOrWhiteSpace(accessr) && DatabaseClient.AccessMethod != GroundMotionDatabaseAccessMethod.TokenValidate)
+        if ( string.IsNullOrWhiteSpace(accessr) && DatabaseClient.AccessMethod != eDatabaseAccessMethod.None)
         {
             e.Cancel = true;
             return;

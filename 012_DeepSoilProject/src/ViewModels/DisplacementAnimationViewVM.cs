@@ -74,8 +74,8 @@ public partial class DisplacementAnimationViewVM : DeepSoilChartViewModel, ITime
         ChartOptions.XGridLinesVisible = true;
         ChartOptions.XAxisVM.axisOptions.Interlaced = true;
 
-        ChartOptions.XTitle = unitProvider.addUnitString("Depth", unitProvider.length, asLabel: false);
-        ChartOptions.YTitle = unitProvider.addUnitString("Displacement", unitProvider.length, asLabel: false);
+        ChartOptions.XTitle = unitProvider.addUnitString("Depth", unitProvider.length, includeColon: false);
+        ChartOptions.YTitle = unitProvider.addUnitString("Displacement", unitProvider.length, includeColon: false);
 
         var multipaneVM = new SoilLayerMultipaneChartVM(ChartOptions);
         displacementPane = new PaneViewModel()
@@ -89,7 +89,7 @@ public partial class DisplacementAnimationViewVM : DeepSoilChartViewModel, ITime
         {
             axisOptionsModel = new AxisOptionsModel()
             {
-                Title = unitProvider.addUnitString("Displacement", unitProvider.length, asLabel: false),
+                Title = unitProvider.addUnitString("Displacement", unitProvider.length, includeColon: false),
                 Interlaced = false,
                 GridLinesVisible = false
             }

@@ -4,7 +4,6 @@ using DeepSoilProject.Helpers;
 using EngineeringUnits;
 using LORRAVIA.Charting;
 using System.Drawing;
-using static DeepSoilCompute.DeepsoilApiEnums;
 using Color = System.Drawing.Color;
 
 namespace DeepSoilProject.ViewModels;

@@ -47,7 +47,7 @@ namespace DeepSoilProject.ViewModels
             // The model selector is always shown, and MaxRu is shown for every model except
             // PORE_PRESSURE_TEST.
             fulltree.AddNodeToRoot("pwpModel");
-            if (pwpModel != ePWPModel.PORE_PRESSURE_TEST)
+            if (pwpModel != ePWPModel.None)
                 fulltree.AddNodeToRoot("MaxRu");
 
             switch (pwpModel)
@@ -55,9 +55,9 @@ namespace DeepSoilProject.ViewModels
                 // An unrecognised model falls through to the PORE_PRESSURE_TEST case and adds no
                 // extra parameters.
                 default:
-                case ePWPModel.PORE_PRESSURE_TEST:  // custom
+                case ePWPModel.None:  // custom
                     break;
-                case ePWPModel.SEED_IDRISS_MODEL:  // seed
+                case ePWPModel.Sand_Vucetic_Dobry:  // seed
                     fulltree.AddNodeToRoot("pwp_f");
                     fulltree.AddNodeToRoot("pwp_p");
                     fulltree.AddNodeToRoot("pwp_F");
@@ -65,7 +65,7 @@ namespace DeepSoilProject.ViewModels
                     fulltree.AddNodeToRoot("pwp_gamma_tvp");
                     fulltree.AddNodeToRoot("pwp_v");
                     break;
-                case ePWPModel.IDRISS_BOULANGER_MODEL:  // idriss-boulanger
+                case ePWPModel.Clay_Matasovic:  // idriss-boulanger
                     fulltree.AddNodeToRoot("pwp_s");
                     fulltree.AddNodeToRoot("pwp_r");
                     fulltree.AddNodeToRoot("pwp_A");
@@ -74,20 +74,20 @@ namespace DeepSoilProject.ViewModels
                     fulltree.AddNodeToRoot("pwp_D");
                     fulltree.AddNodeToRoot("pwp_gamma_tvp");
                     break;
-                case ePWPModel.DRISCOLL_MODEL:  // driscoll
+                case ePWPModel.Sand_GMP:  // driscoll
                     fulltree.AddNodeToRoot("pwp_alpha");
                     fulltree.AddNodeToRoot("pwp_D_r");
                     fulltree.AddNodeToRoot("pwp_FC");
                     fulltree.AddNodeToRoot("pwp_v");
                     break;
-                case ePWPModel.POLITO_MODEL:  // Polito et al (2008)
+                case ePWPModel.Sand_Park_Ahn:  // Polito et al (2008)
                     fulltree.AddNodeToRoot("pwp_alpha");
                     fulltree.AddNodeToRoot("pwp_beta");
                     fulltree.AddNodeToRoot("pwp_D_ru");
                     fulltree.AddNodeToRoot("pwp_CSRt");
                     fulltree.AddNodeToRoot("pwp_v");
                     break;
-                case ePWPModel.MKZ_MODEL:  // Ghofrani & Arduino (2016)
+                case ePWPModel.General_Berrill_Davis:  // Ghofrani & Arduino (2016)
                     fulltree.AddNodeToRoot("pwp_alpha");
                     fulltree.AddNodeToRoot("pwp_beta");
                     fulltree.AddNodeToRoot("pwp_v");
@@ -104,7 +104,7 @@ namespace DeepSoilProject.ViewModels
         {
             get
             {
-                return pwpModel != ePWPModel.PORE_PRESSURE_TEST;
+                return pwpModel != ePWPModel.None;
             }
         }
 

@@ -27,13 +27,13 @@ namespace DeepSoilProject.ViewModels
         [DisplayProperty("Soil model")]
         [ResettingProperty]
         [ComboProperty(typeof(eElementTestSoilModel))]
-        public eElementTestSoilModel testSoilModel { get => model.soilModel; set => SetProperty(model.soilModel, (eSoilModel)value, model, (m, v) => m.soilModel = v); }
+        public eElementTestSoilModel testSoilModel { get => (eElementTestSoilModel)model.soilModel; set => SetProperty(model.soilModel, (eSoilModel)value, model, (m, v) => m.soilModel = v); }
 
 
         [DisplayProperty("Damping model")]
         [ResettingProperty]
         [ComboProperty(typeof(eDampingModel))]
-        public eDampingModel dampingModel { get => model.reductionFactorFormulation; set => SetProperty(model.reductionFactorFormulation, (eReductionFactorFormulation)value, model, (m, v) => m.reductionFactorFormulation = v); }
+        public eDampingModel dampingModel { get => (eDampingModel)model.reductionFactorFormulation; set => SetProperty(model.reductionFactorFormulation, (eReductionFactorFormulation)value, model, (m, v) => m.reductionFactorFormulation = v); }
 
         public override IQuasaLiaTree buildTree()
         {
@@ -52,7 +52,7 @@ namespace DeepSoilProject.ViewModels
             // the selector.
             switch (soilModel)
             {
-                case eSoilModel.SANDFIT:  // sand
+                case eSoilModel.MKZ:  // sand
                     {
                         fulltree.AddNodeAsChild(currentNode, "ReferenceStrain");
                         fulltree.AddNodeAsChild(currentNode, "ReferenceStress");
@@ -62,7 +62,7 @@ namespace DeepSoilProject.ViewModels
                         fulltree.AddNodeAsChild(currentNode, "d");
                         break;
                     }
-                case eSoilModel.HARDIN_DRNEVICH:  // hardin
+                case eSoilModel.GQ_H:  // hardin
                     {
                         fulltree.AddNodeAsChild(currentNode, "ShearStrength");
                         fulltree.AddNodeAsChild(currentNode, "Theta1");
@@ -73,7 +73,7 @@ namespace DeepSoilProject.ViewModels
                         fulltree.AddNodeAsChild(currentNode, "A");
                         break;
                     }
-                case eSoilModel.PVsoil:  //pysimple
+                case eSoilModel.Yee:  //pysimple
                     {
                         fulltree.AddNodeAsChild(currentNode, "ShearStrength");
                         fulltree.AddNodeAsChild(currentNode, "ReferenceStrain");
@@ -89,17 +89,17 @@ namespace DeepSoilProject.ViewModels
 
             switch (reductionFactorFormulation)
             {
-                case eReductionFactorFormulation.HYPERBOLIC_SOCHT2013:
+                case eReductionFactorFormulation.MRDF_UIUC:
                     fulltree.AddNodeAsChild(currentNode, "P1");
                     fulltree.AddNodeAsChild(currentNode, "P2");
                     fulltree.AddNodeAsChild(currentNode, "P3");
                     break;
-                case eReductionFactorFormulation.HYPERBOLIC_BS2013:
+                case eReductionFactorFormulation.MRDF_Darendeli:
                     fulltree.AddNodeAsChild(currentNode, "P1");
                     fulltree.AddNodeAsChild(currentNode, "P2");
                     break;
                 // EPRI_93 has no extra parameters, and any other formulation likewise adds none.
-                case eReductionFactorFormulation.EPRI_93:
+                case eReductionFactorFormulation.None:
                     break;
             }
 

@@ -115,7 +115,7 @@ namespace DeepSoilProject.ViewModels
 
 			// Receivers get this dialog itself and read the format, folder and selections from it;
 			// the dialog closes only after the send returns.
-			WeakReferenceMessenger.Default.Send(new ExportResultsMessage(this));
+			WeakReferenceMessenger.Default.Send(new ExportResultsToExcelMessage(this));
 			Close();
 		}
 

@@ -25,11 +25,11 @@ namespace DeepSoilProject.ViewModels
 
         [DisplayProperty("longitude (e.g. 10.7)")]
         [JsonPropertyName("event-longitude")]
-        public FilterRange HypocenterLongitude { get; set; } = new(min_prefix: "min-", max_prefix: "max-");
+        public FilterRange HypocenterLongitude { get; set; } = new(minPrefix: "min-", maxPrefix: "max-");
 
         [DisplayProperty("latitude (e.g. 36.77)")]
         [JsonPropertyName("event-latitude")]
-        public FilterRange HypocenterLatitude { get; set; } = new(min_prefix: "min-", max_prefix: "max-");
+        public FilterRange HypocenterLatitude { get; set; } = new(minPrefix: "min-", maxPrefix: "max-");
 
         /// <summary>
         /// The prefixes here have no trailing hyphen, unlike the numeric ranges ("start", "end"
@@ -37,14 +37,14 @@ namespace DeepSoilProject.ViewModels
         /// </summary>
         [DisplayProperty("Date time")]
         [JsonPropertyName("time")]
-        public FilterDateTimeRange DateTime { get; set; } = new(start_prefix: "start", end_prefix: "end");
+        public FilterDateTimeRange DateTime { get; set; } = new(minPrefix: "start", maxPrefix: "end");
 
         [DisplayProperty("Depth")]
         [JsonPropertyName("event-depth")]
-        public FilterRange Depth { get; set; } = new(min_prefix: "min-", max_prefix: "max-");
+        public FilterRange Depth { get; set; } = new(minPrefix: "min-", maxPrefix: "max-");
 
         [DisplayProperty("Magnitude")]
         [JsonPropertyName("magnitude")]
-        public FilterRange Magnitude { get; set; } = new(min_prefix: "min-", max_prefix: "max-");
+        public FilterRange Magnitude { get; set; } = new(minPrefix: "min-", maxPrefix: "max-");
     }
 }

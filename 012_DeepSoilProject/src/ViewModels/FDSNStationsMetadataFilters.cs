@@ -15,7 +15,7 @@ namespace DeepSoilProject.ViewModels
         /// </summary>
         [DisplayProperty("Network code")]
         [JsonPropertyName("network")]
-        public FilterOptionsList<(string key, string value)> NetworkCode { get; set; } = new(NetIds, allowMultiples: true);
+        public FilterOptionsList<(string key, string value)> NetworkCode { get; set; } = new(NetIds, mutipleSelections: true);
 
         [DisplayProperty("Station code")]
         [JsonPropertyName("station")]
@@ -27,18 +27,18 @@ namespace DeepSoilProject.ViewModels
 
         [DisplayProperty("Station longitude (e.g. 10.7)")]
         [JsonPropertyName("station-longitude")]
-        public FilterRange Longitude { get; set; } = new(min_prefix: "min-", max_prefix: "max-");
+        public FilterRange Longitude { get; set; } = new(minPrefix: "min-", maxPrefix: "max-");
 
         [DisplayProperty("Station latitude (e.g. 36.77)")]
         [JsonPropertyName("station-latitude")]
-        public FilterRange Latitude { get; set; } = new(min_prefix: "min-", max_prefix: "max-");
+        public FilterRange Latitude { get; set; } = new(minPrefix: "min-", maxPrefix: "max-");
 
         /// <summary>
         /// Options are plain strings, so what is shown is the same as what is sent.
         /// </summary>
         [DisplayProperty("Soil class")]
         [JsonPropertyName("soil-class")]
-        public FilterOptionsList<string> SoilClass { get; set; } = new(SoilClasses, allowMultiples: true);
+        public FilterOptionsList<string> SoilClass { get; set; } = new(SoilClasses, mutipleSelections: true);
 
 
 

@@ -11,40 +11,40 @@ namespace DeepSoilProject.ViewModels
     {
         [DisplayProperty("Epicentral distance (km)")]
         [JsonPropertyName("epicentral-distance")]
-        public FilterRange EpicentralDistance { get; set; } = new(min_prefix: "min-", max_prefix: "max-");
+        public FilterRange EpicentralDistance { get; set; } = new(minPrefix: "min-", maxPrefix: "max-");
 
         [DisplayProperty("Joyner-Boore distance (km)")]
         [JsonPropertyName("joynerboore-distance")]
-        public FilterRange JoynerbooreDistance { get; set; } = new(min_prefix: "min-", max_prefix: "max-");
+        public FilterRange JoynerbooreDistance { get; set; } = new(minPrefix: "min-", maxPrefix: "max-");
 
         [DisplayProperty("pga (cm/s^2)")]
         [JsonPropertyName("pga")]
-        public FilterRange Pga { get; set; } = new(min_prefix: "min-", max_prefix: "max-");
+        public FilterRange Pga { get; set; } = new(minPrefix: "min-", maxPrefix: "max-");
 
         [DisplayProperty("pgv (cm/s)")]
         [JsonPropertyName("pgv")]
-        public FilterRange Pgv { get; set; } = new(min_prefix: "min-", max_prefix: "max-");
+        public FilterRange Pgv { get; set; } = new(minPrefix: "min-", maxPrefix: "max-");
 
         /// <summary>
         /// This range has no DisplayProperty, unlike its neighbours, so it may get no labelled
         /// field while still being part of the query.
         /// </summary>
         [JsonPropertyName("pgd")]
-        public FilterRange Pgd { get; set; } = new(min_prefix: "min-", max_prefix: "max-");
+        public FilterRange Pgd { get; set; } = new(minPrefix: "min-", maxPrefix: "max-");
 
         [DisplayProperty("Arias intensity (cm)")]
         [JsonPropertyName("arias-intensity")]
-        public FilterRange AriasIntensity { get; set; } = new(min_prefix: "min-", max_prefix: "max-");
+        public FilterRange AriasIntensity { get; set; } = new(minPrefix: "min-", maxPrefix: "max-");
 
         /// <summary>
         /// Like Pgd, this has no DisplayProperty label.
         /// </summary>
         [JsonPropertyName("housner-intensity")]
-        public FilterRange HousnerIntensity { get; set; } = new(min_prefix: "min-", max_prefix: "max-");
+        public FilterRange HousnerIntensity { get; set; } = new(minPrefix: "min-", maxPrefix: "max-");
 
         [DisplayProperty("T90 (cm)")]
         [JsonPropertyName("t90")]
-        public FilterRange T90 { get; set; } = new(min_prefix: "min-", max_prefix: "max-");
+        public FilterRange T90 { get; set; } = new(minPrefix: "min-", maxPrefix: "max-");
 
         /// <summary>
         /// Only one instrument type may be chosen. "ALL" is a separate key for both analog and
@@ -52,7 +52,7 @@ namespace DeepSoilProject.ViewModels
         /// </summary>
         [DisplayProperty("Instrument type")]
         [JsonPropertyName("instrument-type")]
-        public FilterOptionsList<(string key, string value)> InstrumentType { get; set; } = new(InstrumentTypes, allowMultiples: false);
+        public FilterOptionsList<(string key, string value)> InstrumentType { get; set; } = new(InstrumentTypes, mutipleSelections: false);
 
         /// <summary>
         /// The JSON name uses an underscore while the other names here use hyphens. The query gets
@@ -60,7 +60,7 @@ namespace DeepSoilProject.ViewModels
         /// </summary>
         [DisplayProperty("Processing type")]
         [JsonPropertyName("processing_type")]
-        public FilterOptionsList<(string key, string value)> ProcessingType { get; set; } = new(ProcessingTypes, allowMultiples: true);
+        public FilterOptionsList<(string key, string value)> ProcessingType { get; set; } = new(ProcessingTypes, mutipleSelections: true);
 
 
 

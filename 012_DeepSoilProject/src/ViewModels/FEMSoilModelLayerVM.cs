@@ -52,17 +52,17 @@ namespace DeepSoilProject.ViewModels
             }
 
             // Same reduction factor rules as the base class; the discrete model has none.
-            if (isNonLinearAnalysis && soilModel != eSoilModel.MKZ_Discrete)
+            if (isNonLinearAnalysis && soilModel != eSoilModel.Points)
             {
                 int reductionFactorRoot = tree.AddNodeToRoot("Reduction Factor Formulation");
                 tree.AddNodeAsChild(reductionFactorRoot, nameof(reductionFactorFormulation));
-                if (reductionFactorFormulation == eReductionFactorFormulation.OLD_VIA)
+                if (reductionFactorFormulation == eReductionFactorFormulation.MRDF_UIUC)
                 {
                     tree.AddNodeAsChild(reductionFactorRoot, nameof(P1));
                     tree.AddNodeAsChild(reductionFactorRoot, nameof(P2));
                     tree.AddNodeAsChild(reductionFactorRoot, nameof(P3));
                 }
-                else if (reductionFactorFormulation == eReductionFactorFormulation.NEW_VIA)
+                else if (reductionFactorFormulation == eReductionFactorFormulation.MRDF_Darendeli)
                 {
                     tree.AddNodeAsChild(reductionFactorRoot, nameof(P1));
                     tree.AddNodeAsChild(reductionFactorRoot, nameof(P2));

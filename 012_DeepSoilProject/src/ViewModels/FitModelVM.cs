@@ -1,5 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using DeepSoilFile;
+using CommonCode;
 using LORRAVIA.CommonCode;
 using QuasaLia;
 
@@ -27,7 +28,7 @@ public class FitModelVM(eSoilModel enumValue, string displayName, Func<eFittingP
     public static double FitDampMin { get; set; }
     public static double FitDampMax { get; set; }
     public static double FitTheta3 { get; set; }
-    public static readonly FitModelVM GQH = new(eSoilModel.GQH, "GQ/H", FitGQHFunction);
+    public static readonly FitModelVM GQH = new(eSoilModel.GQ_H, "GQ/H", FitGQHFunction);
     public static readonly FitModelVM MKZ = new(eSoilModel.MKZ, "MKZ", FitMKZFunction);
     public static readonly FitModelVM Yee = new(eSoilModel.Yee, "Yee et al.", FitYeeFunction);
 
@@ -46,7 +47,7 @@ public class FitModelVM(eSoilModel enumValue, string displayName, Func<eFittingP
     {
         List<RefCurveData> vals = new(NUM_POINTS);
         //Check that the output contains the expected number of elements
-        if ((layer.soilModel == eSoilModel.MKZ && output.Count < 49) || (layer.soilModel == eSoilModel.GQH && output.Count < 51) || (layer.soilModel == eSoilModel.Yee && output.Count < 46))
+        if ((layer.soilModel == eSoilModel.MKZ && output.Count < 49) || (layer.soilModel == eSoilModel.GQ_H && output.Count < 51) || (layer.soilModel == eSoilModel.Yee && output.Count < 46))
         {
             return vals;
         }
@@ -75,7 +76,7 @@ public class FitModelVM(eSoilModel enumValue, string displayName, Func<eFittingP
     /// </summary>
     public static void UpdateLayerParameters(IList<double> output, eFittingProcedureModel fit, ISoilLayer layer)
     {
-        if ((layer.soilModel == eSoilModel.MKZ && output.Count < 49) || (layer.soilModel == eSoilModel.GQH && output.Count < 51) || (layer.soilModel == eSoilModel.Yee && output.Count < 46))
+        if ((layer.soilModel == eSoilModel.MKZ && output.Count < 49) || (layer.soilModel == eSoilModel.GQ_H && output.Count < 51) || (layer.soilModel == eSoilModel.Yee && output.Count < 46))
         {
             return;
         }
@@ -102,7 +103,7 @@ public class FitModelVM(eSoilModel enumValue, string displayName, Func<eFittingP
                     }
                 }
                 break;
-            case eSoilModel.GQH:
+            case eSoilModel.GQ_H:
                 layer.Theta1 = output[41];
                 layer.Theta2 = output[42];
                 layer.Theta3 = output[43];
@@ -207,27 +208,27 @@ public class FitModelVM(eSoilModel enumValue, string displayName, Func<eFittingP
     public static short GetFittingProcedureType(eFittingProcedureModel fit)
     {
         //Initial required
-        if (fit == eFittingProcedureModel.Initial)
+        if (fit == eFittingProcedureModel.MRF)
         {
             return 0;
         }
         //Unconstrained
-        if (fit == eFittingProcedureModel.Unconstrained)
+        if (fit == eFittingProcedureModel.MRDF)
         {
             return 1;
         }
         //Constrained
-        if (fit == eFittingProcedureModel.Constrained)
+        if (fit == eFittingProcedureModel.DF)
         {
             return 2;
         }
         //Initial with reduction constraint
-        if (fit == eFittingProcedureModel.InitialWithReductionConstraint)
+        if (fit == eFittingProcedureModel.MRDF_UIUC)
         {
             return 3;
         }
         //Unconstrained with reduction constraint
-        if (fit == eFittingProcedureModel.UnconstrainedWithReductionConstraint)
+        if (fit == eFittingProcedureModel.MRDF_Derendeli)
         {
             return 4;
         }

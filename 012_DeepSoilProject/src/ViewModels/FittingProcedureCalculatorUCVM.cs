@@ -61,7 +61,7 @@ namespace DeepSoilProject.ViewModels
                 FittingProcedureGridVM = new GeneratingDataGridUCVM(fittingProcedureVM, fittingProcedurePropertyGenerator);
 
                 // Create dynamics data grid
-                DynamicsDataGridVM = new SoilDynamicsDataVM(referenceCurveVM, fittingProcedureVM.model, unitProvider, isReferenceCurveData: false, canClickLink: true);
+                DynamicsDataGridVM = new SoilDynamicsDataVM(referenceCurveVM, fittingProcedureVM.model, unitProvider, checkUserDefined: false);
             }
         }
         public static System.Collections.Generic.IList<DeepSoilFile.eFittingProcedureModel> GenerateFittingProcedureList(ISoilLayer soilLayer)
@@ -76,10 +76,10 @@ namespace DeepSoilProject.ViewModels
             {
                 // Can only use total stress reduction factor formulation with non-Masing hysteretic formulation
 
-                if (soilLayer.soilModel == DeepSoilFile.eSoilModel.MKZ || soilLayer.soilModel == DeepSoilFile.eSoilModel.GQH || soilLayer.soilModel == DeepSoilFile.eSoilModel.HardinDrnevich)
+                if (soilLayer.soilModel == DeepSoilFile.eSoilModel.MKZ || soilLayer.soilModel == DeepSoilFile.eSoilModel.GQ_H || soilLayer.soilModel == DeepSoilFile.eSoilModel.Yee)
                 {
-                    procedures.Add(DeepSoilFile.eFittingProcedureModel.DarendeliNormVertStressDependance);
-                    procedures.Add(DeepSoilFile.eFittingProcedureModel.IwasakiTotalStressReductionVertStressDependance);
+                    procedures.Add(DeepSoilFile.eFittingProcedureModel.MRDF_Derendeli);
+                    procedures.Add(DeepSoilFile.eFittingProcedureModel.MRDF_UIUC);
                 }
             }
             else
@@ -88,17 +88,17 @@ namespace DeepSoilProject.ViewModels
                 switch (soilLayer.soilModel)
                 {
                     case eSoilModel.MKZ:
-                        procedures.Add(DeepSoilFile.eFittingProcedureModel.Darendeli);
-                        procedures.Add(DeepSoilFile.eFittingProcedureModel.Pender);
-                        procedures.Add(DeepSoilFile.eFittingProcedureModel.FourPointPenderEPP);
+                        procedures.Add(DeepSoilFile.eFittingProcedureModel.MRF);
+                        procedures.Add(DeepSoilFile.eFittingProcedureModel.MRDF);
+                        procedures.Add(DeepSoilFile.eFittingProcedureModel.DF);
                         break;
 
-                    case eSoilModel.GQH:
-                        procedures.Add(DeepSoilFile.eFittingProcedureModel.Darendeli);
+                    case eSoilModel.GQ_H:
+                        procedures.Add(DeepSoilFile.eFittingProcedureModel.MRF);
                         break;
 
-                    case eSoilModel.HardinDrnevich:
-                        procedures.Add(DeepSoilFile.eFittingProcedureModel.Darendeli);
+                    case eSoilModel.Yee:
+                        procedures.Add(DeepSoilFile.eFittingProcedureModel.MRF);
                         break;
                 }
             }
@@ -133,7 +133,7 @@ namespace DeepSoilProject.ViewModels
                 return;
             }
 
-            if (this.soilLayer.soilModel == eSoilModel.GQH && checkFitLimit)
+            if (this.soilLayer.soilModel == eSoilModel.GQ_H && checkFitLimit)
             {
                 IDialogLauncher ui = WeakReferenceMessenger.Default.Send(new DialogLauncherRequestMessage()).Response;
                 FittingLimitsUCVM fitLimitUC = new FittingLimitsUCVM(this);
@@ -143,7 +143,7 @@ namespace DeepSoilProject.ViewModels
                     fitLimitUC.SetLimits(fitLimitsVM);
                 }
                 // The dialog is modeless, so this method returns before any fit happens.
-                ui.ShowDialog(fitLimitUC, openModeless: true);
+                ui.ShowDialog(fitLimitUC, waitForClose: false);
 
             }
             else
@@ -174,14 +174,14 @@ namespace DeepSoilProject.ViewModels
                             // Masing.
                             switch (SelectedProcedureProfile)
                             {
-                                case eFittingProcedureModel.DarendeliNormVertStressDependance:
-                                    fitResult.reductionFactorFormulation = eReductionFactorFormulation.Backfit;
+                                case eFittingProcedureModel.MRDF_Derendeli:
+                                    fitResult.reductionFactorFormulation = eReductionFactorFormulation.MRDF_Darendeli;
                                     break;
-                                case eFittingProcedureModel.IwasakiTotalStressReductionVertStressDependance:
-                                    fitResult.reductionFactorFormulation = eReductionFactorFormulation.BackfitTotalStress;
+                                case eFittingProcedureModel.MRDF_UIUC:
+                                    fitResult.reductionFactorFormulation = eReductionFactorFormulation.MRDF_UIUC;
                                     break;
                                 default:
-                                    fitResult.reductionFactorFormulation = eReductionFactorFormulation.MasingLayerCalculationBased;
+                                    fitResult.reductionFactorFormulation = eReductionFactorFormulation.None;
                                     break;
                             }
                             FittingProcedureVM = new FittingProcedureVM(fitResult);
@@ -240,14 +240,14 @@ namespace DeepSoilProject.ViewModels
                 {
                     switch (SelectedProcedureProfile)
                     {
-                        case eFittingProcedureModel.DarendeliNormVertStressDependance:
-                            fitResult.reductionFactorFormulation = eReductionFactorFormulation.Backfit;
+                        case eFittingProcedureModel.MRDF_Derendeli:
+                            fitResult.reductionFactorFormulation = eReductionFactorFormulation.MRDF_Darendeli;
                             break;
-                        case eFittingProcedureModel.IwasakiTotalStressReductionVertStressDependance:
-                            fitResult.reductionFactorFormulation = eReductionFactorFormulation.BackfitTotalStress;
+                        case eFittingProcedureModel.MRDF_UIUC:
+                            fitResult.reductionFactorFormulation = eReductionFactorFormulation.MRDF_UIUC;
                             break;
                         default:
-                            fitResult.reductionFactorFormulation = eReductionFactorFormulation.MasingLayerCalculationBased;
+                            fitResult.reductionFactorFormulation = eReductionFactorFormulation.None;
                             break;
                     }
 

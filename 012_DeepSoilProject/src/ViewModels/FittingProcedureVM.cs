@@ -110,7 +110,7 @@ public class FittingProcedureVM(ISoilLayer model) : ObservableObject, IQuasaLia
                 tree.AddNodeAsChild(soilNode, nameof(this.b));
                 tree.AddNodeAsChild(soilNode, nameof(this.d));
                 break;
-            case eSoilModel.GQH:
+            case eSoilModel.GQ_H:
                 tree.AddNodeAsChild(soilNode, nameof(this.ShearStrength));
                 tree.AddNodeAsChild(soilNode, nameof(this.Theta1));
                 tree.AddNodeAsChild(soilNode, nameof(this.Theta2));
@@ -131,13 +131,13 @@ public class FittingProcedureVM(ISoilLayer model) : ObservableObject, IQuasaLia
         if (model.reductionFactorFormulation != eReductionFactorFormulation.None)
         {
             soilNode = tree.AddNodeToRoot("Reduction Factor Formulation");
-            if (model.reductionFactorFormulation == eReductionFactorFormulation.P1_P2_P3)
+            if (model.reductionFactorFormulation == eReductionFactorFormulation.MRDF_UIUC)
             {
                 tree.AddNodeAsChild(soilNode, nameof(this.P1));
                 tree.AddNodeAsChild(soilNode, nameof(this.P2));
                 tree.AddNodeAsChild(soilNode, nameof(this.P3));
             }
-            else if (model.reductionFactorFormulation == eReductionFactorFormulation.P1_P2)
+            else if (model.reductionFactorFormulation == eReductionFactorFormulation.MRDF_Darendeli)
             {
                 tree.AddNodeAsChild(soilNode, nameof(this.P1));
                 tree.AddNodeAsChild(soilNode, nameof(this.P2));

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Linq;
-using static DeepSoilProject.BackendTypes;
 
 namespace DeepSoilProject.ViewModels
 {
@@ -60,7 +59,7 @@ namespace DeepSoilProject.ViewModels
             double time_min = 0.01;
             double time_max = 100.0;
 
-            xAxisFrequency = new AxisViewModel(new AxisModel() { Min = time_min, Max = time_max, axisOptionsModel = new AxisOptionsModel() { Title = unitProvider.addUnitString("Frequency", unitProvider.frequency, false), Logarithmic = true, Interlaced = false, GridLinesVisible = false, Reverse = true, Alignment = AxisAlignment.Top, TitleFont = new FontOptions() { FontSize = 10 } } });
+            xAxisFrequency = new AxisViewModel(new AxisModel() { Min = time_min, Max = time_max, axisOptionsModel = new AxisOptionsModel() { Title = unitProvider.addUnitString("Frequency", unitProvider.frequency, false), Logarithmic = true, Interlaced = false, GridLinesVisible = false, Reverse = true, Alignment = AxisAlignment.Far, TitleFont = new FontOptions() { FontSize = 10 } } });
             view.xAxisSource.Add(xAxisFrequency);
 
             // build panes
@@ -232,7 +231,7 @@ namespace DeepSoilProject.ViewModels
                 // Phase data is stored by period. Taking 1/period turns it into frequency, and
                 // sorting puts X in ascending order for the line series. A zero period gives
                 // infinity.
-                var (angleX, angleY) = ToXyArrays(motion.fourierPhaseAnglePeriodData.Select(x => (1.0 / x.Period, x.Angle)).OrderBy(dp => dp.Item1).ToList());
+                var (angleX, angleY) = ToXyArrays(motion.fourierPhaseAnglePeriodData.Select(x => (1.0 / x.period, x.phaseAngle)).OrderBy(dp => dp.Item1).ToList());
                 // The variable named for amplitude is reused here for the phase series. No
                 // secondary X axis is passed, so this series uses the default period axis.
                 amplitudeSeries = CreateSeries(SeriesType.Line, motion.Name, "Period", "Fourier Phase Angle", angleX, angleY, anglePane, yAxisPhaseAngle, phaseOptions);

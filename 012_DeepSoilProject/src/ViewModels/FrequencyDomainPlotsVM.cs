@@ -114,7 +114,7 @@ namespace DeepSoilProject.ViewModels
                     Interlaced = false,
                     GridLinesVisible = false,
                     Reverse = true,
-                    Alignment = AxisAlignment.Top,
+                    Alignment = AxisAlignment.Far,
                     TitleFont = new FontOptions
                     {
                         FontSize = 12.0

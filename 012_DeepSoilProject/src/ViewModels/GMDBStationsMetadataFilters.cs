@@ -21,15 +21,11 @@ namespace DeepSoilProject.ViewModels
         [JsonPropertyName("station_name")]
         public string StationName { get; set; } = string.Empty;
 
-        /// <summary>
-        /// Installation and removal date ranges allow stations with no recorded date to pass the
-        /// filter, unlike the numeric ranges below.
-        /// </summary>
         [JsonPropertyName("installation_date")]
-        public FilterDateTimeRange InstallDate { get; set; } = new(AllowMissing: true);
+        public FilterDateTimeRange InstallDate { get; set; } = new();
 
         [JsonPropertyName("removal_date")]
-        public FilterDateTimeRange RemoveDate { get; set; } = new(AllowMissing: true);
+        public FilterDateTimeRange RemoveDate { get; set; } = new();
 
         [DisplayProperty("Station longitude (e.g. 10.7)")]
         [JsonPropertyName("station_longitude")]

@@ -112,12 +112,11 @@ namespace DeepSoilProject.ViewModels
         public FilterRange HypocenterLatitude { get; set; } = new FilterRange();
 
         /// <summary>
-        /// is_gmdb: true selects GMDB handling in FilterDateTimeRange in place of the start and end
-        /// prefixes the FDSN filter uses.
+        /// Built without the start and end prefixes the FDSN filter uses.
         /// </summary>
         [DisplayProperty("Date time")]
         [JsonPropertyName("datetime")]
-        public FilterDateTimeRange DateTime { get; set; } = new FilterDateTimeRange(is_gmdb: true);
+        public FilterDateTimeRange DateTime { get; set; } = new FilterDateTimeRange();
 
         /// <summary>
         /// No DisplayProperty, and an empty string by default.

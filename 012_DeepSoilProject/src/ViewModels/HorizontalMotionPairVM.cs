@@ -217,7 +217,7 @@ namespace DeepSoilProject.ViewModels
             if (!(GetSelectedMotion(dialogLauncher) is MotionVM _MotionVM))
                 return;
            
-            BaselineCorrectionUCVM dialog = new BaselineCorrectionUCVM(_MotionVM, _MotionVM.unitProvider, lastIndex: 1, shiftTimingPostInitialCorrection: false);
+            BaselineCorrectionUCVM dialog = new BaselineCorrectionUCVM(_MotionVM, _MotionVM.unitProvider, 1, false);
 
             dialogLauncher.ShowDialog(dialog, true);
         }

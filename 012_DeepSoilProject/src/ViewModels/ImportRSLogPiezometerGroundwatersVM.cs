@@ -122,10 +122,10 @@ namespace DeepSoilProject.ViewModels
         /// show this unit.
         /// </summary>
         private EngineeringUnits.Units.LengthUnit _lengthUnit => _isMetric ? EngineeringUnits.Units.LengthUnit.Meter : EngineeringUnits.Units.LengthUnit.Foot;
-        public string DepthHeader => LabelHelper.CreateLabelWithUnit("Depth", _lengthUnit.Unit.ToString(), addSpacingfortable: false);
+        public string DepthHeader => LabelHelper.CreateLabelWithUnit("Depth", _lengthUnit.Unit.ToString(), false);
 
    
-        public string SelectedDepthLabel => LabelHelper.CreateLabelWithUnit("Selected groundwater depth", _lengthUnit.Unit.ToString(), addSpacingfortable: false);
+        public string SelectedDepthLabel => LabelHelper.CreateLabelWithUnit("Selected groundwater depth", _lengthUnit.Unit.ToString(), false);
 
         public IList<GridColumnVM> Columns { get; set; }
 

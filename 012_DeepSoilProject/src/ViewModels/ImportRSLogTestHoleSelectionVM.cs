@@ -21,7 +21,7 @@ namespace DeepSoilProject.ViewModels
     /// Wizard page that lists the test holes of one project and finishes the import; it has no next
     /// page, so Finish is the only way forward.
     /// </summary>
-    public class ImportRSLogTestHoleSelectionVM : ObservableObject, IWizardPageBase, ISupportWizardFinishCommand
+    public partial class ImportRSLogTestHoleSelectionVM : ObservableObject, IWizardPageBase, ISupportWizardFinishCommand
     {
         public string Description => "Select test hole(s) to import";
         public string Header => "Test Holes";
@@ -115,7 +115,7 @@ namespace DeepSoilProject.ViewModels
         /// Rebuilds the list from the web service; the list is cleared first, so any early return
         /// leaves it empty.
         /// </summary>
-        public void UpdateTestHoleListFromWeb(string rsLogServer, ImportRSLog.Login login, RSLogProject project)
+        public void UpdateTestHoleListFromWeb(string rsLogServer, Login login, RSLogProject project)
         {
             TestHoleList.Clear();
             if (login is null || project is null)

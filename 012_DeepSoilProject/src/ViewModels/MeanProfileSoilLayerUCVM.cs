@@ -7,7 +7,6 @@ using QuasaLia;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using static DeepSoilFile.DeepSoilHelper;
 
 namespace DeepSoilProject.ViewModels;
 
@@ -84,7 +83,7 @@ public class MeanProfileSoilLayerUCVM : SoilLayerUCVM
 		{
 			CurveFittingUCVM.OnSaved -= RebuildGrids_OnPropertyChanged;
 		}
-		CurveFittingUCVM = new CurveFittingUCVM(defaultDataFactory, soilLayer, internalSoilLayers.IndexOf(soilLayer) + 1, units, ReferenceCurveCalculatorUCVM, FittingProcedureCalculatorUCVM, includeShearWaveVelocityVsStrainSeries: true);
+		CurveFittingUCVM = new CurveFittingUCVM(defaultDataFactory, soilLayer, internalSoilLayers.IndexOf(soilLayer) + 1, units, ReferenceCurveCalculatorUCVM, FittingProcedureCalculatorUCVM, meanProfile: true);
 		if (SoilDynamicsChartVM == null)
 		{
 			SoilDynamicsChartVM = CurveFittingUCVM.SoilDynamicsChart;
@@ -171,7 +170,7 @@ public class MeanProfileSoilLayerUCVM : SoilLayerUCVM
 			switch (pi.Name)
 			{
 				case nameof(msl.shearStrengthVariation):
-					if (msl.shearStrengthVariation == eVaryWithDepthOption.EnterValuesVaryWithDepth)
+					if (msl.shearStrengthVariation == eVaryWithDepthOption.Vary_With_Depth)
 					{
 						var requestResponse = WeakReferenceMessenger.Default.Send<DialogLauncherRequestMessage>();
 						var dialogLauncher = requestResponse.Response;
@@ -194,7 +193,7 @@ public class MeanProfileSoilLayerUCVM : SoilLayerUCVM
 					}
 					break;
 				case nameof(msl.shearWaveVelocityVariation):
-					if (msl.shearWaveVelocityVariation == eVaryWithDepthOption.EnterValuesVaryWithDepth)
+					if (msl.shearWaveVelocityVariation == eVaryWithDepthOption.Vary_With_Depth)
 					{
 						var requestResponse = WeakReferenceMessenger.Default.Send<DialogLauncherRequestMessage>();
 						var dialogLauncher = requestResponse.Response;
@@ -228,11 +227,11 @@ public class MeanProfileSoilLayerUCVM : SoilLayerUCVM
 			{
 				// Only layers not already on the randomization model are refit, so curve data a
 				// layer already holds is kept.
-				if (layer.ReferenceCurve.CurveModel != eCurveModel.dynamicCurveRandomization)
+				if (layer.ReferenceCurve.CurveModel != eCurveModel.Darendeli_2001)
 				{
 					ReferenceCurveCalculatorUCVM vm = new ReferenceCurveCalculatorUCVM(layer, defaultDataFactory, units);
-					vm.SelectedSoilType = eSoilType.ModulusAndDamping;
-					vm.SelectedCurveProfile = eCurveModel.dynamicCurveRandomization;
+					vm.SelectedSoilType = eSoilType.Clay;
+					vm.SelectedCurveProfile = eCurveModel.Darendeli_2001;
 					layer.ReferenceCurve = vm.GetCurveData();
 				}
 			}

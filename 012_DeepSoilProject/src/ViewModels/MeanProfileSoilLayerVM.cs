@@ -63,30 +63,30 @@ namespace DeepSoilProject.ViewModels
             switch (soilModel)
             {
                 case eSoilModel.GQ_H:
-                case eSoilModel.Darendeli:
+                case eSoilModel.MKZ:
 
                     tree.AddNodeToRoot(nameof(IMeanProfileSoilLayer.shearWaveVelocityVariation));
                     // A constant value is edited inline, and any other option hides the field
                     // because the value comes from the depth table.
-                    if (shearWaveVelocityVariation == eVaryWithDepthOption.constant)
+                    if (shearWaveVelocityVariation == eVaryWithDepthOption.Constant_Value)
                     {
                         tree.AddNodeToRoot(nameof(IMeanProfileSoilLayer.ShearWaveVelocity));
                     }
 
 
                     tree.AddNodeToRoot(nameof(IMeanProfileSoilLayer.shearStrengthVariation));
-                    if (shearStrengthVariation == eVaryWithDepthOption.constant)
+                    if (shearStrengthVariation == eVaryWithDepthOption.Constant_Value)
                     {
                         tree.AddNodeToRoot(nameof(IMeanProfileSoilLayer.ShearStrength));
                     }
 
                     break;
                 case eSoilModel.Yee:
-                case eSoilModel.Vucetic_and_Dobry:
+                case eSoilModel.Linear:
 
                     tree.AddNodeToRoot(nameof(IMeanProfileSoilLayer.shearWaveVelocityVariation));
 
-                    if (shearWaveVelocityVariation == eVaryWithDepthOption.constant)
+                    if (shearWaveVelocityVariation == eVaryWithDepthOption.Constant_Value)
                     {
                         tree.AddNodeToRoot(nameof(IMeanProfileSoilLayer.ShearWaveVelocity));
                     }

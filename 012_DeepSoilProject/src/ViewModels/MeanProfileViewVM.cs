@@ -261,14 +261,14 @@ namespace DeepSoilProject.ViewModels
                         errors.Add(meanLayer.Name + " has invalid properties. Unit weight must be greater than zero.");
                         valid = false;
                     }
-                    else if ((meanLayer.shearWaveVelocityVariation == eVaryWithDepthOption.Constant && meanLayer.ShearWaveVelocity <= 0) ||
-                        (meanLayer.shearWaveVelocityVariation == eVaryWithDepthOption.VaryWithDepth && !meanLayer.shearWaveValues.Any()))
+                    else if ((meanLayer.shearWaveVelocityVariation == eVaryWithDepthOption.Constant_Value && meanLayer.ShearWaveVelocity <= 0) ||
+                        (meanLayer.shearWaveVelocityVariation == eVaryWithDepthOption.Vary_With_Depth && !meanLayer.shearWaveValues.Any()))
                     {
                         errors.Add(meanLayer.Name + " has invalid properties. Shear wave velocity must be greater than zero.");
                         valid = false;
                     }
-                    else if (checkNonLinear && ((meanLayer.shearStrengthVariation == eVaryWithDepthOption.Constant && meanLayer.ShearStrength <= 0) ||
-                        (meanLayer.shearStrengthVariation == eVaryWithDepthOption.VaryWithDepth && !meanLayer.shearStrengthValues.Any())))
+                    else if (checkNonLinear && ((meanLayer.shearStrengthVariation == eVaryWithDepthOption.Constant_Value && meanLayer.ShearStrength <= 0) ||
+                        (meanLayer.shearStrengthVariation == eVaryWithDepthOption.Vary_With_Depth && !meanLayer.shearStrengthValues.Any())))
                     {
                         errors.Add(meanLayer.Name + " has invalid properties. Shear strength must be greater than zero.");
                         valid = false;

@@ -43,7 +43,7 @@ public class MeanReferenceCurveProvider(ISoilLayer soilLayer, ReferenceCurveCalc
     {
         // This falls back to the layer's value when the velocity does not vary with depth or there
         // are fewer than two points to interpolate between.
-        if (meanLayer.shearWaveVelocityVariation != DeepSoilFile.eVaryWithDepthOption.Variation || meanLayer.shearWaveValues.Count < 2)
+        if (meanLayer.shearWaveVelocityVariation != DeepSoilFile.eVaryWithDepthOption.Vary_With_Depth || meanLayer.shearWaveValues.Count < 2)
         {
             return meanLayer.ShearWaveVelocity;
         }

@@ -7,7 +7,6 @@ using LORRAVIA.Charting;
 using System.Drawing;
 using System.Linq;
 using System.Threading;
-using static DeepSoilCompute.DeepsoilApiEnums;
 using Color = System.Drawing.Color;
 
 namespace DeepSoilProject.ViewModels;

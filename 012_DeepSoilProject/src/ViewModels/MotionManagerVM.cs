@@ -6,7 +6,6 @@ using DeepSoilFile;
 using CommunityToolkit.Mvvm.Input;
 using System.Windows.Controls;
 using System.Windows;
-using static Dallatix.Logger;
 using EngineeringUnits;
 using MathNet.Numerics.Distributions;
 using System.Security.Cryptography;
@@ -24,7 +23,7 @@ namespace DeepSoilProject.ViewModels
             this.motionProvider = motionProvider;
             this.units = unitProvider;
             this.projectSettings = projectSettings;
-            ContentViewModel = new MotionViewVM(motionProvider, unitProvider, projectSettings, isInMotionManager: true);
+            ContentViewModel = new MotionViewVM(motionProvider, unitProvider, projectSettings, allowAddMotions: true);
             this.ribbonProvider = ribbonProvider;
             MotionManagerUnitSelectorVM = new MotionManagerUnitSelectorVM(unitProvider);
             MotionManagerMotionModeSelectorVM = new MotionManagerMotionModeSelectorVM(projectSettings);

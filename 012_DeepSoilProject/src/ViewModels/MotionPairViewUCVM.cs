@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using static DeepSoilProject.BackendTypes;
 
 namespace DeepSoilProject.ViewModels
 {
@@ -32,7 +31,7 @@ namespace DeepSoilProject.ViewModels
             _pair = motionPair;
             // Works on clones, so rescaling in this dialog does not alter the motions of the
             // original pair.
-            this.motions = [.. SingleMotionViewUCVM.CloneAndPrepareMotions([motionPair.pair.h1, motionPair.pair.h2])];
+            this.motions = [.. SingleMotionViewUCVM.CloneAndPrepareMotions([(MotionVM)motionPair.pair.h1, (MotionVM)motionPair.pair.h2])];
 
             // Compute geometric mean spectra and EAS for the cloned pair
             PrepareMotionPairData();

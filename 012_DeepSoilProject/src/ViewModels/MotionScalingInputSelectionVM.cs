@@ -7,6 +7,8 @@ using MathNet.Numerics;
 using LORRAVIA.CommonCode;
 using QuasaLia;
 using System.ComponentModel;
+using System.IO;
+using SelectionParams = DeepSoilProject.RecordSelection.SelectionParams;
 using System.Linq;
 
 namespace DeepSoilProject.ViewModels
@@ -32,6 +34,32 @@ namespace DeepSoilProject.ViewModels
         [ObservableProperty] private bool anyMotionsSelected;
         private IProvideUnits unitProvider;
 
+        public MotionScalingInputSelectionVM(IDeepsoilPreferences preferences, IProvideUnits unitProvider)
+        {
+            this.preferences = preferences;
+            this.unitProvider = unitProvider;
+            MotionDirectories = new System.Collections.ObjectModel.ObservableCollection<string>(preferences?.motionDirectories ?? new List<string>());
+            OutputFolderPath = MotionDirectories.FirstOrDefault() ?? string.Empty;
+            MotionPairs = new List<HorizontalMotionPairVM>();
+
+            FrequencyDomainPlots = new FrequencyDomainPlotsVM(new List<IMotion>(), unitProvider);
+            // The preview drops the default empty pane and axis; series panes are added as motions
+            // are selected.
+            if (FrequencyDomainPlots.chartViewModel is LORRAVIA.Charting.IMultiPaneChart multiPaneChart)
+            {
+                multiPaneChart.panesSource.Remove(multiPaneChart.panesSource.First());
+                multiPaneChart.yAxisSource.Remove(multiPaneChart.yAxisSource.First());
+            }
+            FrequencyDomainPlots.UnregisterMessages();
+
+            Databases = Enum.GetValues<eGroundMotionDatabase>().ToList();
+            selectionParamsMap = new Dictionary<eGroundMotionDatabase, SelectionParams>();
+            DatabaseSearchParameterSelection = new DatabaseSearchParameterSelectionVM();
+            // SelectedDatabase starts at its default value, so the change hook does not run for it.
+            CreateDatabaseClient();
+            DatabaseSearchParameterSelection.SelectedDatabase = DatabaseClient;
+            LoginVM = new DatabaseLoginVM(DatabaseClient);
+        }
 
 
         public string Description
@@ -419,7 +447,7 @@ namespace DeepSoilProject.ViewModels
             }
             // An empty token is accepted only for the FDSN access method; for any other method it
             // cancels the step without showing a message.
-            if (string.IsNullOrWhiteSpace(accessToken) && DatabaseClient.AccessMethod != eAccessMethod.FDSN)
+            if (string.IsNullOrWhiteSpace(accessToken) && DatabaseClient.AccessMethod != eDatabaseAccessMethod.None)
             {
                 e.Cancel = true;
                 return;

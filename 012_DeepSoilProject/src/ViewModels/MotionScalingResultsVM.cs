@@ -110,7 +110,7 @@ namespace DeepSoilProject.ViewModels
         public FrequencyDomainPlotsVM FrequencyDomainPlots { get; }
 
         [ObservableProperty]
-        [NotifyPropertyChangedFor(nameof(CanGenerate))]
+        [NotifyPropertyChangedFor(nameof(CanFinish))]
         private string outputFolderPath = string.Empty;
 
         public IList<IMotion> ScaledMotions {  get { return FrequencyDomainPlots.motions; } }

@@ -86,7 +86,7 @@ namespace DeepSoilProject.ViewModels
 
                         // Only the first series gets the spectral acceleration crosshair label.
                         if (FrequencyDomainPlots.chartViewModel.seriesDataSource.First() is ChartSeries chartSeries) {
-                            chartSeries.CrosshairLabelPattern = $"{Spectra.str.SpectralAcceleration} {DeepSoilChartViewModel.ARG_STR}: {DeepSoilChartViewModel.VAL_STR}";
+                            chartSeries.CrosshairLabelPattern = $"{MotionLabels.SPECTRAL_ACCELERATION} {DeepSoilChartViewModel.ARG_STR}: {DeepSoilChartViewModel.VAL_STR}";
                         }
                     }
                     catch (TaskCanceledException) { }

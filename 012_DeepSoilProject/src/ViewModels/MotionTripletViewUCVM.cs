@@ -25,7 +25,7 @@ namespace DeepSoilProject.ViewModels
         public MotionTripletViewUCVM(MotionTripletVM motionTriplet, IProvideUnits unitProvider)
         {
             // The clone order h1, h2, v fixes the indices used by motionH1, motionH2 and motionV.
-            this.motions = [.. SingleMotionViewUCVM.CloneAndPrepareMotions([motionTriplet.triplet.h1, motionTriplet.triplet.h2, motionTriplet.triplet.v])];
+            this.motions = [.. SingleMotionViewUCVM.CloneAndPrepareMotions([(MotionVM)motionTriplet.triplet.h1, (MotionVM)motionTriplet.triplet.h2, (MotionVM)motionTriplet.triplet.v])];
             base.Title = this.DefaultTitle + motionTriplet.Name;
 
             this.TimeHistoryPlots = new(motions, unitProvider);

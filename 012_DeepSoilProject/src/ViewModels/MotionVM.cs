@@ -28,12 +28,12 @@ namespace DeepSoilProject.ViewModels
         Motion model;
         public IList<(double frequency, double amplitude)> fourierAmplitudeFrequencyData { get; } = new List<(double frequency, double amplitude)>();
         public IList<(double period, double phaseAngle)> fourierPhaseAnglePeriodData { get; } = new List<(double period, double phaseAngle)>();
-        public IList<(double period, double amplitude)> spectralAccelerationPeriodData { get; set; } = new List<(double period, double amplitude)>();
-        public IList<(double period, double amplitude)> smoothedFASData { get; set; } = new List<(double period, double amplitude)>();
-        public IList<(double period, double amplitude)> duhamelData { get; set; } = new List<(double period, double amplitude)>();
-        public IList<(double period, double amplitude)> duhamelCorrectedData { get; set; } = new List<(double period, double amplitude)>();
-        public IList<(double period, double amplitude)> newmarkData { get; set; } = new List<(double period, double amplitude)>();
-        public IList<(double period, double amplitude)> newmarkCorrectedData { get; set; } = new List<(double period, double amplitude)>();
+        public IList<(double period, double sa)> spectralAccelerationPeriodData { get; set; } = new List<(double period, double sa)>();
+        public IList<(double frequency, double)> smoothedFASData { get; set; } = new List<(double frequency, double)>();
+        public IList<(double time, double)> duhamelData { get; set; } = new List<(double time, double)>();
+        public IList<(double time, double)> duhamelCorrectedData { get; set; } = new List<(double time, double)>();
+        public IList<(double time, double)> newmarkData { get; set; } = new List<(double time, double)>();
+        public IList<(double time, double)> newmarkCorrectedData { get; set; } = new List<(double time, double)>();
 
 
         [ObservableProperty]
@@ -125,31 +125,31 @@ namespace DeepSoilProject.ViewModels
                 new MenuSeparatorAction()
             };
 
-            var spectralPlot = new MenuSubItemAction("Spectral Plot");
+            var spectralPlot = new MenuSubItemAction("Spectral Plot", null, string.Empty);
 
 
             // Each item flips its flag, and the change hook then sends the options to the other
             // views.
             spectralPlot.Items.Add(new MenuCommandAction(
              SpectralPlotOptions.SmoothedFAS.GetDescription(),
-             () => IsSmoothedFasEnabled = !IsSmoothedFasEnabled));
+             () => IsSmoothedFasEnabled = !IsSmoothedFasEnabled, string.Empty));
 
 
             spectralPlot.Items.Add(new MenuCommandAction(
               SpectralPlotOptions.Duhamel.GetDescription(),
-             () => IsDuhamelEnabled = !IsDuhamelEnabled));
+             () => IsDuhamelEnabled = !IsDuhamelEnabled, string.Empty));
 
             spectralPlot.Items.Add(new MenuCommandAction(
               SpectralPlotOptions.DuhamelCorr.GetDescription(),
-             () => IsDuhamelCorrEnabled = !IsDuhamelCorrEnabled));
+             () => IsDuhamelCorrEnabled = !IsDuhamelCorrEnabled, string.Empty));
 
             spectralPlot.Items.Add(new MenuCommandAction(
               SpectralPlotOptions.Newmark.GetDescription(),
-             () => IsNewmarkEnabled = !IsNewmarkEnabled));
+             () => IsNewmarkEnabled = !IsNewmarkEnabled, string.Empty));
 
             spectralPlot.Items.Add(new MenuCommandAction(
               SpectralPlotOptions.NewmarkCorr.GetDescription(),
-             () => IsNewmarkCorrEnabled = !IsNewmarkCorrEnabled));
+             () => IsNewmarkCorrEnabled = !IsNewmarkCorrEnabled, string.Empty));
 
             MenuCommands.Add(spectralPlot);
 

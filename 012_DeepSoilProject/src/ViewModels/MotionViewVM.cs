@@ -18,6 +18,7 @@ using CommonCode;
 using LORRAVIA;
 using LORRAVIA.CommonCode;
 using LORRAVIA.Charting;
+using PaneViewModel = LORRAVIA.Charting.PaneViewModel;
 
 using Dallatix.Scripting.RPCSupport;
 

@@ -19,9 +19,9 @@ namespace DeepSoilProject.ViewModels
             model = new DeepSoilFile.ProjectSettings();
             // These options are fixed for element tests whatever the project uses: time domain,
             // nonlinear, layer output at end of analysis, and 5 iterations.
-            model.solutionType = DeepSoilFile.eSolutionType.TIME_DOMAIN;
-            model.analysisMode = DeepSoilFile.eAnalysisMode.NONLINEAR;
-            model.layerOutputSetting = DeepSoilFile.eLayerOutputSetting.LAYER_AT_END_OF_ANALYSIS;
+            model.solutionType = DeepSoilFile.eSolutionType.TimeDomain;
+            model.analysisMode = DeepSoilFile.eAnalysisMode.Nonlinear;
+            model.layerOutputSetting = DeepSoilFile.eLayerOutputSetting.ALL_LAYERS;
             // Only these values come from the project settings, and they are read once at
             // construction, so later project edits are not picked up.
             model.stepControl = settings.stepControl;
@@ -44,7 +44,7 @@ namespace DeepSoilProject.ViewModels
         {
             model.defaultSoilModel = layer.soilModel;
             // Excess pore pressure is generated for every model except PORE_PRESSURE_TEST.
-            generateExcessPWP = (layer.pwpModel != DeepSoilFile.ePWPModel.PORE_PRESSURE_TEST);
+            generateExcessPWP = (layer.pwpModel != DeepSoilFile.ePWPModel.None);
         }
 
         /// <summary>

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using LORRAVIA.CommonCode;
+using CommonCode;
+using EngineeringUnits;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using DeepSoilFile;
@@ -295,7 +297,7 @@ namespace DeepSoilProject.ViewModels
             {
                 // DiscretePoints is read from the stored defaultSoilModel and not from
                 // soilModelDialog, so under FEM nonlinear the two can disagree.
-                return this.analysisMode != AnalysisMode.Linear && this.defaultSoilModel != eSoilModel.DiscretePoints;
+                return this.analysisMode != AnalysisMode.Linear && this.defaultSoilModel != eSoilModel.Points;
             }
         }
 
@@ -714,7 +716,7 @@ namespace DeepSoilProject.ViewModels
         {
             IDialogLauncher dialogLauncher = WeakReferenceMessenger.Default.Send(new DialogLauncherRequestMessage()).Response;
             AnalysisTagUCVM viewModel = new(model);
-            dialogLauncher.ShowDialog(viewModel, noButton: true, setOwner: false);
+            dialogLauncher.ShowDialog(viewModel, true, false);
         }
 
         public UnitsCollection selectedUnits

@@ -1,6 +1,7 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using DeepSoilFile;
 using LORRAVIA.CommonCode;
+using CommonCode;
 using QuasaLia;
 using System.Collections.Generic;
 using System.IO;
@@ -92,7 +93,7 @@ namespace DeepSoilProject.ViewModels
             analysisTree.AddNodeToRoot(nameof(stepControl));
             // Exactly one of max strain increment or number of sub-increments is listed, chosen by
             // step control; the other value stays stored but is hidden.
-            if (stepControl == eStepControl.MaxStrainIncrement)
+            if (stepControl == eStepControl.FLEXIBLE)
             {
                 analysisTree.AddNodeToRoot(nameof(maxStrainIncrement));
             }
@@ -350,13 +351,13 @@ namespace DeepSoilProject.ViewModels
         /// <summary>
         /// An equivalent linear run that is itself the primary solution.
         /// </summary>
-        public bool hasPrimaryEquivalentLinearAnalysis => solutionType.enumValue == eSolutionType.Primary &&
+        public bool hasPrimaryEquivalentLinearAnalysis => solutionType.enumValue == eSolutionType.FrequencyDomain &&
            analysisMode.enumValue == eAnalysisMode.EquivalentLinear;
         /// <summary>
         /// The equivalent linear flag counts only when the solution is complementary and the
         /// primary method is nonlinear; in any other mode it is ignored even if set.
         /// </summary>
-        public bool hasComplementaryEquivalentLinearAnalysis => solutionType.enumValue == eSolutionType.Complimentary &&
+        public bool hasComplementaryEquivalentLinearAnalysis => solutionType.enumValue == eSolutionType.TimeDomain &&
             analysisMode.enumValue == eAnalysisMode.Nonlinear && equivalentLinear;
 
         public bool hasAnyEquivalentLinearAnalysis => hasPrimaryEquivalentLinearAnalysis || hasComplementaryEquivalentLinearAnalysis;
@@ -366,7 +367,7 @@ namespace DeepSoilProject.ViewModels
         /// effective-stress in some sense: either excess PWP is generated or the finite element
         /// solver is used. The user flag alone is not enough.
         /// </summary>
-        public bool hasComplementaryForPWPAnalysis => solutionType.enumValue == eSolutionType.Complimentary &&
+        public bool hasComplementaryForPWPAnalysis => solutionType.enumValue == eSolutionType.TimeDomain &&
             analysisMode.enumValue == eAnalysisMode.Nonlinear && (generateExcessPWP || solverType == SolverType.FiniteElementMethod) && nonlinearTotalStress;
     }
 

@@ -39,7 +39,7 @@ namespace DeepSoilProject.ViewModels
             DefaultsDlgVM dlgVM = new DefaultsDlgVM(null);
             // Being modal, this call returns only after the dialog closes, so DialogResult below
             // reflects the user's choice.
-            dialogLauncher?.ShowDialog(dlgVM, isModal: true, isResizable: false);
+            dialogLauncher?.ShowDialog(dlgVM, true);
             if (dlgVM.DialogResult)
             {
                 if (dlgVM.RestoreOriginal)

@@ -309,7 +309,7 @@ namespace DeepSoilProject.ViewModels
         [RelayCommand]
         void editProfile()
         {
-            var window = new DeepSoil.ViewModels.RenameProfileDialogViewModel(selectedSoilProfile.Name);
+            var window = new global::DeepSoil.ViewModels.RenameProfileDialogViewModel(selectedSoilProfile.Name);
             WeakReferenceMessenger.Default.Send(new DialogLauncherRequestMessage()).Response.ShowDialog(window);
             // The name changes only if the dialog was confirmed.
             if (window.DialogResult)

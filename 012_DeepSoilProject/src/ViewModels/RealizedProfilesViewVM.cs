@@ -8,7 +8,6 @@ using LORRAVIA.CommonCode;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Units = DeepSoilFile.Units;
 
 namespace DeepSoilProject.ViewModels
 {

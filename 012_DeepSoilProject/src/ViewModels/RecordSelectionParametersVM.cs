@@ -1,6 +1,7 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using LORRAVIA.CommonCode;
 using QuasaLia;
+using SelectionParams = DeepSoilProject.RecordSelection.SelectionParams;
 
 namespace DeepSoilProject.ViewModels
 {

@@ -31,8 +31,8 @@ namespace DeepSoilProject.ViewModels
             lastSelectedCurveModel = new()
             {
                 { eSoilType.Clay, null },
-                { eSoilType.Sand_gravel, null },
-                { eSoilType.User_defined, null }
+                { eSoilType.Sand, null },
+                { eSoilType.UserDefined, null }
             };
 
             // The working copy starts from the factory default and then takes the layer's values,
@@ -42,11 +42,11 @@ namespace DeepSoilProject.ViewModels
 
             // UseNone maps to no selection, so the profile box starts empty instead of showing a
             // placeholder model.
-            selectedCurveProfile = ReferenceCurveVM.CurveModel != eCurveModel.UseNone ? ReferenceCurveVM.CurveModel : null;
+            selectedCurveProfile = ReferenceCurveVM.CurveModel != eCurveModel.None ? ReferenceCurveVM.CurveModel : null;
             selectedSoilType = ReferenceCurveVM.SoilType;
             // At least one row is shown, even for a user-defined curve with an empty dynamics
             // list.
-            userDefinedRow = ReferenceCurveVM.SoilType == eSoilType.User_defined ? Math.Max(ReferenceCurveVM.curveDynamics.Count, 1) : 1;
+            userDefinedRow = ReferenceCurveVM.SoilType == eSoilType.UserDefined ? Math.Max(ReferenceCurveVM.curveDynamics.Count, 1) : 1;
             UserDynamicsData = [
                 new SoilDynamicsRecord()
                 ];
@@ -63,7 +63,7 @@ namespace DeepSoilProject.ViewModels
             SoilTypes = Enum.GetValues(typeof(eSoilType)).Cast<eSoilType>().ToList();
         }
 
-        public bool UseReferenceCurve { get => SelectedSoilType != eSoilType.User_defined; }
+        public bool UseReferenceCurve { get => SelectedSoilType != eSoilType.UserDefined; }
 
         public bool DataGridVisible
         {
@@ -83,9 +83,22 @@ namespace DeepSoilProject.ViewModels
 
                 // A missing selection is written back as UseNone, so the grid never shows a model
                 // that is no longer in the list.
-                if (SelectedCurveProfile is null) ReferenceCurveVM.CurveModel = eCurveModel.UseNone;
+                if (SelectedCurveProfile is null) ReferenceCurveVM.CurveModel = eCurveModel.None;
 
-                ReferenceCurveGridVM = new GeneratingDataGridUCVM(ReferenceCurveVM, editorGenerator: editor);
+                ReferenceCurveGridVM = new GeneratingDataGridUCVM(ReferenceCurveVM, editor);
+            }
+        }
+
+        /// <summary>
+        /// The points grid: the table typed for a user-defined curve, otherwise the points
+        /// calculated from the reference curve for the layer's stress and modulus.
+        /// </summary>
+        private void RebuildSoilDynamicsGrid()
+        {
+            if (ReferenceCurveVM is not null)
+            {
+                DynamicsDataGridVM = new SoilDynamicsDataVM(ReferenceCurveVM, soilLayer, unitProvider, checkUserDefined: true);
+                OnPropertyChanged(nameof(UserDefinedDataValid));
             }
         }
 
@@ -148,7 +161,7 @@ namespace DeepSoilProject.ViewModels
         {
             List<eCurveModel> ProfileNames = new();
             // User-defined soil has no reference models, so the list is empty.
-            if (soilType == eSoilType.User_defined) return ProfileNames;
+            if (soilType == eSoilType.UserDefined) return ProfileNames;
 
             var settings = WeakReferenceMessenger.Default.Send(new ProjectSettingsRequestMessage()).Response;
             // When profile generation randomizes the curves, only the probabilistic model is
@@ -157,33 +170,33 @@ namespace DeepSoilProject.ViewModels
             {
                 if (settings.profileGenerationSettings?.DynamicCurveRandomization == true)
                 {
-                    ProfileNames.Add(eCurveModel.ProbabilisticCurving);
+                    ProfileNames.Add(eCurveModel.Darendeli_2001);
                     return ProfileNames;
                 }
             }
 
-            ProfileNames.Add(eCurveModel.VuceticDobry1991_layerVertical_PI_d);
-            ProfileNames.Add(eCurveModel.VuceticDobry1991_seismic_PI_d);
-            ProfileNames.Add(eCurveModel.ProbabilisticCurving);
-            ProfileNames.Add(eCurveModel.VuceticDobry1991_seismic_PI_f);
+            ProfileNames.Add(eCurveModel.Amir_Faryar_2016);
+            ProfileNames.Add(eCurveModel.Andrus_2003);
+            ProfileNames.Add(eCurveModel.Darendeli_2001);
+            ProfileNames.Add(eCurveModel.Vucetic_Dobry_1991);
 
-            if (soilType == eSoilType.Sand_gravel)
+            if (soilType == eSoilType.Sand)
             {
-                ProfileNames.Add(eCurveModel.Menq2003_curvature_Cu_large_strain);
-                ProfileNames.Add(eCurveModel.Menq2003_curvature_Cu_small_strain);
+                ProfileNames.Add(eCurveModel.Menq_2003);
+                ProfileNames.Add(eCurveModel.Roblee_Chiou_2004);
 
-                ProfileNames.Add(eCurveModel.RollinsEtAl2002_gravel_large_strain);
+                ProfileNames.Add(eCurveModel.Rollins_2020);
 
-                ProfileNames.Add(eCurveModel.Seed1986_upper_bound);
-                ProfileNames.Add(eCurveModel.Seed1986_average);
-                ProfileNames.Add(eCurveModel.Seed1986_lower_bound);
+                ProfileNames.Add(eCurveModel.Seed_Idriss_Upper_Limit);
+                ProfileNames.Add(eCurveModel.Seed_Idriss_Mean);
+                ProfileNames.Add(eCurveModel.Seed_Idriss_Lower_Limit);
             }
             else
             {
-                ProfileNames.Add(eCurveModel.Menq2003_curvature_Cu_small_strain);
-                ProfileNames.Add(eCurveModel.Darendeli2001_Ladd1977_K0);
+                ProfileNames.Add(eCurveModel.Roblee_Chiou_2004);
+                ProfileNames.Add(eCurveModel.Alemu_2025);
             }
-            ProfileNames.Add(eCurveModel.DarendeliCraii2006_dynamicReconsolidation_low_strain);
+            ProfileNames.Add(eCurveModel.Zhang_2005);
             return ProfileNames;
         }
 
@@ -216,11 +229,11 @@ namespace DeepSoilProject.ViewModels
 
             // Leaving user-defined keeps the typed table for later; entering it puts that table
             // back on the curve.
-            if (oldValue == eSoilType.User_defined)
+            if (oldValue == eSoilType.UserDefined)
             {
                 UserDynamicsData = GetDynamicsData();
             }
-            else if (newValue == eSoilType.User_defined)
+            else if (newValue == eSoilType.UserDefined)
             {
                 ReferenceCurveVM.curveDynamics = UserDynamicsData;
             }
@@ -260,9 +273,9 @@ namespace DeepSoilProject.ViewModels
         /// </summary>
         public bool UsePlasticityIndex
         {
-            get { return SelectedCurveProfile is eCurveModel.Darendeli2001_Ladd1977_K0
-                or eCurveModel.ProbabilisticCurving
-                or eCurveModel.VuceticDobry1991_seismic_PI_f; }
+            get { return SelectedCurveProfile is eCurveModel.Alemu_2025
+                or eCurveModel.Darendeli_2001
+                or eCurveModel.Vucetic_Dobry_1991; }
         }
 
         public int PlasticityIndex
@@ -281,11 +294,11 @@ namespace DeepSoilProject.ViewModels
             }
         }
 
-        public bool IsUserDefined { get => SelectedSoilType == eSoilType.User_defined; }
+        public bool IsUserDefined { get => SelectedSoilType == eSoilType.UserDefined; }
 
         public bool UserDefinedDataValid
         {
-            get { return SelectedSoilType == eSoilType.User_defined && DynamicsDataGridVM is not null && DynamicsDataGridVM.Validate(); }
+            get { return SelectedSoilType == eSoilType.UserDefined && DynamicsDataGridVM is not null && DynamicsDataGridVM.Validate(); }
         }
 
         [ObservableProperty] int userDefinedRow;

@@ -3,6 +3,7 @@ using System.Linq;
 using DeepSoilFile;
 using CommunityToolkit.Mvvm.ComponentModel;
 using LORRAVIA.CommonCode;
+using CommonCode;
 using QuasaLia;
 
 
@@ -362,7 +363,7 @@ namespace DeepSoilProject.ViewModels
 
             // A rock layer has no curve inputs, so the tree is returned empty and hidden before
             // the curve model is checked.
-            if (SoilType == eSoilType.ROCK)
+            if (SoilType == eSoilType.UserDefined)
             {
                 IsVisible = false;
                 return tree;
@@ -372,7 +373,7 @@ namespace DeepSoilProject.ViewModels
             // empty.
             switch (CurveModel)
             {
-                case  eCurveModel.SeedIdriss:
+                case  eCurveModel.Amir_Faryar_2016:
                     tree.AddNodeToRoot(nameof(Ggmax_b1));
                     tree.AddNodeToRoot(nameof(Ggmax_b2));
                     tree.AddNodeToRoot(nameof(Ggmax_b3));
@@ -385,69 +386,69 @@ namespace DeepSoilProject.ViewModels
                     break;
                 // Darendeli_D0 and DarendeliSand_D0 show the same five inputs. Keep the two cases
                 // in step when either one changes.
-                case eCurveModel.Darendeli_D0:
+                case eCurveModel.Andrus_2003:
                     tree.AddNodeToRoot(nameof(Ko));
                     tree.AddNodeToRoot(nameof(Yr1));
                     tree.AddNodeToRoot(nameof(alpha));
                     tree.AddNodeToRoot(nameof(k));
                     tree.AddNodeToRoot(nameof(Dmin1));
                     break;
-                case eCurveModel.Darendeli_SR:
+                case eCurveModel.Darendeli_2001:
                     tree.AddNodeToRoot(nameof(OCR));
                     tree.AddNodeToRoot(nameof(Ko));
                     tree.AddNodeToRoot(nameof(N));
                     tree.AddNodeToRoot(nameof(Frequency));
                     // PI is added only for the COHESIONLESS soil type. For every other soil type
                     // the tree shows just the first four inputs.
-                    if(SoilType == eSoilType.COHESIONLESS)
+                    if(SoilType == eSoilType.Clay)
                     {
                         tree.AddNodeToRoot(nameof(PI));
                     }
                     break;
                 // Menq shows D50. MenqSM shows the same inputs but leaves D50 out.
-                case eCurveModel.Menq:
+                case eCurveModel.Menq_2003:
                     tree.AddNodeToRoot(nameof(Cu));
                     tree.AddNodeToRoot(nameof(Ko));
                     tree.AddNodeToRoot(nameof(N));
                     tree.AddNodeToRoot(nameof(D50));
                     break;
-                case eCurveModel.Hyperbolic:
+                case eCurveModel.Roblee_Chiou_2004:
                     tree.AddNodeToRoot(nameof(ReferenceStrain));
                     tree.AddNodeToRoot(nameof(a));
                     tree.AddNodeToRoot(nameof(Dmin));
                     tree.AddNodeToRoot(nameof(B));
                     break;
-                case eCurveModel.Hardin_Drnevich:
+                case eCurveModel.Seed_Idriss_Upper_Limit:
                     // These curve models have no editable inputs here, so the property panel is
                     // hidden.
                     IsVisible = false;
                     break;
-                case eCurveModel.ModifiedHardin:
+                case eCurveModel.Seed_Idriss_Mean:
                     IsVisible = false;
                     break;
-                case eCurveModel.CarbonateSand:
+                case eCurveModel.Seed_Idriss_Lower_Limit:
                     IsVisible = false;
                     break;
-                case eCurveModel.DarendeliSand_D0:
+                case eCurveModel.Zhang_2005:
                     tree.AddNodeToRoot(nameof(Ko));
                     tree.AddNodeToRoot(nameof(Yr1));
                     tree.AddNodeToRoot(nameof(alpha));
                     tree.AddNodeToRoot(nameof(k));
                     tree.AddNodeToRoot(nameof(Dmin1));
                     break;
-                case eCurveModel.GammaHyper:
+                case eCurveModel.Vucetic_Dobry_1991:
                     IsVisible = false;
                     break;
-                case eCurveModel.MenqSM:
+                case eCurveModel.Rollins_2020:
                     tree.AddNodeToRoot(nameof(Cu));
                     tree.AddNodeToRoot(nameof(Ko));
                     tree.AddNodeToRoot(nameof(N));
                     break;
-                case eCurveModel.DarendeliCL_SR:
+                case eCurveModel.Alemu_2025:
                     tree.AddNodeToRoot(nameof(OCR));
                     tree.AddNodeToRoot(nameof(Ko));
                     tree.AddNodeToRoot(nameof(FC));
-                    if (SoilType == eSoilType.COHESIONLESS)
+                    if (SoilType == eSoilType.Clay)
                     {
                         tree.AddNodeToRoot(nameof(PI));
                     }

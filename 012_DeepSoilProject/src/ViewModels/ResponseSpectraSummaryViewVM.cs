@@ -237,7 +237,7 @@ namespace DeepSoilProject.ViewModels
                     }
                     else
                     {
-                        (layerXData, layerYData) = results.GetRSXy(motion, layer);
+                        (layerXData, layerYData) = ResultsChartXyConverter.GetRSXy(results, motion, layer);
                     }
 
                     var seriesOptions = new XYSeriesOptionsViewModel(new XYSeriesOptions())

@@ -5,6 +5,7 @@ using DeepSoilFile;
 using DeepSoilProject.Calculators;
 using DeepSoilProject.Helpers;
 using DeepSoilProject.Results;
+using DeepSoilProject.ViewModels.Motions;
 using LORRAVIA.Charting;
 using LORRAVIA.CommonCode;
 using System;
@@ -22,7 +23,7 @@ using System.Windows.Input;
 
 namespace DeepSoilProject.ViewModels
 {
-    public partial class ResultsViewVM : ViewVM, IHaveActiveChartViewModel, ViewModels.IHaveChartViewModels
+    public partial class ResultsViewVM : ViewVM, IHaveActiveChartViewModel, IHaveChartViewModels
     {
         private const int TIME_HISTORY_TAB_INDEX = 0;
         private const int STRESS_STRAIN_TAB_INDEX = 1;
@@ -446,7 +447,7 @@ namespace DeepSoilProject.ViewModels
                     // either the profile's bedrock layer is deconvolved or output is not limited
                     // to profile layers.
                     if (projectSettings.bedrockOutputDeconvolution && (SelectedSoilProfile.bedrockLayer.Deconvolution ||
-                        projectSettings.layerOutputSetting != LayerOutputSetting.ProfileLayersOnly))
+                        projectSettings.layerOutputSetting != eLayerOutputSetting.ALL_LAYERS))
                     {
                         retval.Add(new SelectableLayerVM(ActiveResults.profile.bedrockLayer, bedrockLayerName));
                     }
@@ -517,7 +518,7 @@ namespace DeepSoilProject.ViewModels
             if (suppressRebuild) return;
             // Both spellings of the selection property are accepted, since SelectableLayerVM can
             // raise either name.
-            if (e.PropertyName == "IsSelected" || e.PropertyName == nameof(SelectableLayerVM.isSelected))
+            if (e.PropertyName == "IsSelected" || e.PropertyName == "isSelected")
             {
                 UpdateLayers();
             }
@@ -666,13 +667,13 @@ namespace DeepSoilProject.ViewModels
             foreach (var motion in _motionList)
             {
                 // If motion already added, skip. 
-                if (motion.Type == eMotionVMType.Input && setMap.Any(x => x.Value is IMotion m && m.FileName == motion.FileName))
+                if (motion.Type == eMotionVMType.Standard && setMap.Any(x => x.Value is IMotion m && m.FileName == motion.FileName))
                 {
                     continue;
                 }
                 // The same skip for triplets: a motion used as the H2 or V partner of a triplet is
                 // not listed by itself.
-                if (motion.Type == eMotionVMType.Input && setMap.Any(x => x.Value is ITuple t
+                if (motion.Type == eMotionVMType.Standard && setMap.Any(x => x.Value is ITuple t
                                                                        && t.Length == 2
                                                                        && t[0] is IMotion
                                                                        && t[1] is IMotion secondMotionTriplet
@@ -680,7 +681,7 @@ namespace DeepSoilProject.ViewModels
                 {
                     continue;
                 }
-                if (isFEM && isBidirectional && motion.Type == eMotionVMType.Input)
+                if (isFEM && isBidirectional && motion.Type == eMotionVMType.Standard)
                 {
                     // Look for corresponding paired motion
                     var pair = motionProvider.GetMotionPair(motion);
@@ -693,7 +694,7 @@ namespace DeepSoilProject.ViewModels
                         continue;
                     }
                 }
-                if (isFEM && isTriDirectional && motion.Type == eMotionVMType.Input)
+                if (isFEM && isTriDirectional && motion.Type == eMotionVMType.Standard)
                 {
                     var triplet = motionProvider.GetMotionTriplet(motion);
                     if (triplet != null)
@@ -707,7 +708,7 @@ namespace DeepSoilProject.ViewModels
                 }
                 // In bi- or triaxial mode, input motions that were not grouped are never listed on
                 // their own.
-                if (!isBidirectional && !isTriDirectional && motion.Type == eMotionVMType.Input)
+                if (!isBidirectional && !isTriDirectional && motion.Type == eMotionVMType.Standard)
                 {
                     MotionDisplayList.Add(motion); // Plain input motions, non-FEM, can be singly selected
                 }
@@ -1530,15 +1531,15 @@ namespace DeepSoilProject.ViewModels
             var groundSeismicData = EarthquakeDataGenerator.GenerateSeismicTimeSeries(accelerations, times, accelData.NumPoints, accelData.TimeStep, motion.unitProvider.Gravity);
             var groundTimeHistoryData = groundSeismicData.Select(sd =>
                 new TimeHistoryData(
-                    Time: sd.Time,
-                    Acceleration: sd.Acceleration,
-                    Velocity: sd.Velocity,
-                    Displacement: sd.Displacement,
-                    AriasIntensity: sd.AriasIntensity,
-                    PorePressureRatio: 0.0,
-                    SqrtKo: 0.0,
-                    MobilizedShearCapacityRatio: 0.0,
-                    StressRatioDynamicToEffectiveVertical: 0.0
+                    time: sd.Time,
+                    accel: sd.Acceleration,
+                    vel: sd.Velocity,
+                    disp: sd.Displacement,
+                    arias: sd.AriasIntensity,
+                    strain: 0.0,
+                    stress: 0.0,
+                    pwp: 0.0,
+                    effectiveVerticalStress: 0.0
                 )).ToList();
             updatedNewResults.SetData(motion, layer, groundTimeHistoryData);
 
@@ -1583,9 +1584,9 @@ namespace DeepSoilProject.ViewModels
             );
             var groundSpectraData = SpectraAmplitudeData.Select(x =>
                 new ResponseSpectraData(
-                    Period: x.period,
-                    Frequency: x.period != 0.0 ? 1.0 / x.period : double.PositiveInfinity, // Convert period to natural frequency
-                    SpectralAcceleration: x.spectralAcceleration
+                    period: x.period,
+                    inversePeriod: x.period != 0.0 ? 1.0 / x.period : double.PositiveInfinity, // Convert period to natural frequency
+                    rs: x.spectralAcceleration
                 )).ToList();
             updatedNewResults.SetData(motion, layer, groundSpectraData);
         }
@@ -1599,15 +1600,15 @@ namespace DeepSoilProject.ViewModels
             var groundSeismicData = EarthquakeDataGenerator.GenerateSeismicTimeSeries(accelerations, times, accelData.NumPoints, accelData.TimeStep, motion.unitProvider.Gravity);
             var groundTimeHistoryData = groundSeismicData.Select(sd =>
                 new TimeHistoryData(
-                    Time: sd.Time,
-                    Acceleration: sd.Acceleration,
-                    Velocity: sd.Velocity,
-                    Displacement: sd.Displacement,
-                    AriasIntensity: sd.AriasIntensity,
-                    PorePressureRatio: 0.0,
-                    SqrtKo: 0.0,
-                    MobilizedShearCapacityRatio: 0.0,
-                    StressRatioDynamicToEffectiveVertical: 0.0
+                    time: sd.Time,
+                    accel: sd.Acceleration,
+                    vel: sd.Velocity,
+                    disp: sd.Displacement,
+                    arias: sd.AriasIntensity,
+                    strain: 0.0,
+                    stress: 0.0,
+                    pwp: 0.0,
+                    effectiveVerticalStress: 0.0
                 )).ToList();
             updatedNewResults.SetData(motion, layer, groundTimeHistoryData);
 
@@ -1629,9 +1630,9 @@ namespace DeepSoilProject.ViewModels
                 var deconvolutionFasRatio = TFData[i].FASRatio;
 
                 groundFasData.Add(new FourierAmplitudeSpectraData(
-                    Frequency: frequency,
-                    FourierAmplitude: amplitude,
-                    FASRatio: deconvolutionFasRatio
+                    frequency: frequency,
+                    fas: amplitude,
+                    fasRatio: deconvolutionFasRatio
                 ));
             }
             updatedNewResults.SetData(motion, layer, groundFasData);
@@ -1647,9 +1648,9 @@ namespace DeepSoilProject.ViewModels
             );
             var groundSpectraData = SpectraAmplitudeData.Select(x =>
                 new ResponseSpectraData(
-                    Period: x.period,
-                    Frequency: x.period != 0.0 ? 1.0 / x.period : double.PositiveInfinity, // Convert period to natural frequency
-                    SpectralAcceleration: x.spectralAcceleration
+                    period: x.period,
+                    inversePeriod: x.period != 0.0 ? 1.0 / x.period : double.PositiveInfinity, // Convert period to natural frequency
+                    rs: x.spectralAcceleration
                 )).ToList();
             updatedNewResults.SetData(motion, layer, groundSpectraData);
         }

@@ -36,15 +36,15 @@ namespace DeepSoilProject.ViewModels
                 return;
             }
 
-            (shearStrainArgs, shearStrainVals) = results.GetShearStrainXy(motion, layer);
-            (shearStressRatioArgs, shearStressRatioVals) = results.GetShearStressRatioXy(motion, layer);
-            (excessPWPRatioArgs, excessPWPRatioVals) = results.GetPWPRatioXy(motion, layer);
+            (shearStrainArgs, shearStrainVals) = ResultsChartXyConverter.GetShearStrainXy(results, motion, layer);
+            (shearStressRatioArgs, shearStressRatioVals) = ResultsChartXyConverter.GetShearStressRatioXy(results, motion, layer);
+            (excessPWPRatioArgs, excessPWPRatioVals) = ResultsChartXyConverter.GetPWPRatioXy(results, motion, layer);
             (shearStrainToShearStressRatioArgs, shearStrainToShearStressRatioVals) = ResultsChartXyConverter
                 .ZipOrderedBySortKey(shearStrainArgs, shearStrainVals, shearStressRatioVals);
 
             // Effective vertical stress is paired with the stress ratio in the same way as strain,
             // giving the stress-path series.
-            var (vEffectiveHArgs, vEffectiveHVals) = results.GetEffectiveVerticalStressHistoryXy(motion, layer);
+            var (vEffectiveHArgs, vEffectiveHVals) = ResultsChartXyConverter.GetEffectiveVerticalStressHistoryXy(results, motion, layer);
 
             (effectiveVerticalStressToShearStressRatioArgs, effectiveVerticalStressToShearStressRatioVals) = ResultsChartXyConverter
                 .ZipOrderedBySortKey(vEffectiveHArgs, vEffectiveHVals, shearStressRatioVals);

@@ -251,7 +251,7 @@ namespace DeepSoilProject.ViewModels
         [RelayCommand]
         private void editProfile()
         {
-            var vm = new DeepSoil.ViewModels.RenameProfileDialogViewModel(selectedSoilProfile.Name);
+            var vm = new global::DeepSoil.ViewModels.RenameProfileDialogViewModel(selectedSoilProfile.Name);
             // Opens the rename dialog as modal, so DialogResult is read after it closes.
             WeakReferenceMessenger.Default.Send<DialogLauncherRequestMessage>().Response.ShowDialog(vm, true, false);
             if (vm.DialogResult)

@@ -67,8 +67,8 @@ namespace DeepSoilProject.ViewModels
                 eSoilModel modelType = soilLayerVM.model.soilModel;
 
                 //change user defined and Von Mises to equivalentLinear so we don't save data.
-                soilLayerModel.soilModel = modelType == eSoilModel.userDefinedMKZ || modelType == eSoilModel.vonMisesMKZ ?
-                    eSoilModel.equivalentLinear : modelType;
+                soilLayerModel.soilModel = modelType == eSoilModel.Points || modelType == eSoilModel.Linear ?
+                    eSoilModel.GQ_H : modelType;
             }
 
             this.unitProvider = unitProvider;

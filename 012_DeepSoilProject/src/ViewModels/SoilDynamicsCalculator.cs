@@ -6,7 +6,7 @@ namespace DeepSoilProject.ViewModels;
 
 public class SoilDynamicsCalculator
 {
-    public static double STRESS_TO_METRIC;
+    public static double STRESS_TO_METRIC = 0.0478802589803; // psf to kPa
     public static eCurveModel[] NEED_CONVERT_STRESS = new eCurveModel[] { eCurveModel.Darendeli_2001, eCurveModel.Menq_2003 };
 
     /// <summary>
@@ -19,9 +19,8 @@ public class SoilDynamicsCalculator
 
     public static IList<SoilDynamicsRecord> CreateDynamics(IReferenceCurve referenceCurve, double effectiveVerticalStress, double shearModulus, IProvideUnits units)
     {
-        // For non-metric units the stress is scaled by STRESS_TO_METRIC, which is never assigned
-        // here and so stays 0 until it is set elsewhere. A model that needs no conversion receives
-        // the stress unchanged.
+        // For non-metric units the stress is scaled by STRESS_TO_METRIC (psf to kPa). A model that
+        // needs no conversion receives the stress unchanged.
         var unitConvert = !units.isMetric ? STRESS_TO_METRIC : 1;
         double effectiveStress = NeedsStressConversion(referenceCurve.CurveModel) ? unitConvert : 1;
         // The stress and modulus are set on the reference curve before generation, so the curve

@@ -112,7 +112,7 @@ public partial class SoilDynamicsChartVM : DeepSoilChartViewModel
     public void Curve_PropertyChanged(object sender, PropertyChangedEventArgs e)
     {
         //IsEnabled property fires before dynamics is updated
-        if (String.IsNullOrWhiteSpace(e.PropertyName) || (e.PropertyName == nameof(CurveLineVM.IsEnabled))) return;
+        if (String.IsNullOrWhiteSpace(e.PropertyName) || (e.PropertyName == nameof(SoilLayerVM.IsEnabled))) return;
          
         BuildAllSeries();
     }

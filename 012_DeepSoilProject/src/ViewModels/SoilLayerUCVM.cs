@@ -17,7 +17,6 @@ using System.Runtime.InteropServices;
 using System.Text.Json.Serialization;
 using System.Windows;
 using static DeepSoilProject.Helpers.SoilLayerHelpers;
-using static DeepSoilProject.ViewModels.DynamicCurveGeneratorUCVM;
 
 namespace DeepSoilProject.ViewModels
 {
@@ -62,7 +61,7 @@ namespace DeepSoilProject.ViewModels
             // layer.
             if (internalSoilLayers.Count == 0)
             {
-                var layer = soilLayerCreator.CreateNewSoilLayer(internalSoilLayers);
+                var layer = soilLayerCreator.CreateNewSoilLayer(internalSoilLayers, null);
                 layer.waterTableAtTop = true;
                 internalSoilLayers.Add(layer);
             }
@@ -96,7 +95,7 @@ namespace DeepSoilProject.ViewModels
                 ChartTitle = "Layers",
                 };
 
-            layersChartOptionsVM.CrosshairLabelMode = ChartOptions.eCrosshairLabelMode.AxisX;
+            layersChartOptionsVM.CrosshairLabelMode = ChartOptions.eCrosshairLabelMode.ShowCommonForAllSeries;
 
             // The depth axis is reversed so the top layer is drawn at the top, with depth
             // increasing downward.
@@ -313,8 +312,8 @@ namespace DeepSoilProject.ViewModels
             foreach (var item in soilLayers)
             {
                 var crosshairlabelPattern = item is IBedrockLayer ? "{S}" : crosshairLabelPatternSoil;
-                ChartSeries barSeries = new(type: SeriesType.StackedBar,
-                                                 displayOptions: new XYSeriesOptionsViewModel(new()
+                ChartSeries barSeries = new(seriesType: SeriesType.StackedBar,
+                                                 seriesDisplayOptions: new XYSeriesOptionsViewModel(new()
                                                  {
                                                      SeriesName = item.Name,
                                                      Color = item.Color,
@@ -339,8 +338,8 @@ namespace DeepSoilProject.ViewModels
             // helper takes the first flagged one.
             if (waterTableLayer is not null)
             {
-                ChartSeries lineSeries = new(type: SeriesType.Line,
-                                            displayOptions: new XYSeriesOptionsViewModel(new()
+                ChartSeries lineSeries = new(seriesType: SeriesType.Line,
+                                            seriesDisplayOptions: new XYSeriesOptionsViewModel(new()
                                             {
                                                 SeriesName = "Water table",
                                                 Color = Color.Blue,
@@ -405,9 +404,9 @@ namespace DeepSoilProject.ViewModels
         public IList<ISoilLayer> soilLayersNoBedrock => internalSoilLayers;
 
         public virtual bool EnableSingleElementTest => selectedSoilLayer is ISoilLayer && selectedSoilLayer is not IMeanProfileSoilLayer && projectSettings.analysisMode == AnalysisMode.Nonlinear && projectSettings.solverType == SolverType.LumpedMassModel;
-        public virtual bool EnableCurveFitting => selectedSoilLayer is ISoilLayer sl && sl.soilModel != eSoilModel.IwataAndroshiLinear && projectSettings.analysisMode != AnalysisMode.Linear;
-        public virtual bool EnableReferenceCurve => selectedSoilLayer is ISoilLayer sl && sl.soilModel != eSoilModel.IwataAndroshiLinear && projectSettings.analysisMode != AnalysisMode.Linear;
-        public bool IsPointsModel => selectedSoilLayer is ISoilLayer sl && sl.soilModel == eSoilModel.PointsToSpecify;
+        public virtual bool EnableCurveFitting => selectedSoilLayer is ISoilLayer sl && sl.soilModel != eSoilModel.Points && projectSettings.analysisMode != AnalysisMode.Linear;
+        public virtual bool EnableReferenceCurve => selectedSoilLayer is ISoilLayer sl && sl.soilModel != eSoilModel.Points && projectSettings.analysisMode != AnalysisMode.Linear;
+        public bool IsPointsModel => selectedSoilLayer is ISoilLayer sl && sl.soilModel == eSoilModel.Points;
         public virtual bool EnableCopyLayerProperties => internalSoilLayers.Count > 1 && selectedSoilLayer is ISoilLayer;
 
         public bool IsShowPlotOption => selectedSoilLayer is ISoilLayer && !IsPointsModel && !(selectedSoilLayer is IMeanProfileSoilLayer);
@@ -625,7 +624,7 @@ namespace DeepSoilProject.ViewModels
         private static string GetName(IList<ISoilLayer> soilLayers) =>
             string.Format("Layer {0}", soilLayers.Count + 1);
 
-        public ISoilLayer GetNewSoilLayer(IList<ISoilLayer> soilLayers) => soilLayerCreator.CreateNewSoilLayer(soilLayers);
+        public ISoilLayer GetNewSoilLayer(IList<ISoilLayer> soilLayers) => soilLayerCreator.CreateNewSoilLayer(soilLayers, null);
 
         [RelayCommand]
         void addLayerAfter()
@@ -1023,7 +1022,7 @@ namespace DeepSoilProject.ViewModels
 
                 // Points are copied into new objects so that a cancelled dialog leaves the layer's
                 // points unchanged.
-                var vm = new DeepSoil.ViewModels.DiscretePointsUCVM(sl.DiscretePoints.Select(x=> new DeepSoilFile.DiscretePoint() { Strain = x.Strain, Damping = x.Damping, Ggmax = x.Ggmax }).ToList());
+                var vm = new global::DeepSoil.ViewModels.DiscretePointsUCVM(sl.DiscretePoints.Select(x=> new DeepSoilFile.DiscretePoint() { Strain = x.Strain, Damping = x.Damping, Ggmax = x.Ggmax }).ToList());
                 vmLauncher.ShowDialog(vm, true);
 
                 if (vm.DialogResult)
@@ -1163,7 +1162,7 @@ namespace DeepSoilProject.ViewModels
             if (SoilDynamicsChartVM is null)
             {
                 SoilDynamicsChartVM = CurveFittingUCVM.SoilDynamicsChart;
-                SoilDynamicsChartVM.ChartProperties = new DeepSoil.ViewModels.ChartPropertiesDialogUCVM([chartViewModel, SoilDynamicsChartVM.chartViewModel]);
+                SoilDynamicsChartVM.ChartProperties = new global::DeepSoil.ViewModels.ChartPropertiesDialogUCVM([chartViewModel, SoilDynamicsChartVM.chartViewModel]);
             }
             else
             {
@@ -1185,7 +1184,7 @@ namespace DeepSoilProject.ViewModels
                 {
                     // Only Hardin-Drnevich fits show a limited fitting range. Every other model
                     // clears the range.
-                    if(sl.soilModel == eSoilModel.HardinDrnevich)
+                    if(sl.soilModel == eSoilModel.GQ_H)
                     {
                         if(FittingProcedureCalculatorUCVM.fitLimitsVM is FitLimitsVM fitLimits)
                             SoilDynamicsChartVM?.UpdateFittingRange(fitLimits);

@@ -198,7 +198,7 @@ namespace DeepSoilProject.ViewModels
                     return eEquivalentLinearModel.GQ_H;
                 case eSoilModel.MKZ:
                     return eEquivalentLinearModel.MKZ;
-                case eSoilModel.DiscretePoints:
+                case eSoilModel.Points:
                     return eEquivalentLinearModel.Points;
                 case eSoilModel.Yee:
                     return eEquivalentLinearModel.Yee;
@@ -218,7 +218,7 @@ namespace DeepSoilProject.ViewModels
                 case eEquivalentLinearModel.MKZ:
                     return eSoilModel.MKZ;
                 case eEquivalentLinearModel.Points:
-                    return eSoilModel.DiscretePoints;
+                    return eSoilModel.Points;
                 case eEquivalentLinearModel.Yee:
                     return eSoilModel.Yee;
                 default:
@@ -834,7 +834,7 @@ namespace DeepSoilProject.ViewModels
                         tree.AddNodeAsChild(parent, nameof(Theta5));
                         tree.AddNodeAsChild(parent, nameof(A));
                         break;
-                    case eSoilModel.DiscretePoints:
+                    case eSoilModel.Points:
                         tree.AddNodeAsChild(parent, nameof(DiscretePoints));
                         break;
                     case eSoilModel.Yee:
@@ -851,20 +851,20 @@ namespace DeepSoilProject.ViewModels
             }
             // Discrete points carry their own data, so the reduction factor block is left out for
             // them, whatever the analysis mode.
-            if (soilModel != eSoilModel.DiscretePoints)
+            if (soilModel != eSoilModel.Points)
             {
                 parent = tree.AddNodeToRoot("Reduction Factor Formulation");
                 tree.AddNodeAsChild(parent, nameof(reductionFactorFormulation));
 
                 // Holzer clay uses P1 to P3, Sun uses P1 and P2, and any other formulation uses
                 // none of them.
-                if (reductionFactorFormulation == eReductionFactorFormulation.Holzer1983_Clay)
+                if (reductionFactorFormulation == eReductionFactorFormulation.MRDF_UIUC)
                 {
                     tree.AddNodeAsChild(parent, nameof(P1));
                     tree.AddNodeAsChild(parent, nameof(P2));
                     tree.AddNodeAsChild(parent, nameof(P3));
                 }
-                else if (reductionFactorFormulation == eReductionFactorFormulation.Sun_SandOrClay)
+                else if (reductionFactorFormulation == eReductionFactorFormulation.MRDF_Darendeli)
                 {
                     tree.AddNodeAsChild(parent, nameof(P1));
                     tree.AddNodeAsChild(parent, nameof(P2));
@@ -896,7 +896,7 @@ namespace DeepSoilProject.ViewModels
                     // None adds only the common MaxRu and Cv entries.
                     case ePWPModel.None:
                         break;
-                    case ePWPModel.Dobry1985_Sand:
+                    case ePWPModel.Sand_Vucetic_Dobry:
                         tree.AddNodeAsChild(parent, nameof(pwp_f));
                         tree.AddNodeAsChild(parent, nameof(pwp_p));
                         tree.AddNodeAsChild(parent, nameof(pwp_F));
@@ -904,7 +904,7 @@ namespace DeepSoilProject.ViewModels
                         tree.AddNodeAsChild(parent, nameof(pwp_gamma_tvp));
                         tree.AddNodeAsChild(parent, nameof(pwp_v));
                         break;
-                    case ePWPModel.Matasovic1993_Clay:
+                    case ePWPModel.Clay_Matasovic:
                         tree.AddNodeAsChild(parent, nameof(pwp_s));
                         tree.AddNodeAsChild(parent, nameof(pwp_r));
                         tree.AddNodeAsChild(parent, nameof(pwp_A));
@@ -913,20 +913,20 @@ namespace DeepSoilProject.ViewModels
                         tree.AddNodeAsChild(parent, nameof(pwp_D));
                         tree.AddNodeAsChild(parent, nameof(pwp_gamma_tvp));
                         break;
-                    case ePWPModel.GMP_2016_Sand:
+                    case ePWPModel.Sand_GMP:
                         tree.AddNodeAsChild(parent, nameof(pwp_alpha));
                         tree.AddNodeAsChild(parent, nameof(pwp_D_r));
                         tree.AddNodeAsChild(parent, nameof(pwp_FC));
                         tree.AddNodeAsChild(parent, nameof(pwp_v));
                         break;
-                    case ePWPModel.ParkAhn2017_Sand:
+                    case ePWPModel.Sand_Park_Ahn:
                         tree.AddNodeAsChild(parent, nameof(pwp_alpha));
                         tree.AddNodeAsChild(parent, nameof(pwp_beta));
                         tree.AddNodeAsChild(parent, nameof(pwp_D_ru));
                         tree.AddNodeAsChild(parent, nameof(pwp_CSRt));
                         tree.AddNodeAsChild(parent, nameof(pwp_v));
                         break;
-                    case ePWPModel.GeneralBD:
+                    case ePWPModel.General_Berrill_Davis:
                         tree.AddNodeAsChild(parent, nameof(pwp_alpha));
                         tree.AddNodeAsChild(parent, nameof(pwp_beta));
                         tree.AddNodeAsChild(parent, nameof(pwp_v));
@@ -990,28 +990,28 @@ namespace DeepSoilProject.ViewModels
         /// True for every formulation except Assumption, so Holzer and Sun both enable P1 and P2.
         /// </summary>
         public static bool IsP1P2Active(object soilLayer) => //P1 and P2 only in some
-            soilLayer is SoilLayerVM layer && layer.reductionFactorFormulation != eReductionFactorFormulation.Assumption;
+            soilLayer is SoilLayerVM layer && layer.reductionFactorFormulation != eReductionFactorFormulation.None;
         public static bool IsP3Active(object soilLayer) => //P3 only for clay
-            soilLayer is SoilLayerVM layer && layer.reductionFactorFormulation == eReductionFactorFormulation.Holzer1983_Clay;
+            soilLayer is SoilLayerVM layer && layer.reductionFactorFormulation == eReductionFactorFormulation.MRDF_UIUC;
         public static bool IsClayMatsovicOrSandDobry(object soilLayer) => //clay or sand PWP
-            soilLayer is SoilLayerVM layer && (layer.pwpModel == ePWPModel.Matasovic1993_Clay || layer.pwpModel == ePWPModel.Dobry1985_Sand);
+            soilLayer is SoilLayerVM layer && (layer.pwpModel == ePWPModel.Clay_Matasovic || layer.pwpModel == ePWPModel.Sand_Vucetic_Dobry);
         public static bool IsClayMatsovic(object soilLayer) => //clay only PWP
-            soilLayer is SoilLayerVM layer && layer.pwpModel == ePWPModel.Matasovic1993_Clay;
+            soilLayer is SoilLayerVM layer && layer.pwpModel == ePWPModel.Clay_Matasovic;
         public static bool IsSandDobry(object soilLayer) => //sand only PWP
-            soilLayer is SoilLayerVM layer && layer.pwpModel == ePWPModel.Dobry1985_Sand;
+            soilLayer is SoilLayerVM layer && layer.pwpModel == ePWPModel.Sand_Vucetic_Dobry;
         public static bool IsSandParkAhn(object soilLayer) => //sand only PWP
-            soilLayer is SoilLayerVM layer && layer.pwpModel == ePWPModel.ParkAhn2017_Sand;
+            soilLayer is SoilLayerVM layer && layer.pwpModel == ePWPModel.Sand_Park_Ahn;
         public static bool IsSandGMP(object soilLayer) => //sand only PWP
-            soilLayer is SoilLayerVM layer && layer.pwpModel == ePWPModel.GMP_2016_Sand;
+            soilLayer is SoilLayerVM layer && layer.pwpModel == ePWPModel.Sand_GMP;
         public static bool IsGeneralBD(object soilLayer) =>
-            soilLayer is SoilLayerVM layer && layer.pwpModel == ePWPModel.GeneralBD;
+            soilLayer is SoilLayerVM layer && layer.pwpModel == ePWPModel.General_Berrill_Davis;
         public static bool IsPWPAlphaActive(object soilLayer) => //any PWP model that has alpha
-            soilLayer is SoilLayerVM layer && (layer.pwpModel == ePWPModel.GeneralBD || layer.pwpModel == ePWPModel.GMP_2016_Sand || layer.pwpModel == ePWPModel.ParkAhn2017_Sand);
+            soilLayer is SoilLayerVM layer && (layer.pwpModel == ePWPModel.General_Berrill_Davis || layer.pwpModel == ePWPModel.Sand_GMP || layer.pwpModel == ePWPModel.Sand_Park_Ahn);
         public static bool IsPWPBetaActive(object soilLayer) => //any PWP model that has beta
-            soilLayer is SoilLayerVM layer && (layer.pwpModel == ePWPModel.GeneralBD || layer.pwpModel == ePWPModel.ParkAhn2017_Sand);
+            soilLayer is SoilLayerVM layer && (layer.pwpModel == ePWPModel.General_Berrill_Davis || layer.pwpModel == ePWPModel.Sand_Park_Ahn);
         public static bool IsPWPvActive(object soilLayer) => //any PWP model that has v
-            soilLayer is SoilLayerVM layer && (layer.pwpModel == ePWPModel.GeneralBD || layer.pwpModel == ePWPModel.ParkAhn2017_Sand ||
-            layer.pwpModel == ePWPModel.Dobry1985_Sand || layer.pwpModel == ePWPModel.GMP_2016_Sand);
+            soilLayer is SoilLayerVM layer && (layer.pwpModel == ePWPModel.General_Berrill_Davis || layer.pwpModel == ePWPModel.Sand_Park_Ahn ||
+            layer.pwpModel == ePWPModel.Sand_Vucetic_Dobry || layer.pwpModel == ePWPModel.Sand_GMP);
         /// <summary>
         /// These ignore the layer passed in and depend only on the current project settings.
         /// </summary>

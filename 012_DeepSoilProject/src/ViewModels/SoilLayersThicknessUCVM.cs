@@ -71,7 +71,7 @@ public partial class SoilLayersThicknessUCVM : DeepSoilChartViewModel , ISoilLay
         selectedSoilLayer = this.internalSoilLayers.First<ISoilLayer>();
 
         layersChartOptionsVM = new XYChartOptionsViewModel(new XYChartOptions()) { ChartTitleVisible = false };
-        this.layersChartOptionsVM.CrosshairLabelMode = ChartOptions.eCrosshairLabelMode.SnapToDataPoint;
+        this.layersChartOptionsVM.CrosshairLabelMode = ChartOptions.eCrosshairLabelMode.ShowForNearestSeries;
         this.layersChartOptionsVM.YAxisVM.axisOptions.Reverse = true;
         this.layersChartOptionsVM.XAxisVM.axisOptions.TickmarksVisible = false;
         this.layersChartOptionsVM.XAxisVM.axisOptions.TickmarksMinorVisible = false;
@@ -237,7 +237,7 @@ public partial class SoilLayersThicknessUCVM : DeepSoilChartViewModel , ISoilLay
         {
             // Bedrock shows only its series name because its thickness is derived, not entered.
             var pattern = layer is IBedrockLayer ? "{S}" : SoilCrosshairPattern;
-            IChartSeries series = new ChartSeries(SeriesType.StackedBar, new XYSeriesOptionsViewModel(new XYSeriesOptions { SeriesName = layer.Name, Color = layer.Color, ShowLabels = true }))
+            ChartSeries series = new ChartSeries(SeriesType.StackedBar, new XYSeriesOptionsViewModel(new XYSeriesOptions { SeriesName = layer.Name, Color = layer.Color, ShowLabels = true }))
             {
                 extraData = layer,
                 CrosshairLabelPattern = pattern,
@@ -255,7 +255,7 @@ public partial class SoilLayersThicknessUCVM : DeepSoilChartViewModel , ISoilLay
 
         if (water != null)
         {
-            IChartSeries series = new ChartSeries(SeriesType.Line, new XYSeriesOptionsViewModel(new XYSeriesOptions { SeriesName = "Water table", Color = Color.Blue }));
+            ChartSeries series = new ChartSeries(SeriesType.Line, new XYSeriesOptionsViewModel(new XYSeriesOptions { SeriesName = "Water table", Color = Color.Blue }));
             series.SetData("Title", "Thickness", new List<ILayer> { water });
             chartViewModel.seriesDataSource.Add(series);
         }
@@ -634,8 +634,8 @@ public partial class SoilLayersThicknessUCVM : DeepSoilChartViewModel , ISoilLay
         if (e.PropertyName == nameof(ISoilLayer.Thickness) 
             || e.PropertyName == nameof(ISoilLayer.Name) 
             || e.PropertyName == nameof(ISoilLayer.Color)
-            || e.PropertyName == nameof(BedrockLayer.Name) 
-            || e.PropertyName == nameof(BedrockLayer.Color))
+            || e.PropertyName == nameof(BedrockLayerVM.Name) 
+            || e.PropertyName == nameof(BedrockLayerVM.Color))
         {
             // try updating layer in place, if not rebuild chart
             if (!SoilLayerUCVM.TryUpdateSoilLayerSeries(this.chartViewModel, sender, TotalSoilThickness))

@@ -45,7 +45,7 @@ namespace DeepSoilProject.ViewModels
                 // parameters.
                 switch (soilModel)
                 {
-                    case eSoilModel.HH:
+                    case eSoilModel.MKZ:
                         tree.AddNodeToRoot(nameof(ReferenceStrain));
                         tree.AddNodeToRoot(nameof(ReferenceStress));
                         tree.AddNodeToRoot(nameof(Beta));
@@ -53,7 +53,7 @@ namespace DeepSoilProject.ViewModels
                         tree.AddNodeToRoot(nameof(b));
                         tree.AddNodeToRoot(nameof(d));
                         break;
-                    case eSoilModel.MKZ:
+                    case eSoilModel.GQ_H:
                         tree.AddNodeToRoot(nameof(Theta1));
                         tree.AddNodeToRoot(nameof(Theta2));
                         tree.AddNodeToRoot(nameof(Theta3));
@@ -61,10 +61,10 @@ namespace DeepSoilProject.ViewModels
                         tree.AddNodeToRoot(nameof(Theta5));
                         tree.AddNodeToRoot(nameof(A));
                         break;
-                    case eSoilModel.MKZ_Discrete:
+                    case eSoilModel.Points:
                         tree.AddNodeToRoot(nameof(DiscretePoints));
                         break;
-                    case eSoilModel.GMZ:
+                    case eSoilModel.Yee:
                         tree.AddNodeToRoot(nameof(ReferenceStrain));
                         tree.AddNodeToRoot(nameof(alpha));
                         tree.AddNodeToRoot(nameof(gamma1));
@@ -73,19 +73,19 @@ namespace DeepSoilProject.ViewModels
             }
 
             // The discrete model is given by points, so it has no reduction factor formulation.
-            if (isNonLinearAnalysis && soilModel != eSoilModel.MKZ_Discrete)
+            if (isNonLinearAnalysis && soilModel != eSoilModel.Points)
             {
                 int reductionFactorRoot = tree.AddNodeToRoot("Reduction Factor Formulation");
                 tree.AddNodeAsChild(reductionFactorRoot, nameof(reductionFactorFormulation));
                 // The old formulation takes three parameters and the new one two; any other choice
                 // shows no parameters.
-                if (reductionFactorFormulation == eReductionFactorFormulation.OLD_VIA)
+                if (reductionFactorFormulation == eReductionFactorFormulation.MRDF_UIUC)
                 {
                     tree.AddNodeAsChild(reductionFactorRoot, nameof(P1));
                     tree.AddNodeAsChild(reductionFactorRoot, nameof(P2));
                     tree.AddNodeAsChild(reductionFactorRoot, nameof(P3));
                 }
-                else if (reductionFactorFormulation == eReductionFactorFormulation.NEW_VIA)
+                else if (reductionFactorFormulation == eReductionFactorFormulation.MRDF_Darendeli)
                 {
                     tree.AddNodeAsChild(reductionFactorRoot, nameof(P1));
                     tree.AddNodeAsChild(reductionFactorRoot, nameof(P2));

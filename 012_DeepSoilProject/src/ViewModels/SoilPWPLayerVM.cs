@@ -31,7 +31,7 @@ namespace DeepSoilProject.ViewModels
                 // only the shared ones.
                 switch (pwpModel)
                 {
-                    case ePWPModel.CHANG:
+                    case ePWPModel.Sand_Vucetic_Dobry:
                         tree.AddNodeToRoot(nameof(pwp_f));
                         tree.AddNodeToRoot(nameof(pwp_p));
                         tree.AddNodeToRoot(nameof(pwp_F));
@@ -39,7 +39,7 @@ namespace DeepSoilProject.ViewModels
                         tree.AddNodeToRoot(nameof(pwp_gamma_tvp));
                         tree.AddNodeToRoot(nameof(pwp_v));
                         break;
-                    case ePWPModel.MKZ:
+                    case ePWPModel.Clay_Matasovic:
                         tree.AddNodeToRoot(nameof(pwp_s));
                         tree.AddNodeToRoot(nameof(pwp_r));
                         tree.AddNodeToRoot(nameof(pwp_A));
@@ -48,20 +48,20 @@ namespace DeepSoilProject.ViewModels
                         tree.AddNodeToRoot(nameof(pwp_D));
                         tree.AddNodeToRoot(nameof(pwp_gamma_tvp));
                         break;
-                    case ePWPModel.HEDGE:
+                    case ePWPModel.Sand_GMP:
                         tree.AddNodeToRoot(nameof(pwp_alpha));
                         tree.AddNodeToRoot(nameof(pwp_D_r));
                         tree.AddNodeToRoot(nameof(pwp_FC));
                         tree.AddNodeToRoot(nameof(pwp_v));
                         break;
-                    case ePWPModel.HEDGE_ISHIHARA:
+                    case ePWPModel.Sand_Park_Ahn:
                         tree.AddNodeToRoot(nameof(pwp_alpha));
                         tree.AddNodeToRoot(nameof(pwp_beta));
                         tree.AddNodeToRoot(nameof(pwp_D_ru));
                         tree.AddNodeToRoot(nameof(pwp_CSRt));
                         tree.AddNodeToRoot(nameof(pwp_v));
                         break;
-                    case ePWPModel.CYCLIC_STRESS:
+                    case ePWPModel.General_Berrill_Davis:
                         tree.AddNodeToRoot(nameof(pwp_alpha));
                         tree.AddNodeToRoot(nameof(pwp_beta));
                         tree.AddNodeToRoot(nameof(pwp_v));

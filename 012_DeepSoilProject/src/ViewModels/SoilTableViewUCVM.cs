@@ -104,7 +104,7 @@ namespace DeepSoilProject.ViewModels
 			SoilTableColumnVM col = null;
 			if (unitType == eUnitType.NONE)
 			{
-				col = new SoilTableColumnVM(fieldName, displayName!, null, null, fieldType: fieldType)
+				col = new SoilTableColumnVM(fieldName, displayName!, null, null, isVisible: true, fieldType: fieldType)
 				{
 					isEnabledFunc = isEnabledFunc,
 					isVisibleFunc = isVisibleFunc
@@ -112,7 +112,7 @@ namespace DeepSoilProject.ViewModels
 			}
 			else if (unitType != eUnitType.NONE && units != null && displayName != null)
 			{
-				col = new SoilTableColumnVM(fieldName, displayName, unitType, units, fieldType: fieldType)
+				col = new SoilTableColumnVM(fieldName, displayName, unitType, units, isVisible: true, fieldType: fieldType)
 				{
 					isEnabledFunc = isEnabledFunc,
 					isVisibleFunc = isVisibleFunc
@@ -146,9 +146,9 @@ namespace DeepSoilProject.ViewModels
 			if (analysisMode == AnalysisMode.Linear)
 				return new List<Enum> { eSoilModel.Linear };
 			if (analysisMode == AnalysisMode.EquivalentLinear)
-				return new List<Enum> { eSoilModel.MKZ, eSoilModel.GQH, eSoilModel.DTW, eSoilModel.DarendeliModified };
+				return new List<Enum> { eSoilModel.MKZ, eSoilModel.GQ_H, eSoilModel.Yee, eSoilModel.Points };
 			if (analysisMode == AnalysisMode.Nonlinear)
-				return new List<Enum> { eSoilModel.MKZ, eSoilModel.GQH, eSoilModel.DTW };
+				return new List<Enum> { eSoilModel.MKZ, eSoilModel.GQ_H, eSoilModel.Yee };
 			return new List<Enum>();
 		}
 
@@ -171,11 +171,11 @@ namespace DeepSoilProject.ViewModels
 			AddColumn(Columns, "PoissonRatio", FieldTypes.Double, eUnitType.NONE, units, isVisibleFunc: SoilLayerVM.IsFEMActive);
 			AddColumn(Columns, "soilModel", FieldTypes.Enum, eUnitType.NONE, null, new List<Enum>
 			{
-				eSoilModel.GQH,
+				eSoilModel.GQ_H,
 				eSoilModel.MKZ,
 				eSoilModel.Linear,
-				eSoilModel.DarendeliModified,
-				eSoilModel.DTW,
+				eSoilModel.Points,
+				eSoilModel.Yee,
 			});
 			// This relies on every AddColumn call appending exactly one column, so Last() is the
 			// column just added.
@@ -197,9 +197,9 @@ namespace DeepSoilProject.ViewModels
 			AddColumn(Columns, "A", FieldTypes.Double, SoilLayerVM.IsGQH);
 			AddColumn(Columns, "gamma1", FieldTypes.Double, SoilLayerVM.IsYee);
 			AddColumn(Columns, "reductionFactorFormulation", FieldTypes.Enum, eUnitType.NONE, null, new List<Enum> {
-				eReductionFactorFormulation.Hyperbolic,
-				eReductionFactorFormulation.Piecewise,
-				eReductionFactorFormulation.RockEPRI
+				eReductionFactorFormulation.MRDF_UIUC,
+				eReductionFactorFormulation.MRDF_Darendeli,
+				eReductionFactorFormulation.None
 			}, isVisibleFunc: SoilLayerVM.IsNotLinear);
 			Columns.Last().MinWidth = 110;
 
@@ -214,12 +214,12 @@ namespace DeepSoilProject.ViewModels
 			AddColumn(Columns, "Eta_dsr", FieldTypes.Double, eUnitType.NONE, units, isVisibleFunc: SoilLayerVM.IsFEMActive, isFEMColumn: true);
 			AddColumn(Columns, "pwpModel", FieldTypes.Enum, eUnitType.NONE, null, new List<Enum>
 			{
-				ePWPModel.Class1,
-				ePWPModel.Class2,
-				ePWPModel.SandDobry,
-				ePWPModel.SandParkAhn,
-				ePWPModel.SandGMP,
-				ePWPModel.ClayMatasovic
+				ePWPModel.None,
+				ePWPModel.General_Berrill_Davis,
+				ePWPModel.Sand_Vucetic_Dobry,
+				ePWPModel.Sand_Park_Ahn,
+				ePWPModel.Sand_GMP,
+				ePWPModel.Clay_Matasovic
 			}, isVisibleFunc: SoilLayerVM.IsPWPActive, isPWPColumn: true);
 			Columns.Last().MinWidth = 120;
 
@@ -279,7 +279,7 @@ namespace DeepSoilProject.ViewModels
 		{
 			// Any other property change can alter which cells of that row are enabled. IsEnabled
 			// itself is excluded so that raising it does not re-enter this handler endlessly.
-			if (sender is SoilLayerVM layerVM && e.PropertyName != nameof(Activeable.IsEnabled))
+			if (sender is SoilLayerVM layerVM && e.PropertyName != nameof(SoilLayerVM.IsEnabled))
 			{
 				layerVM.RaiseIsEnabled();
 			}
@@ -343,7 +343,7 @@ namespace DeepSoilProject.ViewModels
 			// The dialog receives every table row as a possible copy target, with the source layer
 			// as the first argument.
 			var copyDlg = new CopyLayerPropertiesUCVM(soil, this.SoilLayers.Cast<ISoilLayer>().ToList());
-			dLauncher.ShowDialog(copyDlg, closeOnOvershadowingAreaClick: true, showCloseButton: false);
+			dLauncher.ShowDialog(copyDlg);
 			// Rows are re-notified only when the dialog is confirmed, because a cancelled copy
 			// changes nothing.
 			if (copyDlg.DialogResult == true)

@@ -303,7 +303,7 @@ public partial class SpectralPlotsVM : DeepSoilChartViewModel
 				Interlaced = false,
 				GridLinesVisible = false,
 				Reverse = true,
-				Alignment = AxisAlignment.TOP,
+				Alignment = AxisAlignment.Far,
 				TitleFont = new() { FontSize = 10 }
 			}
 		});
@@ -407,7 +407,7 @@ public partial class SpectralPlotsVM : DeepSoilChartViewModel
 		int index = 1;
 		foreach (var motion in motions)
 		{
-			var smoothedFAS = motion.FasSmoothRectangular(value, 1);
+			var smoothedFAS = FasSmoothRectangular(motion, value, 1);
 			// Each smoothed value is paired with the frequency at the same index, so smoothedFAS
 			// must be at least as long as the frequency data.
 			var records = motion.fourierAmplitudeFrequencyData.Select((f, index) => new ChartDoubleData(f.Item1, smoothedFAS[index])).ToList();
@@ -455,7 +455,7 @@ public partial class SpectralPlotsVM : DeepSoilChartViewModel
 		};
 
 		// Leaves two processors free. This runs on the thread that raised the property change.
-		EAS = pair.ComputeSmoothedEAS(EASBandwidth, Environment.ProcessorCount - 2);
+		EAS = ComputeSmoothedEAS(pair, EASBandwidth, Environment.ProcessorCount - 2);
 		var seriesEAS = CreateSeries(
 			SeriesType.Line,
 			"Effective Amplitude Spectrum",
@@ -783,7 +783,7 @@ public partial class SpectralPlotsVM : DeepSoilChartViewModel
 		// smoothed fourier amplitude, rectangular window
 		tasks.Add(Task.Run(() =>
 		{
-			var smoothedRectangularFAS = motion.FasSmoothRectangular(AmplitudeWindowWidth, smooth_fas_rect_index);
+			var smoothedRectangularFAS = FasSmoothRectangular(motion, AmplitudeWindowWidth, smooth_fas_rect_index);
 			fasRectangularRecords = motion.fourierAmplitudeFrequencyData.Select((value, a) => new ChartDoubleData(value.Item1, smoothedRectangularFAS[a])).ToList();
 		}));
 
@@ -793,7 +793,7 @@ public partial class SpectralPlotsVM : DeepSoilChartViewModel
 			// The log-triangle result is cached on the motion and computed only when the cache is
 			// empty.
 			if (!motion.smoothedFASData.Any())
-				motion.smoothedFASData = motion.SmoothFourierSpectrum();
+				motion.smoothedFASData = SmoothFourierSpectrum(motion);
 
 			fasLogTriangleRecords = GenerateTimeDomainRecords(motion.smoothedFASData);
 		}));

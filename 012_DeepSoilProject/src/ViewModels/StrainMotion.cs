@@ -52,19 +52,19 @@ namespace DeepSoilProject.ViewModels
 
         public IList<double> housnerIntensityData {get;} = new List<double>();
 
-        public IList<(double freq, double amp)> fourierAmplitudeFrequencyData {get;} = new List<(double freq, double amp)>();
+        public IList<(double frequency, double amplitude)> fourierAmplitudeFrequencyData {get;} = new List<(double frequency, double amplitude)>();
 
-        public IList<(double period, double amp)> spectralAccelerationPeriodData { get; set; } = new List<(double period, double amp)>();
+        public IList<(double period, double sa)> spectralAccelerationPeriodData { get; set; } = new List<(double period, double sa)>();
 
-        public IList<(double period, double amp)> smoothedFASData {get;} = new List<(double period, double amp)>();
+        public IList<(double frequency, double)> smoothedFASData {get;} = new List<(double frequency, double)>();
 
-        public IList<(double period, double amp)> duhamelData {get;} = new List<(double period, double amp)>();
+        public IList<(double time, double)> duhamelData {get;} = new List<(double time, double)>();
 
-        public IList<(double period, double amp)> duhamelCorrectedData {get;} = new List<(double period, double amp)>();
+        public IList<(double time, double)> duhamelCorrectedData {get;} = new List<(double time, double)>();
 
-        public IList<(double period, double amp)> newmarkData {get;} = new List<(double period, double amp)>();
+        public IList<(double time, double)> newmarkData {get;} = new List<(double time, double)>();
 
-        public IList<(double period, double amp)> newmarkCorrectedData {get;} = new List<(double period, double amp)>();
+        public IList<(double time, double)> newmarkCorrectedData {get;} = new List<(double time, double)>();
 
         public IProvideUnits unitProvider { get; set; }
 

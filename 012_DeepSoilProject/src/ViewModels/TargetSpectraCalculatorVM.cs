@@ -6,6 +6,7 @@ using CommunityToolkit.Mvvm.Messaging;
 using System.Collections.Generic;
 using QuasaLia;
 using EngineeringUnits;
+using CommonCode;
 using LORRAVIA.CommonCode;
 using System.Threading.Tasks;
 using System;

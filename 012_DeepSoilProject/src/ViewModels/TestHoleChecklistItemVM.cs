@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using CommunityToolkit.Mvvm.Input;
+using CommunityToolkit.Mvvm.Messaging;
 using Dallatix.ImportRSLog;
 using Dallatix.ImportRSLog.ImportRSLog;
 
@@ -210,7 +211,7 @@ namespace DeepSoilProject.ViewModels
             {
                 var groundwaterVM = new ImportRSLogPiezometerGroundwatersVM(Piezometer, _isMetric, _rsLogServer, _login);
 
-                dialogLauncher.ShowDialog(groundwaterVM, showResizeBorder: true);
+                dialogLauncher.ShowDialog(groundwaterVM);
                 // A cancelled dialog clears the depth rather than keeping an earlier pick.
                 if (groundwaterVM.DialogResult)
                 {

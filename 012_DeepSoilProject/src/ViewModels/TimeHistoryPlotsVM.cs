@@ -11,6 +11,7 @@ using CommunityToolkit.Mvvm.Input;
 using System.IO;
 using System.Globalization;
 using DeepSoilProject.Helpers;
+using PaneViewModel = LORRAVIA.Charting.PaneViewModel;
 
 
 

@@ -77,7 +77,7 @@ namespace DeepSoilProject.ViewModels
                     // falls through and the dialog still closes with the invalid rows.
                     if (!Validate(out var errString))
                     {
-                        IDialogLauncher? dialogLauncher = WeakReferenceMessenger.Default.Send<DialogLauncherRequestMessage>();
+                        IDialogLauncher? dialogLauncher = WeakReferenceMessenger.Default.Send<DialogLauncherRequestMessage>().Response;
 
                         if (dialogLauncher != null)
                         {

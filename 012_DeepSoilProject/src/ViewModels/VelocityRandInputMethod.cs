@@ -1,4 +1,5 @@
 using DeepSoilFile;
+using CommonCode;
 using LORRAVIA.CommonCode;
 
 namespace DeepSoilProject.ViewModels
@@ -12,8 +13,8 @@ namespace DeepSoilProject.ViewModels
         /// <summary>
         /// Values in order: Sigma, Delta, b, Rho0, Rho200, h0. All presets set b to 0.0.
         /// </summary>
-        public static readonly VelocityRandInputMethod GeomatrixAB = new VelocityRandInputMethod(eVelocityRandInputMethod.GEOMATRIXAB, "Geomatrix A+B", 0.46, 13.1, 0.0, 0.96, 0.96, 0.1);
-        public static readonly VelocityRandInputMethod GeomatrixCD = new VelocityRandInputMethod(eVelocityRandInputMethod.GEOMATRIXCD, "Geomatrix C+D", 0.38, 8.0, 0.0, 0.99, 1.00, 0.16);
+        public static readonly VelocityRandInputMethod GeomatrixAB = new VelocityRandInputMethod(eVelocityRandInputMethod.GeomatrixAB, "Geomatrix A+B", 0.46, 13.1, 0.0, 0.96, 0.96, 0.1);
+        public static readonly VelocityRandInputMethod GeomatrixCD = new VelocityRandInputMethod(eVelocityRandInputMethod.GeomatrixCD, "Geomatrix C+D", 0.38, 8.0, 0.0, 0.99, 1.00, 0.16);
         public static readonly VelocityRandInputMethod USGSAB = new VelocityRandInputMethod(eVelocityRandInputMethod.USGSAB, "USGS A+B", 0.35, 4.2, 0.0, 0.95, 1.00, 0.14);
         public static readonly VelocityRandInputMethod USGSCD = new VelocityRandInputMethod(eVelocityRandInputMethod.USGSCD, "USGS C+D", 0.36, 3.4, 0.0, 0.99, 1.00, 0.29);
         public static readonly VelocityRandInputMethod USGSA = new VelocityRandInputMethod(eVelocityRandInputMethod.USGSA, "USGSA", 0.36, 3.4, 0.0, 0.95, 0.42, 0.06);
@@ -23,7 +24,7 @@ namespace DeepSoilProject.ViewModels
         /// <summary>
         /// User defined starts with every parameter at zero, so values must come from user input.
         /// </summary>
-        public static readonly VelocityRandInputMethod UserDefined = new VelocityRandInputMethod(eVelocityRandInputMethod.USERDEFINED, "User defined", 0.00, 0.00, 0.0, 0.00, 0.00, 0.00);
+        public static readonly VelocityRandInputMethod UserDefined = new VelocityRandInputMethod(eVelocityRandInputMethod.UserDefined, "User defined", 0.00, 0.00, 0.0, 0.00, 0.00, 0.00);
 
         public double Sigma { get; }
         public double Delta { get; }

@@ -7,15 +7,15 @@ namespace DeepSoilProject.ViewModels
     public class soilModelDialogVM
     {
         string _overrideStr = string.Empty;
-        public static soilModelDialogVM GQ_H = new soilModelDialogVM(eSoilModel.General);
+        public static soilModelDialogVM GQ_H = new soilModelDialogVM(eSoilModel.GQ_H);
         /// <summary>
-        /// This shares eSoilModel.General with GQ_H, so lookup by soil model can never return this
+        /// This shares eSoilModel.GQ_H with GQ_H, so lookup by soil model can never return this
         /// instance.
         /// </summary>
-        public static soilModelDialogVM I_SOIL = new soilModelDialogVM(eSoilModel.General, "I-soil model (Numanoglu et al., 2023)");
-        public static soilModelDialogVM MKZ = new soilModelDialogVM(eSoilModel.Pressure_MKZ);
-        public static soilModelDialogVM Points = new soilModelDialogVM(eSoilModel.DiscretePoints);
-        public static soilModelDialogVM Yee = new soilModelDialogVM(eSoilModel.YeeEtAl2013);
+        public static soilModelDialogVM I_SOIL = new soilModelDialogVM(eSoilModel.GQ_H, "I-soil model (Numanoglu et al., 2023)");
+        public static soilModelDialogVM MKZ = new soilModelDialogVM(eSoilModel.MKZ);
+        public static soilModelDialogVM Points = new soilModelDialogVM(eSoilModel.Points);
+        public static soilModelDialogVM Yee = new soilModelDialogVM(eSoilModel.Yee);
         public static soilModelDialogVM Linear = new soilModelDialogVM(eSoilModel.Linear);
         /// <summary>
         /// Default constructor. Use this for existing models.
@@ -43,19 +43,19 @@ namespace DeepSoilProject.ViewModels
             string retVal = string.Empty;
             switch (soilModel)
             {
-                case eSoilModel.General:
+                case eSoilModel.GQ_H:
                     retVal = "General quadratic/hyperbolic model (GQ/H)";
                     break;
-                case eSoilModel.Pressure_MKZ:
+                case eSoilModel.MKZ:
                     retVal = "Pressure-dependent modified Kondner Zelasko (MKZ)";
                     break;
                 case eSoilModel.Linear:
                     retVal = "Linear";
                     break;
-                case eSoilModel.DiscretePoints:
+                case eSoilModel.Points:
                     retVal = "Discrete points";
                     break;
-                case eSoilModel.YeeEtAl2013:
+                case eSoilModel.Yee:
                     retVal = "Yee et al. (2013)";
                     break;
             }

@@ -1,6 +1,7 @@
 using DeepSoilProject.NSHMP;
 using DeepSoilProject.REXEL;
 using EngineeringUnits;
+using CommonCode;
 using LORRAVIA.CommonCode;
 using System;
 using System.Threading.Tasks;
