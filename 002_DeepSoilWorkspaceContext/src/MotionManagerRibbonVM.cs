@@ -27,7 +27,7 @@ namespace DeepSoilWorkspaceContext
     RibbonCategories.Clear();
     if (cm == null) return;
 
-    var tab = DeepSoilRibbonCreator.CreateRibbonTab_MotionManager(cm, isRDEnabled: false, inputMotionConfiguration);
+    var tab = DeepSoilRibbonCreator.CreateRibbonTab_MotionManager(cm, includeStandardItems: false, inputMotionConfiguration);
 
     var unitsGroup = new RibbonTabGroupModel { Name = "Units" };
      unitsGroup.Commands.Add(new RibbonUnitsToggleItem());

@@ -301,9 +301,8 @@ namespace DeepSoilProject
             dynaModel.Add((soilLayers.Count + 2).ToString().PadLeft(10) + "     0.000     0.000     0.000     0.000MECH");
 
             // Lists the first node of every horizon, 1, 5, 9, and so on up to (Count)*4+1, eight
-            // ids per card, with zeros padding the card. There are Count+1 horizons but the card
-            // count comes from Count/8.
-            var numSetRows = (int)Math.Ceiling(soilLayers.Count / 8.0);
+            // ids per card, with zeros padding the card. There are Count+1 horizons.
+            var numSetRows = (int)Math.Ceiling((soilLayers.Count + 1) / 8.0);
             int index = 1;
 
             for (int i = 1; i <= numSetRows; i++)
@@ -319,9 +318,7 @@ namespace DeepSoilProject
                         fullString += "         0";
                 }
 
-                // index only moves on by 7 while each card holds 8 ids, so the last id on one card
-                // is written again as the first id on the next.
-                index += 7;
+                index += 8;
 
                 dynaModel.Add(fullString);
             }
@@ -387,9 +384,7 @@ namespace DeepSoilProject
                         fullString += "         0";
                 }
 
-                // As in the node list, index advances by 7, so an id repeats across cards when
-                // there are more than 8 layers.
-                index += 7;
+                index += 8;
 
                 dynaModel.Add(fullString);
             }
@@ -457,10 +452,10 @@ namespace DeepSoilProject
                 var second = totalThickness + THICKNESS_FACTOR * soilLayers[soilLayers.Count - i - 1].Thickness;
                 // Below the interface, the stress uses the bottom of the upper layer and the K0 of
                 // the lower layer.
-                dynaModel.Add(first.ToString("0.0############E+000").PadLeft(20) + HorizontalStressProfile(soilLayers.Count - i - 1, soilLayers.Count - i - 1));
+                dynaModel.Add(first.ToString("0.0############E+000").PadLeft(20) + HorizontalStressProfile(soilLayers.Count - i - 1, soilLayers.Count - i));
                 // Above the interface, the same vertical stress is used with the K0 of the upper
                 // layer.
-                dynaModel.Add(second.ToString("0.0############E+000").PadLeft(20) + HorizontalStressProfile(soilLayers.Count - i - 1, soilLayers.Count - i));
+                dynaModel.Add(second.ToString("0.0############E+000").PadLeft(20) + HorizontalStressProfile(soilLayers.Count - i - 1, soilLayers.Count - i - 1));
                 totalThickness += soilLayers[soilLayers.Count - i - 1].Thickness;
             }
 

@@ -44,6 +44,17 @@ public sealed class MotionLibrary
         return provider;
     }
 
+    /// <summary>
+    /// Answers MotionLibraryRequestMessage for the program: the library is created from the
+    /// preferences on the first request and handed to every later one.
+    /// </summary>
+    /// <param name="recipient">Kept alive by the caller; the messenger holds it weakly.</param>
+    public static void Register(object recipient, IDeepsoilPreferences preferences)
+    {
+        MotionLibrary? library = null;
+        WeakReferenceMessenger.Default.Register<MotionLibraryRequestMessage>(recipient, (r, m) => m.Reply(library ??= new MotionLibrary(preferences)));
+    }
+
     public void ReloadFromPreferences(IDeepsoilPreferences preferences)
     {
         ArgumentNullException.ThrowIfNull(preferences);

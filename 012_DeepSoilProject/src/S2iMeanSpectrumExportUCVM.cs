@@ -166,6 +166,23 @@ public partial class S2iMeanSpectrumExportUCVM : DialogViewModelBase, IResizable
         Close();
     }
 
+    /// <summary>
+    /// Answers ExportMeanSpectrumMessage: writes one line per period in the chosen range, the
+    /// period and the arithmetic mean of the selected motions' spectral accelerations at the top
+    /// of the layer, tab separated.
+    /// </summary>
+    public static void ExportMeanSpectrum(ExportMeanSpectrumMessage m)
+    {
+        var vm = (S2iMeanSpectrumExportUCVM)m.ResultsExport;
+        var layer = vm.SelectableLayers.First(x => x.Layer == m.Layer);
+        var spectra = vm.SelectedMotions.Select(x => vm.profileResultsProvider.GetRSData(x, layer)).ToList();
+        var lines = spectra[0].Select((x, i) => (period: x.Argument, sa: spectra.Average(s => s[i].Value)))
+            .Where(x => (!vm.MinPeriodEnabled || x.period >= vm.MinPeriodValue) && (!vm.MaxPeriodEnabled || x.period <= vm.MaxPeriodValue))
+            .Select(x => FormattableString.Invariant($"{x.period}\t{x.sa}"));
+        System.IO.File.WriteAllLines(vm.Directory, lines);
+        vm.success = true;
+    }
+
     [RelayCommand]
     private void OnCancel()
     {

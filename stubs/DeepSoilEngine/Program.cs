@@ -89,8 +89,8 @@ public static class Program
                     break;
                 case "HALFSPACE": section = "rock"; site.ElasticBase = text == "ELASTIC"; break;
                 case "UNIT_WEIGHT": site.BaseUnitWeight = value; break;
-                case "DAMPING": if (section == "rock") site.BaseDamping = value; else if (section == "spectrum") site.SpectrumDamping = value; break;
-                case "RS_TYPE": section = "spectrum"; break;
+                case "DAMPING": if (section == "rock") site.BaseDamping = value; break;
+                case "RS_DAMPING": site.SpectrumDamping = value; break;
                 case "ACCELERATION_HISTORY": section = "motion"; break;
                 case "TIME_STEP": if (section == "motion") site.TimeStep = value; break;
                 case "ACCEL": accel.Add(value); break;
@@ -208,7 +208,9 @@ public static class Program
         var components = new List<(string Axis, double[] Accel)>();
         foreach (var axis in new[] { "x", "y", "z" })
         {
-            if (!motion.TryGetProperty(axis, out var component) || component.ValueKind != JsonValueKind.Object) continue;
+            // A listed file that was not written (e.g. y and z of a one-direction run) is no component.
+            if (!motion.TryGetProperty(axis, out var component) || component.ValueKind != JsonValueKind.Object
+                || !File.Exists(Path.Combine(folder, component.GetProperty("file").GetString()!))) continue;
             var rows = File.ReadLines(Path.Combine(folder, component.GetProperty("file").GetString()!))
                 .Skip(component.GetProperty("skip_lines").GetInt32())
                 .Select(line => line.Split((char[]?)null, StringSplitOptions.RemoveEmptyEntries))

@@ -1,6 +1,6 @@
 // Stands in for DevExpress.Xpf.Bars and DevExpress.Xpf.Ribbon of the DevExpress WPF controls: bar items with
 // their caption, command and click event, the actions that insert them into a built-in ribbon, the popup menu
-// and the ribbon. They draw nothing.
+// and the ribbon. They draw nothing; the ribbon shows its bound items as the program's templates draw them.
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
@@ -68,7 +68,10 @@ namespace DevExpress.Xpf.Bars
 
 namespace DevExpress.Xpf.Ribbon
 {
-    public class RibbonControl : Control
+    /// <summary>
+    /// Shows its items (the ribbon's categories) with the templates the program gives.
+    /// </summary>
+    public class RibbonControl : ItemsControl
     {
     }
 

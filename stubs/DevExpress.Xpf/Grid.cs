@@ -104,7 +104,33 @@ public class GridControl : DataControlBase
     public ObservableCollection<GridSummaryItem> TotalSummary { get; } = new();
     public ObservableCollection<GridSortInfo> SortInfo { get; } = new();
     public ObservableCollection<object> SelectedItems { get; } = new();
-    public object CurrentItem { get; set; }
+    public static readonly DependencyProperty CurrentItemProperty = DependencyProperty.Register(nameof(CurrentItem), typeof(object),
+        typeof(GridControl), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+
+    public static readonly DependencyProperty ColumnsSourceProperty = DependencyProperty.Register(nameof(ColumnsSource), typeof(IEnumerable),
+        typeof(GridControl), new PropertyMetadata(null, (d, e) => ((GridControl)d).GenerateColumns()));
+
+    public object CurrentItem
+    {
+        get => GetValue(CurrentItemProperty);
+        set => SetValue(CurrentItemProperty, value);
+    }
+
+    /// <summary>
+    /// Column models, one GridColumn made from the FieldName and Header of each.
+    /// </summary>
+    public IEnumerable ColumnsSource
+    {
+        get => (IEnumerable)GetValue(ColumnsSourceProperty);
+        set => SetValue(ColumnsSourceProperty, value);
+    }
+
+    private void GenerateColumns()
+    {
+        Columns.Clear();
+        foreach (object column in ColumnsSource ?? Array.Empty<object>())
+            Columns.Add(new GridColumn { FieldName = GetFieldValue(column, "FieldName") as string, Header = GetFieldValue(column, "Header") });
+    }
     public GridColumn CurrentColumn { get; set; }
     public CriteriaOperator FilterCriteria { get; set; }
     public GridDataController DataController { get; }

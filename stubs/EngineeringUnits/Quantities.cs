@@ -85,6 +85,7 @@ namespace EngineeringUnits
         public PressureUnit pressure { get; init; }
         public PressureUnit shear_strength { get; init; }
         public AccelerationUnit acceleration { get; init; }
+        public string Description { get; init; }
 
         public static readonly UnitsCollection MetricKPA = new()
         {
@@ -96,6 +97,7 @@ namespace EngineeringUnits
             pressure = PressureUnit.Kilopascal,
             shear_strength = PressureUnit.Kilopascal,
             acceleration = AccelerationUnit.MeterPerSecondSquared,
+            Description = "Metric, stress as kPa",
         };
 
         public static readonly UnitsCollection ImperialPsf = new()
@@ -108,6 +110,7 @@ namespace EngineeringUnits
             pressure = PressureUnit.PoundForcePerSquareFoot,
             shear_strength = PressureUnit.PoundForcePerSquareFoot,
             acceleration = AccelerationUnit.FootPerSecondSquared,
+            Description = "Imperial, stress as psf",
         };
     }
 }

@@ -308,6 +308,16 @@ namespace Microsoft.Office.Interop.Excel
     /// </summary>
     public class Point { }
 
+    /// <summary>
+    /// Stands in for Marshal's COM release, which the callers name through a using alias
+    /// (Marshal = ComObjects): the objects above are plain, so there is nothing to release and the
+    /// reference count left is 0.
+    /// </summary>
+    public static class ComObjects
+    {
+        public static int ReleaseComObject(object o) => 0;
+    }
+
     public enum XlChartType
     {
         xlXYScatter = -4169,

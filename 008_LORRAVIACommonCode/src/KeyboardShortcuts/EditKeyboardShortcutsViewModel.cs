@@ -424,7 +424,7 @@ namespace LORRAVIA.CommonCode.KeyboardShortcuts
             if (!string.IsNullOrEmpty(input))
             {
                 // A bare key with no modifier is refused unless it is a function key.
-                if (this.keyHelper.IsFunctionKey(inputKey) && this.keyHelper.GetModifiers(input).isNone)
+                if (!this.keyHelper.IsFunctionKey(inputKey) && this.keyHelper.GetModifiers(input).isNone)
                 {
                     showErrorBox?.Invoke("Single key shortcuts are not allowed (Function keys are the exception)");
                     this.ResetShortcutsBox();

@@ -1,5 +1,7 @@
 namespace LORRAVIA.CommonCode_WPF.View;
 
+using System.ComponentModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using LORRAVIA.CommonCode;
@@ -13,14 +15,60 @@ public partial class WizardUC : UserControl
     #region Construct
 
     /// <summary>
-    /// The control has no code-behind logic beyond loading its XAML; the wizard is configured in
-    /// XAML.
+    /// The wizard opens on its first page; the buttons below it move between the pages, asking the
+    /// page first where it implements the wizard commands.
     /// </summary>
     public WizardUC()
     {
         InitializeComponent();
+        DataContextChanged += (s, e) =>
+        {
+            if (e.NewValue is WizardUCVM vm)
+                vm.SelectedItem ??= vm.wizardPages.FirstOrDefault();
+        };
     }
 
     #endregion
+
+    private WizardUCVM wizard => (WizardUCVM)DataContext;
+
+    private void Back_Click(object sender, RoutedEventArgs e) =>
+        wizard.SelectedItem = wizard.wizardPages[wizard.wizardPages.IndexOf(wizard.SelectedItem) - 1];
+
+    /// <summary>
+    /// A page that implements ISupportWizardNextCommand may refuse or cancel the move; otherwise the
+    /// wizard goes to the page's GoToPage, or else the next page.
+    /// </summary>
+    private void Next_Click(object sender, RoutedEventArgs e)
+    {
+        CancelEventArgs args = new CancelEventArgs();
+        if (wizard.SelectedItem is ISupportWizardNextCommand page)
+        {
+            if (!page.CanGoForward)
+                return;
+            page.OnGoForward(args);
+        }
+        if (!args.Cancel)
+            wizard.SelectedItem = wizard.SelectedItem.GoToPage as IWizardPageBase ?? wizard.wizardPages[wizard.wizardPages.IndexOf(wizard.SelectedItem) + 1];
+    }
+
+    /// <summary>
+    /// A page that implements ISupportWizardFinishCommand may refuse or cancel; otherwise the wizard
+    /// closes with a confirmed result.
+    /// </summary>
+    private void Finish_Click(object sender, RoutedEventArgs e)
+    {
+        CancelEventArgs args = new CancelEventArgs();
+        if (wizard.SelectedItem is ISupportWizardFinishCommand page)
+        {
+            if (!page.CanFinish)
+                return;
+            page.OnFinish(args);
+        }
+        if (!args.Cancel)
+            wizard.OkayAction();
+    }
+
+    private void Cancel_Click(object sender, RoutedEventArgs e) => wizard.CancelAction();
 
 }

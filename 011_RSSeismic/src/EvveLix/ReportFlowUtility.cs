@@ -9,6 +9,9 @@ using LORRAVIA.CommonCode;
 using QuasaLia;
 using ReportFlow;
 using ReportFlowCreator;
+using RSSeismic;
+using RSSeismic.View.ResultsView;
+using DeepSoilProject.ViewModels.Motions;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -125,6 +128,23 @@ namespace EvveLix
         }
 
         /// <summary>
+        /// Builds the report and writes its parts, in order, as one PDF at fileLocation; returns the
+        /// path written.
+        /// </summary>
+        public String ExportToPdf(String fileLocation)
+        {
+            this.Rebuild();
+            XtraReport merged = new();
+            foreach (XtraReport part in this.report)
+            {
+                part.CreateDocument();
+                merged.Pages.AddRange(part.Pages);
+            }
+            merged.ExportToPdf(fileLocation);
+            return fileLocation;
+        }
+
+        /// <summary>
         /// Builds every section from scratch and replaces the report list. Progress moves in steps
         /// of baseProgress times a running section counter. With baseProgress 10 it reports 10, 20,
         /// 30 and 40 here, and AddResults then carries on with 50 through 100, one step per results
@@ -232,7 +252,7 @@ namespace EvveLix
             if (this.Proj.projectSettings == null)
                 return null;
 
-            LORRAVIAReportSection section = new("Project Setup", LORRAVIAReportSection.eSectionLevel.MAIN_SECTION, canHaveFormattedTexts: true);
+            LORRAVIAReportSection section = new("Project Setup", LORRAVIAReportSection.eSectionLevel.MAIN_SECTION);
 
             DeepSoilUnitsVM? units = this.Proj?.units;
             if (units == null)
@@ -263,7 +283,7 @@ namespace EvveLix
             // The heading is plural only when the project settings allow more than one profile;
             // every profile in the list is listed either way.
             LORRAVIAReportSection section = new(this.Proj.projectSettings.multipleProfiles ? "Profiles" : "Profile",
-                LORRAVIAReportSection.eSectionLevel.MAIN_SECTION, canHaveFormattedTexts: true);
+                LORRAVIAReportSection.eSectionLevel.MAIN_SECTION);
             int profileNumber = 1;
             foreach (IProfile profile in this.Proj.profileList)
             {
@@ -372,7 +392,7 @@ namespace EvveLix
 
         public LORRAVIAReportSection? AddMotions()
         {
-            LORRAVIAReportSection section = new("Motions", LORRAVIAReportSection.eSectionLevel.MAIN_SECTION, canHaveFormattedTexts: true);
+            LORRAVIAReportSection section = new("Motions", LORRAVIAReportSection.eSectionLevel.MAIN_SECTION);
             foreach (IMotion motion in this.Proj.motionProvider.motionList)
                 if (motion.isSelected)
                     section.addSection(this.AddMotion(motion));
@@ -412,7 +432,7 @@ namespace EvveLix
             if (settings == null)
                 return null;
 
-            LORRAVIAReportSection section = new("Compute Options", LORRAVIAReportSection.eSectionLevel.MAIN_SECTION, canHaveFormattedTexts: true);
+            LORRAVIAReportSection section = new("Compute Options", LORRAVIAReportSection.eSectionLevel.MAIN_SECTION);
             // Only the listed frequency-domain solution types get an options block;
             // FullyCoupledNonlinear and any other type add nothing here.
             switch (settings.solutionType)
@@ -491,7 +511,7 @@ namespace EvveLix
             if (damping == null)
                 return null;
 
-            LORRAVIAReportSection section = new("Damping Formulation", LORRAVIAReportSection.eSectionLevel.MAIN_SECTION, canHaveFormattedTexts: true);
+            LORRAVIAReportSection section = new("Damping Formulation", LORRAVIAReportSection.eSectionLevel.MAIN_SECTION);
             section.addDataRow(LORRAVIAInfoTableRow.addDescriptionRow(["Damping matrix type", damping.dampingMatrixType.GetDescription()]));
 
             if (damping.dampingMatrixType == Damping.eDampingMatrixType.RayleighDamping)
@@ -571,8 +591,8 @@ namespace EvveLix
             // Motions here come from the engine's list and not from the motion provider, so this
             // list can differ from the selected motions shown in the Motions section.
             IList<IMotion> motions = this.Proj.DeepSoilEngine.motionList;
-            IndividualProfileResultsProvider results = ResultsViewVM.GetProfileResults(profile, motions, soilLayers, new ProjectSettingsVM(projSettings), this.Proj.ProfileResultDirectoryProvider,
-                new DatabaseResultReader(), new ResultsErrorTracker());
+            IndividualProfileResultsProvider results = ResultsViewVM.GetProfileResults(profile, motions, soilLayers, new ProjectSettingsVM(projSettings), this.Proj.motionProvider, this.Proj.ProfileResultDirectoryProvider,
+                new DatabaseResultReader(), new FEMResultReader(), new ResultsErrorTracker());
 
             section.addSection(this.AddTimeHistoryInfo(soilLayers, motions, results));
             if (reportProgress != null)
@@ -609,7 +629,7 @@ namespace EvveLix
 
         public LORRAVIAReportSection? AddTimeHistoryInfo(IList<ISelectableLayer> soilLayers, IList<IMotion> motions, IndividualProfileResultsProvider results)
         {
-            LORRAVIAReportSection section = new("Time History", LORRAVIAReportSection.eSectionLevel.SUB_SECTION, canHaveFormattedTexts: true);
+            LORRAVIAReportSection section = new("Time History", LORRAVIAReportSection.eSectionLevel.SUB_SECTION);
             DeepSoilUnitsVM units = this.Proj.units;
 
             this.AddChartImage(section, nameof(TimeHistoryPlotsResultsUC));
@@ -658,7 +678,7 @@ namespace EvveLix
 
         public LORRAVIAReportSection? AddStressStrainInfo(IList<ISelectableLayer> soilLayers, IList<IMotion> motions, IndividualProfileResultsProvider results)
         {
-            LORRAVIAReportSection section = new("Stress-strain", LORRAVIAReportSection.eSectionLevel.SUB_SECTION, canHaveFormattedTexts: true);
+            LORRAVIAReportSection section = new("Stress-strain", LORRAVIAReportSection.eSectionLevel.SUB_SECTION);
             this.AddChartImage(section, nameof(ShearStrainPlotsResultsUC));
 
             LORRAVIAReportSection stressStrainSection = new(String.Empty, LORRAVIAReportSection.eSectionLevel.BOLD_TEXT_SECTION);
@@ -693,7 +713,7 @@ namespace EvveLix
 
         public LORRAVIAReportSection? AddSpectralInfo(IList<ISelectableLayer> soilLayers, IList<IMotion> motions, IndividualProfileResultsProvider results)
         {
-            LORRAVIAReportSection section = new("Spectral Data", LORRAVIAReportSection.eSectionLevel.SUB_SECTION, canHaveFormattedTexts: true);
+            LORRAVIAReportSection section = new("Spectral Data", LORRAVIAReportSection.eSectionLevel.SUB_SECTION);
             DeepSoilUnitsVM units = this.Proj.units;
 
             this.AddChartImage(section, nameof(SpectralPlotsResultsUC));
@@ -735,7 +755,7 @@ namespace EvveLix
 
         public LORRAVIAReportSection? AddProfileInfo(IList<IMotion> motions, IndividualProfileResultsProvider results)
         {
-            LORRAVIAReportSection section = new("Profile Data", LORRAVIAReportSection.eSectionLevel.SUB_SECTION, canHaveFormattedTexts: true);
+            LORRAVIAReportSection section = new("Profile Data", LORRAVIAReportSection.eSectionLevel.SUB_SECTION);
             DeepSoilUnitsVM units = this.Proj.units;
 
             this.AddChartImage(section, nameof(ProfilePlotsResultsUC));
@@ -790,7 +810,7 @@ namespace EvveLix
 
         public LORRAVIAReportSection? AddMobilizedStressInfo(IList<IMotion> motions, IndividualProfileResultsProvider results)
         {
-            LORRAVIAReportSection section = new("Mobilized Stress", LORRAVIAReportSection.eSectionLevel.SUB_SECTION, canHaveFormattedTexts: true);
+            LORRAVIAReportSection section = new("Mobilized Stress", LORRAVIAReportSection.eSectionLevel.SUB_SECTION);
             DeepSoilUnitsVM units = this.Proj.units;
 
             this.AddChartImage(section, nameof(MobilizedStressResultsUC));
@@ -823,7 +843,7 @@ namespace EvveLix
 
         public LORRAVIAReportSection? AddDisplacementInfo(IList<IMotion> motions, IndividualProfileResultsProvider results)
         {
-            LORRAVIAReportSection section = new("Displacement", LORRAVIAReportSection.eSectionLevel.SUB_SECTION, canHaveFormattedTexts: true);
+            LORRAVIAReportSection section = new("Displacement", LORRAVIAReportSection.eSectionLevel.SUB_SECTION);
             DeepSoilUnitsVM units = this.Proj.units;
 
             this.AddChartImage(section, nameof(DisplacementAnimationUC));
@@ -833,7 +853,7 @@ namespace EvveLix
 
         public LORRAVIAReportSection? AddResponseSpectraInfo(IList<ISelectableLayer> soilLayers, IList<IMotion> motions, IndividualProfileResultsProvider results)
         {
-            LORRAVIAReportSection section = new("Response Spectra", LORRAVIAReportSection.eSectionLevel.SUB_SECTION, canHaveFormattedTexts: true);
+            LORRAVIAReportSection section = new("Response Spectra", LORRAVIAReportSection.eSectionLevel.SUB_SECTION);
             DeepSoilUnitsVM units = this.Proj.units;
 
             this.AddChartImage(section, nameof(ResponseSpectraSummaryUC));
@@ -872,7 +892,7 @@ namespace EvveLix
 
         public LORRAVIAReportSection? AddConvergenceInfo(IList<IMotion> motions, IndividualProfileResultsProvider results)
         {
-            LORRAVIAReportSection section = new("Convergence", LORRAVIAReportSection.eSectionLevel.SUB_SECTION, canHaveFormattedTexts: true);
+            LORRAVIAReportSection section = new("Convergence", LORRAVIAReportSection.eSectionLevel.SUB_SECTION);
             DeepSoilUnitsVM units = this.Proj.units;
 
             this.AddChartImage(section, nameof(CheckConvergenceUC));

@@ -135,7 +135,7 @@ namespace LORRAVIA
                 error_dump += m_notes;
             }
 
-            ClipboardNative.CopyTextToClipboard(error_dump);
+            new LORRAVIA.CommonCode_WPF.Clipboard().SetText(error_dump);
 
             // Marks the navigation request as dealt with so no further processing follows.
             e.Handled = true;

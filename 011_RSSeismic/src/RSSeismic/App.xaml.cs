@@ -2,13 +2,13 @@
 using Aladdin.HASP.Envelope;
 using CommunityToolkit.Mvvm.Messaging;
 using DevExpress.Mvvm;
-using DevExpress.Pdf;
 using DevExpress.Xpf.Core;
-using DevExpress.Xpf.Grid.ConditionalFormattingRules;
+using DeepSoilProject.ViewModels.Motions;
 using DevExpress.Xpf.Printing;
 using DeepSoilFile;
 using DeepSoilProject;
 using DeepSoilWorkspaceContext;
+using EvveLix;
 using Microsoft.Office.Interop.Excel;
 using Microsoft.Win32;
 using LORRAVIA;
@@ -166,6 +166,11 @@ namespace RSSeismic
             WeakReferenceMessenger.Default.Register<LaunchMotionManagerMessage>(this, (r, m) => LaunchMotionManager());
             WeakReferenceMessenger.Default.Register<ChangeThemeMessage>(this, (r, m) => OnChangeTheme(m));
             WeakReferenceMessenger.Default.Register<ExportResultsToExcelMessage>(this, (r, m) => ExportResultsToExcel(m));
+            WeakReferenceMessenger.Default.Register<AutoProfileGenerationActionHandlerRequestMessage>(this, (r, m) => m.Reply(LongActionHandler));
+            WeakReferenceMessenger.Default.Register<ExportReportToPdfScriptingRequestMessage>(this, (r, m) =>
+                m.Reply(new ReportFlowUtility(m.Project, ChartRegistry, systemInformation, DeepSoilWorkspace.APP_NAME).ExportToPdf(m.OutputPath)));
+            MotionLibrary.Register(this, preferences);
+            DeepSoilProject.Scripting.ScriptingServerSetup.RegisterMessages(this, new DispatcherSynchronizationContext(Dispatcher));
         }
         #endregion
         #region exports
@@ -315,7 +320,7 @@ namespace RSSeismic
             {
                 foreach (IChartSeries series in chartVM.seriesDataSource)
                 {
-                    if (series?.dataSource != null && series.dataSource.Any())
+                    if (series?.dataSource != null && series.dataSource.Count > 0)
                     {
                         strBuilder.AppendLine(string.Format("Series: {0}", series.SeriesName));
 
@@ -1051,7 +1056,7 @@ namespace RSSeismic
                     activeProject,
                     DeepSoilDocumentViewModel.MOTION_VIEW_NAME,
                     IconLibraryMap.GraphChart.Name);
-                inputMotionView.ContentViewModel = new DeepSoilProject.ViewModels.MotionViewVM(activeProject.motionProvider, activeProject.units);
+                inputMotionView.ContentViewModel = new DeepSoilProject.ViewModels.MotionViewVM(activeProject.motionProvider, activeProject.units, activeProject.projectSettings);
                 DeepSoilDocumentViewModel resultView = new DeepSoilDocumentViewModel(
                     activeProject,
                     DeepSoilDocumentViewModel.RESULT_VIEW_NAME,
@@ -1143,20 +1148,25 @@ namespace RSSeismic
             DialogLauncher.RegisterView<DeepSoil.ViewModels.RenameProfileDialogViewModel, RenameProfileDialogUC>();
             DialogLauncher.RegisterView<DeepSoilProject.ViewModels.MotionManagerVM, MotionManagerUC>();
             DialogLauncher.RegisterView<DeepSoilProject.ViewModels.ExportResultsToExcelUCVM, ExportResultsToExcelUC>();
+            DialogLauncher.RegisterView<DefaultsDlgVM, DefaultsDlgUC>();
         }
         #endregion
         #region dispatcher/animation timer
 
         protected void StartDispatcherTimer(DispatchTimerStartMessage m)
         {
-            IAnimationTimerControl control = m.timerControl;
-            timer.Tick += control.RunAnimation;
+            ITimerControl control = m.timerControl;
+            timer.Tick += control.ExecuteOnTick;
             control.OnStartTimer = () => { timer.Start(); };
             control.OnStopTimer = () => { timer.Stop(); };
             control.OnTimerSpeedChanged = (x) => { timer.Interval = TimeSpan.FromSeconds(x); };
             timer.Interval = TimeSpan.FromSeconds(m.interval);
             timer.Start();
         }
+        #endregion
+        #region IDockPanels
+        public DevExpress.Xpf.Docking.DockLayoutManager GetDockLayoutManager() => (MainWindow as MainWindow)?.dockManager;
+        public DevExpress.Xpf.Docking.DocumentGroup GetDocumentGroup() => (MainWindow as MainWindow)?.MiddleHost;
         #endregion
         #region IHelpPageRetriever
         public string get_help_page(string str)
@@ -1567,7 +1577,7 @@ namespace RSSeismic
             {
                 UpdateChartRegistry();
                 ReportFlowUtility util = new ReportFlowUtility(workspace.activeDeepSoilProject, ChartRegistry, systemInformation, ((Workspace)workspace).AppString);
-                util.Preview();
+                util.Preview(null);
             }
         }
 
@@ -1668,7 +1678,7 @@ namespace RSSeismic
                 }
             };
 
-            lah.DoLongActionModeless(doWork);
+            lah.DoLongActionModeless(doWork, null, null);
         }
         private void ExportResultsToExcel_Internal(ExportResultsToExcelMessage m)
         {
@@ -1696,13 +1706,14 @@ namespace RSSeismic
 
             var ribbonProvider = WeakReferenceMessenger.Default.Send(new MotionRibbonProviderRequestMessage()).Response;
 
-            DeepSoilProject.ViewModels.MotionManagerVM motionManager = new DeepSoilProject.ViewModels.MotionManagerVM(motionProvider, units, ribbonProvider);
+            DeepSoilProject.ViewModels.MotionManagerVM motionManager = new DeepSoilProject.ViewModels.MotionManagerVM(motionProvider, units,
+                new DeepSoilProject.ViewModels.ProjectSettingsVM(new DeepSoilDefaultsProvider(pref).GetDefaultProjectSettings()), ribbonProvider, workspace.chartTooltipOptions, workspace.chartPropertiesApplyOptions);
 
             var previousActiveDocView = ((Workspace)workspace).ActiveDocumentView;
             ((Workspace)workspace).ActiveDocumentView = motionManager;
 
 
-            DialogLauncher.ShowDialog(motionManager,resizable: true);
+            DialogLauncher.ShowDialog(motionManager);
 
             // Restore the previous document view
             ((Workspace)workspace).ActiveDocumentView = previousActiveDocView; 

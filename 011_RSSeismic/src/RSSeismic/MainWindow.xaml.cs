@@ -120,7 +120,7 @@ namespace RSSeismic
             // Commands are de-duplicated by caption so each one appears only once in the shortcut
             // editor.
             EditKeyboardShortcutsViewModel vm = new EditKeyboardShortcutsViewModel(string.Empty,
-                workspace.ribbonViewModel.GetSearchableUICommands().DistinctBy(x => x.Caption).ToList(), new KeyHelper());
+                workspace.ribbonViewModel.GetSearchableUICommands().DistinctBy(x => x.Caption).ToList(), new KeyHelper(), null);
             workspace.dialogLauncher.ShowDialog(vm, true);
         }
 

@@ -2,6 +2,7 @@ using DeepSoilProject;
 using DeepSoilProject.Calculators;
 using DeepSoilProject.Results;
 using DeepSoilProject.ViewModels;
+using DeepSoilProject.ViewModels.Motions;
 using Microsoft.Office.Interop.Excel;
 using System;
 using System.Collections.Generic;
@@ -11,6 +12,7 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows;
 using Excel = Microsoft.Office.Interop.Excel;
+using Marshal = Microsoft.Office.Interop.Excel.ComObjects;
 
 namespace RSSeismic
 {
@@ -51,7 +53,7 @@ namespace RSSeismic
         {
             var ProjSettings = Proj.settings;
             var VMProjsettings = new ProjectSettingsVM(ProjSettings);
-            return ResultsViewVM.GetProfileResults(profile, motions, layers, VMProjsettings, Proj.ProfileResultDirectoryProvider, new DatabaseResultReader(), new ResultsErrorTracker());
+            return ResultsViewVM.GetProfileResults(profile, motions, layers, VMProjsettings, Proj.motionProvider, Proj.ProfileResultDirectoryProvider, new DatabaseResultReader(), new FEMResultReader(), new ResultsErrorTracker());
         }
 
         public void ExportToExcel(Action<int> reportProgress = null)

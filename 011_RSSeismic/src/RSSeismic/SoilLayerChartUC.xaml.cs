@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Xpf.Charts;
 using LORRAVIA.Charting;
+using DeepSoilProject;
 
 namespace RSSeismic
 {

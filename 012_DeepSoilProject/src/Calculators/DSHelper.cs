@@ -444,7 +444,7 @@ namespace DeepSoilProject.Calculators
                     double up = r * signew, R = conR * signew, t2 = up / timeStep, upp = r * sig;
 
                     double sigNew = sigOld + upp - R, velNew = d_dt * velOld + denom * sigNew + d_dt * (t2);
-                    double bigU = velNew * cosg + sigNew * sing + R - upp - up;//tempU = disp
+                    double bigU = velNew * sing + sigNew * cosg + R - upp - up;//tempU = disp
                     double bigV = velNew * cosgA - sigNew * singA - t2;
 
                     var bigUAbs = Math.Abs(bigU);
@@ -749,9 +749,9 @@ namespace DeepSoilProject.Calculators
 
                     w2 = freq * 2 * Math.PI;
                     freqOut[x - 1] = freq;
-                    // A single target gives damping proportional to frequency, from the
-                    // coefficient on w^0 in the matrix above.
-                    dampingOut[x - 1] = coef[0].Real * w2 / 2;
+                    // A single target gives damping inversely proportional to frequency, from
+                    // the coefficient on w^0 in the matrix above.
+                    dampingOut[x - 1] = coef[0].Real / w2 / 2;
                 }
             }
             else if (numModesOrFrequencies == 2)

@@ -42,7 +42,10 @@ public class RexelTargetSpectrumParameters: ISpectraParameters
 public class REXELClient
 {
     private readonly HttpClient _httpClient;
-    private const string BaseUrl = "https://esm-db.eu/esmws";
+    /// <summary>
+    /// Root of the ESM web services, read at every request; a setting may point it at another server.
+    /// </summary>
+    public static string BaseUrl { get; set; } = "https://esm-db.eu/esmws";
     private const string TargetSpectrumFileName = "TARGET_SPECTRUM.TXT";
     public REXELClient()
     {

@@ -61,7 +61,7 @@ namespace DeepSoilProject.ViewModels
                 FittingProcedureGridVM = new GeneratingDataGridUCVM(fittingProcedureVM, fittingProcedurePropertyGenerator);
 
                 // Create dynamics data grid
-                DynamicsDataGridVM = new SoilDynamicsDataVM(referenceCurveVM, fittingProcedureVM.model, unitProvider, checkUserDefined: false);
+                DynamicsDataGridVM = new SoilDynamicsDataVM(referenceCurveVM, fittingProcedureVM.model, unitProvider, checkUserDefined: false, fittedData: true);
             }
         }
         public static System.Collections.Generic.IList<DeepSoilFile.eFittingProcedureModel> GenerateFittingProcedureList(ISoilLayer soilLayer)

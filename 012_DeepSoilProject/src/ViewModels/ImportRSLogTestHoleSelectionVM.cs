@@ -142,6 +142,7 @@ namespace DeepSoilProject.ViewModels
                 return;
             }
 
+            _isMetric = project.IsMetric;
             foreach (var hole in response)
             {
                 // A piezometer request that fails is ignored, so the hole is still listed, only
@@ -163,9 +164,6 @@ namespace DeepSoilProject.ViewModels
                 };
                 TestHoleList.Add(item);
             }
-            // Set after the rows are built, so these rows take the unit flag from the previous
-            // load (metric on the first load).
-            _isMetric = project.IsMetric;
         }
 
         /// <summary>
@@ -210,6 +208,7 @@ namespace DeepSoilProject.ViewModels
             }
             else
             {
+                _isMetric = project.IsMetric;
                 foreach (var hole in boreholeList)
                 {
                     var item = new TestHoleChecklistItemVM(hole, true, _isMetric, string.Empty, null);
@@ -220,9 +219,6 @@ namespace DeepSoilProject.ViewModels
                     TestHoleList.Add(item);
                 }
             }
-
-            // Again applied after the rows are built, like the web path.
-            _isMetric = project.IsMetric;
         }
 
         #region Unit labels

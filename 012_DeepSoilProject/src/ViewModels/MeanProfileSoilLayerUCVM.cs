@@ -49,6 +49,9 @@ public class MeanProfileSoilLayerUCVM : SoilLayerUCVM
 		}
 	}
 
+	// New layers are strata of the mean profile its view answers with.
+	protected override IProfile? profile => WeakReferenceMessenger.Default.Send(new MeanProfileRequestMessage()).Response;
+
 	public override bool EnableSingleElementTest => false;
 	public override bool EnableCurveFitting => false;
 

@@ -107,6 +107,10 @@ namespace DeepSoilProject.ViewModels
                 _pair.EAS = MotionPairHelpers.ComputeSmoothedEAS(_pair.pair, 188.5, maxDegreeOfParallelism);
             }
 
+            // ROTATED SPECTRA (RotD0, RotD50, RotD100), computed once per pair like EAS
+            if (_pair.RotDResult.Periods.Count == 0)
+                _pair.RotDResult = MotionPairHelpers.ComputeRotD(_pair.pair, DSHelper.defaultDamping, enableParallel: maxDegreeOfParallelism);
+
             // EAS runs on this thread while the geometric-mean tasks run. Waiting here means all
             // map entries exist before the plots read them, and any task exception is rethrown.
             Task.WaitAll([.. gmTasks]);

@@ -98,6 +98,8 @@ namespace DeepSoilProject.ViewModels
             if (ReferenceCurveVM is not null)
             {
                 DynamicsDataGridVM = new SoilDynamicsDataVM(ReferenceCurveVM, soilLayer, unitProvider, checkUserDefined: true);
+                // Calculated points are kept on the curve, as fitting and saving read them from it.
+                if (ReferenceCurveVM.SoilType != eSoilType.UserDefined) ReferenceCurveVM.curveDynamics = DynamicsDataGridVM.GetDynamicsData();
                 OnPropertyChanged(nameof(UserDefinedDataValid));
             }
         }

@@ -61,7 +61,7 @@ namespace DeepSoilProject.ViewModels
             // layer.
             if (internalSoilLayers.Count == 0)
             {
-                var layer = soilLayerCreator.CreateNewSoilLayer(internalSoilLayers, null);
+                var layer = soilLayerCreator.CreateNewSoilLayer(internalSoilLayers, profile);
                 layer.waterTableAtTop = true;
                 internalSoilLayers.Add(layer);
             }
@@ -624,7 +624,12 @@ namespace DeepSoilProject.ViewModels
         private static string GetName(IList<ISoilLayer> soilLayers) =>
             string.Format("Layer {0}", soilLayers.Count + 1);
 
-        public ISoilLayer GetNewSoilLayer(IList<ISoilLayer> soilLayers) => soilLayerCreator.CreateNewSoilLayer(soilLayers, null);
+        public ISoilLayer GetNewSoilLayer(IList<ISoilLayer> soilLayers) => soilLayerCreator.CreateNewSoilLayer(soilLayers, profile);
+
+        /// <summary>
+        /// The profile new layers are created for; the mean-profile editor gives the mean profile.
+        /// </summary>
+        protected virtual IProfile? profile => null;
 
         [RelayCommand]
         void addLayerAfter()

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using DevExpress.Data.Filtering;
 using DevExpress.Xpf.Grid;
 using DeepSoilProject.ViewModels;
 
@@ -32,7 +33,18 @@ public partial class ImportRSLogTestHoleSelectionUC : UserControl
             // Lets the view model read rows in the grid's current filter and sort order, which
             // only the grid knows.
             viewModel.GetFilteredData += GetFilteredData;
+            viewModel.OnApplyFilter += ApplyFilter;
+            ApplyFilter();
         }
+    }
+
+    /// <summary>
+    /// Narrows the grid to the test holes that have layers while the view model's toggle is set.
+    /// </summary>
+    private void ApplyFilter()
+    {
+        if (DataContext is ImportRSLogTestHoleSelectionVM viewModel)
+            TestHoleDataGrid.FilterCriteria = viewModel.ShowOnlyTestHolesWithDiscontinuities ? CriteriaOperator.Parse("[NumLayers] > 0") : null;
     }
 
     private IList GetFilteredData() => TestHoleDataGrid.DataController.GetAllFilteredAndSortedRows();

@@ -28,7 +28,7 @@ namespace RSSeismic.View.CurveFittingView
             // DataContexts are ignored.
             if (this.GetChartControl().DataContext is LORRAVIA.Charting.ISupportChartFeatures vm)
             {
-                vm.ChartToImageMemoryStream = () => RSSeismic.View.ChartHelper.ChartToImageStream(((ChartControl)this.GetChartControl()));
+                vm.ChartToImageMemoryStream = () => RSSeismic.ChartHelper.ChartToImageStream(((ChartControl)this.GetChartControl()));
                 vm.ZoomAll = () => DeepSoilChartUCHelper.ZoomChartAll(((ChartControl)this.GetChartControl()));
             }
         }
