@@ -91,8 +91,8 @@ public partial class S2iMeanSpectrumExportUCVM : DialogViewModelBase, IResizable
     }
 
     /// <summary>
-    /// Labels each selectable layer with the depth of its top, summing thicknesses of selectable
-    /// layers only; with thicknesses 2 and 3, the labels read 0, 2 and 5.
+    /// Labels each selectable layer with the depth of its top, summing the thicknesses of all
+    /// layers above it; with thicknesses 2 and 3, the labels read 0, 2 and 5.
     /// </summary>
     public void UpdateLayerNames()
     {
@@ -107,8 +107,8 @@ public partial class S2iMeanSpectrumExportUCVM : DialogViewModelBase, IResizable
                 if (selectableLayer is SelectableLayerVM sVM)
                 {
                     sVM.CustomName = $"{layer.Name} - Depth: {cumulativeDepth} {unitProvider.length.Unit.ToString()}";
-                    cumulativeDepth += layer.Thickness;
                 }
+                cumulativeDepth += layer.Thickness;
             }
         }
         catch { }

@@ -166,6 +166,7 @@ namespace RSSeismic
             WeakReferenceMessenger.Default.Register<LaunchMotionManagerMessage>(this, (r, m) => LaunchMotionManager());
             WeakReferenceMessenger.Default.Register<ChangeThemeMessage>(this, (r, m) => OnChangeTheme(m));
             WeakReferenceMessenger.Default.Register<ExportResultsToExcelMessage>(this, (r, m) => ExportResultsToExcel(m));
+            WeakReferenceMessenger.Default.Register<ExportMeanSpectrumMessage>(this, (r, m) => S2iMeanSpectrumExportUCVM.ExportMeanSpectrum(m));
             WeakReferenceMessenger.Default.Register<AutoProfileGenerationActionHandlerRequestMessage>(this, (r, m) => m.Reply(LongActionHandler));
             WeakReferenceMessenger.Default.Register<ExportReportToPdfScriptingRequestMessage>(this, (r, m) =>
                 m.Reply(new ReportFlowUtility(m.Project, ChartRegistry, systemInformation, DeepSoilWorkspace.APP_NAME).ExportToPdf(m.OutputPath)));

@@ -47,7 +47,8 @@ namespace RSSeismic
             Style = Application.Current.Resources["ThemedWindowLORRAVIAStyle"] as Style;
             // Shortcuts are assigned only after the style is applied, and they come from every
             // ribbon item.
-            KeyboardShortcutHelper.AssignShortcuts(true, workspace.ribbonViewModel.GetAllItems(), new KeyHelper());
+            KeyboardShortcutHelper.AssignShortcuts(true, workspace.ribbonViewModel.GetAllItems(), new KeyHelper(), null,
+                DeepSoilPreferences.GetKeyboardShortcutsSettingsFileLocation(App.CurrentApp.preferences.PreferencesFileLocation));
         }
 
         public void SubscribeToDefaultMessages()
@@ -119,7 +120,7 @@ namespace RSSeismic
         {
             // Commands are de-duplicated by caption so each one appears only once in the shortcut
             // editor.
-            EditKeyboardShortcutsViewModel vm = new EditKeyboardShortcutsViewModel(string.Empty,
+            EditKeyboardShortcutsViewModel vm = new EditKeyboardShortcutsViewModel(DeepSoilPreferences.GetKeyboardShortcutsSettingsFileLocation(App.CurrentApp.preferences.PreferencesFileLocation),
                 workspace.ribbonViewModel.GetSearchableUICommands().DistinctBy(x => x.Caption).ToList(), new KeyHelper(), null);
             workspace.dialogLauncher.ShowDialog(vm, true);
         }
