@@ -458,8 +458,8 @@ namespace DeepSoilLegacyFileReader
 
             currIndex++; //TIME_HISTORY_INTERPOLATION_METHOD
             currIndex++;
-            // Any value other than LINEAR falls back to cubic spline.
-            settings.timeHistoryInterpolationMethod = input[currIndex].Equals("LINEAR", StringComparison.OrdinalIgnoreCase) ? eTimeHistoryInterpolationMethod.LINEAR : eTimeHistoryInterpolationMethod.CUBIC_SPLINE;
+            // Any value other than LINEAR is read as zero-padded.
+            settings.timeHistoryInterpolationMethod = input[currIndex].Equals("LINEAR", StringComparison.OrdinalIgnoreCase) ? eTimeHistoryInterpolationMethod.LINEAR : eTimeHistoryInterpolationMethod.ZERO_PADDED;
 
             currIndex++; //GLOBAL_DAMPING_MATRIX_TYPE should be here
             currIndex++;
@@ -1144,7 +1144,7 @@ namespace DeepSoilLegacyFileReader
                 currIndex++;
 
                 //if it wasn't all, then only the bedrock is output
-                settings.layerOutputSetting = input[currIndex].Equals("TRUE", StringComparison.OrdinalIgnoreCase) ? eLayerOutputSetting.ALL_LAYERS : eLayerOutputSetting.BEDROCK_ONLY;
+                settings.layerOutputSetting = input[currIndex].Equals("TRUE", StringComparison.OrdinalIgnoreCase) ? eLayerOutputSetting.ALL_LAYERS : eLayerOutputSetting.SPECIFIC_LAYERS;
 
                 currIndex++; //BEDROCK_BOUNDARY
             }
@@ -1691,7 +1691,7 @@ namespace DeepSoilLegacyFileReader
             //Bedrock might not get read in. 
             //if we just have the bedrock selected, then we will just show the bedrock
             if (numSelectedAsResult == 1 && layers[numLayers - 1].wantResultOutput)
-                model.projectSettings.layerOutputSetting = eLayerOutputSetting.BEDROCK_ONLY;
+                model.projectSettings.layerOutputSetting = eLayerOutputSetting.SPECIFIC_LAYERS;
             else if (numSelectedAsResult == numLayers)
                 //all selected, since it has the bedrock selected
                 model.projectSettings.layerOutputSetting = eLayerOutputSetting.ALL_LAYERS;
@@ -1699,7 +1699,7 @@ namespace DeepSoilLegacyFileReader
                 //custom
                 model.projectSettings.layerOutputSetting = eLayerOutputSetting.SPECIFIC_LAYERS;
             else //something is wrong
-                model.projectSettings.layerOutputSetting = eLayerOutputSetting.BEDROCK_ONLY;
+                model.projectSettings.layerOutputSetting = eLayerOutputSetting.SPECIFIC_LAYERS;
         }
     }
 }

@@ -107,9 +107,7 @@ namespace DeepSoilFile
         [Description("Linear in time domain")]
         LINEAR = 0,
         [Description("Zero-padded in frequency-domain")]
-        ZERO_PADDED = 1,
-        [Description("Cubic spline in time domain")]
-        CUBIC_SPLINE = 2
+        ZERO_PADDED = 1
     }
 
     public enum eSolverType
@@ -166,9 +164,7 @@ namespace DeepSoilFile
         [Description("At specific depths")]
         SPECIFIC_DEPTH = 2,
         [Description("At specific layers")]
-        SPECIFIC_LAYERS = 3,
-        [Description("Bedrock only")]
-        BEDROCK_ONLY = 4
+        SPECIFIC_LAYERS = 3
     }
 
     /// <summary>

@@ -150,12 +150,28 @@ public class ComputeTests : IDisposable
     }
 
     [Fact]
+    public void ResultsViewOffersTopOfRockExactlyWhenTheEngineIsToldToWriteIt()
+    {
+        var p = SavedProject();
+        p.settings.bedrockOutputDeconvolution = true;
+        var view = new ResultsViewVM(p.projectSettings, p.units, p, p.motionProvider, p.ProfileResultDirectoryProvider);
+        foreach (var output in new[] { eLayerOutputSetting.ALL_LAYERS, eLayerOutputSetting.SURFACE_ONLY })
+        {
+            p.settings.layerOutputSetting = output;
+            var written = new AnalysisControl(p.settings, p.dampingSettings, p.activeProfile, p.motionProvider.motionList.Single(), p.units).outputTopOfRock;
+            Assert.Equal(output == eLayerOutputSetting.ALL_LAYERS, written);
+            Assert.Equal(written, view.layerList.Any(l => l.Layer is IBedrockLayer));
+        }
+    }
+
+    [Fact]
     public void DampingPlotGivesTransferFunctionPeakingAtSiteFrequencyAndSpectrum()
     {
         var p = SavedProject();
         var motion = p.motionProvider.motionList.Single();
-        // As the damping definition view builds it.
-        var calculator = new DeepSoilProject.Calculators.DampingCalculator(p.DeepSoilEngine, p.dampingSettings, p.settings, p.units, motion, p.activeProfile);
+        // As App builds the damping definition view.
+        var view = new DampingDefinitionViewVM(p.units, p.motionProvider, p.dampingSettings, p.settings, p.DeepSoilEngine, p.activeProfile);
+        var calculator = view.DampingCalculator;
         Assert.True(calculator.TryPlotDomainSolution(false, true, motion, out var transfer, out var spectrum, out var error), error);
 
         // The peak sits at the site frequency; stiffening with depth puts it a little above the
@@ -165,6 +181,18 @@ public class ComputeTests : IDisposable
         Assert.True(peak.y > 2);
         Assert.Equal(61, spectrum.Count);
         Assert.All(spectrum, x => Assert.True(x.y > 0));
+
+        // A stiff layer added below and the profiles saved as the properties view saves them:
+        // the view follows the project's new profile, whose site frequency is lower.
+        var edited = new Profile(((ProfileVM)p.activeProfile).model);
+        var layer = p.DefaultDataFactory.GetDefault<SoilLayer>();
+        (layer.Name, layer.Thickness, layer.ShearWaveVelocity, layer.PWaveVelocity, layer.UnitWeight, layer.DMin) = ("Layer 4", 5, 500, 1000, 18, 2);
+        edited.soilLayers = edited.soilLayers.Append(layer).ToList();
+        WeakReferenceMessenger.Default.Send(new ProfilesChangedMessage(new List<Profile> { edited }, this));
+        Assert.True(calculator.TryPlotDomainSolution(false, true, motion, out transfer, out _, out error), error);
+        Assert.True(transfer.MaxBy(x => x.y).x < peak.x);
+        view.dampingDataGridVM.SetRecommendFreqCommand.Execute(null);
+        Assert.Equal(p.activeProfile.naturalFrequency, view.dampingDataGridVM.DampingEntries[0].Value, 9);
     }
 
     [Fact]

@@ -44,6 +44,9 @@ public class PlainPartsLegacyFileTests
         Assert.Equal(eStepControl.FLEXIBLE, s.stepControl);
         Assert.Equal(0.01, s.maxStrainIncrement, 9);
         Assert.Equal(eTimeHistoryInterpolationMethod.LINEAR, s.timeHistoryInterpolationMethod);
+        var zeroPadded = new Model();
+        Assert.True(Load(zeroPadded, Dp(1, 200).Replace("[INTERPOLATION]:[LINEAR]", "[INTERPOLATION]:[FREQUENCY]")));
+        Assert.Equal(eTimeHistoryInterpolationMethod.ZERO_PADDED, zeroPadded.projectSettings.timeHistoryInterpolationMethod);
         Assert.Equal(eHystereticFormulation.NonMasing, s.hystereticFormulation);
         Assert.Equal(eLayerOutputSetting.SPECIFIC_LAYERS, s.layerOutputSetting);
         Assert.True(s.applyWaterTable);

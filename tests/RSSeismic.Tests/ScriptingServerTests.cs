@@ -103,14 +103,16 @@ public class ScriptingServerTests
                 .CreateElementTestLayer(new SingleElementTestServiceDefinition.CreateElementTestLayerRequest { ModelID = id, SourceLayerID = layerId })).ElementTestLayerID);
 
             var source = Path.Combine(dir, "motion.txt");
-            File.WriteAllLines(source, Enumerable.Range(0, 200).Select(i => (0.1 * Math.Sin(i / 5.0)).ToString(System.Globalization.CultureInfo.InvariantCulture)));
+            File.WriteAllLines(source, Enumerable.Range(0, 200).Select(i => (0.980665 * Math.Sin(i / 5.0)).ToString(System.Globalization.CultureInfo.InvariantCulture)));
             Ok(new MotionManagerServiceDefinition.MotionManagerService.MotionManagerServiceClient(channel).ConvertMotionText(new MotionManagerServiceDefinition.ConvertMotionTextRequest
             {
                 SourceFilePath = source, MotionName = "Quake", OutputDirectory = motionDir, TimeStep = 0.01, HasTimeStep = true, AccelerationColumn = 1,
                 Layout = MotionManagerServiceDefinition.MotionConvertLayout.AccelerationOnly,
-                AccelerationUnit = MotionManagerServiceDefinition.MotionAccelerationUnit.G,
+                AccelerationUnit = MotionManagerServiceDefinition.MotionAccelerationUnit.Mps2,
                 Delimiter = MotionManagerServiceDefinition.MotionConvertDelimiter.Space,
             }));
+            // Read back in g: 0.980665 m/s² is 0.1 g.
+            Assert.Equal(0.1, File.ReadLines(Path.Combine(motionDir, "Quake.txt")).Skip(1).Max(l => double.Parse(l.Split('\t')[1], System.Globalization.CultureInfo.InvariantCulture)), 3);
             var motions = new MotionServiceDefinition.MotionService.MotionServiceClient(channel);
             Ok(motions.RefreshMotionsList(new MotionServiceDefinition.RefreshMotionsListRequest { ModelID = id }));
             Ok(motions.SetMotionSelection(new MotionServiceDefinition.SetMotionSelectionRequest { ModelID = id, MotionNames = { "Quake" } }));

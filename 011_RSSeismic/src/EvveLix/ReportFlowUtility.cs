@@ -433,11 +433,10 @@ namespace EvveLix
                 return null;
 
             LORRAVIAReportSection section = new("Compute Options", LORRAVIAReportSection.eSectionLevel.MAIN_SECTION);
-            // Only the listed frequency-domain solution types get an options block;
-            // FullyCoupledNonlinear and any other type add nothing here.
+            // Only the frequency-domain solution type gets an options block; any other type
+            // adds nothing here.
             switch (settings.solutionType)
             {
-                case eSolutionType.TimeDomain:
                 case eSolutionType.FrequencyDomain:
                     section.addSection(this.AddFrequencyDomainOptions(settings));
                     break;

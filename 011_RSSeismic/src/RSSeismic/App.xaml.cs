@@ -88,6 +88,7 @@ namespace RSSeismic
         public DeepSoilWorkspace workspace { get; }
         public DeepSoilPreferences preferences { get; }
         public RSLogPreferences rsLogPreferences { get; }
+        public DatabaseClientPreferences databaseClientPreferences { get; }
 
         public QuasaLia.IQuasaLiaGenerator GetPropertyGenerator(IQuasaLiaGeneratorRequestMessage m)
         {
@@ -115,6 +116,9 @@ namespace RSSeismic
 
             rsLogPreferences = new RSLogPreferences(systemInformation);
             rsLogPreferences.LoadPreferences();
+
+            databaseClientPreferences = new DatabaseClientPreferences(systemInformation);
+            databaseClientPreferences.LoadPreferences();
 
             RegisterMessages();
             workspace = new DeepSoilWorkspace(DialogLauncher, CreateDefaultDocumentViews);
@@ -159,6 +163,7 @@ namespace RSSeismic
             WeakReferenceMessenger.Default.Register<ClipboardRequestMessage>(this, (r, m) => m.Reply(new LORRAVIA.CommonCode_WPF.Clipboard()));
             WeakReferenceMessenger.Default.Register<PreferencesRequestMessage<DeepSoilPreferences>>(this, (r, m) => m.Reply(preferences));
             WeakReferenceMessenger.Default.Register<PreferencesRequestMessage<RSLogPreferences>>(this, (r, m) => m.Reply(rsLogPreferences));
+            WeakReferenceMessenger.Default.Register<PreferencesRequestMessage<DatabaseClientPreferences>>(this, (r, m) => m.Reply(databaseClientPreferences));
             WeakReferenceMessenger.Default.Register<ReportGeneratorMessage>(this, (r, m) => LaunchReportGenerator());
             WeakReferenceMessenger.Default.Register<DispatchTimerStartMessage>(this, (r, m) => StartDispatcherTimer(m));
             WeakReferenceMessenger.Default.Register<LaunchHelpPageMessage>(this, (r, m) => LaunchHelp(m.name));

@@ -562,12 +562,12 @@ internal static class ScriptingConverters
     }
 
     /// <summary>
-    /// The unit's enum name is the symbol passed on; renaming an AccelerationUnit member changes
+    /// The unit's member name is the symbol passed on; renaming an AccelerationUnit member changes
     /// this text.
     /// </summary>
     internal static string ToAccelerationUnitSymbol(AccelerationUnit unit)
     {
-        return unit.ToString();
+        return typeof(AccelerationUnit).GetFields().First(f => f.GetValue(null) == unit).Name;
     }
 
     /// <summary>

@@ -43,7 +43,7 @@ namespace DeepSoilProject.ViewModels
         public Damping Damping { get; set; }
         public RelayCommand SetRecommendFreqCommand { get; }
         public ObservableCollection<ModeFrequencyOption> ModeFrequencyOptions { get; }
-        private IProfile profile { get; }
+        internal IProfile profile { get; set; }
 
         public ModeFrequencyOption SelectedModeFrequencyOption
         {

@@ -20,7 +20,7 @@ namespace DeepSoilProject.ViewModels
         public XYChartOptionsViewModel chartOptionVM { get; set; }
         public Damping damping { get; set; }
         private DampingCalculator dampingCalculator { get; }
-        private IProfile profile { get; }
+        internal IProfile profile { get; set; }
 
         public const string FrequencyDomain = "Frequency Domain";
         public const string TimeDomain = "Time Domain";

@@ -199,6 +199,14 @@ namespace DeepSoilProject.ViewModels
         }
         public void RegisterMessages()
         {
+            WeakReferenceMessenger.Default.Register<ProfilesChangedMessage>(this, (r, m) =>
+            {
+                // The project has replaced its active profile by now; the plots and the
+                // recommended frequencies follow it.
+                var project = WeakReferenceMessenger.Default.Send<ActiveProjectRequestMessage>().Response;
+                if (project?.dampingSettings == Damping)
+                    DampingCalculator.profile = DampingDefinitionChart.profile = dampingDataGridVM.profile = project.activeProfile;
+            });
             WeakReferenceMessenger.Default.Register<MotionAddedMessage>(this, (r, m) => {
                 // A newly added motion gets the same selection handler and unit provider as the
                 // motions present at construction.

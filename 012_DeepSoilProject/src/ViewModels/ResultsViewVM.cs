@@ -445,9 +445,9 @@ namespace DeepSoilProject.ViewModels
                 {
                     // The bedrock item is added only when deconvolution output is enabled and
                     // either the profile's bedrock layer is deconvolved or output is not limited
-                    // to profile layers.
+                    // to the surface.
                     if (projectSettings.bedrockOutputDeconvolution && (SelectedSoilProfile.bedrockLayer.Deconvolution ||
-                        projectSettings.layerOutputSetting != eLayerOutputSetting.ALL_LAYERS))
+                        projectSettings.layerOutputSetting != eLayerOutputSetting.SURFACE_ONLY))
                     {
                         retval.Add(new SelectableLayerVM(ActiveResults.profile.bedrockLayer, bedrockLayerName));
                     }
