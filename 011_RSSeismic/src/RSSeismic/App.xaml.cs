@@ -1150,6 +1150,15 @@ namespace RSSeismic
             DialogLauncher.RegisterView<DeepSoilProject.ViewModels.MotionManagerVM, MotionManagerUC>();
             DialogLauncher.RegisterView<DeepSoilProject.ViewModels.ExportResultsToExcelUCVM, ExportResultsToExcelUC>();
             DialogLauncher.RegisterView<DefaultsDlgVM, DefaultsDlgUC>();
+            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.ScriptingServerManagerWindowVM, ScriptingServerManagerWindow>();
+            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.SelectMotionPairsUCVM, SelectMotionPairsUC>();
+            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.SelectMotionTripletsUCVM, SelectMotionTripletsUC>();
+            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.MotionPairViewUCVM, MotionPairViewUC>();
+            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.MotionTripletViewUCVM, MotionTripletViewUC>();
+            DialogLauncher.RegisterView<S2iMeanSpectrumExportUCVM, S2iMeanSpectrumExportUC>();
+            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.DatabaseInfoVM, DatabaseInfoUC>();
+            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.ImportRSLogPiezometerGroundwatersVM, ImportRSLogPiezometerGroundwatersUC>();
+            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.ImportRSLogMultiFactorAuthenticationVM, ImportRSLogMultiFactorAuthenticationUC>();
         }
         #endregion
         #region dispatcher/animation timer

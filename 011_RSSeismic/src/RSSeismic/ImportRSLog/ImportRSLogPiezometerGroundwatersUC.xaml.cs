@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+
+namespace RSSeismic.ImportRSLog;
+
+public partial class ImportRSLogPiezometerGroundwatersUC : UserControl
+{
+    /// <summary>
+    /// View only; behaviour comes from bindings to its data context.
+    /// </summary>
+    public ImportRSLogPiezometerGroundwatersUC()
+    {
+        InitializeComponent();
+    }
+}
