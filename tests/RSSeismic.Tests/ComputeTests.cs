@@ -20,6 +20,8 @@ public class ComputeTests : IDisposable
     readonly DeepSoilPreferences preferences = new(null);
     readonly ModelCompatibilityHandler handler;
     readonly List<object> notices = new();
+    // Views made by a test listen on the messenger until it lets them go.
+    readonly List<object> views = new();
     Func<bool> cancel = () => false;
     Project? project;
 
@@ -60,6 +62,7 @@ public class ComputeTests : IDisposable
         project?.Unregister();
         WeakReferenceMessenger.Default.UnregisterAll(this);
         WeakReferenceMessenger.Default.UnregisterAll(handler);
+        views.ForEach(WeakReferenceMessenger.Default.UnregisterAll);
         Directory.Delete(dir, true);
     }
 
@@ -155,6 +158,7 @@ public class ComputeTests : IDisposable
         var p = SavedProject();
         p.settings.bedrockOutputDeconvolution = true;
         var view = new ResultsViewVM(p.projectSettings, p.units, p, p.motionProvider, p.ProfileResultDirectoryProvider);
+        views.Add(view);
         foreach (var output in new[] { eLayerOutputSetting.ALL_LAYERS, eLayerOutputSetting.SURFACE_ONLY })
         {
             p.settings.layerOutputSetting = output;
@@ -171,6 +175,7 @@ public class ComputeTests : IDisposable
         var motion = p.motionProvider.motionList.Single();
         // As App builds the damping definition view.
         var view = new DampingDefinitionViewVM(p.units, p.motionProvider, p.dampingSettings, p.settings, p.DeepSoilEngine, p.activeProfile);
+        views.Add(view);
         var calculator = view.DampingCalculator;
         Assert.True(calculator.TryPlotDomainSolution(false, true, motion, out var transfer, out var spectrum, out var error), error);
 
