@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using LORRAVIA.CommonCode;
 
 /// <summary>
@@ -31,6 +32,19 @@ public partial class WizardUC : UserControl
     #endregion
 
     private WizardUCVM wizard => (WizardUCVM)DataContext;
+
+    public static readonly RoutedCommand BackCommand = new(), NextCommand = new(), FinishCommand = new(), CancelCommand = new();
+
+    /// <summary>
+    /// The buttons ask the page again on each requery (input, focus), as pages don't raise a change
+    /// of their Can* values.
+    /// </summary>
+    private void Page_CanExecute(object sender, CanExecuteRoutedEventArgs e)
+    {
+        IWizardPageBase? page = (DataContext as WizardUCVM)?.SelectedItem;
+        e.CanExecute = page is not null && (e.Command == BackCommand ? page.CanBack : e.Command == NextCommand ? page.CanNext
+            : e.Command == FinishCommand ? page.CanFinish : page.CanCancel);
+    }
 
     private void Back_Click(object sender, RoutedEventArgs e) =>
         wizard.SelectedItem = wizard.wizardPages[wizard.wizardPages.IndexOf(wizard.SelectedItem) - 1];
