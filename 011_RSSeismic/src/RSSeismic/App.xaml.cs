@@ -1164,6 +1164,10 @@ namespace RSSeismic
             DialogLauncher.RegisterView<DeepSoilProject.ViewModels.DatabaseInfoVM, DatabaseInfoUC>();
             DialogLauncher.RegisterView<DeepSoilProject.ViewModels.ImportRSLogPiezometerGroundwatersVM, ImportRSLogPiezometerGroundwatersUC>();
             DialogLauncher.RegisterView<DeepSoilProject.ViewModels.ImportRSLogMultiFactorAuthenticationVM, ImportRSLogMultiFactorAuthenticationUC>();
+            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.DatabaseServiceSelectionVM, DatabaseDownload.DatabaseServiceSelectionUC>();
+            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.DatabaseLoginVM, DatabaseDownload.DatabaseLoginUC>();
+            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.DatabaseSearchParameterSelectionVM, DatabaseDownload.DatabaseSearchParameterSelectionUC>();
+            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.DatabaseMotionSelectionVM, DatabaseDownload.DatabaseMotionSelectionUC>();
         }
         #endregion
         #region dispatcher/animation timer
