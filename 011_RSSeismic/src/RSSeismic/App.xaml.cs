@@ -1164,6 +1164,8 @@ namespace RSSeismic
             DialogLauncher.RegisterView<DeepSoilProject.ViewModels.DatabaseInfoVM, DatabaseInfoUC>();
             DialogLauncher.RegisterView<DeepSoilProject.ViewModels.ImportRSLogPiezometerGroundwatersVM, ImportRSLogPiezometerGroundwatersUC>();
             DialogLauncher.RegisterView<DeepSoilProject.ViewModels.ImportRSLogMultiFactorAuthenticationVM, ImportRSLogMultiFactorAuthenticationUC>();
+            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.MotionScalingInputSelectionVM, RSSeismic.View.MotionScalingView.MotionScalingInputSelectionUC>();
+            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.MotionScalingResultsVM, RSSeismic.View.MotionScalingView.MotionScalingResultsUC>();
         }
         #endregion
         #region dispatcher/animation timer
