@@ -1168,6 +1168,8 @@ namespace RSSeismic
             DialogLauncher.RegisterView<DeepSoilProject.ViewModels.DatabaseLoginVM, DatabaseDownload.DatabaseLoginUC>();
             DialogLauncher.RegisterView<DeepSoilProject.ViewModels.DatabaseSearchParameterSelectionVM, DatabaseDownload.DatabaseSearchParameterSelectionUC>();
             DialogLauncher.RegisterView<DeepSoilProject.ViewModels.DatabaseMotionSelectionVM, DatabaseDownload.DatabaseMotionSelectionUC>();
+            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.MotionScalingInputSelectionVM, RSSeismic.View.MotionScalingView.MotionScalingInputSelectionUC>();
+            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.MotionScalingResultsVM, RSSeismic.View.MotionScalingView.MotionScalingResultsUC>();
         }
         #endregion
         #region dispatcher/animation timer
