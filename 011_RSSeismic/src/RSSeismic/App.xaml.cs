@@ -1164,6 +1164,8 @@ namespace RSSeismic
             DialogLauncher.RegisterView<DeepSoilProject.ViewModels.DatabaseInfoVM, DatabaseInfoUC>();
             DialogLauncher.RegisterView<DeepSoilProject.ViewModels.ImportRSLogPiezometerGroundwatersVM, ImportRSLogPiezometerGroundwatersUC>();
             DialogLauncher.RegisterView<DeepSoilProject.ViewModels.ImportRSLogMultiFactorAuthenticationVM, ImportRSLogMultiFactorAuthenticationUC>();
+            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.MotionScalingTargetSpectraVM, RSSeismic.View.MotionScalingView.MotionScalingTargetSpectraUC>();
+            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.MotionScalingParametersSelectionVM, RSSeismic.View.MotionScalingView.MotionScalingParametersSelectionUC>();
         }
         #endregion
         #region dispatcher/animation timer
