@@ -20,11 +20,13 @@ using LORRAVIA.CommonCode_WPF;
 using LORRAVIA.CommonCode_WPF.Themes;
 using LORRAVIA.CommonCode_WPF.View;
 using LORRAVIA.IconLibrary;
+using RSSeismic.DatabaseDownload;
 using RSSeismic.ImportRSLog;
 using RSSeismic.View;
 using RSSeismic.View.CorrectionView;
 using RSSeismic.View.CurveFittingView;
 using RSSeismic.View.EstimateKappaView;
+using RSSeismic.View.MotionScalingView;
 using RSSeismic.View.ResultsView;
 using RSSeismic.View.SingleElementTestView;
 using RSSeismic.View.SingleMotionView;
@@ -1164,12 +1166,14 @@ namespace RSSeismic
             DialogLauncher.RegisterView<DeepSoilProject.ViewModels.DatabaseInfoVM, DatabaseInfoUC>();
             DialogLauncher.RegisterView<DeepSoilProject.ViewModels.ImportRSLogPiezometerGroundwatersVM, ImportRSLogPiezometerGroundwatersUC>();
             DialogLauncher.RegisterView<DeepSoilProject.ViewModels.ImportRSLogMultiFactorAuthenticationVM, ImportRSLogMultiFactorAuthenticationUC>();
-            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.DatabaseServiceSelectionVM, DatabaseDownload.DatabaseServiceSelectionUC>();
-            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.DatabaseLoginVM, DatabaseDownload.DatabaseLoginUC>();
-            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.DatabaseSearchParameterSelectionVM, DatabaseDownload.DatabaseSearchParameterSelectionUC>();
-            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.DatabaseMotionSelectionVM, DatabaseDownload.DatabaseMotionSelectionUC>();
-            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.MotionScalingInputSelectionVM, RSSeismic.View.MotionScalingView.MotionScalingInputSelectionUC>();
-            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.MotionScalingResultsVM, RSSeismic.View.MotionScalingView.MotionScalingResultsUC>();
+            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.DatabaseServiceSelectionVM, DatabaseServiceSelectionUC>();
+            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.DatabaseLoginVM, DatabaseLoginUC>();
+            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.DatabaseSearchParameterSelectionVM, DatabaseSearchParameterSelectionUC>();
+            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.DatabaseMotionSelectionVM, DatabaseMotionSelectionUC>();
+            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.MotionScalingInputSelectionVM, MotionScalingInputSelectionUC>();
+            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.MotionScalingResultsVM, MotionScalingResultsUC>();
+            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.MotionScalingTargetSpectraVM, MotionScalingTargetSpectraUC>();
+            DialogLauncher.RegisterView<DeepSoilProject.ViewModels.MotionScalingParametersSelectionVM, MotionScalingParametersSelectionUC>();
         }
         #endregion
         #region dispatcher/animation timer
