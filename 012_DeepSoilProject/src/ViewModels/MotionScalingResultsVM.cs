@@ -522,10 +522,10 @@ namespace DeepSoilProject.ViewModels
 
         private void SaveSelectedMotionsToDirectory(out string errorMsg)
         {
-            // Only the ticked motions with time-series data are saved. This excludes spectrum-only
-            // entries such as the mean, standard-deviation and target curves, assuming those carry
-            // no seismic data.
-            List<IMotion> motionList = ScaledMotions.Where(x => x.isSelected && x.seismicData.Any()).ToList();
+            // Only motions with time-series data are saved. This excludes spectrum-only entries
+            // such as the mean, standard-deviation and target curves, assuming those carry no
+            // seismic data.
+            List<IMotion> motionList = ScaledMotions.Where(x => x.seismicData.Any()).ToList();
 
             DidFinish = DatabaseMotionSelectionVM.SaveMotionsToLibrary(motionList, tempFolder, OutputFolderPath, motionProvider, overwrite: true, 
                 out errorMsg, out List<string> summary);
