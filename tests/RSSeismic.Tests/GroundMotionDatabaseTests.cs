@@ -221,6 +221,8 @@ public class GroundMotionDatabaseTests : IDisposable
     {
         var page = new MotionScalingTargetSpectraVM(new MotionLibrary(preferences).Units);
         var target = page.TargetSpectraCalculator;
+        var raised = new List<string?>();
+        page.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
         target.SelectedSpectraProfile = eTargetSpectraModel.REXEL;
         await target.GenerateSpectraDataCommand.ExecuteAsync(null);
         // Naples on rock, NTC18 life-safety state, 50-year life, class II: 475 years, ag = 0.17 g,
@@ -230,6 +232,8 @@ public class GroundMotionDatabaseTests : IDisposable
         Assert.Equal(2.5 * 0.17, rexel.Single(x => x.period == 0.3).sa, 3);
         Assert.Equal(2.5 * 0.17 * 0.4 * 2 / 16, rexel.Last().sa, 3);
         Assert.True(page.CanNext);
+        // The wizard's Next button hears of it.
+        Assert.Contains(nameof(page.CanNext), raised);
 
         target.SelectedSpectraProfile = eTargetSpectraModel.NSHMP;
         await target.GenerateSpectraDataCommand.ExecuteAsync(null);
@@ -238,6 +242,23 @@ public class GroundMotionDatabaseTests : IDisposable
         Assert.Equal(new[] { 0.1, 0.2, 0.5, 1, 2, 5 }, nshmp.Select(x => x.period));
         Assert.Equal(new[] { 1.9, 2.0, 1.55, 0.8, 0.45, 0.2 }, nshmp.Select(x => Math.Round(x.sa, 3)));
         Assert.Empty(dialogs.Messages);
+
+        // A user-defined target after a generated one gets the number of points typed.
+        target.SelectedSpectraProfile = eTargetSpectraModel.UserDefined;
+        target.UserDefinedRow = 5;
+        Assert.Equal(5, target.SpectraDataVM.SpectraSource.Count);
+    }
+
+    [Fact]
+    public void EsmChoiceFiltersChosenOnTheSearchPageReachTheQueryAsCodes()
+    {
+        var filters = new DatabaseMetadataFiltersVM(eGroundMotionDatabase.fdsn);
+        var all = GenericFilterVM.GenerateAllFilters(filters);
+        // A single choice of (code, name) pairs, and a multiple choice of plain strings.
+        var instrument = all.Single(f => f.PropertyPath == nameof(FDSNWaveformsMetadataFilters.InstrumentType));
+        instrument.SelectedItems = instrument.OptionsList.First();
+        all.Single(f => f.PropertyPath == nameof(FDSNStationsMetadataFilters.SoilClass)).SelectedItems = new List<object> { "A", "C" };
+        Assert.Equal("instrument-type=A&soil-class=A,C", filters.ApplyFilters(eGroundMotionDatabase.fdsn));
     }
 
     /// <summary>

@@ -24,8 +24,14 @@ public partial class WizardUC : UserControl
         InitializeComponent();
         DataContextChanged += (s, e) =>
         {
+            if (e.OldValue is WizardUCVM old)
+                old.PropertyChanged -= Wizard_PropertyChanged;
             if (e.NewValue is WizardUCVM vm)
+            {
+                vm.PropertyChanged += Wizard_PropertyChanged;
                 vm.SelectedItem ??= vm.wizardPages.FirstOrDefault();
+                FollowPage(vm.SelectedItem);
+            }
         };
     }
 
@@ -35,9 +41,32 @@ public partial class WizardUC : UserControl
 
     public static readonly RoutedCommand BackCommand = new(), NextCommand = new(), FinishCommand = new(), CancelCommand = new();
 
+    private INotifyPropertyChanged? shownPage;
+
+    private void Wizard_PropertyChanged(object? sender, PropertyChangedEventArgs e)
+    {
+        if (e.PropertyName == nameof(WizardUCVM.SelectedItem))
+            FollowPage((sender as WizardUCVM)?.SelectedItem);
+    }
+
     /// <summary>
-    /// The buttons ask the page again on each requery (input, focus), as pages don't raise a change
-    /// of their Can* values.
+    /// The buttons follow the shown page: any change it raises (its Can* values, or data that
+    /// arrived from background work) has them ask it again, on the UI thread.
+    /// </summary>
+    private void FollowPage(IWizardPageBase? page)
+    {
+        if (shownPage is not null)
+            shownPage.PropertyChanged -= Page_PropertyChanged;
+        shownPage = page as INotifyPropertyChanged;
+        if (shownPage is not null)
+            shownPage.PropertyChanged += Page_PropertyChanged;
+    }
+
+    private void Page_PropertyChanged(object? sender, PropertyChangedEventArgs e) =>
+        Dispatcher.BeginInvoke(System.Windows.Input.CommandManager.InvalidateRequerySuggested);
+
+    /// <summary>
+    /// The buttons ask the page again on each requery: input, focus, or a change the page raises.
     /// </summary>
     private void Page_CanExecute(object sender, CanExecuteRoutedEventArgs e)
     {

@@ -15,8 +15,10 @@ namespace RSSeismic
         public SoilLayerChartUC()
         {
             InitializeComponent();
-            // Wires the image-export and zoom hooks each time the chart gets a new view model.
+            // Wires the image-export and zoom hooks each time the chart gets a new view model, and
+            // moves the chart to the new view model's chart when the control's DataContext changes.
             GetChartControl().DataContextChanged += ChartDataContextChanged;
+            DataContextChanged += ChartDataContextChanged;
         }
 
         protected ChartControl GetChartControl()

@@ -102,6 +102,9 @@ namespace DeepSoilProject.ViewModels
             if (val is IFilterOptions filterOptions)
             {
                 var selected = filterOptions.SelectedItems;
+                // A single choice is a plain string or a (code, name) pair, whose code is sent.
+                if (selected is ITuple { Length: 2 } pair && pair[0] is string code && pair[1] is string)
+                    selected = code;
                 if (selected is string selectedStr && !string.IsNullOrWhiteSpace(selectedStr))
                 {
                     return $"{displayString}={selectedStr}";
@@ -111,14 +114,15 @@ namespace DeepSoilProject.ViewModels
                     List<string> selections = new List<string>();
                     foreach (var item in enumerable)
                     {
-                        // Only (string, string) pairs are kept, and only the first part goes into
-                        // the comma list. For example ("HN", "x") and ("BH", "y") give
-                        // "cha=HN,BH".
+                        // (code, name) pairs send their code and plain strings themselves. For
+                        // example ("HN", "x") and ("BH", "y") give "cha=HN,BH".
                         if (item is ITuple tuple && tuple.Length == 2)
                         {
                             if (tuple[0] is string itemStr && tuple[1] is string)
                                 selections.Add(itemStr);
                         }
+                        else if (item is string plainStr)
+                            selections.Add(plainStr);
                     }
                     string selectionStr = string.Join<string>(',', selections);
                     if (string.IsNullOrWhiteSpace(selectionStr))
@@ -127,7 +131,7 @@ namespace DeepSoilProject.ViewModels
                 }
                 else if (selected != null)
                 {
-                    // A selection that is neither a string nor a multi-select list is reset here,
+                    // Any other selection (e.g. a list on a single-choice filter) is reset here,
                     // and no term comes out.
                     filterOptions.SelectedItems = null; // just clear the selected item
                 }

@@ -63,6 +63,8 @@ namespace DeepSoilProject.ViewModels
         /// </summary>
         private void UpdateChart_SpectralDataGridChanged(int pointIndex)
         {
+            // The target's points have changed, and with them whether Next is allowed.
+            OnPropertyChanged(nameof(CanNext));
             _ = Task.Run(() =>
             {
                 // Cancel any pending update

@@ -267,7 +267,11 @@ public partial class TargetSpectraCalculatorVM : ObservableObject
                 SpectraDataVM.SpectraDataEditable = true;
             }
             else
+            {
                 SpectraDataVM.InitUserDefinedData();
+                // Kept equal to the rows made, as above, so a typed count is taken from there.
+                UserDefinedRow = SpectraDataVM.SpectraSource.Count;
+            }
         }
         else
         {

@@ -26,6 +26,7 @@ namespace DeepSoilProject.ViewModels
 
             var options = new MultipaneChartOptionsViewModel(new XYChartOptions() { ShowLegend = true, ChartTitle = chartTitle });
             var chart = new CopyableMultipaneChartVM(options);
+            chart.ExportChartToExcelCommand = ExportChartToExcelCommand;
             options.XAxisVM.axisOptions.Title = unitProvider.addUnitString("Time", unitProvider.TimeString, false);
             options.ShowOnlyInFocusedPane = true;
 

@@ -22,6 +22,7 @@ namespace RSSeismic.View
             // so the handler is attached afterwards.
             InitializeComponent();
             GetChartControl().DataContextChanged += ChartDataContextChanged;
+            DataContextChanged += ChartDataContextChanged;
         }
         protected ChartControl GetChartControl()
         {

@@ -17,6 +17,7 @@ namespace RSSeismic.View
             // assigned there.
             InitializeComponent();
             GetChartControl().DataContextChanged += ChartDataContextChanged;
+            DataContextChanged += ChartDataContextChanged;
         }
         protected DevExpress.Xpf.Charts.ChartControl GetChartControl()
         {
