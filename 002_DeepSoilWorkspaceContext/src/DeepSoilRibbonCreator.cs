@@ -528,17 +528,18 @@ public class DeepSoilRibbonCreator : RibbonCreator
 
         if (mainCategory is not null)
         {
-            // Throws if no tab in the main category is selected, since First has no fallback. The
+            // No tab in the main category may be selected when another category is active. The
             // selected tab's name is captured before the tabs are cleared and rebuilt, so the user
             // stays on the same view after a recent-files refresh.
-            var selectedTab = mainCategory.Tabs.First(x => x.IsTabSelected);
+            var selectedTab = mainCategory.Tabs.FirstOrDefault(x => x.IsTabSelected);
             mainCategory.Tabs.Clear();
             addAllRibbonTabs(mainCategory, cm);
             // Tabs are matched by Name, not by reference, because every tab object was just
             // replaced. Two tabs share TABNAME_MOTIONS only if the motion-manager tab is also
             // added, and then the first match wins. This throws if the selected name no longer
             // exists among the rebuilt tabs.
-            mainCategory.Tabs.First(x => x.Name == selectedTab.Name).IsTabSelected = true;
+            if (selectedTab != null)
+                mainCategory.Tabs.First(x => x.Name == selectedTab.Name).IsTabSelected = true;
         }
     }
 

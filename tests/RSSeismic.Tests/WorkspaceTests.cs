@@ -120,4 +120,17 @@ public class WorkspaceTests : IDisposable
         Assert.Empty(workspace.DocumentViews);
         Assert.True(workspace.IsLandingPageVisible);
     }
+
+    [Fact]
+    public void RecentFilesChangeWhileNoMainTabIsSelectedRebuildsTheTabs()
+    {
+        // Another ribbon category's tab is picked, so no main tab is selected.
+        var oldTab = Tab(DeepSoilRibbonCreator.TABNAME_BLANK);
+        foreach (var tab in workspace.ribbonViewModel.Categories.SelectMany(c => c.Tabs))
+            tab.IsTabSelected = false;
+
+        WeakReferenceMessenger.Default.Send(new RecentFilesFoldersChangedMessage());
+
+        Assert.NotSame(oldTab, Tab(DeepSoilRibbonCreator.TABNAME_BLANK));
+    }
 }
