@@ -78,13 +78,13 @@ public class LORRAVIADoubleValidation : LORRAVIAValidation<double>
 
         if (!string.IsNullOrEmpty(minValueString) && !IsStringNegativeInf(minValueString))
         {
-            // Uses the current culture, unlike the invariant parse of user input in ParseInput.
-            _minValue = Convert.ToDouble(minValueString);
+            // Uses the invariant culture, like the parse of user input in ParseInput.
+            _minValue = Convert.ToDouble(minValueString, CultureInfo.InvariantCulture);
         }
 
         if (!string.IsNullOrEmpty(maxValueString) && !IsStringInf(maxValueString))
         {
-            _maxValue = Convert.ToDouble(maxValueString);
+            _maxValue = Convert.ToDouble(maxValueString, CultureInfo.InvariantCulture);
         }
 
         // If they default to the same value once parsed, then they haven't been set to new values, so just reset to full range
