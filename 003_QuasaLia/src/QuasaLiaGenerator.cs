@@ -43,12 +43,12 @@ namespace QuasaLia
                     var newBackingClass = backingClass.GetType().GetProperty(parseString.Substring(0, index))?.GetValue(backingClass);
                     // When a segment can't be resolved, the current owner is returned and
                     // parseString stays as it is, dots included.
-                    if (newBackingClass != null)
+                    if (newBackingClass is IQuasaLia newOwner)
                     {
                         parseString = parseString.Substring(index + 1);
-                        // If the value is not an IQuasaLia, the as cast passes null into the next
-                        // call.
-                        return QuasaLiaGeneratorModel.ParseStringForVariable(ref parseString, newBackingClass as IQuasaLia);
+                        // Only an IQuasaLia value is drilled into; any other value is treated as
+                        // an unresolved segment.
+                        return QuasaLiaGeneratorModel.ParseStringForVariable(ref parseString, newOwner);
                     }
                 }
 
