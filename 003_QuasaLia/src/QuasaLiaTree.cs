@@ -47,14 +47,16 @@ public class QuasaLiaTree : IQuasaLiaTree
     }
 
     /// <summary>
-    /// Adopts an existing node as root without touching nextNodeID. IDs added later start at 0 and
-    /// can therefore collide with IDs already in the adopted subtree.
+    /// Adopts an existing node as root. IDs added later start above the highest ID already in the
+    /// adopted subtree.
     /// </summary>
     public QuasaLiaTree(IRFCTreeNode newRootNode)
     {
         rootNode = newRootNode;
         currentNode = rootNode;
         treeFilter = QuasaLiaTreeFilter.NONE.Value;
+        EnsureTreeFinalized();
+        nextNodeID = nodeFinder.Keys.Max() + 1;
     }
 
     /// <summary>
