@@ -22,7 +22,7 @@ internal sealed class AdaptiveNumericLabelProvider : NumericLabelProvider
         // Fixed-point keeps at most four decimals, so 0.00003 becomes "0" and falls through to
         // scientific notation as "3E-5".
         string fixedStr = d.ToString("0.####", CultureInfo.InvariantCulture);
-        return fixedStr != "0"
+        return fixedStr != "0" && fixedStr != "-0"
             ? fixedStr
             : d.ToString("0.##E+0", CultureInfo.InvariantCulture);
     }
