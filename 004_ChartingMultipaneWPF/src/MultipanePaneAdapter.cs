@@ -251,12 +251,12 @@ namespace ChartingMultipane.WPF
                 return;
             }
 
-            // An auto-fitting axis reports ranges it computed itself. When linked, a one-shot fit
-            // is turned into a fixed range and shared; an Always axis, or any auto-fitting
-            // unlinked axis, keeps fitting and is not copied out.
+            // An auto-fitting axis reports ranges it computed itself. A one-shot fit is turned
+            // into a fixed range and recorded (shared when linked); an Always axis keeps fitting
+            // and is not copied out.
             if (_xAxisVm != null && IsAutoFitting(_xAxisVm.AutoRange))
             {
-                if (!_host.LinkPrimaryXAxes || _xAxisVm.AutoRange == SciChart.Charting.Visuals.Axes.AutoRange.Always)
+                if (_xAxisVm.AutoRange == SciChart.Charting.Visuals.Axes.AutoRange.Always)
                 {
                     return;
                 }
@@ -288,8 +288,8 @@ namespace ChartingMultipane.WPF
                 return;
             }
 
-            // Same rule as the inbound handler: linked Once-fitting stops fitting so the shared
-            // range can be applied, while Always, or unlinked auto-fitting, leaves the axis alone.
+            // Linked Once-fitting stops fitting so the shared range can be applied, while Always,
+            // or unlinked auto-fitting, leaves the axis alone.
             if (IsAutoFitting(_xAxisVm.AutoRange))
             {
                 if (!_host.LinkPrimaryXAxes || _xAxisVm.AutoRange == SciChart.Charting.Visuals.Axes.AutoRange.Always)
