@@ -263,7 +263,7 @@ internal static class MultipaneSeriesFactory
             Fill = CreateSeriesFill(series.Color, alpha: 255),
             AntiAliasing = true,
             ShowDataLabels = series.ShowLabels,
-            DataPointWidth = ResolveRelativeBarWidth(series.BarWidth),
+            DataPointWidth = ResolveStackedBarWidthRatio(series),
             StackedGroupId = series.Pane?.Title ?? "default",
             DataLabelProvider = series.ShowLabels ? new SeriesNameBarDataLabelProvider() : null,
         };
@@ -309,6 +309,35 @@ internal static class MultipaneSeriesFactory
 
     public static double ResolveRelativeBarWidth(double? barWidth)
         => barWidth is > 0 ? barWidth.Value : 0.8d;
+
+    public static double ResolveStackedBarWidthRatio(MultipaneSeriesModel series)
+    {
+        if (series.BarWidth is not > 0d || series.XValues is not { Length: > 0 } xs)
+        {
+            return ResolveRelativeBarWidth(null);
+        }
+
+        // A lone bar is written as band samples one step apart, so each sample fills its step.
+        if (xs.Length == 1)
+        {
+            return 1d;
+        }
+
+        // Convert the data-unit width into a ratio of the smallest spacing between bars.
+        var sorted = (double[])xs.Clone();
+        System.Array.Sort(sorted);
+        double minSpacing = double.MaxValue;
+        for (int i = 1; i < sorted.Length; i++)
+        {
+            double d = sorted[i] - sorted[i - 1];
+            if (d > 0d && d < minSpacing)
+            {
+                minSpacing = d;
+            }
+        }
+
+        return minSpacing == double.MaxValue ? ResolveRelativeBarWidth(null) : series.BarWidth.Value / minSpacing;
+    }
 
     public static LineRenderableSeriesViewModel CreateConstantLine(
         double value,

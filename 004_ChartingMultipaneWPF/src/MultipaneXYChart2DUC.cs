@@ -905,7 +905,7 @@ namespace ChartingMultipane.WPF
 
             if (propertyName == null || propertyName == nameof(MultipaneSeriesModel.BarWidth))
             {
-                stacked.DataPointWidth = MultipaneSeriesFactory.ResolveRelativeBarWidth(series.BarWidth);
+                stacked.DataPointWidth = MultipaneSeriesFactory.ResolveStackedBarWidthRatio(series);
             }
 
             RefreshLegendIfNeeded(series, propertyName);
