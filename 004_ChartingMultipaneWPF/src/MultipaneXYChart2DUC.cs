@@ -1055,6 +1055,8 @@ namespace ChartingMultipane.WPF
                     if (e.PropertyName is nameof(MultipaneChartOptions.HighlightPoints) or null)
                     {
                         RebuildRenderableSeries();
+                        ScheduleAbsoluteColumnBarWidthRefresh();
+                        ScheduleConstantLineSeriesRebuild();
                     }
                 }
             });
