@@ -181,7 +181,13 @@ namespace AppAPI
             if(gotType)
             {
                 var bytes = new byte[blobLength];
-                data.Read(bytes, 0, blobLength);
+                int read = 0;
+                while(read < blobLength)
+                {
+                    int n = data.Read(bytes, read, blobLength - read);
+                    if(n <= 0) break;
+                    read += n;
+                }
 
                 targetHelper.FromData(bytes);
                 return true;
