@@ -63,9 +63,8 @@ namespace LORRAVIA.CommonCode
 
         public string Report(bool show_window=false, bool total_time_only = false)
         {
-            // Report also ends the current event, and it can add a zero entry when the watch was
-            // already stopped.
-            Stop();// wrap up last event
+            // Report also ends the current event when the watch is still running.
+            if (base.IsRunning) Stop();// wrap up last event
 
             string report = "";
             if (_event_time != null)
