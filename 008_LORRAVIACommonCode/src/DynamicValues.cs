@@ -132,17 +132,20 @@ public static class DynamicValue {
             this.name = name;
             this.getter = getter;
             currentT = source.Value;
-            // The source's ValueChanged is never subscribed, so the hook stays on this first
-            // instance even when the source changes.
+            // The source's ValueChanged is subscribed, so the hook moves to each new instance
+            // when the source changes.
             hookupNewT(source.Value);
+            source.ValueChanged += hookupNewT;
         }
 
         private void hookupNewT(T newValue) {
             // On the first call currentT equals newValue, so the removal only prevents a duplicate
-            // handler; a null value throws here.
-            currentT.PropertyChanged -= PropertyChanged;
+            // handler; a null value has nothing to hook.
+            if(currentT != null)
+                currentT.PropertyChanged -= PropertyChanged;
             currentT = newValue;
-            currentT.PropertyChanged += PropertyChanged;
+            if(currentT != null)
+                currentT.PropertyChanged += PropertyChanged;
         }
 
         private void PropertyChanged(object? o, PropertyChangedEventArgs e) {
@@ -166,9 +169,11 @@ public static class DynamicValue {
             this.map = map;
             this.propName = propName;
             this.source = source;
-            // The first value is stored but not hooked, so its property changes are not reported
-            // until the source changes once.
+            // The first value is stored and hooked, so its property changes are reported
+            // before the source changes.
             oldITP = source.Value;
+            if(oldITP.HasValue)
+                oldITP.Value.PropertyChanged += PropertyChanged;
             source.ValueChanged += SourceChanged;
         }
 
