@@ -63,14 +63,14 @@ namespace LORRAVIA.CommonCode
         public bool Undo()
         {
             bool success = true;
-            foreach (IUndoableAction action in PostActions)
+            for (int i = PostActions.Count - 1; i >= 0; i--)
             {
-                success &= action.Undo();
+                success &= PostActions[i].Undo();
             }
             success &= BaseAction.Undo();
-            foreach (IUndoableAction action in PreActions)
+            for (int i = PreActions.Count - 1; i >= 0; i--)
             {
-                success &= action.Undo();
+                success &= PreActions[i].Undo();
             }
             return success;
         }
