@@ -408,6 +408,7 @@ namespace LORRAVIA.CommonCode_WPF
             // https://docs.devexpress.com/WPF/DevExpress.Xpf.Docking.ContentItem.Content
             // Use ContentControl to hide DevExpress error showing they have used PanelHolder where the ContentControl was added
             ContentControl contentControl = new ContentControl();
+            contentControl.Resources.MergedDictionaries.Add(_rd);
             // An empty binding makes the content follow the DataContext, so the view model is
             // rendered through the registered template.
             Binding binding = new Binding();
