@@ -30,7 +30,7 @@ namespace LORRAVIA.CommonCode_WPF
             if (d != null)
             {
                 Control c = d as Control;
-                if (c != null && (bool)e.NewValue)
+                if (c != null && (bool?)e.NewValue == true)
                 {
                     // Resets the value to false before focusing, so the next true assignment is a
                     // real change and fires this callback again. The nested change to false does
