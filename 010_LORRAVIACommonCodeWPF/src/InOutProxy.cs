@@ -44,8 +44,7 @@ namespace LORRAVIA.CommonCode_WPF
                         // When Out is changed by its binding rather than by the proxy itself, the
                         // proxy pushes In back so Out follows In again.
                         if (DependencyPropertyHelper
-                                .GetValueSource(p, args.Property).BaseValueSource !=
-                            BaseValueSource.Local)
+                                .GetValueSource(p, args.Property).IsExpression)
                             if (p is InOutProxy proxy)
                             {
                                 var tmp = proxy.In;
