@@ -29,6 +29,7 @@ namespace LORRAVIA.CommonCode_WPF
         private readonly INotifyCollectionChanged collectionNotify;
         private readonly Action<T> handleItemAdded;
         private readonly Action<T> handleItemRemoved;
+        private List<T> items;
 
         public NotifyCollectionChangedHelper(IEnumerable<T> collection, Action<T> handleItemAdded, Action<T> handleItemRemoved)
         {
@@ -50,6 +51,7 @@ namespace LORRAVIA.CommonCode_WPF
                 handleItemAdded(item);
             }
 
+            items = collection.ToList();
             collectionNotify.CollectionChanged += CollectionChanged;
         }
 
@@ -70,14 +72,32 @@ namespace LORRAVIA.CommonCode_WPF
                         handleItemRemoved(o);
                     }
                     break;
-                // Replace, Move and Reset call neither callback. Items swapped out or cleared this
-                // way never reach handleItemRemoved.
                 case NotifyCollectionChangedAction.Replace:
-                case NotifyCollectionChangedAction.Move:
+                    foreach (T o in (e.OldItems != null ? e.OldItems.OfType<T>() : Enumerable.Empty<T>()))
+                    {
+                        handleItemRemoved(o);
+                    }
+                    foreach (T o in (e.NewItems != null ? e.NewItems.OfType<T>() : Enumerable.Empty<T>()))
+                    {
+                        handleItemAdded(o);
+                    }
+                    break;
                 case NotifyCollectionChangedAction.Reset:
+                    foreach (T o in items)
+                    {
+                        handleItemRemoved(o);
+                    }
+                    foreach (T o in collection)
+                    {
+                        handleItemAdded(o);
+                    }
+                    break;
+                // Move calls neither callback.
+                case NotifyCollectionChangedAction.Move:
                 default:
                     break;
             }
+            items = collection.ToList();
         }
 
         public void Dispose()
