@@ -29,11 +29,12 @@ namespace LORRAVIA.CommonCode_WPF
                     {
                         this.closeWasInvoked = true;
                         // A failed validation after OK keeps the window open and clears the
-                        // result. The guard flag stays set, so this handler will not close the
-                        // window on a later view model close.
+                        // result. The guard flag is cleared, so a later view model close can
+                        // still close the window.
                         if (vm.DialogResult && !this.ValidateParameters())
                         {
                             vm.InvalidateDialogResult();
+                            this.closeWasInvoked = false;
                             return;
                         }
                         this.Close();
