@@ -189,8 +189,11 @@ namespace LORRAVIA.CommonCode_WPF
                     ((LORRAVIABackgroundWorker)wks[i]).LongActionHandler = this;
                     ((LORRAVIABackgroundWorker)wks[i]).WorkerReportsProgress = wk.WorkerReportsProgress;
                     ((LORRAVIABackgroundWorker)wks[i]).WorkerSupportsCancellation = wk.WorkerSupportsCancellation;
-                    DoWorkEventArgs c = new DoWorkEventArgs(args[i]);
-                    DoWorks[i](wks[i], c);
+                    if (args != null && args.Length > i)
+                    {
+                        DoWorkEventArgs c = new DoWorkEventArgs(args[i]);
+                        DoWorks[i](wks[i], c);
+                    }
                     // A step that cancelled its own worker cancels the outer one, which ends the
                     // loop before the next step.
                     if (((LORRAVIABackgroundWorker)wks[i]).CancellationPending)
@@ -285,6 +288,10 @@ namespace LORRAVIA.CommonCode_WPF
                 {
                     wk.event_OnComplete = OnComplete;
                     wk.RunWorkerCompleted += RunWorkerCompleted;
+                }
+                else
+                {
+                    wk.RunWorkerCompleted += (s, e) => workers.Remove(wk);
                 }
                 if (arg != null)
                     wk.RunWorkerAsync(arg);
