@@ -147,6 +147,7 @@ namespace LORRAVIA.CommonCode_WPF.SearchBar
         {
             if (clickHandled)
             {
+                clickHandled = false;
                 var vm = DataContext as SearchBarItemModel;
                 if(vm is not null)
                     vm.SearchText = String.Empty;
