@@ -19,7 +19,7 @@ namespace LORRAVIA.CommonCode_WPF
 
         protected Style? SelectStyle(BaseHeaderItemModel? item, HeaderItemControl? container)
         {
-            return container?.TryFindResource(item?.ResourceKey) as Style;
+            return item?.ResourceKey == null ? null : container?.TryFindResource(item.ResourceKey) as Style;
         }
     }
 }
