@@ -72,10 +72,12 @@ namespace LORRAVIA.CommonCode_WPF.Themes
             if (dark_val?.CanFreeze == true) { dark_val.Freeze(); }
             ThemeControl.AddDarkLightObjectToLookup(ThemedControlType.Brush, themedResourceLookup.Name, light_val, dark_val);
             // Brushes alone are also written straight into application resources with the light
-            // value, so XAML bindings resolve before the first ChangeTheme call. This needs
-            // Application.Current to exist, unlike the icon and media colour helpers, which check
-            // for null.
-            appResources[themedResourceLookup.Name] = light_val;
+            // value, so XAML bindings resolve before the first ChangeTheme call. Like the icon and
+            // media colour helpers, the write is skipped when there is no Application.Current.
+            if (appResources != null)
+            {
+                appResources[themedResourceLookup.Name] = light_val;
+            }
         }
         public static void AddToMediaPenDictionaries(ThemedResourceLookup themedResourceLookup, Pen light_val, Pen dark_val = null)
         {
@@ -223,7 +225,7 @@ namespace LORRAVIA.CommonCode_WPF.Themes
         {
             get
             {
-                return System.Windows.Application.Current.Resources;
+                return System.Windows.Application.Current?.Resources;
             }
         }
 
