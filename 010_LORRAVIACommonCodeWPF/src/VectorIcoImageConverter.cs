@@ -44,9 +44,9 @@ namespace LORRAVIA.CommonCode_WPF
                 // bitmap.
                 if (key?.EndsWith(SVG_EXT) == true)
                 {
-                    Uri imageUri = new Uri("pack://application:,,," + key);
                     try
                     {
+                        Uri imageUri = new Uri("pack://application:,,," + key);
                         // Using: https://docs.devexpress.com/WPF/2197/export-and-printing/export/export-to-us …
                         //.. and: pack URIs https://learn.microsoft.com/en-gb/dotnet/desktop/wpf/app-development/pack-uris-in-wpf
                         return WpfSvgRenderer.CreateImageSource(
@@ -60,7 +60,7 @@ namespace LORRAVIA.CommonCode_WPF
                             true
                             );
                     }
-                    catch (UriFormatException) { return null; }
+                    catch (Exception) { return null; }
                 }
                 if (string.IsNullOrEmpty(key)) return null;
                 try
