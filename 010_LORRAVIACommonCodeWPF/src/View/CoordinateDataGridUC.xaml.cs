@@ -18,17 +18,35 @@ namespace LORRAVIA.CommonCode_WPF.View
         {
             InitializeComponent();
             Loaded += CoordinateGrid_Loaded;
+            Unloaded += CoordinateGrid_Unloaded;
+        }
+
+        private CoordinateDataGridVM? _subscribedVM;
+
+        private void CoordinateGrid_Unloaded(object sender, RoutedEventArgs e)
+        {
+            if (_subscribedVM is CoordinateDataGridVM dataContext)
+            {
+                dataContext.OnSelectAll -= SelectAllCells;
+                dataContext.OnCut -= CutToClipboard;
+                dataContext.OnCopy -= CopyToClipboard;
+                dataContext.OnPaste -= PasteFromClipboard;
+                dataContext.OnBeginDataUpdate -= CoordinateDataGrid.BeginDataUpdate;
+                dataContext.OnEndDataUpdate -= CoordinateDataGrid.EndDataUpdate;
+                _subscribedVM = null;
+            }
         }
 
         /// <summary>
         /// Subscribes only if the DataContext is already a CoordinateDataGridVM when the control
-        /// loads. The view model handlers are added on each Loaded event, so reloading the control
-        /// adds duplicate subscriptions.
+        /// loads. The view model handlers are added on each Loaded event and removed on Unloaded.
         /// </summary>
         private void CoordinateGrid_Loaded(object sender, RoutedEventArgs e)
         {
             if (DataContext is CoordinateDataGridVM dataContext)
             {
+                CoordinateGrid_Unloaded(sender, e);
+                _subscribedVM = dataContext;
                 dataContext.OnSelectAll += SelectAllCells;
                 dataContext.OnCut += CutToClipboard;
                 dataContext.OnCopy += CopyToClipboard;

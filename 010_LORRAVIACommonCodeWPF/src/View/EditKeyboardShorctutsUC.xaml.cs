@@ -49,13 +49,14 @@ public partial class EditKeyboardShorctutsUC : UserControl
     }
 
     /// <summary>
-    /// The handlers are added on every Loaded and never removed, so reloading the control
-    /// subscribes them again.
+    /// The handlers are added once, on the first Loaded with the view model set, so reloading
+    /// the control does not subscribe them again.
     /// </summary>
     private void EditKeyboardShorctutsUC_Loaded(object sender, RoutedEventArgs e)
     {
         if (DataContext is EditKeyboardShortcutsViewModel input)
         {
+            Loaded -= EditKeyboardShorctutsUC_Loaded;
             input.ClearAlertText += ClearAlertText;
             input.AddAlertTextInline += AddAlertTextInline;
             input.AddAlertTextInlineBold += AddAlertTextInlineBold;
