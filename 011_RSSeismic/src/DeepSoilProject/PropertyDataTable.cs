@@ -249,10 +249,9 @@ namespace DeepSoilProject
                             if (col_index >= 0)
                             {
                                 PropertyInfo pi = propNode.nodeValue.GetType().GetProperty(dispAtt.displayString);
-                                // The value is looked up on the outer property even though pi was
-                                // taken from the child's type. GetCellValue then falls back to
-                                // searching child members when the lookup does not apply directly.
-                                AddLabel(row_index, col_index, property, pi, draw_param);
+                                // The value is looked up on the child object, whose type pi was
+                                // taken from.
+                                AddLabel(row_index, col_index, propNode.nodeValue, pi, draw_param);
                             }
                         }
 
@@ -452,7 +451,10 @@ namespace DeepSoilProject
                                     // property on the node's own type.
                                     pi = propertyNode.nodeValue.GetType().GetProperty(dispAtt.displayString);
                                     if (pi != null && header == GetStringForNode(pi, units))
+                                    {
+                                        parentProperty = propertyNode.nodeValue;
                                         return pi;
+                                    }
                                 }
 
                                 pi = getPropertyInfo(propertyTree, propertyNode.nodeValue, units, header, ref parentProperty);
