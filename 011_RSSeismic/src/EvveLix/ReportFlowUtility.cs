@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Messaging;
 using DeepSoilFile;
 using DeepSoilProject;
 using DeepSoilProject.Results;
@@ -103,8 +104,13 @@ namespace EvveLix
                 };
                 EventHandler<RunWorkerCompletedEventArgs> work_completed = (object sender, RunWorkerCompletedEventArgs e) =>
                 {
-                    // ToXtraReport is null if Rebuild never finished, and then no previewer opens
-                    // and no handlers are attached.
+                    // If the build failed (the error is shown) or was cancelled, or ToXtraReport is
+                    // null because Rebuild never finished, no previewer opens and no handlers are
+                    // attached.
+                    if (e.Error != null)
+                        WeakReferenceMessenger.Default.Send(new DialogLauncherRequestMessage()).Response?.ShowErrorMessageBox("Report generation failed", e.Error.Message);
+                    if (e.Error != null || e.Cancelled)
+                        return;
                     this.rf = this.ToXtraReport?.LaunchPreviewer(this.report, fileLocation);
                     if (this.rf != null)
                     {
