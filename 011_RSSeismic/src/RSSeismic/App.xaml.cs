@@ -262,6 +262,9 @@ namespace RSSeismic
         #endregion
         #region export to excel
 
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         protected void ImageStreamToClipboard(ImageStreamToClipboardMessage m)
         {
             MemoryStream stream = m.stream;
@@ -273,12 +276,22 @@ namespace RSSeismic
                 {
                     stream.Seek(0, SeekOrigin.Begin);
 
-                    Bitmap bitmap = new Bitmap(stream);
-                    bitmapSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
-                        bitmap.GetHbitmap(),
-                        IntPtr.Zero,
-                        Int32Rect.Empty,
-                        BitmapSizeOptions.FromWidthAndHeight(bitmap.Width, bitmap.Height));
+                    using (Bitmap bitmap = new Bitmap(stream))
+                    {
+                        IntPtr hBitmap = bitmap.GetHbitmap();
+                        try
+                        {
+                            bitmapSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
+                                hBitmap,
+                                IntPtr.Zero,
+                                Int32Rect.Empty,
+                                BitmapSizeOptions.FromWidthAndHeight(bitmap.Width, bitmap.Height));
+                        }
+                        finally
+                        {
+                            DeleteObject(hBitmap);
+                        }
+                    }
                 }
                 finally
                 {
@@ -523,6 +536,7 @@ namespace RSSeismic
 
                 // Tracking X-axis titles (think of scenarios where there are multiple series objects with the same X-axis)
                 string lastXAxisTitle = string.Empty;
+                int lastXAxisCol = currentCol;
 
                 foreach (IChartSeries series in allSeries)
                 {
@@ -544,6 +558,7 @@ namespace RSSeismic
                                                                      ? (chartVM.Options as XYChartOptionsViewModel)?.YTitle
                                                                      : series.SeriesName;
                             lastXAxisTitle = seriesXAxisTitle;
+                            lastXAxisCol = currentCol;
                         }
 
                         // Otherwise write it all on the one column (but still 2 columns required for Excel)
@@ -629,8 +644,10 @@ namespace RSSeismic
                                 Microsoft.Office.Interop.Excel.Range yValues = null;
                                 try
                                 {
-                                    xValues = xlSheet.get_Range(xlSheet.Cells[row, currentCol], xlSheet.Cells[seriesEndRow, currentCol]);
-                                    yValues = xlSheet.get_Range(xlSheet.Cells[row, currentCol + 1], xlSheet.Cells[seriesEndRow, currentCol + 1]);
+                                    int xCol = shouldCreateNewColumn ? currentCol : lastXAxisCol;
+                                    int yCol = currentCol + (shouldCreateNewColumn ? 1 : 0);
+                                    xValues = xlSheet.get_Range(xlSheet.Cells[row, xCol], xlSheet.Cells[seriesEndRow, xCol]);
+                                    yValues = xlSheet.get_Range(xlSheet.Cells[row, yCol], xlSheet.Cells[seriesEndRow, yCol]);
                                     xlSeries.XValues = xValues;
                                     xlSeries.Values = yValues;
                                 }

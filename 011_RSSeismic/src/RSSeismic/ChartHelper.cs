@@ -19,6 +19,9 @@ namespace RSSeismic
     /// </summary>
     public static class ChartHelper
     {
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         /// <summary>
         /// Returns an empty stream instead of throwing when the chart is null or the export fails,
         /// so callers always get a stream back.
@@ -106,12 +109,21 @@ namespace RSSeismic
                             currentPos += StackVertically ? bitmap.Height : bitmap.Width;
                         }
 
-                        // Convert to BitmapSource
-                        var bitmapSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
-                            combinedBitmap.GetHbitmap(),
-                            IntPtr.Zero,
-                            Int32Rect.Empty,
-                            BitmapSizeOptions.FromWidthAndHeight((int)combinedBitmap.Width, (int)combinedBitmap.Height));
+                        // Convert to BitmapSource; the HBITMAP copy is deleted once it is read.
+                        IntPtr hBitmap = combinedBitmap.GetHbitmap();
+                        BitmapSource bitmapSource;
+                        try
+                        {
+                            bitmapSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
+                                hBitmap,
+                                IntPtr.Zero,
+                                Int32Rect.Empty,
+                                BitmapSizeOptions.FromWidthAndHeight((int)combinedBitmap.Width, (int)combinedBitmap.Height));
+                        }
+                        finally
+                        {
+                            DeleteObject(hBitmap);
+                        }
 
                         // The BitmapSource is created from an HBITMAP copy, so it stays usable
                         // after the combined bitmap is disposed by the using block.
