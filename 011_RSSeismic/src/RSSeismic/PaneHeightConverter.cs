@@ -29,7 +29,7 @@ namespace RSSeismic
                     v = v.Replace("*", "");
                 }
 
-                if (double.TryParse(v, out double result))
+                if (double.TryParse(v, NumberStyles.Float | NumberStyles.AllowThousands, culture, out double result))
                 {
                     return new GridLength(result, type);
                 }
