@@ -197,6 +197,16 @@ public class ExportAndSettingsTests : IDisposable
     }
 
     [Fact]
+    public void ExcelExportThatCannotBeSavedReportsTheFailure()
+    {
+        var p = ComputedProject();
+        // The chosen folder is gone by the time the workbook is saved.
+        var vm = new ExportResultsToExcelUCVM(p.profileList, p.DeepSoilEngine.motionList) { AllProfilesSelected = true, Directory = Path.Combine(dir, "gone", "out") };
+        vm.Motions[1].IsSelected = true;
+        Assert.ThrowsAny<IOException>(() => new ResultsExportUtility(p, vm).ExportToExcel());
+    }
+
+    [Fact]
     public void MeanSpectrumExportWritesTheMeanOfTheSelectedMotionsSpectraInTheRange()
     {
         var p = ComputedProject();

@@ -1720,7 +1720,12 @@ namespace RSSeismic
                 }
             };
 
-            lah.DoLongActionModeless(doWork, null, null);
+            // A failed export is reported instead of being dropped with the worker.
+            lah.DoLongActionModeless(doWork, null, (sender, e) =>
+            {
+                if (e.Error != null)
+                    DialogLauncher.ShowErrorMessageBox("Excel Export Failed", e.Error.Message);
+            });
         }
         private void ExportResultsToExcel_Internal(ExportResultsToExcelMessage m)
         {

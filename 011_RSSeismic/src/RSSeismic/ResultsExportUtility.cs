@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using System.Windows;
 using Excel = Microsoft.Office.Interop.Excel;
@@ -101,6 +102,7 @@ namespace RSSeismic
             Excel.Workbook xlWorkbook = null;
 
             Excel.Worksheet xlSheet = null;
+            ExceptionDispatchInfo buildError = null;
 
             try
             {
@@ -204,18 +206,20 @@ namespace RSSeismic
             }
             catch (Exception e)
             {
+                buildError = ExceptionDispatchInfo.Capture(e);
             }
 
             try
             {
+                buildError?.Throw();
+
                 // The old file is deleted first so SaveAs does not stop on an overwrite prompt.
                 if (File.Exists(filePath))
                     File.Delete(filePath);
 
                 if (xlWorkbook != null)
                 {
-                    // The workbook is saved even when building sheets failed, so a file may hold
-                    // only some sheets.
+                    // The workbook is saved only when all sheets were built.
                     xlWorkbook.SaveAs(filePath, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value,
                         XlSaveAsAccessMode.xlNoChange, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
                 }
@@ -224,6 +228,7 @@ namespace RSSeismic
             }
             catch (Exception e)
             {
+                throw;
             }
             finally
             {
