@@ -25,7 +25,15 @@ namespace RSSeismic
 
         private void SoilTableViewUC_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            // Handlers are attached to each new view model but never detached from the old one.
+            // Handlers are detached from the old view model and attached to each new one.
+            if (e.OldValue is SoilTableViewUCVM oldViewModel)
+            {
+                oldViewModel.OnCopy -= OnCopy;
+                oldViewModel.OnPaste -= OnPaste;
+                oldViewModel.OnSelectAll -= OnSelectAll;
+                oldViewModel.ManualRefresh -= OnManualRefresh;
+            }
+
             if (e.NewValue is SoilTableViewUCVM viewModel)
             {
                 viewModel.OnCopy += OnCopy;
