@@ -12,6 +12,7 @@ namespace RSSeismic.View.ResultsView {
             InitializeComponent();
             // Requires DepthsChart to exist, so this must follow InitializeComponent.
             this.GetChartControl().DataContextChanged += this.ChartDataContextChanged;
+            this.DataContextChanged += this.ChartDataContextChanged;
         }
 
         protected DevExpress.Xpf.Charts.ChartControl GetChartControl() {
@@ -19,7 +20,7 @@ namespace RSSeismic.View.ResultsView {
         }
 
         /// <summary>
-        /// This runs only when the chart's own context changes, not when the control's context
+        /// This runs when the chart's own context changes and when the control's context
         /// does.
         /// </summary>
         private void ChartDataContextChanged(object sender, DependencyPropertyChangedEventArgs e) {
