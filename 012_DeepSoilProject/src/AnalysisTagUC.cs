@@ -328,6 +328,8 @@ public class AnalysisTagUCVM : DialogViewModelBase
             value = tagDescription + " " + motionDescription.TrimStart('-') +  " " + pwpDescription.TrimStart('-');
         else if (tagDescription != null && pwpDescription != null)
             value = tagDescription + " " + pwpDescription.TrimStart('-');
+        else if (tagDescription != null && motionDescription != null)
+            value = tagDescription + " " + motionDescription.TrimStart('-');
         // If only one description is available, use it as is
 
         else if (tagDescription != null)
@@ -337,7 +339,7 @@ public class AnalysisTagUCVM : DialogViewModelBase
         else if (motionDescription != null)
             value = motionDescription;
 
-        // If only the tag and the motion are present, the motion text is dropped. An empty string
+        // If only the tag and the motion are present, both are joined. An empty string
         // results only when all three inputs are null.
         return value;
     }
