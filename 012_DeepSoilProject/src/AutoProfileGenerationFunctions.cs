@@ -124,8 +124,7 @@ namespace DeepSoilProject
 
         /// <summary>
         /// The randomized velocities come back through the out parameter. If the randomizer throws
-        /// ArgumentException, the result is an empty list with capacity numVelocities, and callers
-        /// that index into it will then fail.
+        /// ArgumentException, the result is a copy of the input velocities.
         /// </summary>
         public static void RandomizeVelocity(double sigma, double rho0, double delta, double rho200, double h0,
             double b, IList<double> mids, IList<double> in_velocities, int numVelocities,
@@ -140,6 +139,7 @@ namespace DeepSoilProject
 
             catch (ArgumentException)
             {
+                randomizedVelocities = new List<double>(in_velocities);
                 return;
             }
 
@@ -256,7 +256,7 @@ namespace DeepSoilProject
                 // A top depth that lands exactly on a shared point matches the segment that ends
                 // there. That segment then adds a piece of zero thickness, which has no weight in
                 // the mean.
-                if (gVelProfile[i].Item1 != gVelProfile[i + 1].Item1 && depthAtTop >= gVelProfile[i].Item1 && depthAtTop <= gVelProfile[i + 1].Item1)
+                if (gVelProfile[i].Item1 != gVelProfile[i + 1].Item1 && heightAtTop >= gVelProfile[i].Item1 && heightAtTop <= gVelProfile[i + 1].Item1)
                 {
                     var t = (heightAtTop - gVelProfile[i].Item1) / (gVelProfile[i + 1].Item1 - gVelProfile[i].Item1) * (gVelProfile[i + 1].Item2 - gVelProfile[i].Item2) + gVelProfile[i].Item2;
 
