@@ -23,7 +23,7 @@ namespace DeepSoilProject
                 // The blobber is an instance field and is filled by the read. It holds state
                 // between calls, so one persister instance should not be used for overlapping
                 // loads.
-                using (FileStream openFileStream = new FileStream(fileName, FileMode.Open))
+                using (FileStream openFileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
                 {
                     var blobbedReader = new BlobbedFileReader(blobber);
 
@@ -57,7 +57,7 @@ namespace DeepSoilProject
         {
             // The file is opened here outside the try block, so a missing or locked file throws
             // instead of returning false.
-            using (FileStream stream = new FileStream(fileName, FileMode.Open))
+            using (FileStream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 try
                 {
