@@ -248,9 +248,9 @@ namespace DeepSoilProject.Calculators
                     {
                         //update modulus degradation curve
                         currentModDegradation[layerIndex] = Math.Min(tempModDegradation[layerIndex], Math.Sqrt(1 - currentPWPData.pwpBase[layerIndex]));
-                        // This takes the minimum with the modulus factor tempModDegradation, not
-                        // with tempStressDegradation as the sand models below do.
-                        currentStressDegradation[layerIndex] = Math.Min(tempModDegradation[layerIndex], 1 - Math.Pow(currentPWPData.pwpBase[layerIndex], Layer.pwp_v));
+                        // This takes the minimum with the previous stress factor
+                        // tempStressDegradation, as the sand models below do.
+                        currentStressDegradation[layerIndex] = Math.Min(tempStressDegradation[layerIndex], 1 - Math.Pow(currentPWPData.pwpBase[layerIndex], Layer.pwp_v));
                     }
                 }
                 else
