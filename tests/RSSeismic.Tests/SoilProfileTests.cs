@@ -290,6 +290,22 @@ public class SoilProfileTests : IDisposable
     }
 
     [Fact]
+    public void ReloadingAfterAnInnerLoopRejoinsTheEarlierLoadingCurveAndEndsOnTheBackbone()
+    {
+        var layer = NewLayer(eSoilModel.MKZ, 100);
+        (layer.Beta, layer.S, layer.ReferenceStrain, layer.ReferenceStress, layer.b) = (1, 0.9, 0.06, 100, 0);
+        var test = new SingleElementTestUCVM(layer, 1, project.units, project.activeProfile.bedrockLayer);
+        test.StrainPathData.DataSource.Clear();
+        foreach (var (from, to) in new[] { (0.0, 0.1), (0.1, -0.1), (-0.1, 0.05), (0.05, -0.02), (-0.02, 0.1) })
+            test.StrainPathData.DataSource.Add(new StrainPathRecord { StartingStrain = from, EndingStrain = to, Increments = 20 });
+        test.ElementTestPlotCommand.Execute(null);
+
+        // Masing: past 0.05 % the path follows the loading curve from -0.1 %, which closes the loop at the first peak.
+        var results = test.ElementTestResultData.DataSource;
+        Assert.Equal(results[20].Stress, results[^1].Stress, 1e-6 * results[20].Stress);
+    }
+
+    [Fact]
     public void ElementTestPorePressureFollowsTheVuceticDobryModelCycleByCycle()
     {
         var layer = NewLayer(eSoilModel.MKZ, 100);

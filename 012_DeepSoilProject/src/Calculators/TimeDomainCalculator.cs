@@ -218,7 +218,7 @@ namespace DeepSoilProject.Calculators
                     {
                         // The strain seen before this iteration's solve is the reference for the
                         // convergence test.
-                        PreviterationStrain = currentHyperbolicData.strain;
+                        PreviterationStrain = currentHyperbolicData.strain.Clone();
 
                         // From the second iteration on, history variables are put back to the
                         // snapshot. Without this, reversals found in a rejected iteration would
@@ -280,7 +280,7 @@ namespace DeepSoilProject.Calculators
                     CalculateAnalysisData(PreviterationStrain, false);
                     CalculateDissipation(TimeIncrement);
                 }
-                SaveDataToSoilLayer(i);
+                SaveDataToSoilLayer(i, true);
             }
 
             FinalizeAnalysis(true);
@@ -488,12 +488,12 @@ namespace DeepSoilProject.Calculators
             // element-wise to acceleration.
             Vector<double> C = massDiag * accelInc + (A * tempHyperbolicData.vel) + (B % tempHyperbolicData.acc); ;
 
-            // Each row of the right-hand side is divided by the 2-norm of the matching
-            // effective-stiffness row. The quotient is what is used as the displacement increment
+            // Each row of the effective stiffness and of the right-hand side is divided by the
+            // 2-norm of that row. The scaled system is solved for the displacement increment used
             // below.
             Vector<double> rowScales = stiffnessIteration.RowNorms(2);
-            stiffnessIteration.MapIndexed((i, j, value) => value / rowScales[i]);
-            Vector<double> normalizedC = C.PointwiseDivide(rowScales);
+            Matrix<double> scaledStiffness = stiffnessIteration.MapIndexed((i, j, value) => value / rowScales[i]);
+            Vector<double> normalizedC = scaledStiffness.Solve(C.PointwiseDivide(rowScales));
 
             double maxStrainDifference = 0;
 
@@ -687,7 +687,7 @@ namespace DeepSoilProject.Calculators
             {
                 // The modal frequency is re-estimated from the current per-layer springs, so
                 // damping follows softening.
-                double num = Enumerable.Range(0, Layers.Count).Select(i => newStiffness[i] * Layers[i].Thickness * Layers[i].Thickness).Sum();
+                double num = Enumerable.Range(0, Layers.Count).Select(i => Math.Sqrt(newStiffness[i] * Layers[i].Thickness * unitProvider.Gravity / Layers[i].UnitWeight) * Layers[i].Thickness).Sum();
                 double den = Layers.Sum(x => x.Thickness);
 
                 double w1New = num / den;
@@ -945,8 +945,8 @@ namespace DeepSoilProject.Calculators
                     CalculateStress(layerIndex, strain, modDeg, stressDeg, currentStressStrainData.unloadCurves[layerIndex].Last().reductionFactor);
             }
 
-            // The unloading curve list is passed for either direction.
-            UpdateStrainStressCurves(direction, currentStressStrainData.unloadCurves[layerIndex], layerIndex);
+            // The curve list of the current direction is passed.
+            UpdateStrainStressCurves(direction, direction ? currentStressStrainData.loadCurves[layerIndex] : currentStressStrainData.unloadCurves[layerIndex], layerIndex);
         }
 
         private void InitStressStrainCurves(bool direction, int layerIndex)
@@ -987,7 +987,7 @@ namespace DeepSoilProject.Calculators
 
                 // A new curve starts at the previous strain, which is also stored as the reversal
                 // point.
-                nextCurve.Add(new StrainStressCurve(tempStrain, tempStrain, modDeg, stressDeg, reductionFactor));
+                nextCurve.Add(new StrainStressCurve(tempStrain, tempStress, modDeg, stressDeg, reductionFactor));
 
                 currentStressStrainData.reversalStrain[layerIndex] = tempStrain;
                 currentStressStrainData.reversalStress[layerIndex] = tempStress;
@@ -1428,7 +1428,7 @@ namespace DeepSoilProject.Calculators
                 double tolerance = ErrorTolerance;
                 if (normalized.Max() <= tolerance) { break; }
 
-                temp_strain = currentHyperbolicData.strain;
+                temp_strain = currentHyperbolicData.strain.Clone();
             }
 
             // The acceleration is recomputed with the final displacement and velocity increments.
