@@ -61,6 +61,7 @@ namespace EngineeringUnits
         public static Acceleration FromStandardGravity(double value) => new(value, AccelerationUnit.StandardGravity);
         public static Acceleration FromMeterPerSecondSquared(double value) => new(value, AccelerationUnit.MeterPerSecondSquared);
 
+        public double MeterPerSecondSquared => As(AccelerationUnit.MeterPerSecondSquared);
         public double CentimeterPerSecondSquared => As(AccelerationUnit.CentimeterPerSecondSquared);
         public double MillimeterPerSecondSquared => As(AccelerationUnit.MillimeterPerSecondSquared);
     }

@@ -301,6 +301,16 @@ public class MotionTests : IDisposable
     }
 
     [Fact]
+    public void RawRecordInMetresPerSecondSquaredIsConvertedToG()
+    {
+        var path = Path.Combine(dir, "record.dat");
+        File.WriteAllLines(path, new[] { "Station: TEST", "Sampling Rate (sps): 100", "Time(s) NS Acceleration(m/s/s) EW UD", "0 4.903325 0 0", "0.01 9.80665 0 0", "0.02 0 0 0" });
+        var request = new MotionRequestInfo { Database = "DAT", Id = "8", outputFolder = motionDir };
+        var motion = GroundMotionDatabaseHelpers.CreateNewMotions(new DATParser().ConvertToMotionFiles(path, request), request, library.Units).First();
+        Assert.Equal(1.0, motion.PGA, 1e-6);
+    }
+
+    [Fact]
     public void V2AParserWritesEveryValueAfterTheFirstZeroAsAMotion()
     {
         var path = Path.Combine(dir, "record.V2A");

@@ -114,6 +114,10 @@ namespace DeepSoilProject.Clients
                     {
                         unitFactor = 1 / Acceleration.FromStandardGravity(1).MillimeterPerSecondSquared;
                     }
+                    else if (unit.StartsWith("m", StringComparison.OrdinalIgnoreCase))
+                    {
+                        unitFactor = 1 / Acceleration.FromStandardGravity(1).MeterPerSecondSquared;
+                    }
                     else
                     {
                         unitFactor = 1 / Acceleration.FromStandardGravity(1).CentimeterPerSecondSquared;
