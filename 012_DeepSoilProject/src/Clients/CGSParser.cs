@@ -167,6 +167,10 @@ namespace DeepSoilProject.Clients
                 {
                     _componentLines.Add(fileLocation);
                 }
+                else
+                {
+                    _componentLines.Add(string.Empty);
+                }
 
                 var accelData = ExtractAccelDataForSingleComponent(accelInd, lines, timeStep, unitFactor);
                 results.Add(accelData);

@@ -156,7 +156,8 @@ public class GNSParser : BaseRawRecordParser
         do
         {
             // Searches header lines 0 to 15 of the current block for the component label. Only the
-            // first match is kept, and a block without one adds no entry.
+            // first match is kept, and a block without one adds an empty entry.
+            var labelsBefore = _componentLines.Count;
             for (var i = currentStart - HEADER_LINES; i < currentStart - 10; i++)
             {
                 if (lines[i].Contains("component", StringComparison.OrdinalIgnoreCase))
@@ -164,6 +165,10 @@ public class GNSParser : BaseRawRecordParser
                     _componentLines.Add(lines[i]);
                     break;
                 }
+            }
+            if (_componentLines.Count == labelsBefore)
+            {
+                _componentLines.Add(string.Empty);
             }
             var component = ExtractAccelDataForSingleComponent(currentStart, lines, timeStep, unitFactor);
             listAccelData.Add(component);
