@@ -217,7 +217,7 @@ namespace DeepSoilProject.Clients
                                 + "&orderby=pga-asc"
                                 + "&rettype=dataset"
                                 + "&download=P,R"
-                                + $"&email={_accessToken}"
+                                + $"&email={Uri.EscapeDataString(_accessToken)}"
                                 + "&groupby=event"
                                 + "&nodata=404";
 
