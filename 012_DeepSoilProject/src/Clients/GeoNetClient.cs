@@ -77,10 +77,9 @@ namespace DeepSoilProject.Clients
                 // Construct URL: https://data.geonet.org.nz/seismic-products/strong-motion/volume-products/2025/10_Oct/2025-10-16_212319/Vol2/data/
                 // Parse directory names from the event date/time
                 string year = eventDateTime.Year.ToString();
-                // "MM_MMM" uses the current culture for the month abbreviation, so a non-English
-                // culture gives a different folder name. For example, October gives "10_Oct" only
-                // in an English culture.
-                string monthFolder = eventDateTime.ToString("MM_MMM"); // 10_Oct
+                // "MM_MMM" uses the invariant culture for the month abbreviation, so October gives
+                // "10_Oct" whatever the current culture is.
+                string monthFolder = eventDateTime.ToString("MM_MMM", System.Globalization.CultureInfo.InvariantCulture); // 10_Oct
                 // Seconds are part of the folder name, so StartTime has to match the event origin
                 // to the second or the request fails.
                 string dateFolder = eventDateTime.ToString("yyyy-MM-dd_HHmmss"); // 2025-10-16_212319
