@@ -151,6 +151,7 @@ namespace DeepSoilProject.Clients
 
                     // Try to read header
                     var numberOfPoints = reader.ReadInt32();
+                    var bigEndian = false;
 
                     // Check if it's a valid number (might be in different byte order)
                     if (numberOfPoints <= 0 || numberOfPoints > 10000000)
@@ -160,9 +161,10 @@ namespace DeepSoilProject.Clients
                         var bytes = reader.ReadBytes(4);
                         Array.Reverse(bytes);
                         numberOfPoints = BitConverter.ToInt32(bytes, 0);
+                        bigEndian = true;
                     }
 
-                    var timeStep = reader.ReadSingle();
+                    var timeStep = ReadFloat(reader, bigEndian);
                     if (timeStep > 0)
                     {
                         // The header float is a sampling rate, so 50 gives dt = 1/50 = 0.02 s.
@@ -183,7 +185,7 @@ namespace DeepSoilProject.Clients
                     {
                         try
                         {
-                            var accelValue = reader.ReadSingle();
+                            var accelValue = ReadFloat(reader, bigEndian);
                             var timeValue = i * dt;
 
                             accelData.Add(accelValue * 0.001); // Scale by 0.001
@@ -240,6 +242,18 @@ namespace DeepSoilProject.Clients
             }
 
             return (timeData, accelData, dt);
+        }
+
+        private static float ReadFloat(BinaryReader reader, bool bigEndian)
+        {
+            if (!bigEndian)
+            {
+                return reader.ReadSingle();
+            }
+
+            var bytes = reader.ReadBytes(4);
+            Array.Reverse(bytes);
+            return BitConverter.ToSingle(bytes, 0);
         }
 
         // Helper methods to round to exact intervals
