@@ -198,6 +198,13 @@ public class GroundMotionDatabaseTests : IDisposable
     }
 
     [Fact]
+    public void EsmFlatfileRowKeepsItsMagnitudeFromMlAndItsAriasIntensity()
+    {
+        var row = Assert.Single(FDSNClient.TryParseEvents("esm_event_id;station_code;mw;ml;u_pga;v_pga;u_ia;v_ia\nEV1;STA;;5.1;980.665;490.3325;0.5;0.25\n", eGroundMotionDatabase.fdsn));
+        Assert.Equal((5.1, 0.5, 0.25), (row.Magnitude, row.MaxAriash1, row.MaxAriash2));
+    }
+
+    [Fact]
     public void GmdbSignInIsRefusedAndASearchWithoutTokenReturnsNothing()
     {
         DownloadWizard((service, search, results) =>

@@ -43,9 +43,17 @@ namespace DeepSoilProject.Clients{
             Map(m => m.EventName)
                 .Name("event_source_name")
                 .Default(string.Empty);
-            Map(m => m.Magnitude)
-                .Name("mw", "ml", "ms", "mb")
-                .Default(0);
+            Map(m => m.Magnitude).Convert(args =>
+            {
+                var row = args.Row;
+                foreach (var col in new[] { "mw", "ml", "ms", "mb" })
+                {
+                    if (HasValue(row, col)
+                        && double.TryParse(row.GetField(col), NumberStyles.Float, CultureInfo.InvariantCulture, out var mag))
+                        return mag;
+                }
+                return 0;
+            });
             // The type follows the same order of preference as the Magnitude columns: Mw, then ML,
             // then MS, then mb.
             Map(m => m.MagnitudeType).Convert(args =>
@@ -253,10 +261,9 @@ namespace DeepSoilProject.Clients{
                     double ratioG2cm = 1 / Acceleration.FromStandardGravity(1).CentimeterPerSecondSquared;
                     info.MaxAccelh1 *= ratioG2cm;
                     info.MaxAccelh2 *= ratioG2cm;
-                    // The Arias intensity fields are multiplied by zero here, so every parsed row
-                    // ends up with MaxAriash1 and MaxAriash2 at 0, or NaN when the column was
-                    // missing.
-                    ratioG2cm = 0;
+                    // The Arias intensity fields are kept in the units the service reports, or NaN
+                    // when the column was missing.
+                    ratioG2cm = 1;
                     info.MaxAriash1 *= ratioG2cm;
                     info.MaxAriash2 *= ratioG2cm;
                 }
