@@ -211,9 +211,9 @@ namespace DeepSoilProject
 
                             error_modulus = 0.0;
                             error_damping = 0.0;
-                            // Index i stops at num_points - 1, so the last input point is left out
-                            // of both errors.
-                            for (int i = 1; i < num_points; i++)
+                            // Index i runs to num_points, so every input point is included in both
+                            // errors.
+                            for (int i = 1; i <= num_points; i++)
                             {
                                 error_modulus += Math.Pow(G_in[i - 1] - gmtemp[5 * i], 2);
                                 error_damping += Math.Pow(Damping_in[i - 1] - dtemp[5 * i], 2);
@@ -283,7 +283,7 @@ namespace DeepSoilProject
 
                             error_modulus = 0.0;
                             error_damping = 0.0;
-                            for (int i = 1; i < num_points; i++)
+                            for (int i = 1; i <= num_points; i++)
                             {
                                 error_modulus += Math.Pow(G_in[i - 1] - gmtemp[5 * i], 2);
                                 error_damping += Math.Pow(Damping_in[i - 1] - dtemp[5 * i], 2);
@@ -349,7 +349,7 @@ namespace DeepSoilProject
 
                             error_modulus = 0.0;
                             error_damping = 0.0;
-                            for (int i = 1; i < num_points; i++)
+                            for (int i = 1; i <= num_points; i++)
                             {
                                 error_modulus += Math.Pow(G_in[i - 1] - gmtemp[5 * i], 2);
                                 error_damping += Math.Pow(Damping_in[i - 1] - dtemp[5 * i], 2);
@@ -406,7 +406,7 @@ namespace DeepSoilProject
 
                             error_modulus = 0.0;
                             error_damping = 0.0;
-                            for (int i = 1; i < num_points; i++)
+                            for (int i = 1; i <= num_points; i++)
                             {
                                 error_modulus += Math.Pow(G_in[i - 1] - gmtemp[5 * i], 2);
                                 error_damping += Math.Pow(Damping_in[i - 1] - dtemp[5 * i], 2);
@@ -494,7 +494,7 @@ namespace DeepSoilProject
 
                             error_modulus = 0.0;
                             error_damping = 0.0;
-                            for (int i = 1; i < num_points; i++)
+                            for (int i = 1; i <= num_points; i++)
                             {
                                 error_modulus += Math.Pow(G_in[i - 1] - gmtemp[5 * i], 2);
                                 error_damping += Math.Pow(Damping_in[i - 1] - dtemp[5 * i], 2);
@@ -583,7 +583,7 @@ namespace DeepSoilProject
 
                             error_modulus = 0.0;
                             error_damping = 0.0;
-                            for (int i = 1; i < num_points; i++)
+                            for (int i = 1; i <= num_points; i++)
                             {
                                 error_modulus += Math.Pow(G_in[i - 1] - gmtemp[5 * i], 2);
                                 error_damping += Math.Pow(Damping_in[i - 1] - dtemp[5 * i], 2);
