@@ -16,6 +16,14 @@ namespace DeepSoilProject
         const int MAX_LOOP = 100000;
 
         /// <summary>
+        /// Standard normal variate by the Box-Muller transform.
+        /// </summary>
+        private static double NextStandardNormal(Random r)
+        {
+            return Math.Sqrt(-2.0 * Math.Log(1.0 - r.NextDouble())) * Math.Cos(2.0 * Math.PI * r.NextDouble());
+        }
+
+        /// <summary>
         /// Take a depth and the parameters for the Toro (1995) exponential thickness model, and create a
         /// sequence of randomized thicknesses to fill that depth.
         ///
@@ -77,9 +85,8 @@ namespace DeepSoilProject
                     {
                         new_cdf = -Math.Log(1.0 - rng.NextDouble());
                         // The draw uses the accumulated cdf, so each boundary depth comes from the
-                        // running total; the thickness is then the depth reached from the surface,
-                        // not the increment.
-                        thickness = Math.Pow((C2 * (new_cdf + cdf)) / C3 + (new_cdf + cdf) / C3 + Math.Pow(C1, (C2 + 1.0)), 1.0 / (C2 + 1.0)) - C1;
+                        // running total; the thickness is the increment from the previous boundary.
+                        thickness = Math.Pow((C2 * (new_cdf + cdf)) / C3 + (new_cdf + cdf) / C3 + Math.Pow(C1, (C2 + 1.0)), 1.0 / (C2 + 1.0)) - Math.Pow((C2 * cdf) / C3 + cdf / C3 + Math.Pow(C1, (C2 + 1.0)), 1.0 / (C2 + 1.0));
 
                         loop_counter++;
 
@@ -151,9 +158,8 @@ namespace DeepSoilProject
             var rx_ = new Random();
 
             double x;
-            // The standard variate is uniform on [-1, 1), not normal, so it spans ±sigma in log
-            // velocity.
-            x = rx_.NextDouble() * 2.0 - 1.0;                 
+            // The standard variate is standard normal, so sigma is its spread in log velocity.
+            x = NextStandardNormal(rx_);                 
             var velocity = velocity_in[0];
 
             var k1 = 0;
@@ -208,9 +214,9 @@ namespace DeepSoilProject
                     // square root is NaN.
                     var unibnd = (1.0 - rho_depth) * rho + rho_depth;
 
-                    // AR(1) step that keeps unit-range variance while carrying the correlation
+                    // AR(1) step that keeps unit variance while carrying the correlation
                     // from the point above.
-                    x = unibnd * x + Math.Sqrt(1.0 - Math.Pow(unibnd, 2.0)) * (rx_.NextDouble() * 2.0 - 1.0);
+                    x = unibnd * x + Math.Sqrt(1.0 - Math.Pow(unibnd, 2.0)) * NextStandardNormal(rx_);
 
                     // k1 only moves forward, so output depths must be non-decreasing for the
                     // search to find the right interval.
