@@ -33,6 +33,18 @@ namespace DeepSoilProject
         private const string autoProfileMessage = "Multiple tests were found in the borehole. Would you like to change the project to auto profile?";
         public static bool autoProfileWarning = false;//stat variable for not spaming the user with warnings
 
+        private static void SetRequestTimeout(HttpClient httpClient)
+        {
+            try
+            {
+                httpClient.Timeout = TimeSpan.FromSeconds(30);
+            }
+            catch (InvalidOperationException)
+            {
+                // the client has already sent a request, so its own timeout stays
+            }
+        }
+
 
         /// <summary>
         /// Any failure, including network errors and bad credentials, is reported as BadRequest
@@ -85,10 +97,9 @@ namespace DeepSoilProject
             var json = JsonConvert.SerializeObject(payload);
             try
             {
-                // Timeout can only be changed before the client's first request. Setting it on a
-                // client that has already been used throws, and the catch below turns that into
-                // BadRequest.
-                httpClient.Timeout = TimeSpan.FromSeconds(30);
+                // Timeout can only be changed before the client's first request. On a client that
+                // has already been used, the client's own timeout stays in place.
+                SetRequestTimeout(httpClient);
                 // The headers are set on the shared client, not on the request, so this call
                 // replaces any headers that the caller or an earlier call left on the same
                 // HttpClient.
@@ -162,7 +173,7 @@ namespace DeepSoilProject
             try
             {
                 //configure client
-                httpClient.Timeout = TimeSpan.FromSeconds(30);
+                SetRequestTimeout(httpClient);
                 httpClient.DefaultRequestHeaders.Clear();
                 httpClient.DefaultRequestHeaders.Add("User-Agent", RSLogApiClient.RSSeismic_Client);
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(tokenType, accessToken);
@@ -230,7 +241,7 @@ namespace DeepSoilProject
             try
             {
                 //configure client
-                httpClient.Timeout = TimeSpan.FromSeconds(30);
+                SetRequestTimeout(httpClient);
                 httpClient.DefaultRequestHeaders.Clear();
                 httpClient.DefaultRequestHeaders.Add("User-Agent", RSLogApiClient.RSSeismic_Client);
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(tokenType, accessToken);
@@ -283,7 +294,7 @@ namespace DeepSoilProject
         {
             var (httpStatus, str) = await RequestGroundwaterMeasurementList(httpClient, rsLogServer, tokenType, accessToken, piezometerId);
 
-            if (IsSuccessful(httpStatus))//2xx
+            if (IsSuccessful(httpStatus) && !string.IsNullOrEmpty(str))//2xx
             {
                 JArray arr = JArray.Parse(str);
 
@@ -328,7 +339,7 @@ namespace DeepSoilProject
             try
             {
                 //configure client
-                httpClient.Timeout = TimeSpan.FromSeconds(30);
+                SetRequestTimeout(httpClient);
                 httpClient.DefaultRequestHeaders.Clear();
                 httpClient.DefaultRequestHeaders.Add(Authorization, tokenType + " " + accessToken);
                 httpClient.DefaultRequestHeaders.Add(RSLogApiClient.User_Agent, RSLogApiClient.RSSeismic_Client);
@@ -672,6 +683,12 @@ namespace DeepSoilProject
                                 // A layer whose top is at or below the groundwater depth is
                                 // flagged as below groundwater before the loop moves up.
                                 profile.soilLayers[i].isBelowGroundwater = true;
+                                if (i == 0)
+                                {
+                                    //groundwater at the surface, so the top layer takes the water table
+                                    profile.soilLayers[0].waterTableAtTop = true;
+                                    waterTableAtTop = true;
+                                }
                             }
                         }
                     }
