@@ -413,6 +413,8 @@ namespace DeepSoilProject
             double K;
             if (options.IsTriDirectional && UseVpForBulkModulus(soilLayer))
                 K = ComputeBulkModulusFromVp(density, soilLayer.ShearWaveVelocity, soilLayer.PWaveVelocity);
+            else if (feLayer.BulkModulusDefinition == eBulkModulusDefinition.BulkModulus)
+                K = feLayer.DefinitionRatio;
             else
                 K = ComputeBulkModulusFromPoisson(G, feLayer.DefinitionRatio);
 
