@@ -1,3 +1,4 @@
+using System.Globalization;
 using DeepSoilProject.ViewModels;
 
 namespace DeepSoilProject
@@ -66,13 +67,13 @@ namespace DeepSoilProject
             {
                 if (string.IsNullOrWhiteSpace(this.minPrefix))
                 {
-                    fromStr = $"{propStr}>={this.From}";
+                    fromStr = $"{propStr}>={this.From?.ToString(CultureInfo.InvariantCulture)}";
                 }
                 else
                 {
                     // With a prefix set, the comparison comes from the prefix and only "=" is
                     // written, for example prefix + "mag=5".
-                    fromStr = $"{this.minPrefix}{propStr}={this.From}";
+                    fromStr = $"{this.minPrefix}{propStr}={this.From?.ToString(CultureInfo.InvariantCulture)}";
                 }
             }
             else
@@ -85,11 +86,11 @@ namespace DeepSoilProject
             {
                 if (string.IsNullOrWhiteSpace(this.maxPrefix))
                 {
-                    toStr = $"{propStr}<={this.To}";
+                    toStr = $"{propStr}<={this.To?.ToString(CultureInfo.InvariantCulture)}";
                 }
                 else
                 {
-                    toStr = $"{this.maxPrefix}{propStr}={this.To}";
+                    toStr = $"{this.maxPrefix}{propStr}={this.To?.ToString(CultureInfo.InvariantCulture)}";
                 }
             }
             else
