@@ -174,13 +174,14 @@ namespace DeepSoilProject
                     var t = colTypes[name];
 
                     // Each value is converted by the type inferred from the column's first
-                    // non-null item. A later value of another kind falls back to its JSON text. A
+                    // non-null item. A later value of another kind falls back to its JSON text in
+                    // a string column and becomes DBNull in a numeric column. A
                     // non-integer in a long column, or an unparsable number in a double column,
                     // becomes DBNull.
                     object? val =
-                        t == typeof(string) ? item.GetString() :
-                        t == typeof(long) ? (item.TryGetInt64(out var l) ? l : DBNull.Value) :
-                        t == typeof(double) ? (item.TryGetDouble(out var d) ? d : DBNull.Value) :
+                        t == typeof(string) ? (item.ValueKind == JsonValueKind.String ? item.GetString() : item.ToString()) :
+                        t == typeof(long) ? (item.ValueKind == JsonValueKind.Number && item.TryGetInt64(out var l) ? l : DBNull.Value) :
+                        t == typeof(double) ? (item.ValueKind == JsonValueKind.Number && item.TryGetDouble(out var d) ? d : DBNull.Value) :
                         t == typeof(bool) ? (item.ValueKind == JsonValueKind.True) :
                         item.ToString();
 
