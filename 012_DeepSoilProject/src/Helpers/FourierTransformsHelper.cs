@@ -16,8 +16,8 @@ public static class FourierTransformsHelper
     /// <param name="scale"> A custom scaling factor</param>
     public static Complex[] FFT(double[] input, int numElem, int NFFT, double scale = 1.0)
     {
-        // Convert real input to complex
-        var complexInput = input.Select(x => new Complex(x, 0)).ToArray();
+        // Zero-padded complex buffer of NFFT points
+        var complexInput = new Complex[NFFT];
 
         // Copy the first numElem input values
         for (int i = 0; i < numElem; i++)
@@ -31,7 +31,7 @@ public static class FourierTransformsHelper
         // Mimic FFTW behavior
         // Keep only the first NFFT/2 complex values (FFT of real-valued data)
         var fftOutput = new Complex[NFFT / 2];
-        // This requires input.Length ≥ NFFT/2.
+        // The buffer always holds NFFT points.
         Array.Copy(complexInput, fftOutput, NFFT / 2);
         
         // Mimic FFTW's scaling
