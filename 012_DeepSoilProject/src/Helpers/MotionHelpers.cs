@@ -74,6 +74,7 @@ public static class MotionHelpers
         // Clear data containers
         motion.fourierAmplitudeFrequencyData.Clear();
         motion.spectralAccelerationPeriodData.Clear();
+        motion.fourierPhaseAnglePeriodData.Clear();
 
         // The loop below stops at numFreq−1, so Nyquist is excluded.
         int numFreq = timeStepCount / 2;
@@ -93,7 +94,7 @@ public static class MotionHelpers
             double amp = 2.0 * accelerationComplex[i].Magnitude / timeStepCount;
             motion.fourierAmplitudeFrequencyData.Add((freq, amp));
 
-            // The phase list is not cleared first, so repeated calls append to it.
+            // The phase list is cleared above with the other containers.
             motion.fourierPhaseAnglePeriodData.Add((freq, Math.Atan2(accelerationComplex[i].Imaginary, accelerationComplex[i].Real)));
         }
 
