@@ -179,15 +179,15 @@ public static class MotionPairHelpers
                 accRotated[i] = accH1[i] * cosTheta + accH2[i] * sinTheta;
             }
 
-            // Compute Sa spectrum for this rotation
-            var rs = new List<(double period, double accel)>();
-            MotionHelpers.Rs(accRotated, length, dt, damping, rs, rsParallel);
+            // Compute Sa spectrum for this rotation at periodsArray, with the NFFT rule of MotionHelpers.Rs
+            var sa = new double[numPeriods];
+            int NFFT = 2; while (NFFT < Math.Max(length, (int)Math.Ceiling(100.0 / dt))) NFFT *= 2;
+            DSHelper.RsFrequency(accRotated, length, dt, NFFT, damping, periodsArray, numPeriods, sa, rsParallel);
 
             // Store Sa values in matrix
             for (int p = 0; p < numPeriods; p++)
             {
-                // This assumes Rs returns a row for each entry of periodsArray, in the same order.
-                saMatrix[angleIdx, p] = rs[p].accel;
+                saMatrix[angleIdx, p] = sa[p];
             }
         };
 
