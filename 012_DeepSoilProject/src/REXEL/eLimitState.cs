@@ -8,9 +8,9 @@ namespace DeepSoilProject.REXEL
     /// </summary>
     public enum eLimitState
     {
-        [Description("SLO (63%)")]
+        [Description("SLO (81%)")]
         SLO,
-        [Description("SLD (10%)")]
+        [Description("SLD (63%)")]
         SLD,
         [Description("SLV (10%)")]
         SLV,
