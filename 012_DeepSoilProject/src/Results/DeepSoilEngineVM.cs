@@ -221,6 +221,7 @@ namespace DeepSoilProject.Results
             try
             {
                 process.Start();
+                var errorTask = redirectStandardError ? process.StandardError.ReadToEndAsync() : null;
                 var sb = new StringBuilder();
 
                 string? line;
@@ -261,7 +262,7 @@ namespace DeepSoilProject.Results
                     else
                     {
                         if (redirectStandardError)
-                            error = process.StandardError.ReadToEnd();
+                            error = errorTask!.Result;
                     }
 
                     exitCode = process.ExitCode;
