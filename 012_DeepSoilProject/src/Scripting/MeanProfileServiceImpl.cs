@@ -453,10 +453,9 @@ namespace DeepSoilProject.Scripting
                 if (currentIndex != targetIndex)
                 {
                     profile.soilLayers.RemoveAt(currentIndex);
-                    // Removing the layer first shifts every later item up by one, so when the
-                    // layer moves toward the end its insertion index is one less than targetIndex;
-                    // when it moves toward the start no shift applies.
-                    var insertIndex = currentIndex < targetIndex ? targetIndex - 1 : targetIndex;
+                    // Inserting into the shortened list at targetIndex leaves the layer at
+                    // targetIndex, whichever direction it moves.
+                    var insertIndex = targetIndex;
                     profile.soilLayers.Insert(insertIndex, layer);
                     FinishLayerStructureChange(project, profile);
                 }
