@@ -2,6 +2,7 @@ using Grpc.Core;
 using QuasaLia;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Security;
@@ -137,7 +138,7 @@ public static class PropertyServiceUtility
             var maxProp = obj.GetType().GetProperty(maxVal);
             if (maxProp != null && maxProp.PropertyType == typeof(double))
             {
-                maxVal = maxProp.GetValue(obj)?.ToString() ?? "inf";
+                maxVal = (maxProp.GetValue(obj) as double?)?.ToString(CultureInfo.InvariantCulture) ?? "inf";
             }
             else
             {
