@@ -45,7 +45,14 @@ namespace DeepSoilProject.Scripting
 
             // Without a project as sender, fall back to comparing the listener with the active
             // project.
-            Project activeProject = WeakReferenceMessenger.Default.Send(new ActiveProjectRequestMessage()).Response;
+            var activeRequest = new ActiveProjectRequestMessage();
+            WeakReferenceMessenger.Default.Send(activeRequest);
+            if (!activeRequest.HasReceivedResponse)
+            {
+                return false;
+            }
+
+            Project activeProject = activeRequest.Response;
             if (activeProject == null)
             {
                 return false;
