@@ -258,12 +258,12 @@ public class SoilLayerServiceImpl : SoilLayerServiceDefinition.SoilLayerService.
             if (oldIndex != targetIndex)
             {
                 currentResolved.Profile.soilLayers.RemoveAt(oldIndex);
-                // RemoveAt has already shifted every later layer up by one, so a downward move
-                // inserts one slot earlier. For layers A,B,C,D with A moved to NewIndex1Based 3
-                // (target 2), removing A leaves B,C,D and inserting at 1 gives B,A,C,D. The
+                // After RemoveAt, inserting at the target index lands the layer at that final
+                // position. For layers A,B,C,D with A moved to NewIndex1Based 3
+                // (target 2), removing A leaves B,C,D and inserting at 2 gives B,C,A,D. The
                 // reported Index1Based is read from the layer afterwards, so it reflects where the
                 // layer actually landed.
-                var adjustedTargetIndex = oldIndex < targetIndex ? targetIndex - 1 : targetIndex;
+                var adjustedTargetIndex = targetIndex;
                 currentResolved.Profile.soilLayers.Insert(adjustedTargetIndex, layer);
                 FinishLayerStructureChange(currentResolved.Project, currentResolved.Profile);
             }
