@@ -353,11 +353,11 @@ namespace DeepSoilProject.ViewModels
             set
             {
                 // Asks whichever recipient answers MeanProfileRequestMessage for the mean profile;
-                // the response is used before any null check below.
+                // the response may be null and is checked before its layers are read.
                 IProfile profile = WeakReferenceMessenger.Default.Send<MeanProfileRequestMessage>(new MeanProfileRequestMessage()).Response;
 
                 bool anyDarendeli = false;
-                if((profile.soilLayers.Any()))
+                if(profile != null && profile.soilLayers.Any())
                 {
                     // True when any layer uses a curve model other than NONE or GHE; such layers
                     // are the ones the confirmation message says will change curve.
