@@ -91,9 +91,15 @@ namespace DeepSoilProject.ViewModels
                 this.soilLayers = soilLayers.ToList();
             }
             // Assigning through the property raises OnSelectedMotionChanged, which clears and
-            // rebuilds the chart. If the first motion equals the current one, the chart is not
-            // rebuilt.
-            SelectedMotion = this.motions.FirstOrDefault();
+            // rebuilds the chart. If the first motion equals the current one, the chart is
+            // rebuilt here instead.
+            var firstMotion = this.motions.FirstOrDefault();
+            if (EqualityComparer<IMotion>.Default.Equals(SelectedMotion, firstMotion))
+            {
+                Cleanup();
+                BuildAllSeries();
+            }
+            SelectedMotion = firstMotion;
             OnPropertyChanged("motions");
         }
 
