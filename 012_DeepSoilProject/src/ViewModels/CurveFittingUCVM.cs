@@ -215,10 +215,10 @@ namespace DeepSoilProject.ViewModels
         {
             if (FittingProcedureEnabled)
             {
-                //update the randomized dynamics for the stdev
-                UpdateSTDevCurves();
                 //update the soillayer reference curve. The only time the fitting procedure is enabled is if we have no standard EPRI curve
                 soilLayer.ReferenceCurve = ReferenceCurveCalculator.GetCurveData();
+                //update the randomized dynamics for the stdev
+                UpdateSTDevCurves();
             }
             // Raised whether or not fitting is enabled, because a reference change can itself
             // switch FittingProcedureEnabled and ReferencePointsAvailable.
@@ -358,11 +358,16 @@ namespace DeepSoilProject.ViewModels
         }
 
         /// <summary>
-        /// Each call appends three more curve lines without removing earlier ones.
+        /// The first successful call appends three curve lines; later calls refresh those lines.
         /// </summary>
         public void UpdateSTDevBound(double value)
         {
             stdevBound = value;
+            if (randomizedCurveLine != null)
+            {
+                UpdateSTDevCurves();
+                return;
+            }
             //create our stdev-up and stdev-down curves from the randomized points
             InitRandomizedDynamicCurves(soilLayer, out var stdevup, out var stdevdown);
             if (stdevup != null && stdevdown != null)
