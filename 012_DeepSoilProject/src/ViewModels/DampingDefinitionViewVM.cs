@@ -69,9 +69,9 @@ namespace DeepSoilProject.ViewModels
             dampingDataGridVM = new DampingDataGridVM(Damping, profile);
             DampingCalculator = new DampingCalculator(deepSoilEngine, Damping, projectSettings, unitProvider, this._selectedMotion, profile);
             DampingDefinitionChart = new DampingDefinitionVM(_selectedMotion, unitProvider, Damping, DampingCalculator, profile);
-            PlotFreqCommand = new RelayCommand(OnPlotFreqCommand, CanPlotCommand);
-            PlotTimeCommand = new RelayCommand(OnPlotTimeCommand, CanPlotCommand);
-            PlotDampingCurveCommand = new RelayCommand(OnPlotDampingCurveCommand, CanPlotCommand);
+            PlotFreqCommand = new RelayCommand(OnPlotFreqCommand);
+            PlotTimeCommand = new RelayCommand(OnPlotTimeCommand);
+            PlotDampingCurveCommand = new RelayCommand(OnPlotDampingCurveCommand);
             // Registration happens last so a message cannot arrive before Motions and the chart
             // objects exist.
             RegisterMessages();
@@ -260,6 +260,8 @@ namespace DeepSoilProject.ViewModels
         }
         private void OnPlotDampingCurveCommand()
         {
+            if (!CanPlotCommand())
+                return;
             // Grid values are written into Damping before plotting so the chart uses what is
             // currently shown.
             dampingDataGridVM.UpdateDampingValues();
@@ -269,12 +271,16 @@ namespace DeepSoilProject.ViewModels
         }
         private void OnPlotFreqCommand()
         {
+            if (!CanPlotCommand())
+                return;
             dampingDataGridVM.UpdateDampingValues();
             _hasPlottedFreq = DampingDefinitionChart.UpdateChart(SelectedMotion, Damping, _hasPlottedTime, true, _hasPlottedDamping);
         }
 
         private void OnPlotTimeCommand()
         {
+            if (!CanPlotCommand())
+                return;
             dampingDataGridVM.UpdateDampingValues();
             _hasPlottedTime = DampingDefinitionChart.UpdateChart(SelectedMotion, Damping, true, _hasPlottedFreq, _hasPlottedDamping);
         }
@@ -297,8 +303,8 @@ namespace DeepSoilProject.ViewModels
                     double.IsNaN(Damping.modeFreq3) ||
                     double.IsNaN(Damping.modeFreq4));
             }
-            // This runs whenever a command asks CanExecute, so an error box can open during that
-            // query, not only when a button is clicked.
+            // This runs when a plot command is executed, so the error box opens only when the
+            // user tries to plot.
             if (!res)
                 WeakReferenceMessenger.Default.Send<DialogLauncherRequestMessage>().Response.ShowErrorMessageBox(errorTitle, errorMessage);
             return res;
