@@ -13,10 +13,12 @@ namespace DeepSoilProject.ViewModels
     {
         /// <summary>
         /// Shared by every instance: the constructor below overwrites it for the chosen database,
-        /// so building a filter set for one database changes how all filter sets join their terms.
+        /// and each filter set puts back its own value before it builds a query.
         /// The default case leaves the last value in place.
         /// </summary>
         public static string AND_KEYWORD = "&";
+
+        private readonly string _andKeyword;
 
         public eFilterCategory FilterCategory => eFilterCategory.Other;
 
@@ -55,10 +57,12 @@ namespace DeepSoilProject.ViewModels
                     StationsMetadata = new StationsMetadataFilters();
                     break;
             }
+            _andKeyword = AND_KEYWORD;
         }
 
         public string ApplyFilters(eGroundMotionDatabase database, bool useDisplayAtr = true)
         {
+            AND_KEYWORD = _andKeyword;
             List<string> queryStrings = new List<string>() { WaveformsMetadata.ApplyFilters(database, useDisplayAtr), EventsMetadata.ApplyFilters(database, useDisplayAtr), StationsMetadata.ApplyFilters(database, useDisplayAtr) };
             // The three categories are always joined with '&', whatever AND_KEYWORD holds. Empty
             // parts are dropped, so no filters gives an empty string.
