@@ -226,8 +226,8 @@ public partial class DatabaseMotionSelectionVM : ObservableObject, IWizardPageBa
             return;
         }
         // Each call cancels the previous one, so rapid selection changes collapse into a single
-        // run after the delay. A cancelled run returns early and never updates
-        // previousSelectedRowIndexes, so the next run diffs against the last completed state.
+        // run after the delay. A cancelled run returns early, but previousSelectedRowIndexes is
+        // kept in step with the isSelected changes it already made, so the next run diffs against them.
         _cts?.Cancel();
         _cts = new CancellationTokenSource();
         var token = _cts.Token;
@@ -259,6 +259,7 @@ public partial class DatabaseMotionSelectionVM : ObservableObject, IWizardPageBa
             foreach (var index in recentlyUnselectedRowIndexes)
             {
                 var row = DataRows[index];
+                previousSelectedRowIndexes.Remove(index);
                 // A motion matches a row when its name contains the row Id, so one row can map to
                 // several motions (one per downloaded component). Unselecting only clears
                 // isSelected; the motions stay in PreviewMotions so reselecting the row reuses
@@ -364,6 +365,10 @@ public partial class DatabaseMotionSelectionVM : ObservableObject, IWizardPageBa
                 }
                 else
                 {
+                    if (!previousSelectedRowIndexes.Contains(index))
+                    {
+                        previousSelectedRowIndexes.Add(index);
+                    }
                     foreach (var match in matchedPreviewMotions)
                     {
                         if (!match.isSelected)
