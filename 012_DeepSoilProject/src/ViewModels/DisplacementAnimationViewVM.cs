@@ -550,7 +550,7 @@ public class DisplacementAnimationData
         int n = Depths.Count;
         var minPerDepth = new List<double>(new double[n]);
         var maxPerDepth = new List<double>(new double[n]);
-        for (int i = 0; i < n; i++)
+        for (int i = 0; i < n && Snapshots.Count != 0; i++)
         {
             minPerDepth[i] = double.MinValue;
             maxPerDepth[i] = double.MaxValue;
