@@ -68,6 +68,7 @@ public class LayerDepthsChartVM : DeepSoilChartViewModel
 
     void OnUnitsUpdated()
     {
+        ChartOptions.XTitle = unitProvider.addUnitString("Depth", unitProvider.length, false);
         BuildAllSeries();
     }
 
