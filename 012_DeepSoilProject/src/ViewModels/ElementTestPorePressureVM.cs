@@ -26,7 +26,7 @@ namespace DeepSoilProject.ViewModels
 
             // With no answer, defaults from a fresh ProjectSettings are used, so the settings
             // object always exists after construction.
-            if (projectSettingsResponse.Response != null)
+            if (projectSettingsResponse.HasReceivedResponse && projectSettingsResponse.Response != null)
             {
                 ElementTestSettings = new PorePressureSettings(projectSettingsResponse.Response);
             }
