@@ -442,7 +442,7 @@ namespace DeepSoilProject.ViewModels
                                 if (existing != null)
                                 {
                                     // already present in chart; nothing to change
-                                    if (chartViewModel.seriesDataSource.Any(x => x.SeriesName == yAxisName && x.extraData is SpectralPlotOptions optionType && optionType == option.Option))
+                                    if (chartViewModel.seriesDataSource.Contains(existing))
                                     {
                                         modifiedSeries.Add(existing);
                                         continue;
@@ -493,10 +493,9 @@ namespace DeepSoilProject.ViewModels
                         }
                         else
                         {
-                            // This finds the series by substring match on the crosshair label
-                            // built in CreateSeries. A motion name that is contained in another
-                            // motion's name can therefore match that other motion's series.
-                            var existing = chartViewModel.seriesDataSource.FirstOrDefault(x => (x.CrosshairLabelPattern?.Contains(motion.Name) ?? false) && (x.CrosshairLabelPattern?.Contains(yAxisName) ?? false));
+                            // This finds this motion's cached series for the option, matched by
+                            // its name and the option stored in extraData.
+                            var existing = _seriesMap.TryGetValue(motion.ID, out var cachedSeries) ? cachedSeries.FirstOrDefault(x => x.SeriesName == yAxisName && x.extraData is SpectralPlotOptions optionType && optionType == option.Option) : null;
                             if (existing != null)
                             {
                                 chartViewModel.seriesDataSource.Remove(existing);
@@ -600,7 +599,10 @@ namespace DeepSoilProject.ViewModels
                     // before the build starts.
                     token.ThrowIfCancellationRequested();
 
-                    BuildAllSeries(token);
+                    lock (_buildLock)
+                    {
+                        BuildAllSeries(token);
+                    }
                 }
                 catch (System.OperationCanceledException)
                 {
@@ -613,6 +615,7 @@ namespace DeepSoilProject.ViewModels
         private bool chartLoading = false;
         private System.Threading.CancellationTokenSource? _cts;
         private const int buildSeriesDelay = 500;
+        private readonly object _buildLock = new object();
 
         #region Messenger logic
         public void Motion_PropertyChanged(object? sender, PropertyChangedEventArgs e)
@@ -634,7 +637,7 @@ namespace DeepSoilProject.ViewModels
                 {
                     motions.Remove(motion);
                 }
-                BuildAllSeries();
+                ScheduleRebuild();
             });
             WeakReferenceMessenger.Default.Register<ChangeMotionListMessage>(this, (r, m) =>
             {
@@ -682,7 +685,7 @@ namespace DeepSoilProject.ViewModels
                 m.Value.PropertyChanged += Motion_PropertyChanged;
                 m.Value.unitProvider = this.unitProvider;
                 motions.Add(m.Value);
-                BuildAllSeries();
+                ScheduleRebuild();
             });
 
             WeakReferenceMessenger.Default.Register<MotionOverWriteMessage>(this, (r, m) =>
@@ -700,7 +703,7 @@ namespace DeepSoilProject.ViewModels
                 m.Value.unitProvider = this.unitProvider;
                 motions.Add(m.Value);
 
-                BuildAllSeries();
+                ScheduleRebuild();
             });
             SyncChartTooltipMode(chartViewModel);
         }
@@ -754,8 +757,8 @@ namespace DeepSoilProject.ViewModels
             {
                 series.extraData = lineStyle;
             }
-            // The label takes the form "<motion> <y name>: <value>". BuildAllSeries relies on this
-            // format when it removes a deselected spectral option by substring match.
+            // The label takes the form "<motion> <y name>: <value>". It is shown in the crosshair
+            // for this series.
             series.CrosshairLabelPattern = string.Format("{0} {1}: {2}", seriesName, yName, VAL_STR);
             series.SetXyData(arguments, values);
             return series;
