@@ -25,6 +25,7 @@ namespace DeepSoilProject.ViewModels.GroundMotionScaling
             // example, a stored Vs30 of 760 selects BC.
             _vs30Preset = Enum.GetValues<eVs30Preset>()
                 .FirstOrDefault((x) => TryGetVs30FromPreset(x, out var result) && result == model.vs30);
+            _allowEditVs30 = (_vs30Preset == eVs30Preset.UserDefined);
         }
 
         public NSHMPDynamicHazardCurveParameters model => (NSHMPDynamicHazardCurveParameters)_model;
@@ -53,7 +54,7 @@ namespace DeepSoilProject.ViewModels.GroundMotionScaling
             }
         }
 
-        [DisplayProperty("Longitude (degrees)", "[-360, 360]", "pressure")]
+        [DisplayProperty("Longitude (degrees)", "[-360, 360]", "angle")]
         public double Longitude
         {
             get { return this.model.longitude; }
