@@ -2,6 +2,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using DeepSoilProject.NSHMP;
 using QuasaLia;
 using System;
+using System.Globalization;
 
 namespace DeepSoilProject.ViewModels.GroundMotionScaling
 {
@@ -301,10 +302,10 @@ namespace DeepSoilProject.ViewModels.GroundMotionScaling
                     return;
                 }
 
-                if (double.TryParse(stringVal, out var result))
+                if (double.TryParse(stringVal, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var result))
                 {
-                    // Parsing uses the current culture, so a description such as "0.5" may fail
-                    // where the decimal separator is a comma and end up clearing the damping.
+                    // Parsing uses the invariant culture, so a description such as "0.5" reads the
+                    // same whatever the machine's decimal separator is.
                     model.damping = Math.Round(result, 1);
                 }
                 else
