@@ -87,6 +87,12 @@ namespace DeepSoilProject.ViewModels
         {
             // On a machine with 2 or fewer cores this value is zero or negative.
             int maxDegreeOfParallelism = System.Environment.ProcessorCount - 2;
+            // The geometric means are always computed from this dialog's motions, so entries left
+            // on the pair by an earlier scale or an earlier dialog are dropped first.
+            lock (_geoMeanMapLock)
+            {
+                _pair.GeoMeanMap.Clear();
+            }
             // compute EAS and GM spectra for all spectral options
 
             // Geometric mean (parallelized per option)
