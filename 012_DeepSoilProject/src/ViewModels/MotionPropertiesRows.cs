@@ -89,8 +89,8 @@ namespace DeepSoilProject.ViewModels
         }
 
         /// <summary>
-        /// The passed items are the old row's objects, so both rows share them; the new collection
-        /// gets no change handler of its own.
+        /// The passed items are the old row's objects, so both rows share them; this row subscribes
+        /// its own change handler to them.
         /// </summary>
         public void UpdateSpectralOptions(IList<SpectralPlotOptionItem> spectralPlotOptionItems)
         {
@@ -101,6 +101,11 @@ namespace DeepSoilProject.ViewModels
             }
 
             SpectralOptions = new ObservableCollection<SpectralPlotOptionItem>(spectralPlotOptionItems);
+
+            foreach (var option in SpectralOptions)
+            {
+                option.PropertyChanged += OptionItem_PropertyChanged;
+            }
         }
 
         /// <summary>
