@@ -15,6 +15,7 @@ namespace DeepSoilProject.ViewModels
     {
         private IProvideUnits unitProvider;
         private CancellationTokenSource? _cts;
+        private readonly object _ctsLock = new();
         private const int buildSeriesDelay = 500; // ms delay to wait for data to be fully loaded before building the chart
         public TargetSpectraCalculatorVM TargetSpectraCalculator { get; set; }
         public FrequencyDomainPlotsVM FrequencyDomainPlots { get; }
@@ -67,11 +68,16 @@ namespace DeepSoilProject.ViewModels
             OnPropertyChanged(nameof(CanNext));
             _ = Task.Run(() =>
             {
-                // Cancel any pending update
-                _cts?.Cancel();
-                // The inner task reads _cts when it runs, so a later edit that replaces it
-                // redirects that task's token as well.
-                _cts = new CancellationTokenSource();
+                CancellationToken token;
+                lock (_ctsLock)
+                {
+                    // Cancel any pending update
+                    _cts?.Cancel();
+                    // The inner task keeps the token captured here, so a later edit that replaces
+                    // _cts only cancels it.
+                    _cts = new CancellationTokenSource();
+                    token = _cts.Token;
+                }
 
                 _ = Task.Run(async () =>
                 {
@@ -79,12 +85,12 @@ namespace DeepSoilProject.ViewModels
                     {
                         FrequencyDomainPlots.ChartLoading = true;
                         // debounce ~500ms
-                        await Task.Delay(buildSeriesDelay, _cts.Token);
+                        await Task.Delay(buildSeriesDelay, token);
                         // Cancellation can land after the delay completes, so check again before
                         // tearing down the chart.
-                        _cts.Token.ThrowIfCancellationRequested();
+                        token.ThrowIfCancellationRequested();
                         ResetChart();
-                        FrequencyDomainPlots.BuildAllSeries(_cts.Token, false, false);
+                        FrequencyDomainPlots.BuildAllSeries(token, false, false);
 
                         // Only the first series gets the spectral acceleration crosshair label.
                         if (FrequencyDomainPlots.chartViewModel.seriesDataSource.First() is ChartSeries chartSeries) {
@@ -92,7 +98,7 @@ namespace DeepSoilProject.ViewModels
                         }
                     }
                     catch (TaskCanceledException) { }
-                }, _cts.Token);
+                }, token);
             });
         }
 
