@@ -363,9 +363,9 @@ namespace DeepSoilProject.ViewModels
         {
             var dialogLauncher = WeakReferenceMessenger.Default.Send<DialogLauncherRequestMessage>().Response;
             var provider = motionProvider;
-            // Only named motions go forward, and duplicate names are removed case-insensitively.
-            // DeleteMotions then looks the motions up again by name.
-            var motionPathsForDelete = motions.Where(m => m.isSelected).Select(m => m.Name).Where(n => !string.IsNullOrWhiteSpace(n)).Distinct(StringComparer.OrdinalIgnoreCase).ToList();
+            // Only motions with a file name go forward, and duplicate paths are removed case-insensitively.
+            // DeleteMotions then looks the motions up again by file name.
+            var motionPathsForDelete = motions.Where(m => m.isSelected).Select(m => m.FileName).Where(n => !string.IsNullOrWhiteSpace(n)).Distinct(StringComparer.OrdinalIgnoreCase).ToList();
             // The dialog result is passed on as isDeleted; when the user cancels, DeleteMotions
             // does nothing.
             DeleteMotions(ref provider, motionPathsForDelete, dialogLauncher.ShowOkCancelErrorMessageBox("Delete selected motions", "This action will delete all selected motion files. Are you sure ?"));
@@ -447,6 +447,8 @@ namespace DeepSoilProject.ViewModels
             _cts?.Cancel();
 
             _cts = new CancellationTokenSource();
+            var token = _cts.Token;
+            var dispatcher = Application.Current.Dispatcher;
 
             // Selection changes are debounced: each change cancels the previous token, and the
             // rebuild only runs if no further change arrives within buildSeriesDelay (500 ms).
@@ -458,11 +460,11 @@ namespace DeepSoilProject.ViewModels
                 {
                     ChartLoading = true;
                     //debounce
-                    await Task.Delay(buildSeriesDelay, _cts.Token);
+                    await Task.Delay(buildSeriesDelay, token);
                     // The delay can finish just as a newer selection cancels the token, so the
                     // token is checked again here, before any series work starts.
-                    _cts.Token.ThrowIfCancellationRequested();
-                    BuildAllSeries(token: _cts.Token);
+                    token.ThrowIfCancellationRequested();
+                    dispatcher.Invoke(() => BuildAllSeries(token: token));
 
                     // AnyMotionsSelected is set only after the rebuild, so anything bound to it
                     // sees the new state once the charts match the selection.
@@ -472,7 +474,7 @@ namespace DeepSoilProject.ViewModels
                 {
                     // normal when user selects quickly
                 }
-            }, _cts.Token);
+            }, token);
 
 
             // This runs straight away, not after the debounce, so the properties grid follows the
@@ -638,9 +640,10 @@ namespace DeepSoilProject.ViewModels
 
                 foreach (var name in distinctNames)
                 {
-                    // The first motion whose name matches case-insensitively is taken, so of two
-                    // motions sharing a name only one is deleted per call.
-                    var motionToDelete = motionProvider.motionList.FirstOrDefault(m => string.Equals(m.Name, name, StringComparison.OrdinalIgnoreCase));
+                    // A motion whose file name matches is taken first; otherwise the first motion
+                    // whose name matches case-insensitively is taken.
+                    var motionToDelete = motionProvider.motionList.FirstOrDefault(m => string.Equals(m.FileName, name, StringComparison.OrdinalIgnoreCase))
+                        ?? motionProvider.motionList.FirstOrDefault(m => string.Equals(m.Name, name, StringComparison.OrdinalIgnoreCase));
 
                     if (motionToDelete != null && !deletablePaths.Contains(motionToDelete))
                         deletablePaths.Add(motionToDelete);
