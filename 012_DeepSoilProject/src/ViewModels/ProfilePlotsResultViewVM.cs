@@ -20,6 +20,7 @@ namespace DeepSoilProject.ViewModels
         private const double MaxEfffectiveMaxVal = 700;
         private const int MaxPwpPaneIndex = 5;
         private Guid _layerChartId = Guid.NewGuid();
+        private readonly Dictionary<object, IList<ChartDoubleData>?[]> _motionRangeData = new Dictionary<object, IList<ChartDoubleData>?[]>();
         [ObservableProperty]
         bool anyDataSelected = false;
         private IIndividualProfileResultsProvider? results { get; set; }
@@ -420,6 +421,7 @@ namespace DeepSoilProject.ViewModels
             }
 
             bool hasMaxPwpPaneInChart = IsMaxPwpPaneInChart();
+            bool hasEffectiveStressPaneInChart = chartViewModel is IMultiPaneChart effectiveChart && effectiveChart.panesSource.Contains(EffectiveVerticalStressPane);
             var localNewSeries = new List<IChartSeries>();
 
             foreach (var motion in selectedMotions)
@@ -474,9 +476,14 @@ namespace DeepSoilProject.ViewModels
                             "Argument", "Value", MaxPWPRatioPane, yAxisMaxPWPRatio, localMaxPWPRatioOptions, unitProvider);
                     }
 
-                    var EffectiveStressdata = results?.GetEfectiveStressData(motion) ?? ChartDataGenerator.GenerateRandomChartData(MaxEfffectiveMaxVal, totalDepth);
-                    var EffectiveStressseries = createSeries(SeriesType.Line, motion.Name, unitProvider.addUnitString("", unitProvider.pressure, false), EffectiveStressdata,
-                        "Argument", "Value", EffectiveVerticalStressPane, yAxisEffectiveVerticalStress, localEffectiveStressOptions, unitProvider);
+                    ChartSeries? EffectiveStressseries = null;
+                    IList<ChartDoubleData>? EffectiveStressdata = null;
+                    if (hasEffectiveStressPaneInChart)
+                    {
+                        EffectiveStressdata = results?.GetEfectiveStressData(motion) ?? ChartDataGenerator.GenerateRandomChartData(MaxEfffectiveMaxVal, totalDepth);
+                        EffectiveStressseries = createSeries(SeriesType.Line, motion.Name, unitProvider.addUnitString("", unitProvider.pressure, false), EffectiveStressdata,
+                            "Argument", "Value", EffectiveVerticalStressPane, yAxisEffectiveVerticalStress, localEffectiveStressOptions, unitProvider);
+                    }
 
                     DeepSoilChartViewModel.ChangeSeriesColor(PGAseries, motion.Color);
                     localSeriesList.Add(PGAseries);
@@ -484,7 +491,7 @@ namespace DeepSoilProject.ViewModels
                     localSeriesList.Add(PGDseries);
                     // Strain and stress-ratio series are built for every motion, but only added
                     // and ranged for motions that are not vertical input. For a vertical-only
-                    // selection these two axes get the untouched MaxValue/MinValue seeds.
+                    // selection these two axes keep their previous range.
                     if (!isVerticalInput)
                     {
                         DeepSoilChartViewModel.ChangeSeriesColor(MaxStrainseries, motion.Color);
@@ -497,40 +504,42 @@ namespace DeepSoilProject.ViewModels
                         DeepSoilChartViewModel.ChangeSeriesColor(MaxPWPRatioSeries, motion.Color);
                         localSeriesList.Add(MaxPWPRatioSeries);
                     }
-                    DeepSoilChartViewModel.ChangeSeriesColor(EffectiveStressseries, motion.Color);
-                    localSeriesList.Add(EffectiveStressseries);
+                    if (EffectiveStressseries is not null)
+                    {
+                        DeepSoilChartViewModel.ChangeSeriesColor(EffectiveStressseries, motion.Color);
+                        localSeriesList.Add(EffectiveStressseries);
+                    }
 
                     // The series are cached even when an earlier collection is not batched, so a
                     // later call will not rebuild them for this motion.
                     _seriesMap[motion.ID] = localSeriesList;
                     localNewSeries.AddRange(localSeriesList);
+                    _motionRangeData[motion.ID] = new IList<ChartDoubleData>?[] { PGAdata, PGDdata, isVerticalInput ? null : MaxStraindata, isVerticalInput ? null : MaxStressdata, MaxPWPRatiodata, EffectiveStressdata };
+                }
 
-                    (PGAMin, PGAMax) = DeepSoilChartViewModel.UpdateMinMaxRange(PGAdata, PGAMin, PGAMax);
-                    (PGDMin, PGDMax) = DeepSoilChartViewModel.UpdateMinMaxRange(PGDdata, PGDMin, PGDMax);
-                    if (!isVerticalInput)
-                    {
-                        (MaxStrainMin, MaxStrainMax) = DeepSoilChartViewModel.UpdateMinMaxRange(MaxStraindata, MaxStrainMin, MaxStrainMax);
-                        (MaxStressMin, MaxStressMax) = DeepSoilChartViewModel.UpdateMinMaxRange(MaxStressdata, MaxStressMin, MaxStressMax);
-                    }
-                    if (MaxPWPRatiodata is not null)
-                    {
-                        (MaxPWPRatioMin, MaxPWPRatioMax) = DeepSoilChartViewModel.UpdateMinMaxRange(MaxPWPRatiodata, MaxPWPRatioMin, MaxPWPRatioMax);
-                    }
-                    (EffectiveMin, EffectiveMax) = DeepSoilChartViewModel.UpdateMinMaxRange(EffectiveStressdata, EffectiveMin, EffectiveMax);
+                // Ranges cover every selected motion with cached series, not only those built now.
+                if (_seriesMap.ContainsKey(motion.ID) && _motionRangeData.TryGetValue(motion.ID, out var rangeData))
+                {
+                    if (rangeData[0] is not null) (PGAMin, PGAMax) = DeepSoilChartViewModel.UpdateMinMaxRange(rangeData[0], PGAMin, PGAMax);
+                    if (rangeData[1] is not null) (PGDMin, PGDMax) = DeepSoilChartViewModel.UpdateMinMaxRange(rangeData[1], PGDMin, PGDMax);
+                    if (rangeData[2] is not null) (MaxStrainMin, MaxStrainMax) = DeepSoilChartViewModel.UpdateMinMaxRange(rangeData[2], MaxStrainMin, MaxStrainMax);
+                    if (rangeData[3] is not null) (MaxStressMin, MaxStressMax) = DeepSoilChartViewModel.UpdateMinMaxRange(rangeData[3], MaxStressMin, MaxStressMax);
+                    if (rangeData[4] is not null) (MaxPWPRatioMin, MaxPWPRatioMax) = DeepSoilChartViewModel.UpdateMinMaxRange(rangeData[4], MaxPWPRatioMin, MaxPWPRatioMax);
+                    if (rangeData[5] is not null) (EffectiveMin, EffectiveMax) = DeepSoilChartViewModel.UpdateMinMaxRange(rangeData[5], EffectiveMin, EffectiveMax);
                 }
             }
 
-            // Each call pads its axis with a factor of 0.05. Axes whose series were all skipped
-            // this pass receive the initial MaxValue/MinValue seeds.
-            DeepSoilChartViewModel.UpdateAxisMinMax(yAxisPGA, PGAMin, PGAMax, 0.05);
-            DeepSoilChartViewModel.UpdateAxisMinMax(yAxisPGD, PGDMin, PGDMax, 0.05);
-            DeepSoilChartViewModel.UpdateAxisMinMax(yAxisMaxStrain, MaxStrainMin, MaxStrainMax, 0.05);
-            DeepSoilChartViewModel.UpdateAxisMinMax(yAxisMaxStressRatio, MaxStressMin, MaxStressMax, 0.05);
+            // Each call pads its axis with a factor of 0.05. Axes with no selected data keep their
+            // previous range.
+            UpdateAxisIfAnyData(yAxisPGA, PGAMin, PGAMax);
+            UpdateAxisIfAnyData(yAxisPGD, PGDMin, PGDMax);
+            UpdateAxisIfAnyData(yAxisMaxStrain, MaxStrainMin, MaxStrainMax);
+            UpdateAxisIfAnyData(yAxisMaxStressRatio, MaxStressMin, MaxStressMax);
             if (hasMaxPwpPaneInChart)
             {
-                DeepSoilChartViewModel.UpdateAxisMinMax(yAxisMaxPWPRatio, MaxPWPRatioMin, MaxPWPRatioMax, 0.05);
+                UpdateAxisIfAnyData(yAxisMaxPWPRatio, MaxPWPRatioMin, MaxPWPRatioMax);
             }
-            DeepSoilChartViewModel.UpdateAxisMinMax(yAxisEffectiveVerticalStress, EffectiveMin, EffectiveMax, 0.05);
+            UpdateAxisIfAnyData(yAxisEffectiveVerticalStress, EffectiveMin, EffectiveMax);
 
             // Titles are reset on every rebuild so they pick up any change to the unit provider's
             // units. The titles set in the constructor are not refreshed otherwise.
@@ -556,6 +565,14 @@ namespace DeepSoilProject.ViewModels
             // The pane's presence in the chart, not the project setting, decides whether PWP
             // series and ranges are built.
             return chartViewModel is IMultiPaneChart multiPaneChart && multiPaneChart.panesSource.Contains(MaxPWPRatioPane);
+        }
+
+        private static void UpdateAxisIfAnyData(IAxis axis, double min, double max)
+        {
+            if (min <= max)
+            {
+                DeepSoilChartViewModel.UpdateAxisMinMax(axis, min, max, 0.05);
+            }
         }
 
         private void SyncProfileResultPanes()
