@@ -239,6 +239,7 @@ namespace DeepSoilProject.ViewModels
                 // The domain radio buttons and permeability flags depend on the mode, so they are
                 // raised here as well as the soil model list.
                 OnPropertyChanged(nameof(this.isNotLinear));
+                OnPropertyChanged(nameof(this.isSoilModelEnabled));
                 OnPropertyChanged(nameof(this.isNonlinear));
                 OnPropertyChanged(nameof(this.isNotLinearAndNotDiscretePoints));
                 OnPropertyChanged(nameof(this.soilModels));
