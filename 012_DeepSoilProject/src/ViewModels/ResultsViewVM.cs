@@ -689,7 +689,7 @@ namespace DeepSoilProject.ViewModels
                     {
                         // When the pair's H1 has no map entry or the entry is not a single motion,
                         // the motion is dropped from the list.
-                        if (setMap[pair.MotionH1.FileName] is not IMotion verticalMotion) continue;
+                        if (!setMap.TryGetValue(pair.MotionH1.FileName, out var pairEntry) || pairEntry is not IMotion verticalMotion) continue;
                         MotionDisplayList.Add(new HorizontalMotionPairVM(new HorizontalMotionPair(pair.Name, motion, verticalMotion)) { IsSelected = true });
                         continue;
                     }
@@ -701,7 +701,7 @@ namespace DeepSoilProject.ViewModels
                     {
                         // Triplets need a (motion, motion) tuple in the map; otherwise the motion
                         // is left out of the list entirely.
-                        if (setMap[triplet.MotionH1.FileName] is not (IMotion orthoMotion, IMotion verticalMotion)) continue;
+                        if (!setMap.TryGetValue(triplet.MotionH1.FileName, out var tripletEntry) || tripletEntry is not (IMotion orthoMotion, IMotion verticalMotion)) continue;
                         MotionDisplayList.Add(new MotionTripletVM(new MotionTriplet(triplet.Name, motion, orthoMotion, verticalMotion)) { IsSelected = true });
                         continue;
                     }
