@@ -423,7 +423,7 @@ namespace DeepSoilProject.ViewModels
                         // them so their values count toward the axis ranges below.
                         if (!layer.motionSeriesMap[this].ContainsKey(motion.ID))
                         {
-                            // This also removes series whose names contain "<motion> using
+                            // This also removes series whose names are built from "<motion> using
                             // <layer>" even when they are not tracked in the map, so a rebuild
                             // does not leave a duplicate on the chart.
                             ClearMotionSeriesFromCharts(layer, motion);
@@ -647,7 +647,9 @@ namespace DeepSoilProject.ViewModels
                 return;
 
             foreach (var series in source
-                .Where(s => s.SeriesName?.Contains(marker, StringComparison.Ordinal) == true)
+                .Where(s => s.SeriesName == "Shear Strain (%) of " + marker
+                    || s.SeriesName == "Shear Stress of " + marker
+                    || s.SeriesName == "Excess PWP ratio, Ru of " + marker)
                 .ToList())
             {
                 source.Remove(series);
