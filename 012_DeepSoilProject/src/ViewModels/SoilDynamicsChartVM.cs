@@ -219,7 +219,7 @@ public partial class SoilDynamicsChartVM : DeepSoilChartViewModel
             // The dashed target strength is drawn only for a linear model layer that is not a mean
             // profile, has a nonzero strength, and when more than one curve has data. It spans the
             // whole strain axis.
-            if (soilCurves.Where(x => x.DataProvider.GetDynamicsData().Any()).Count() > 1
+            if (soilCurves.Where(x => x.DataProvider.GetDynamicsData()?.Any() == true).Count() > 1
                 && layer is not MeanProfileSoilLayerVM
                 && layer.soilModel == eSoilModel.Linear
                 && layer.ShearStrength != 0)
