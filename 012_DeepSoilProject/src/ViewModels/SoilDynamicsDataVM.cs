@@ -147,12 +147,12 @@ namespace DeepSoilProject.ViewModels
         }
 
         /// <summary>
-        /// Distinct uses the items' default equality; for SoilDynamicsRecord, which defines no
-        /// Equals, that is reference identity, not equal values.
+        /// Rows are compared by their strain, G/Gmax and damping values, not by reference
+        /// identity.
         /// </summary>
         public bool Validate()
         {
-            return DynamicsSource.Count == DynamicsSource.Distinct().Count();
+            return DynamicsSource.Count == DynamicsSource.Select(x => (x.Strain, x.Ggmax, x.Damping)).Distinct().Count();
         }
     }
 
