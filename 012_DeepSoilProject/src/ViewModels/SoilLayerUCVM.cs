@@ -897,6 +897,11 @@ namespace DeepSoilProject.ViewModels
 
         IQuasaLia? soilLayerBasicPropVM_ = null;
 
+        // Wrappers built by the last grid rebuild, kept so their handlers can be detached when
+        // they are replaced.
+        private INotifyPropertyChanged? basicLayerWrapper_ = null;
+        private readonly List<INotifyPropertyChanged> gridWrappers_ = new();
+
         protected IQuasaLia? soilLayerBasicPropVM
         {
             get
@@ -934,6 +939,12 @@ namespace DeepSoilProject.ViewModels
                 SoilPropsDataGridVM.launchDialogAction += subDialogLaunch;
 
 
+                if (basicLayerWrapper_ is not null)
+                    basicLayerWrapper_.PropertyChanged -= LayerPropertyChanged_UpdateEffectiveStressAndMetrics;
+                foreach (var wrapper in gridWrappers_)
+                    wrapper.PropertyChanged -= soilLayer_PropertyChanged;
+                gridWrappers_.Clear();
+
                 // FEM projects get FEM-specific wrappers. Each wrapper is built over the same
                 // soilVM.model, so edits in any grid reach one shared model.
                 var BasicLayer = IsFEMVisible ? new BasicFEMSoilLayerVM(soilVM.model) : new BasicSoilLayerVM(soilVM.model);
@@ -942,9 +953,10 @@ namespace DeepSoilProject.ViewModels
                     BasicPropsDataGridVM.launchDialogAction -= subDialogLaunch;
 
                 BasicPropsDataGridVM = new(BasicLayer, WeakReferenceMessenger.Default.Send(new IQuasaLiaGeneratorRequestMessage(BasicLayer)).Response);
-                // Handlers on wrappers from earlier rebuilds are never detached, so replaced
-                // wrappers can keep raising events while their model changes.
+                // Handlers on wrappers from earlier rebuilds are detached above, so replaced
+                // wrappers no longer raise events here.
                 BasicLayer.PropertyChanged += LayerPropertyChanged_UpdateEffectiveStressAndMetrics;
+                basicLayerWrapper_ = BasicLayer;
 
 
                 BasicPropsDataGridVM.launchDialogAction += subDialogLaunch;
@@ -956,6 +968,7 @@ namespace DeepSoilProject.ViewModels
 
                 SoilModelDataGridVM = new(soilModelLayer, WeakReferenceMessenger.Default.Send(new IQuasaLiaGeneratorRequestMessage(soilModelLayer)).Response);
                 soilModelLayer.PropertyChanged += soilLayer_PropertyChanged;
+                gridWrappers_.Add(soilModelLayer);
 
 
                 SoilModelDataGridVM.launchDialogAction += subDialogLaunch;
@@ -968,6 +981,7 @@ namespace DeepSoilProject.ViewModels
 
                 PWPDataGridVM = new(pwp, WeakReferenceMessenger.Default.Send(new IQuasaLiaGeneratorRequestMessage(pwp)).Response);
                 pwp.PropertyChanged += soilLayer_PropertyChanged;
+                gridWrappers_.Add(pwp);
 
 
                 PWPDataGridVM.launchDialogAction += subDialogLaunch;
@@ -975,10 +989,12 @@ namespace DeepSoilProject.ViewModels
                 var volumetric = new SoilVolumetricResponseLayerVM(soilVM.model);
                 VolumetricResponseDataGridVM = new(volumetric, WeakReferenceMessenger.Default.Send(new IQuasaLiaGeneratorRequestMessage(volumetric)).Response);
                 volumetric.PropertyChanged += soilLayer_PropertyChanged;
+                gridWrappers_.Add(volumetric);
 
                 var porePressureDependence = new SoilPressureDependenceLayerVM(soilVM.model);
                 PressureDependenceDataGridVM = new(porePressureDependence, WeakReferenceMessenger.Default.Send(new IQuasaLiaGeneratorRequestMessage(porePressureDependence)).Response);
                 porePressureDependence.PropertyChanged += soilLayer_PropertyChanged;
+                gridWrappers_.Add(porePressureDependence);
             }
             else if (lorraviaProp is not null && selectedSoilLayer is BedrockLayerVM)
             {
@@ -1009,13 +1025,17 @@ namespace DeepSoilProject.ViewModels
             var soilVM = selectedSoilLayer as SoilLayerVM;
             if (soilVM is null) return;
 
-            var basicProp = new BasicSoilLayerVM(soilVM.model);
+            var basicProp = IsFEMVisible ? new BasicFEMSoilLayerVM(soilVM.model) : new BasicSoilLayerVM(soilVM.model);
+
+            if (basicLayerWrapper_ is not null)
+                basicLayerWrapper_.PropertyChanged -= LayerPropertyChanged_UpdateEffectiveStressAndMetrics;
 
             if (BasicPropsDataGridVM is not null)
                 BasicPropsDataGridVM.launchDialogAction -= subDialogLaunch;
 
             BasicPropsDataGridVM = new(basicProp, WeakReferenceMessenger.Default.Send(new IQuasaLiaGeneratorRequestMessage(basicProp)).Response);
             basicProp.PropertyChanged += LayerPropertyChanged_UpdateEffectiveStressAndMetrics;
+            basicLayerWrapper_ = basicProp;
             BasicPropsDataGridVM.launchDialogAction += subDialogLaunch;
         }
 
@@ -1059,12 +1079,13 @@ namespace DeepSoilProject.ViewModels
             if (e.PropertyName == nameof(ISoilLayer.Thickness) || e.PropertyName == nameof(ISoilLayer.Color) || e.PropertyName == nameof(ISoilLayer.Name))
             {
                 // When the series can be patched in place, only the totals, the period and the
-                // water-table binding are refreshed. Otherwise the whole chart is rebuilt.
+                // water-table binding and line are refreshed. Otherwise the whole chart is rebuilt.
                 if (TryUpdateSoilLayerSeries(chartViewModel, sender, TotalSoilThickness))
                 {
                     OnPropertyChanged(nameof(TotalSoilThickness));
                     UpdateProfileNaturalPeriod();
                     OnPropertyChanged(nameof(waterTableLayer));
+                    DetermineWaterTableHeight(waterTableLineVM, internalSoilLayers);
                 }
                 else
                     RebuildSoilLayersChart(false);
