@@ -136,6 +136,21 @@ public class SoilProfileTests : IDisposable
         Assert.Equal(new[] { 3d, 5d, 4d }, view.SelectedSoilProfile.soilLayers.Select(x => x.Thickness));
     }
 
+    [Fact]
+    public void WaterTableTurnedOffAndOnAgainStaysOnTheChosenLayer()
+    {
+        var editor = new ProfilesViewVM(project.profileList, project.units, project.projectSettings, project, project.DefaultDataFactory).SoilLayersThicknessUCVM;
+        var layers = editor.internalSoilLayers;
+        editor.InsertLayerBefore(editor.bedrockLayer);
+        editor.InsertLayerBefore(editor.bedrockLayer);
+        editor.applyWaterTable = true;
+        editor.waterTableLayer = layers[1];
+        editor.applyWaterTable = false;
+        editor.applyWaterTable = true;
+        Assert.Same(layers[1], editor.waterTableLayer);
+        Assert.Equal(new[] { false, true, true }, layers.Select(x => x.isBelowGroundwater));
+    }
+
     // Darendeli (2001) by hand: reference strain, G/Gmax, minimum and Masing damping for a mean stress ratio p.
     static (double ggmax, double damping) Darendeli(double strain, double sigmaV_kPa, double pi, double ocr, double k0, double n, double f)
     {

@@ -167,12 +167,9 @@ namespace DeepSoilProject.ViewModels
         {
             if (sender == SoilLayersThicknessUCVM) // sender must be mean profile soil layers
             {
-                // The thickness update is forwarded on a thread-pool thread, so the handler runs
-                // off the UI thread and after this method returns.
-                Task.Run(() =>
-                {
-                    ActiveSoilLayerUCVM?.layerThicknessUpdated?.Invoke(sender);
-                });
+                // The thickness update is forwarded on the calling thread, as the handler rebuilds
+                // a bound chart collection.
+                ActiveSoilLayerUCVM?.layerThicknessUpdated?.Invoke(sender);
             }
         }
 

@@ -1243,10 +1243,9 @@ namespace DeepSoilProject.ViewModels
                     OnPropertyChanged(nameof(waterTableLayer));
                 }                
 
-                // Turning the table off keeps waterTableAtTop false only through
-                // UpdateWaterStates. Passing false clears the flag on every layer, and the line
-                // becomes hidden.
-                UpdateWaterStates(waterTableLayer, value);
+                // Reapplied on each toggle so the isBelowGroundwater flags take on the new setting
+                // while waterTableAtTop stays put; the line is hidden while the table is off.
+                UpdateWaterStates(waterTableLayer, true);
             }
         }
 

@@ -640,7 +640,7 @@ public partial class SoilLayersThicknessUCVM : DeepSoilChartViewModel , ISoilLay
             // try updating layer in place, if not rebuild chart
             if (!SoilLayerUCVM.TryUpdateSoilLayerSeries(this.chartViewModel, sender, TotalSoilThickness))
             {
-                Task.Run(() => RebuildSoilLayersChart(numLayersChanged: false));
+                RebuildSoilLayersChart(numLayersChanged: false);
             }
             else
             {
@@ -681,7 +681,7 @@ public partial class SoilLayersThicknessUCVM : DeepSoilChartViewModel , ISoilLay
             }
             // Reapplied on each toggle so the isBelowGroundwater flags take on the new setting
             // while waterTableAtTop stays put.
-            UpdateWaterStates(this.waterTableLayer, value);
+            UpdateWaterStates(this.waterTableLayer, true);
         }
     }
 
