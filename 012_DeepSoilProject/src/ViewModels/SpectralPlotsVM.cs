@@ -403,7 +403,7 @@ public partial class SpectralPlotsVM : DeepSoilChartViewModel
 			ShowInLegend = true
 		};
 
-		var separation = chartViewModel.seriesDataSource.Count / motions.Count;
+		var separation = 8;
 		int index = 1;
 		foreach (var motion in motions)
 		{
@@ -510,7 +510,7 @@ public partial class SpectralPlotsVM : DeepSoilChartViewModel
 			yAxisAcceleration,
 			optionsGM);
 
-		if (chartViewModel.seriesDataSource.Count < geomean_index)
+		if (chartViewModel.seriesDataSource.Count <= geomean_index)
 			return;
 		
 		// set new series
