@@ -467,7 +467,7 @@ namespace DeepSoilProject.ViewModels
                 return;
             // ToList copies the matches before removal so the collection is not modified during
             // enumeration.
-            foreach (var series in observable.Where(s => s.SeriesName?.Contains(marker, StringComparison.Ordinal) == true).ToList())
+            foreach (var series in observable.Where(s => s.SeriesName?.EndsWith(" of " + marker, StringComparison.Ordinal) == true).ToList())
                 observable.Remove(series);
         }
         /// <summary>
