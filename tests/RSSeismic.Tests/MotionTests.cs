@@ -200,6 +200,13 @@ public class MotionTests : IDisposable
     }
 
     [Fact]
+    public void TimeHistoryViewOfASilentRecordOpens()
+    {
+        var plots = new TimeHistoryPlotsVM(Motion("silent", 0.01, new double[500]), library.Units);
+        Assert.Equal(0, plots.MaxDuration - plots.MinDuration);
+    }
+
+    [Fact]
     public void PairViewOfTwoEqualComponentsGivesGeometricMeanAndRotDOfHandComputation()
     {
         var acc = Sine(500, 0.02, 0.2, 0.6);

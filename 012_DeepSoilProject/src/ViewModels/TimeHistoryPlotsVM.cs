@@ -266,7 +266,7 @@ namespace DeepSoilProject.ViewModels
             // its final value to the last sample where it is below 95%. For example, if the final
             // value is 2.0, it starts at the first sample above 0.1 and ends at the last sample
             // below 1.9. A motion with no Arias data leaves the previous bounds unchanged.
-            if (motion.ariasIntensityData.Any())
+            if (motion.ariasIntensityData.Any() && motion.ariasIntensityData.Last() > 0)
             {
                 var totalArias = motion.ariasIntensityData.Last();
                 MinDuration = motion.timeList[Array.FindIndex(motion.ariasIntensityData.ToArray(), x => x > (0.05 * totalArias))];
@@ -415,8 +415,9 @@ namespace DeepSoilProject.ViewModels
                     dialogLauncher.ShowErrorMessageBox("", string.Format(SAVE_TEXT, filename, filePath));
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                dialogLauncher.ShowErrorMessageBox(string.Empty, ex.Message);
             }
         }
 
