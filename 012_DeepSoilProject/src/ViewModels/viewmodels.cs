@@ -212,9 +212,9 @@ namespace DeepSoilProject.ViewModels
             double lowTau = 1 / (2 * Math.PI * lowFreq);
             double highTau = 1 / (2 * Math.PI * highFreq);
             // The low-pass smoothing weight alpha lies in (0, 1) and grows as dt grows relative to
-            // lowTau.
-            double alpha = dt / (lowTau + dt);
-            double beta = highTau / (highTau + dt);
+            // highTau.
+            double alpha = dt / (highTau + dt);
+            double beta = lowTau / (lowTau + dt);
 
             // Apply high-pass filter
             double[] filteredHighPass = new double[input.Length];
@@ -373,9 +373,8 @@ namespace DeepSoilProject.ViewModels
                 for (int k = start; k < j; k++)
                 {
                     double weight = Math.Log10((double)k / start) / Math.Log10((double)j / start);
-                    // Every term adds the centre amplitude, not bin k's amplitude, so this result
-                    // always equals the unsmoothed amplitude apart from rounding.
-                    sum += amplitude * weight;
+                    // Every term adds bin k's amplitude scaled by its weight.
+                    sum += motion.fourierAmplitudeFrequencyData[k - 1].Item2 * weight;
                     totalWeight += weight;
                 }
 
@@ -383,7 +382,7 @@ namespace DeepSoilProject.ViewModels
                 for (int k = j + 1; k <= end; k++)
                 {
                     double weight = 1 - Math.Log10((double)k / j) / Math.Log10((double)end / j);
-                    sum += amplitude * weight;
+                    sum += motion.fourierAmplitudeFrequencyData[k - 1].Item2 * weight;
                     totalWeight += weight;
                 }
 
