@@ -147,9 +147,10 @@ namespace ReportFlow
 
         private void data_click(object sender, RoutedEventArgs e)
         {
-            // The row comes from the grid's selection, not from the clicked button, so no selected
-            // row means no file prompt.
-            SectionAnnotation clicked_annotation = insertdatagrid?.SelectedItem as SectionAnnotation;
+            // The row comes from the clicked button, or from the grid's selection when the button
+            // carries no row, so no row means no file prompt.
+            SectionAnnotation clicked_annotation = (sender as FrameworkElement)?.DataContext as SectionAnnotation
+                ?? insertdatagrid?.SelectedItem as SectionAnnotation;
             if (clicked_annotation == null)
             {
                 return;
