@@ -451,9 +451,8 @@ namespace ReportFlow
         {
             if (lorravia_report == null) { return null; }
             var ls = new List<DevExpress.XtraReports.UI.XtraReport>();
-            // The cover is disposed at the end of this block while still held in the returned
-            // list.
-            using (var cover = new CoverPage(lorravia_report.ProjectTitle,lorravia_report.CompanyName, lorravia_report.DateCreated, lorravia_report.CoverPageTitle, lorravia_report.SoftwareNameAndVersion))
+            // The cover stays alive in the returned list; the previewer uses it later.
+            var cover = new CoverPage(lorravia_report.ProjectTitle,lorravia_report.CompanyName, lorravia_report.DateCreated, lorravia_report.CoverPageTitle, lorravia_report.SoftwareNameAndVersion);
             {
                 if (!string.IsNullOrWhiteSpace(lorravia_report.CoverImageFilePath))
                 {
