@@ -84,10 +84,9 @@ namespace ReportFlow
             {
                 if (disposing)
                 {
-                     // Disposing the table also disposes the parent report passed to the
-                     // constructor. A report shared by several tables gets disposed once for each
-                     // table that holds it.
-                     _parentReport?.Dispose();
+                     // Disposing the table only drops its reference to the parent report passed to
+                     // the constructor. The report itself is left to its owner.
+                     _parentReport = null;
                 }
                 _disposed = true;
             }
