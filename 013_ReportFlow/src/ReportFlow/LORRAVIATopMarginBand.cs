@@ -24,7 +24,7 @@ namespace ReportFlow
             }
             // The divider is placed at the bottom of the 50 high band, with w being its width. Its
             // name comes from Editable so that it can be found again by name.
-            TopMarginDivider divider = new TopMarginDivider(w, 5, 0, this.HeightF);
+            TopMarginDivider divider = new TopMarginDivider(w, 5, 0, this.HeightF - 5);
             divider.Name = Editable.HeaderLine.ToString();
             divider.LineWidth = 2f;
             this.Controls.Add(divider);
