@@ -362,14 +362,15 @@ namespace ReportFlow
 
             using (new WaitCursor())
             {
-                // Creates or empties the file and then closes the handle at once. This ensures the
-                // file exists for the attribute check and that doc.Save can open it again.
-                using (FileStream fs = File.Create(SavePath))
+                // Creates the file if it is missing, without emptying it, and then closes the handle
+                // at once. This ensures the file exists for the attribute check and that doc.Save
+                // can open it again.
+                using (FileStream fs = File.Open(SavePath, FileMode.OpenOrCreate, FileAccess.Read))
                 {
                     fs.Close();
                     
-                    // When the file is read-only, nothing is written and the file stays as
-                    // File.Create left it.
+                    // When the file is read-only, nothing is written and the file stays as it
+                    // was.
                     if ((File.GetAttributes(SavePath) & FileAttributes.ReadOnly) != FileAttributes.ReadOnly)
                     {
                         XDocumentWithMetadata doc = new XDocumentWithMetadata();
@@ -406,7 +407,7 @@ namespace ReportFlow
                         }
                         pref.Add( pthel );
 
-                        var wmk = (dpc?.DocumentSource as XtraReport).Watermark;
+                        var wmk = (dpc?.DocumentSource as XtraReport)?.Watermark;
                         if (wmk != null)
                         {
                             XObjectElement wmkel = new XObjectElement( "Watermark", typeof( DevExpress.XtraPrinting.Drawing.Watermark ) );
