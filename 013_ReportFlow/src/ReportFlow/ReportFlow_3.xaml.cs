@@ -420,6 +420,9 @@ namespace ReportFlow
             {
                 //Do not close.
                 e.Cancel = true;
+                if (Owner != null)
+                    Owner.Closing += on_parent_closed;
+                return;
             }
 
             this.Dispose();
@@ -433,7 +436,7 @@ namespace ReportFlow
                 // The file's last write time is compared with the time of the last check.
                 // LastTimeUpdated is reset before the prompt, so each change produces only one
                 // warning.
-                var lastModified = File.GetLastWriteTime(SavePath);
+                var lastModified = File.GetLastWriteTime(ProjLocation);
                 if (DateTime.Compare(LastTimeUpdated, lastModified) < 0)
                 {
                     LastTimeUpdated = DateTime.Now;
@@ -533,6 +536,7 @@ namespace ReportFlow
 
             DefaultMergeableReport dmr = get_mergeable(sections_for_display());
             dpc.DocumentSource = dmr;
+            RestoreNestedFromBackup(b_watermark);
             refresh();
 
             if (dpc.PageCount >= currentPage)
