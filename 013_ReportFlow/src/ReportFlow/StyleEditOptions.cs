@@ -129,7 +129,7 @@ namespace ReportFlow
 
             // Compares the same eleven values that GetHashCode adds. The two must change together
             // or hash-based lookups misbehave.
-            return Font == seo.Font
+            return object.Equals(Font, seo.Font)
                  && FontSize == seo.FontSize
                  && HeaderAlignment == seo.HeaderAlignment
                  && SectionTitleColour == seo.SectionTitleColour
