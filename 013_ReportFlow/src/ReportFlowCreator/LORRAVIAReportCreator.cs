@@ -43,9 +43,9 @@ namespace ReportFlowCreator
 
             if (bRead == false)
             {
-                // File.Create creates or empties the file before the read-only check and the save,
-                // so an existing file's content is gone even if the save then fails.
-                using (FileStream fs = File.Create(fileName)) { fs.Close(); }
+                // File.Create is used only when the file does not exist yet, so an existing file's
+                // content is left to the save itself.
+                if (!File.Exists(fileName)) { using (FileStream fs = File.Create(fileName)) { fs.Close(); } }
                 if ((File.GetAttributes(fileName) & FileAttributes.ReadOnly) != FileAttributes.ReadOnly)
                 {
                     XDocumentWithMetadata doc = new XDocumentWithMetadata();
@@ -59,7 +59,7 @@ namespace ReportFlowCreator
                         XObjectElement metaDataElement = toXML(new XObjectElement("ReportCreator", typeof(LORRAVIAReportCreator)), doc);
                         doc.Save(fileName, metaDataElement, out errorMessage);
 
-                        retVal = true;
+                        retVal = string.IsNullOrEmpty(errorMessage);
                     }
                     catch { }
                 }
@@ -87,7 +87,7 @@ namespace ReportFlowCreator
                         errorMessage = string.Format("Could not read \"{0}\"\n\nSystem returned the following error:\n{1}", fileName, e.Message);
                     }
 
-                    if (metaDataElement != null || xDocumentBackupRead != null)
+                    if (metaDataElement != null)
                     {
                         fromXML(metaDataElement, loadDoc);
                     }
