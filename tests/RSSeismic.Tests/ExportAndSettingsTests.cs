@@ -431,4 +431,19 @@ public class ExportAndSettingsTests : IDisposable
         Assert.Equal(new[] { "F5" }, Of("Compute"));
         Assert.Contains("Compute:F5", keys.Bindings);
     }
+
+    [Fact]
+    public void ReportColumnWidthsSavedToAReportFileAreReadBack()
+    {
+        var report = new ReportFlowCreator.LORRAVIAReportCreator("", "Report");
+        var section = new ReportFlowCreator.LORRAVIAReportSection("Layers");
+        section.SetColumnPercentageWidths(new List<int> { 25, 75 });
+        report.AddSection(section);
+        var file = Path.Combine(dir, "report.xml");
+        Assert.True(report.FileIO(false, file));
+
+        var loaded = new ReportFlowCreator.LORRAVIAReportCreator("", "");
+        loaded.FileIO(true, file);
+        Assert.Equal(new[] { 25, 75 }, loaded.GetSections()[0].column_percent_widths);
+    }
 }

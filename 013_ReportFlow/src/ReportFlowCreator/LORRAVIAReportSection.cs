@@ -167,8 +167,9 @@ namespace ReportFlowCreator
                     {
                         column_percent_widths = new List<int>();
                     }
-                    // A width element without a value reads as -1.
-                    val = colw.Item("width", -1);
+                    // Each width is written as a flat <width>25</width> element, so its own text is
+                    // the value; a width element without a value reads as -1.
+                    val = int.TryParse(colw.Value, out int w) ? w : -1;
                     column_percent_widths.Add(val);
                 }
             }
