@@ -58,9 +58,9 @@ namespace SeldaDor
                 String e = lab_ext[i];
                 if (!String.IsNullOrWhiteSpace(e))
                 {
-                    // Entries are joined with '|'. As above, a blank first entry leaves a leading
-                    // '|' in front of the next entry.
-                    x += (i > 0 ? "|" : "") + e;
+                    // Entries are joined with '|'. Blank entries are skipped and add no
+                    // separator.
+                    x += (x.Length > 0 ? "|" : "") + e;
                 }
             }
             return x;
