@@ -132,8 +132,16 @@ namespace SeldaDor
                     if (xoMetadata != null)
                     {
                         // Metadata is added into the existing dictionary. Loading twice, or a file
-                        // with a repeated key, makes Add throw.
-                        this.loadMetadata(xoMetadata);
+                        // with a repeated key, makes Add throw, and Load then returns null with the message in log.
+                        try
+                        {
+                            this.loadMetadata(xoMetadata);
+                        }
+                        catch (Exception ex)
+                        {
+                            log = ex.Message;
+                            return null;
+                        }
                         //strip out ancillary data
                         foreach (XObjectElement childObjectElement in xoRoot.ObjectElements())
                         {
