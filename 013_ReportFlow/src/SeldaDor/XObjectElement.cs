@@ -1,5 +1,6 @@
 using System.Xml.Linq;
 using System;
+using System.Globalization;
 using System.Windows.Media;
 
 using SeldaDor;
@@ -97,7 +98,7 @@ public class XObjectElement : XElement
 			double ret;
 			// Only a FormatException falls back to the default; an OverflowException from an
 			// out-of-range value still propagates.
-			try { ret = Convert.ToDouble(element.Value); }
+			try { ret = Convert.ToDouble(element.Value, CultureInfo.InvariantCulture); }
 			catch (FormatException) { ret = default_val; }
 			return ret;
 		}
@@ -248,8 +249,9 @@ public class XObjectElement : XElement
 			// default.
 			return element.Value;
 		}
-		// A null default throws here on GetType().
-		Add(new XObjectElement(name, default_val.GetType(), default_val));
+		// A null value writes no element, so reading it back returns the caller's default.
+		if (default_val != null)
+			Add(new XObjectElement(name, default_val.GetType(), default_val));
 		return default_val;
 	}
 	#endregion
