@@ -1,6 +1,7 @@
 using DeepSoilFile;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -197,7 +198,7 @@ namespace DeepSoilLegacyFileReader
         /// <returns>Parsed double value.</returns>
         private static double ParseAsDouble(string input)
         {
-            if (double.TryParse(input, out var dblVal))
+            if (double.TryParse(input, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var dblVal))
             {
                 return dblVal;
             }
@@ -810,9 +811,9 @@ namespace DeepSoilLegacyFileReader
             layer.Theta3 = ParseAsDouble(input[currIndex]);
 
             //Have to check for values 4 and 5 
-            currIndex++;
-            if (input[currIndex].Equals("THETA4", StringComparison.OrdinalIgnoreCase))
+            if (input[currIndex + 1].Equals("THETA4", StringComparison.OrdinalIgnoreCase))
             {
+                currIndex++;
                 currIndex++;
                 layer.Theta4 = ParseAsDouble(input[currIndex]);
 
@@ -1672,7 +1673,7 @@ namespace DeepSoilLegacyFileReader
 
                         // Each element holds four space-separated numbers. Fewer than four, or a
                         // non-number, throws.
-                        dynamicCurveData.Add(new SoilLayerDynamics(double.Parse(valArray[0]), double.Parse(valArray[1]), double.Parse(valArray[2]), double.Parse(valArray[3])));
+                        dynamicCurveData.Add(new SoilLayerDynamics(double.Parse(valArray[0], CultureInfo.InvariantCulture), double.Parse(valArray[1], CultureInfo.InvariantCulture), double.Parse(valArray[2], CultureInfo.InvariantCulture), double.Parse(valArray[3], CultureInfo.InvariantCulture)));
                     }
 
                     // The curve list is replaced only for layers that have data. Layers without

@@ -74,6 +74,34 @@ public class PlainPartsLegacyFileTests
     }
 
     [Fact]
+    public void GqLayerWithoutTheta4AndTheta5IsRead()
+    {
+        var model = new Model();
+        Assert.True(Load(model, Dp(1, 200).Replace(
+            "[MODEL]:[MKZ] [REFERENCE_STRAIN]:[0.0005] [REFERENCE_STRESS]:[80] [BETA]:[1.2] [S]:[0.9] [B]:[0.1] [D]:[0.05]",
+            "[MODEL]:[GQ] [SHEAR_STRENGTH]:[60] [A]:[-6] [XO]:[-2.5] [B]:[4] [ALPHA]:[0.7]")));
+
+        var top = model.profileList[0].soilLayers[0];
+        Assert.Equal((eSoilModel.GQ_H, 60.0, -6.0, -2.5, 4.0, 0.7), (top.soilModel, top.ShearStrength, top.Theta1, top.Theta2, top.Theta3, top.A));
+        Assert.Equal((eReductionFactorFormulation.MRDF_UIUC, 0.8, 0.3, 10.0, true), (top.reductionFactorFormulation, top.P1, top.P2, top.P3, top.wantResultOutput));
+    }
+
+    [Fact]
+    public void DpProfileIsReadAlikeUnderACommaDecimalCulture()
+    {
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        var model = new Model();
+        try { Assert.True(Load(model, Dp(1, 200))); }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+
+        var top = model.profileList[0].soilLayers[0];
+        Assert.Equal((18.0, 0.8, 0.3), (top.UnitWeight, top.P1, top.P2));
+        Assert.Equal(2.0, top.DMin, 9);
+        Assert.Equal(19.5, model.profileList[0].soilLayers[1].UnitWeight);
+    }
+
+    [Fact]
     public void DpzRandomizationArchiveIsRead()
     {
         var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".dpz");
