@@ -83,7 +83,7 @@ namespace QuasaLia
                     }
                 }
             }
-            ItemProvider = new CollectionView(sourceList);
+            ItemProvider = new CollectionView(sourceList ?? Array.Empty<object>());
         }
 
         public CollectionView ItemProvider { get; }
@@ -128,8 +128,8 @@ namespace QuasaLia
                 }
                 else
                 {
-                    // The key is stored as a string, so the target property must accept a string.
-                    SelectedValue = propToAssignFrom?.GetValue(propToScanValue)?.ToString();
+                    // The key is stored as is, so the target property must accept the key's type.
+                    SelectedValue = propToAssignFrom?.GetValue(propToScanValue);
                 }
 
             }
