@@ -61,22 +61,21 @@ namespace QuasaLia
 
                         PropertyDataGrid.ItemsSource = value;
 
-                        // The change handler is hooked only for a non-empty collection, so an
-                        // empty one that fills up later does not trigger resizing.
+                        // The change handler is hooked for any non-null collection, so an empty
+                        // one that fills up later is shown and resized.
                         if (value != null && value.Any())
                         {
                             Visibility = Visibility.Visible;
-
-                            if (_itemsSource != null)
-                            {
-                                _itemsSource.CollectionChanged += GridItemsSource_Changed;
-                            }
                         }
                         else
                         {
                             // An empty or null collection uses EmptyState, which is Collapsed by
                             // default.
                             Visibility = EmptyState;
+                        }
+                        if (_itemsSource != null)
+                        {
+                            _itemsSource.CollectionChanged += GridItemsSource_Changed;
                         }
                         ResizeColumns();
                     }
@@ -131,6 +130,7 @@ namespace QuasaLia
 
         private void GridItemsSource_Changed(object sender, NotifyCollectionChangedEventArgs e)
         {
+            Visibility = (_itemsSource != null && _itemsSource.Any()) ? Visibility.Visible : EmptyState;
             ResizeColumns();
         }
 
@@ -285,6 +285,12 @@ namespace QuasaLia
                         .ToArray();
                 }).ToList();
 
+            // A trailing newline leaves one empty row at the end; it is not pasted.
+            if (parsedCells.Count > 1 && parsedCells[^1].Length == 1 && parsedCells[^1][0].Length == 0)
+            {
+                parsedCells.RemoveAt(parsedCells.Count - 1);
+            }
+
             // Must be reset on every exit path below, or later ItemsSource changes would no longer
             // reach the grid.
             _suppressGridCollectionUpdate = true;
@@ -307,10 +313,11 @@ namespace QuasaLia
 
             if (_itemsSource != null)
             {
+                IList<IDataGridDisplayProperty> rows = PropertyDataGrid.ItemsSource as IList<IDataGridDisplayProperty> ?? _itemsSource;
                 int selectedIndex = -1;
-                for (int rowIndex = 0; rowIndex < _itemsSource.Count; rowIndex++)
+                for (int rowIndex = 0; rowIndex < rows.Count; rowIndex++)
                 {
-                    if (_itemsSource[rowIndex] == selectedProperty)
+                    if (rows[rowIndex] == selectedProperty)
                     {
                         selectedIndex = rowIndex;
                         break;
@@ -327,21 +334,21 @@ namespace QuasaLia
                 for (int rowIndex = 0; rowIndex < parsedCells.Count; rowIndex++)
                 {
                     int parsedIndex = rowIndex + selectedIndex;
-                    // Rows past the end of the list are dropped, and a trailing newline yields one
-                    // extra empty row.
-                    if (parsedIndex >= _itemsSource.Count)
+                    // Rows past the end of the list are dropped.
+                    if (parsedIndex >= rows.Count)
                     {
                         break;
                     }
-                    _itemsSource[parsedIndex].SetString(parsedCells[rowIndex][0]);
+                    rows[parsedIndex].SetString(parsedCells[rowIndex][0]);
                 }
             }
 
             _suppressGridCollectionUpdate = false;
 
             // force UI update
+            var displayedItems = PropertyDataGrid.ItemsSource;
             PropertyDataGrid.ItemsSource = null;
-            PropertyDataGrid.ItemsSource = _itemsSource;
+            PropertyDataGrid.ItemsSource = displayedItems;
         }
 
         /// <summary>
@@ -403,8 +410,8 @@ namespace QuasaLia
             filterItems();
         }
         /// <summary>
-        /// Builds a new list without changing _itemsSource, so the copy and paste row indexes still
-        /// refer to the full list.
+        /// Builds a new list without changing _itemsSource, so _itemsSource still holds the full
+        /// list.
         /// </summary>
         private void filterItems()
         {
