@@ -88,13 +88,13 @@ namespace QuasaLia
 
         public ObservableCollection<IDataGridDisplayProperty> GenerateDataGrid(IRFCTreeNode groupNode, IQuasaLia treeProperty, regenerateTreeHandler handler)
         {
-            // A group node yields a grid for just that subtree, still backed by the current
-            // Property; otherwise the handler rebuilds the tree for the given object, and with
+            // A group node yields a grid for just that subtree, backed by the object the node
+            // wraps; otherwise the handler rebuilds the tree for the given object, and with
             // neither the whole Property tree is used.
             if (groupNode != null && groupNode is QuasaLiaNode RPNode)
             {
                 QuasaLiaTree subTree = new QuasaLiaTree(groupNode);
-                return _generateGridHelper(Property, subTree);
+                return _generateGridHelper(RPNode.nodeValue, subTree);
             }
             else if (treeProperty != null && handler != null)
             {
