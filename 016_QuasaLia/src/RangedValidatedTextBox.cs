@@ -24,13 +24,28 @@ namespace QuasaLia
             get { return (bool)GetValue(IsFloatProperty); }
             set { 
                 SetValue(IsFloatProperty, value);
-                // Changing the number kind makes the current rule stale, so the rules are dropped;
-                // a new one is only added when BackingClass changes or the binding is rebuilt.
+                // Changing the number kind makes the current rule stale, so the rules are dropped
+                // and the binding is rebuilt with a matching format and rule.
                 Binding b = BindingOperations.GetBinding(this, TextProperty);
                 if (b != null)
                 {
                     b.ValidationRules.Clear();
                 }
+                RebuildBinding();
+            }
+        }
+
+        /// <summary>
+        /// Replaces an existing Text binding with one carrying the current format and range rule.
+        /// </summary>
+        private void RebuildBinding()
+        {
+            Binding b = BindingOperations.GetBinding(this, TextProperty);
+            if (b != null)
+            {
+                SetBinding(TextProperty, CreateBindingForControl(b.Path, b.Converter, b.ConverterCulture, b.ConverterParameter,
+                    b.ElementName, b.RelativeSource, b.Source, b.ValidatesOnDataErrors, b.ValidatesOnExceptions,
+                    b.StringFormat, b.Mode, b.UpdateSourceTrigger, b.IsAsync));
             }
         }
 
@@ -45,12 +60,13 @@ namespace QuasaLia
             set
             {
                 SetValue(IsLargeNumberProperty, value);
-                // Same as IsFloat: rules are cleared and not re-added here.
+                // Same as IsFloat: rules are cleared and the binding is rebuilt.
                 Binding b = BindingOperations.GetBinding(this, TextProperty);
                 if (b != null)
                 {
                     b.ValidationRules.Clear();
                 }
+                RebuildBinding();
             }
         }
 
@@ -64,13 +80,14 @@ namespace QuasaLia
             get { return (string)GetValue(RangeProperty); }
             set {
                 SetValue(RangeProperty, value);
-                // The old rule holds the previous range string, so it is removed; the new range
-                // takes effect only once a rule is rebuilt.
+                // The old rule holds the previous range string, so it is removed; the binding is
+                // rebuilt so the new range takes effect.
                 Binding b = BindingOperations.GetBinding(this, TextProperty);
                 if (b != null)
                 {
                     b.ValidationRules.Clear();
                 }
+                RebuildBinding();
             }
         }
 
