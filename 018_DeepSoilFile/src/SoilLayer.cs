@@ -279,8 +279,8 @@ namespace DeepSoilFile
         [ProtoMember(55)]
         public IList<SoilLayerDynamics> soilLayerDynamics { set; get; }
         /// <summary>
-        /// Null after construction, and CopyProperties only copies into an existing instance, so a
-        /// clone of a layer keeps this null and loses the source's curve.
+        /// Null after construction; CopyProperties creates one when the source has a curve, so a
+        /// clone of a layer keeps the source's curve.
         /// </summary>
         [ProtoMember(56)]
         public ReferenceCurve ReferenceCurve { set; get; }
@@ -387,8 +387,11 @@ namespace DeepSoilFile
 
             // The ?. keeps a null source as null; elsewhere a null source becomes an empty list.
             soilLayerDynamics = other.soilLayerDynamics?.Select(sld => new DeepSoilFile.SoilLayerDynamics(sld)).ToList();
-            // Does nothing when this layer has no curve yet, which is the case for any new layer
-            // built by the copy constructor.
+            // Creates a curve first when this layer has none yet and the source has one.
+            if (this.ReferenceCurve == null && other.ReferenceCurve != null)
+            {
+                this.ReferenceCurve = new ReferenceCurve();
+            }
             this.ReferenceCurve?.CopyProperties(other.ReferenceCurve);
 
             shearWaveVelocityVariation = other.shearWaveVelocityVariation;

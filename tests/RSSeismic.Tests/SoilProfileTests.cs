@@ -227,6 +227,18 @@ public class SoilProfileTests : IDisposable
     }
 
     [Fact]
+    public void CurveFittingOkayWithoutAFitKeepsTheChosenReferenceCurve()
+    {
+        var layer = NewLayer(eSoilModel.GQ_H, 100);
+        var fitting = new CurveFittingUCVM(layer, 1, project.units, project.DefaultDataFactory);
+        DarendeliClay(fitting.ReferenceCurveCalculator);
+        fitting.OkayCommand.Execute(null);
+
+        var curve = layer.model.ReferenceCurve;
+        Assert.Equal((eCurveModel.Darendeli_2001, 20.0, 10.0), (curve.CurveModel, curve.PI, curve.N));
+    }
+
+    [Fact]
     public void FiveRealizedProfilesFromTheMeanProfileEachSpanItsDepth()
     {
         project.projectSettings.analysisMode = AnalysisMode.Linear;
