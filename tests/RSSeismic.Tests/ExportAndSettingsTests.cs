@@ -197,6 +197,16 @@ public class ExportAndSettingsTests : IDisposable
     }
 
     [Fact]
+    public void ExcelExportThatCannotBeSavedReportsTheFailure()
+    {
+        var p = ComputedProject();
+        // The chosen folder is gone by the time the workbook is saved.
+        var vm = new ExportResultsToExcelUCVM(p.profileList, p.DeepSoilEngine.motionList) { AllProfilesSelected = true, Directory = Path.Combine(dir, "gone", "out") };
+        vm.Motions[1].IsSelected = true;
+        Assert.ThrowsAny<IOException>(() => new ResultsExportUtility(p, vm).ExportToExcel());
+    }
+
+    [Fact]
     public void MeanSpectrumExportWritesTheMeanOfTheSelectedMotionsSpectraInTheRange()
     {
         var p = ComputedProject();
@@ -420,5 +430,20 @@ public class ExportAndSettingsTests : IDisposable
         Assert.Equal(new[] { "Ctrl+K" }, Of("Preferences"));
         Assert.Equal(new[] { "F5" }, Of("Compute"));
         Assert.Contains("Compute:F5", keys.Bindings);
+    }
+
+    [Fact]
+    public void ReportColumnWidthsSavedToAReportFileAreReadBack()
+    {
+        var report = new ReportFlowCreator.LORRAVIAReportCreator("", "Report");
+        var section = new ReportFlowCreator.LORRAVIAReportSection("Layers");
+        section.SetColumnPercentageWidths(new List<int> { 25, 75 });
+        report.AddSection(section);
+        var file = Path.Combine(dir, "report.xml");
+        Assert.True(report.FileIO(false, file));
+
+        var loaded = new ReportFlowCreator.LORRAVIAReportCreator("", "");
+        loaded.FileIO(true, file);
+        Assert.Equal(new[] { 25, 75 }, loaded.GetSections()[0].column_percent_widths);
     }
 }

@@ -200,6 +200,13 @@ public class MotionTests : IDisposable
     }
 
     [Fact]
+    public void TimeHistoryViewOfASilentRecordOpens()
+    {
+        var plots = new TimeHistoryPlotsVM(Motion("silent", 0.01, new double[500]), library.Units);
+        Assert.Equal(0, plots.MaxDuration - plots.MinDuration);
+    }
+
+    [Fact]
     public void PairViewOfTwoEqualComponentsGivesGeometricMeanAndRotDOfHandComputation()
     {
         var acc = Sine(500, 0.02, 0.2, 0.6);
@@ -298,6 +305,16 @@ public class MotionTests : IDisposable
         Assert.Equal($"{format}_motion_7_{component}", motion.Name);
         Assert.Equal((dt, count), (motion.timeStep, motion.numPoints));
         Assert.Equal(pga, motion.PGA, 1e-6);
+    }
+
+    [Fact]
+    public void RawRecordInMetresPerSecondSquaredIsConvertedToG()
+    {
+        var path = Path.Combine(dir, "record.dat");
+        File.WriteAllLines(path, new[] { "Station: TEST", "Sampling Rate (sps): 100", "Time(s) NS Acceleration(m/s/s) EW UD", "0 4.903325 0 0", "0.01 9.80665 0 0", "0.02 0 0 0" });
+        var request = new MotionRequestInfo { Database = "DAT", Id = "8", outputFolder = motionDir };
+        var motion = GroundMotionDatabaseHelpers.CreateNewMotions(new DATParser().ConvertToMotionFiles(path, request), request, library.Units).First();
+        Assert.Equal(1.0, motion.PGA, 1e-6);
     }
 
     [Fact]

@@ -136,6 +136,21 @@ public class SoilProfileTests : IDisposable
         Assert.Equal(new[] { 3d, 5d, 4d }, view.SelectedSoilProfile.soilLayers.Select(x => x.Thickness));
     }
 
+    [Fact]
+    public void WaterTableTurnedOffAndOnAgainStaysOnTheChosenLayer()
+    {
+        var editor = new ProfilesViewVM(project.profileList, project.units, project.projectSettings, project, project.DefaultDataFactory).SoilLayersThicknessUCVM;
+        var layers = editor.internalSoilLayers;
+        editor.InsertLayerBefore(editor.bedrockLayer);
+        editor.InsertLayerBefore(editor.bedrockLayer);
+        editor.applyWaterTable = true;
+        editor.waterTableLayer = layers[1];
+        editor.applyWaterTable = false;
+        editor.applyWaterTable = true;
+        Assert.Same(layers[1], editor.waterTableLayer);
+        Assert.Equal(new[] { false, true, true }, layers.Select(x => x.isBelowGroundwater));
+    }
+
     // Darendeli (2001) by hand: reference strain, G/Gmax, minimum and Masing damping for a mean stress ratio p.
     static (double ggmax, double damping) Darendeli(double strain, double sigmaV_kPa, double pi, double ocr, double k0, double n, double f)
     {
@@ -209,6 +224,18 @@ public class SoilProfileTests : IDisposable
         var (beta, s) = model == eSoilModel.MKZ ? (layer.Beta, layer.S) : (1, layer.alpha);
         Assert.All(fitted.Where(x => x.Strain <= 1), x => Assert.Equal(1 / (1 + beta * Math.Pow(x.Strain / layer.ReferenceStrain, s)), x.Ggmax, 1e-6));
         Assert.Equal(eReductionFactorFormulation.None, layer.reductionFactorFormulation);
+    }
+
+    [Fact]
+    public void CurveFittingOkayWithoutAFitKeepsTheChosenReferenceCurve()
+    {
+        var layer = NewLayer(eSoilModel.GQ_H, 100);
+        var fitting = new CurveFittingUCVM(layer, 1, project.units, project.DefaultDataFactory);
+        DarendeliClay(fitting.ReferenceCurveCalculator);
+        fitting.OkayCommand.Execute(null);
+
+        var curve = layer.model.ReferenceCurve;
+        Assert.Equal((eCurveModel.Darendeli_2001, 20.0, 10.0), (curve.CurveModel, curve.PI, curve.N));
     }
 
     [Fact]
@@ -287,6 +314,22 @@ public class SoilProfileTests : IDisposable
         var g = SoilLayerHelpers.CalculateShearModulus(200, 19, project.units.Gravity);
         Assert.All(results, x => Assert.Equal(g * x.Strain / 100, x.Stress, 1e-6 * g));
         Assert.Equal(g * 0.001, results.Max(x => x.Stress), 1e-6 * g);
+    }
+
+    [Fact]
+    public void ReloadingAfterAnInnerLoopRejoinsTheEarlierLoadingCurveAndEndsOnTheBackbone()
+    {
+        var layer = NewLayer(eSoilModel.MKZ, 100);
+        (layer.Beta, layer.S, layer.ReferenceStrain, layer.ReferenceStress, layer.b) = (1, 0.9, 0.06, 100, 0);
+        var test = new SingleElementTestUCVM(layer, 1, project.units, project.activeProfile.bedrockLayer);
+        test.StrainPathData.DataSource.Clear();
+        foreach (var (from, to) in new[] { (0.0, 0.1), (0.1, -0.1), (-0.1, 0.05), (0.05, -0.02), (-0.02, 0.1) })
+            test.StrainPathData.DataSource.Add(new StrainPathRecord { StartingStrain = from, EndingStrain = to, Increments = 20 });
+        test.ElementTestPlotCommand.Execute(null);
+
+        // Masing: past 0.05 % the path follows the loading curve from -0.1 %, which closes the loop at the first peak.
+        var results = test.ElementTestResultData.DataSource;
+        Assert.Equal(results[20].Stress, results[^1].Stress, 1e-6 * results[20].Stress);
     }
 
     [Fact]
