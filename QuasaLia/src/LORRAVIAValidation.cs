@@ -195,10 +195,10 @@ public abstract class LORRAVIAValidation<T> where T : IComparable<T>
         maxValueString = "";
         minValueInclusive = maxValueInclusive = false;
 
-        int bracketIndex = rangeString.LastIndexOf('[');   // <= / >=
-        int ringIndex = rangeString.LastIndexOf('(');   // < / >
-        int ringIndex3 = rangeString.LastIndexOf(')');
-        int ringIndex4 = rangeString.LastIndexOf(']');
+        int openSquareIndex = rangeString.LastIndexOf('[');   // <= / >=
+        int openRoundIndex = rangeString.LastIndexOf('(');   // < / >
+        int closeRoundIndex = rangeString.LastIndexOf(')');
+        int closeSquareIndex = rangeString.LastIndexOf(']');
 
         int commaIndex = rangeString.LastIndexOf(',');
 
@@ -207,16 +207,16 @@ public abstract class LORRAVIAValidation<T> where T : IComparable<T>
             return;
         }
 
-        if (ringIndex >= 0)
+        if (openRoundIndex >= 0)
         {
-            ringIndex++;    // Skip '('
-            minValueString = rangeString.Substring(ringIndex, commaIndex - ringIndex);
+            openRoundIndex++;    // Skip '('
+            minValueString = rangeString.Substring(openRoundIndex, commaIndex - openRoundIndex);
             minValueInclusive = false;
         }
-        else if (bracketIndex >= 0)
+        else if (openSquareIndex >= 0)
         {
-            bracketIndex++; // Skip '['
-            minValueString = rangeString.Substring(bracketIndex, commaIndex - bracketIndex);
+            openSquareIndex++; // Skip '['
+            minValueString = rangeString.Substring(openSquareIndex, commaIndex - openSquareIndex);
             minValueInclusive = true;
         }
         else
@@ -228,14 +228,14 @@ public abstract class LORRAVIAValidation<T> where T : IComparable<T>
 
         commaIndex++; // Skip ','
 
-        if (ringIndex3 >= 0)
+        if (closeRoundIndex >= 0)
         {
-            maxValueString = rangeString.Substring(commaIndex, ringIndex3 - commaIndex);
+            maxValueString = rangeString.Substring(commaIndex, closeRoundIndex - commaIndex);
             maxValueInclusive = false;
         }
-        else if (ringIndex4 >= 0)
+        else if (closeSquareIndex >= 0)
         {
-            maxValueString = rangeString.Substring(commaIndex, ringIndex4 - commaIndex);
+            maxValueString = rangeString.Substring(commaIndex, closeSquareIndex - commaIndex);
             maxValueInclusive = true;
         }
         else
