@@ -83,32 +83,32 @@ namespace LORRAVIA.CommonCode
         {
             // Out-of-range values fall back to the last progress. Example: last 40, then 150
             // reports 40. LastProgress starts at 0.
-            int missionControlReport = percentProgress;
-            if (missionControlReport < 0 || missionControlReport > 100)
+            int reportedProgress = percentProgress;
+            if (reportedProgress < 0 || reportedProgress > 100)
             {
-                missionControlReport = -1;
+                reportedProgress = -1;
             }
 
-            if (missionControlReport == -1)
+            if (reportedProgress == -1)
             {
                 // LastProgress is only ever stored within 0 to 100, so this check always passes.
                 if (LastProgress >= 0)
                 {
-                    missionControlReport = LastProgress;
+                    reportedProgress = LastProgress;
                 }
             }
 
             if (userState == null)
             {
-                base.ReportProgress(missionControlReport);
+                base.ReportProgress(reportedProgress);
             }
             else
             {
-                base.ReportProgress(missionControlReport, userState);
+                base.ReportProgress(reportedProgress, userState);
             }
 
             // The stored value is always within 0 to 100.
-            LastProgress = missionControlReport;
+            LastProgress = reportedProgress;
             if (userState is string s)
             {
                 if (!string.IsNullOrEmpty(s))
