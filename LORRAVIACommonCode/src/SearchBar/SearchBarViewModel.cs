@@ -227,25 +227,25 @@ public class SearchBarViewModel : ObservableObject
     /// Conducts a case-insensitive comparison
     /// </summary>
     /// <param name="searchText">Text from the searchbar input</param>
-    /// <param name="item2">An item from the searchable list</param>
+    /// <param name="item">An item from the searchable list</param>
     /// <returns>True if the item contains the text to be searched</returns>
-    public static bool SearchStringContains(string searchText, object item2)
+    public static bool SearchStringContains(string searchText, object item)
     {
         // searchText must already be lower case, because only the item side is lower-cased here.
-        if (item2 is ISearchableUICommand uiAction && searchText != null)
+        if (item is ISearchableUICommand uiAction && searchText != null)
         {
             return uiAction.Caption?.ToLower().Contains(searchText) == true
                 || uiAction.AlternateCaption?.ToLower().Contains(searchText) == true
                 || (uiAction.tags?.Count > 0 && uiAction.tags.Any(x => x.ToLower().Contains(searchText)));
         }
-        else if (item2 is string name && searchText != null)
+        else if (item is string name && searchText != null)
         {
             return name.ToLower().Contains(searchText);
         }
         return false;
     }
 
-    public delegate bool SearchComparisonDelegate(string searchText, object item2);
+    public delegate bool SearchComparisonDelegate(string searchText, object item);
     public delegate bool FilteringDelegate(object item);
     /// <summary>
     /// Walks the item tree depth-first, adding matching non-popup items in visit order. A popup's
