@@ -46,8 +46,7 @@ namespace LORRAVIA.CommonCode
             }
 
             // NOTE: remove mnemonic format and ellipsis.
-            var temp = header.Replace("...", string.Empty).Replace("_", string.Empty);
-            return temp;
+            return header.Replace("...", string.Empty).Replace("_", string.Empty);
         }
 
         /// <summary>
