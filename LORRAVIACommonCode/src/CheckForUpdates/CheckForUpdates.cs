@@ -29,7 +29,7 @@ namespace LORRAVIA.CommonCode.CheckForUpdates
             // If the key doesn't exist, create it
             if ( reg_key == null )
             {
-                Microsoft.Win32.RegistryKey regKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(path, true);
+                Microsoft.Win32.Registry.CurrentUser.CreateSubKey(path, true);
             }
         }
 
