@@ -362,7 +362,7 @@ public class QuasaLiaTree : IQuasaLiaTree
         // The number of content nodes (nodes which return something when GetNextContentNode() is called)
 
         int count = 1;  // By default, every node has a least 1 content node, if it is a branch then it has its content node (any given node with sub nodes has that node's content node if it is a branch) and all the all the sub branch nodes content nodes, etc. Thus by default start with count = 1
-        IRFCTreeNode? tempCurrent = currentNode;
+        IRFCTreeNode? savedCurrentNode = currentNode;
         // SetRootNodeAsCurrent never returns null, so this early return never happens.
         if (SetRootNodeAsCurrent() == null)
         {
@@ -378,7 +378,7 @@ public class QuasaLiaTree : IQuasaLiaTree
             GetNextContentNode();
         }
 
-        currentNode = tempCurrent!; // Rest back to original
+        currentNode = savedCurrentNode!; // Rest back to original
         return count;
     }
         
