@@ -13,7 +13,7 @@ namespace LORRAVIA.Charting.Wpf
         /// nameof, so renaming a property keeps the table in step, but a new series type needs both
         /// an entry here and a matching property.
         /// </summary>
-        private static Dictionary<ISeriesType, string> keyValuePairs = new Dictionary<ISeriesType, string>
+        private static Dictionary<ISeriesType, string> templatePropertyBySeriesType = new Dictionary<ISeriesType, string>
             {
                 {SeriesType.Line, nameof(LineTemplate)},
                 {SeriesType.SideBySideBar, nameof(SideBySideBarTemplate)},
@@ -117,7 +117,7 @@ namespace LORRAVIA.Charting.Wpf
             var fe = container as FrameworkElement;
             if (fe != null && item != null)
             {
-                if (item is IChartSeries chartSeries && keyValuePairs.TryGetValue(chartSeries.seriesType, out var key))
+                if (item is IChartSeries chartSeries && templatePropertyBySeriesType.TryGetValue(chartSeries.seriesType, out var key))
                 {
                     // Finds the template by looking up the property name through reflection; a
                     // name with no public property of that name returns null.
