@@ -35,11 +35,11 @@ namespace LORRAVIA.Charting.Wpf
         /// </summary>
         private MemoryStream ChartToImageStream()
         {
-            MemoryStream vstream = new MemoryStream();
-            ImageExportOptions IEO = new ImageExportOptions();
-            IEO.Format = DXImageFormat.Wmf;
-            ChartControl.ExportToImage(vstream, IEO);
-            return vstream;
+            MemoryStream stream = new MemoryStream();
+            ImageExportOptions exportOptions = new ImageExportOptions();
+            exportOptions.Format = DXImageFormat.Wmf;
+            ChartControl.ExportToImage(stream, exportOptions);
+            return stream;
         }
     }
 }
