@@ -366,13 +366,13 @@ namespace LORRAVIA.CommonCode.KeyboardShortcuts
             {
                 // Stored shortcuts have no spaces, so the input is compared with its spaces
                 // removed.
-                string test = input.Replace(" ", string.Empty);
+                string compactInput = input.Replace(" ", string.Empty);
 
                 for (int i = 0; i < allShortcuts.Count; i++)
                 {
                     foreach (string shortcut in allShortcuts[i].shortcuts)
                     {
-                        if (shortcut == test)
+                        if (shortcut == compactInput)
                         {
                             string? title = allShortcuts[i].searchableCommand.uiCommand?.Title;
 
