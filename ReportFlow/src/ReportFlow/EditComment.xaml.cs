@@ -7,7 +7,7 @@ using System.Windows.Media;
 namespace ReportFlow
 {
     /// <summary>
-    /// Interaction logic for editcomment.xaml
+    /// Interaction logic for EditComment.xaml
     /// </summary>
     public partial class EditComment : Window
     {
