@@ -47,10 +47,9 @@ namespace LORRAVIA.CommonCode_WPF
                                 .GetValueSource(p, args.Property).IsExpression)
                             if (p is InOutProxy proxy)
                             {
-                                var tmp = proxy.In;
                                 // This compares references, so equal values held in different
                                 // boxed objects still trigger a reset.
-                                if (args.NewValue != tmp)
+                                if (args.NewValue != proxy.In)
                                     Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.DataBind,
                                         new Action(() => { proxy.Out = proxy.In; }));
                             }
