@@ -394,7 +394,7 @@ namespace ReportFlow
                             // Percentages are taken of the table's current width. For example, 25
                             // on a 650 wide table gives 162.5. Nothing checks that they add up to
                             // 100.
-                            r.DefaultSizeF = r.SizeF = new SizeF((float)((float)colWidthPercent / 100.0 * SizeF.Width), r.SizeF.Height);
+                            r.DefaultSizeF = r.SizeF = new SizeF((float)(colWidthPercent / 100.0 * SizeF.Width), r.SizeF.Height);
                         }
                     }
                 }
