@@ -9,9 +9,6 @@ namespace ReportFlow
         {
             
         }
-        /// <summary>
-        /// [LORRAVIA_S2_144]
-        /// </summary>
         public void Merge(IReportSupplier report)
         {
             // Nothing is merged when there is no report or the bands are unavailable.
@@ -31,7 +28,6 @@ namespace ReportFlow
             this.Bands.Add(l);
         }
 
-        //[LORRAVIA_S2_146]
         public List<XRControl> GetAllControls()
         {
             if(this.Bands == null)

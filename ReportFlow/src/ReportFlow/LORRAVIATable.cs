@@ -407,18 +407,9 @@ namespace ReportFlow
         #endregion
 
         #region API ScoreRegion
-        /// <summary>
-        /// [LORRAVIA-S111]
-        /// </summary>
         public SizeF DefaultSizeF { get; set; }
 
-        /// <summary>
-        /// [LORRAVIA-S112]
-        /// </summary>
         public PointF DefaultLocationF { get; set; }
-        /// <summary>
-        /// [LORRAVIA-S113]
-        /// </summary>
         public void Resize(float w,float s)
         {
             // Negative values leave the table unchanged.
@@ -471,9 +462,6 @@ namespace ReportFlow
         #endregion
 
         #region overrides
-        /// <summary>
-        /// //[LORRAVIA_S111]
-        /// </summary>
         protected void table_BeforePrint(object sender, EventArgs e)
         {
             // Without a parent report the table keeps whatever width it was given.
