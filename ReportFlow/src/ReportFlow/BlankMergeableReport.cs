@@ -18,14 +18,14 @@ namespace ReportFlow
             }
             // Each merged supplier adds one detail report band, in call order. A null band is
             // skipped rather than added.
-            var l = report.PrintDetailReportBand();
+            var band = report.PrintDetailReportBand();
 
-            if(l == null)
+            if(band == null)
             {
                 return;
             }
 
-            this.Bands.Add(l);
+            this.Bands.Add(band);
         }
 
         public List<XRControl> GetAllControls()
@@ -36,14 +36,14 @@ namespace ReportFlow
                 // collection.
                 return null;
             }
-            List<XRControl> x = new List<XRControl>();
+            List<XRControl> controls = new List<XRControl>();
             foreach(var b in this.Bands)
             {
                 // Controls from every band are collected into one flat list, band by band in band
                 // order.
-                XtraReportUtility.GetAllControls(b as Band, x);
+                XtraReportUtility.GetAllControls(b as Band, controls);
             }
-            return x;
+            return controls;
         }
     }
 }

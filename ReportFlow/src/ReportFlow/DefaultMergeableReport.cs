@@ -74,12 +74,12 @@ namespace ReportFlow
         /// </summary>
         public IEnumerable<XRPageBreak> GetAllPageBreaks()
         {
-            var l = GetAllControls();
-            if (l == null) return null;
-            var bss = l.Where(xrc => xrc is XRPageBreak);
+            var controls = GetAllControls();
+            if (controls == null) return null;
+            var pageBreaks = controls.Where(xrc => xrc is XRPageBreak);
 
-            if (bss == null) return null;
-            return bss.Select(xrc => xrc as XRPageBreak);
+            if (pageBreaks == null) return null;
+            return pageBreaks.Select(xrc => xrc as XRPageBreak);
         }
         #endregion
 
