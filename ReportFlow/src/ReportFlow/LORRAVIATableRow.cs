@@ -119,16 +119,16 @@ namespace ReportFlow
         public ColourRow(string txt, Color colr,string optional = "") : base()
         {
             StyleName = "RowDefaultStyle";
-            var c1 = LORRAVIACell.GetCell<LORRAVIACell>(txt);
-            if (c1 != null)
-                Cells.Add(c1);
+            var textCell = LORRAVIACell.GetCell<LORRAVIACell>(txt);
+            if (textCell != null)
+                Cells.Add(textCell);
             // A null optional becomes empty, so the colour cell still exists and the row keeps two
             // cells.
-            var c2 = LORRAVIACell.GetCell<LORRAVIACell>(optional == null ? "":optional);
-            if (c2 != null)
+            var colourCell = LORRAVIACell.GetCell<LORRAVIACell>(optional == null ? "":optional);
+            if (colourCell != null)
             {
-                c2.BackColor = colr;
-                Cells.Add(c2);
+                colourCell.BackColor = colr;
+                Cells.Add(colourCell);
             }
                 
         }
@@ -285,12 +285,12 @@ namespace ReportFlow
         public DescriptionRow(string header, string txt) : base()
         {
             StyleName = "RowDefaultStyle";
-            var c1 = LORRAVIACell.GetCell<LORRAVIACell>(header);
-            if (c1 != null)
-                Cells.Add(c1);
-            var c2 = LORRAVIACell.GetCell<LORRAVIACell>(txt);
-            if (c2 != null)
-                Cells.Add(c2);
+            var headerCell = LORRAVIACell.GetCell<LORRAVIACell>(header);
+            if (headerCell != null)
+                Cells.Add(headerCell);
+            var textCell = LORRAVIACell.GetCell<LORRAVIACell>(txt);
+            if (textCell != null)
+                Cells.Add(textCell);
         }
         public override bool IsValid
         {
