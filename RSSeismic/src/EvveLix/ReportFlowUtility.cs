@@ -1030,7 +1030,7 @@ namespace EvveLix
                             rs.addDataRow(LORRAVIAInfoTableRow.addDescriptionRow([displayString, cellValue]));
                         }
 
-                        PropertyDataToLORRAVIAReportSection_Recursive(rs, pnode.nodeValue, (IQuasaLia)currProp, tree, units, colHeaders);
+                        PropertyDataToLORRAVIAReportSection_Recursive(rs, pnode.nodeValue, currProp, tree, units, colHeaders);
                     }
                     else
                     {

@@ -246,8 +246,8 @@ namespace RSSeismic
         #region create doc views
         protected void AddDocumentView(IProject project, IDocumentViewModel newView)
         {
-            ((Workspace)workspace).AddProjectView(project, newView);
-            ((Workspace)workspace).ActiveDocumentView = newView;
+            workspace.AddProjectView(project, newView);
+            workspace.ActiveDocumentView = newView;
         }
 
         protected DeepSoilDocumentViewModel CreateNewView(IProject project, string name, string iconKey)
@@ -1609,7 +1609,7 @@ namespace RSSeismic
             if (workspace.activeDeepSoilProject != null)
             {
                 UpdateChartRegistry();
-                ReportFlowUtility util = new ReportFlowUtility(workspace.activeDeepSoilProject, ChartRegistry, systemInformation, ((Workspace)workspace).AppString);
+                ReportFlowUtility util = new ReportFlowUtility(workspace.activeDeepSoilProject, ChartRegistry, systemInformation, workspace.AppString);
                 util.Preview(null, lah);
             }
         }
@@ -1618,7 +1618,7 @@ namespace RSSeismic
             if (workspace.activeDeepSoilProject != null)
             {
                 UpdateChartRegistry();
-                ReportFlowUtility util = new ReportFlowUtility(workspace.activeDeepSoilProject, ChartRegistry, systemInformation, ((Workspace)workspace).AppString);
+                ReportFlowUtility util = new ReportFlowUtility(workspace.activeDeepSoilProject, ChartRegistry, systemInformation, workspace.AppString);
                 util.Preview(null);
             }
         }
@@ -1756,14 +1756,14 @@ namespace RSSeismic
             DeepSoilProject.ViewModels.MotionManagerVM motionManager = new DeepSoilProject.ViewModels.MotionManagerVM(motionProvider, units,
                 new DeepSoilProject.ViewModels.ProjectSettingsVM(new DeepSoilDefaultsProvider(pref).GetDefaultProjectSettings()), ribbonProvider, workspace.chartTooltipOptions, workspace.chartPropertiesApplyOptions);
 
-            var previousActiveDocView = ((Workspace)workspace).ActiveDocumentView;
-            ((Workspace)workspace).ActiveDocumentView = motionManager;
+            var previousActiveDocView = workspace.ActiveDocumentView;
+            workspace.ActiveDocumentView = motionManager;
 
 
             DialogLauncher.ShowDialog(motionManager);
 
             // Restore the previous document view
-            ((Workspace)workspace).ActiveDocumentView = previousActiveDocView; 
+            workspace.ActiveDocumentView = previousActiveDocView; 
         }
 
         #endregion

@@ -22,7 +22,7 @@ namespace RSSeismic.View
         }
         protected ChartControl GetChartControl()
         {
-            return this.MultiPaneLineChart as ChartControl;
+            return this.MultiPaneLineChart;
         }
         private void ChartDataContextChanged(object sender, System.Windows.DependencyPropertyChangedEventArgs e)
         {

@@ -28,8 +28,8 @@ namespace RSSeismic.View.CurveFittingView
             // DataContexts are ignored.
             if (this.GetChartControl().DataContext is LORRAVIA.Charting.ISupportChartFeatures vm)
             {
-                vm.ChartToImageMemoryStream = () => RSSeismic.ChartHelper.ChartToImageStream(((ChartControl)this.GetChartControl()));
-                vm.ZoomAll = () => DeepSoilChartUCHelper.ZoomChartAll(((ChartControl)this.GetChartControl()));
+                vm.ChartToImageMemoryStream = () => RSSeismic.ChartHelper.ChartToImageStream(this.GetChartControl());
+                vm.ZoomAll = () => DeepSoilChartUCHelper.ZoomChartAll(this.GetChartControl());
             }
         }
     }
