@@ -181,8 +181,7 @@ public class DeepSoilRibbonCreator : RibbonCreator
         RebuildFileMenu(ribbonVM, cm);
 
 
-        var menuItem0 = CreateFileMenuItem(GetCommandModel(cm, "MotionManagerCommand"), "Motion manager...");
-        ribbonVM.ModuleMenuItems.Add(menuItem0);
+        ribbonVM.ModuleMenuItems.Add(CreateFileMenuItem(GetCommandModel(cm, "MotionManagerCommand"), "Motion manager..."));
 
         ribbonVM.ScriptingMenuItems.Add(CreateFileMenuItem(GetCommandModel(cm, "ManageScriptingServerCommand"), "Manage scripting server"));
         ribbonVM.ScriptingMenuItems.Add(CreateFileMenuItem(GetCommandModel(cm, "ManagePythonEnvironmentCommand"), "Manage python environment"));

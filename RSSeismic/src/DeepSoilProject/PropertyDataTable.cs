@@ -543,12 +543,7 @@ namespace DeepSoilProject
                 i++;
             }
 
-            List<string> editedColHeadings = new List<string>();
-            // Both names refer to the same list, so the wrapping applied below also changes
-            // colHeaders.
-            editedColHeadings = colHeaders;
- 
-            int numColumns = editedColHeadings.Count;
+            int numColumns = colHeaders.Count;
             // One extra row is kept as row 0 for the headers; data rows start at index 1.
             int numRows = properties.Count + 1;
 
@@ -577,7 +572,7 @@ namespace DeepSoilProject
                 // the tree's cursor at its end. It must be reset to the root before the second
                 // walk, or AddDataToGrid would see no nodes.
                 propertyTrees[propIndex].SetRootNodeAsCurrent();
-                AddDataToGrid(propertyTrees[propIndex], prop as IQuasaLia, units, row_index, tableDrawParam, editedColHeadings);
+                AddDataToGrid(propertyTrees[propIndex], prop as IQuasaLia, units, row_index, tableDrawParam, colHeaders);
                 row_index++;
                 propIndex++;
             }
@@ -587,8 +582,8 @@ namespace DeepSoilProject
             // Header text is wrapped only after AddDataToGrid has matched columns by exact string,
             // so the cells above were placed using the unwrapped headers. Wrapping earlier would
             // make every IndexOf lookup return -1 and leave the data rows blank.
-            PropertyDataTable<Property>.FormatColumnHeaders(editedColHeadings);
-            foreach (string head in editedColHeadings)
+            PropertyDataTable<Property>.FormatColumnHeaders(colHeaders);
+            foreach (string head in colHeaders)
             {
                 setLabel(head, 0, col_index, headerDrawParam);
                 col_index++;

@@ -1373,8 +1373,7 @@ namespace RSSeismic
         public void InitIcons()
         {
             //update appIcon key/value to dictionary            
-            string prefixLocal = prefix;
-            ThemeControl_WPF.UpdateResourceInIconDictionary(IconLibraryMap.AppIcon.Name, prefixLocal + "AppIcon.svg", "");
+            ThemeControl_WPF.UpdateResourceInIconDictionary(IconLibraryMap.AppIcon.Name, prefix + "AppIcon.svg", "");
         }
 
         static object iconRetriever(QuasaLia.IHaveThemeIconLookup lookup)
@@ -1488,7 +1487,7 @@ namespace RSSeismic
 
                                 if (result.Success())
                                 {
-                                    var previousResult = Interlocked.CompareExchange(ref atLeastOneSuccess, 1, 0);
+                                    Interlocked.CompareExchange(ref atLeastOneSuccess, 1, 0);
                                 }
                                 else
                                 {

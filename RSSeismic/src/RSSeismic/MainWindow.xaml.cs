@@ -82,8 +82,6 @@ namespace RSSeismic
             {
                 longActionHandler.SetupLongAction("Test progress", true, true);
 
-                System.ComponentModel.DoWorkEventArgs dea = new System.ComponentModel.DoWorkEventArgs(null);
-
                 DoWorkEventHandler doLongAction = (object workSender, System.ComponentModel.DoWorkEventArgs workArgs) =>
                 {
                     if (workSender is IBackgroundWorker bw)
