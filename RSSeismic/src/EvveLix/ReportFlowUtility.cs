@@ -546,13 +546,13 @@ namespace EvveLix
                 "Mode " :
                 "Frequency ";
             // First gives 1 value and First2 gives 2; every other option is taken as 4.
-            int numLayers = damping.modeFrequencyOption switch
+            int numModeFrequencies = damping.modeFrequencyOption switch
             {
                 Damping.eModeFrequencyOption.One => 1,
                 Damping.eModeFrequencyOption.Two => 2,
                 _ => 4,
             };
-            for (int i = 1; i <= numLayers; i++)
+            for (int i = 1; i <= numModeFrequencies; i++)
             {
                 // The values are read by reflection from the properties modeFreq1 to modeFreq4 on
                 // Damping. If a property is missing, the value cell is null.

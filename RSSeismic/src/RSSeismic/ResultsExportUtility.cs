@@ -405,7 +405,7 @@ namespace RSSeismic
             var data = results.GetMobilizedStressData(motion);
 
             // Group the data by Argument (layer) and take the first value of each group
-            var EffectiveStress = new List<ChartDoubleData>(data.Count);
+            var ShearStrength = new List<ChartDoubleData>(data.Count);
 
             for (int i = 0; i < data.Count; i++)
             {
@@ -415,10 +415,10 @@ namespace RSSeismic
                     // The written layer number is the row position i + 1, not a running count, so
                     // it follows the index in the raw data.
                     ChartDoubleData result = new ChartDoubleData((i + 1), Math.Round(data[i].Value, 1));
-                    EffectiveStress.Add(result);
+                    ShearStrength.Add(result);
                 }
             }
-            WriteChartDoubleData(xlSheet, EffectiveStress, units.addUnitString("Shear Strength",
+            WriteChartDoubleData(xlSheet, ShearStrength, units.addUnitString("Shear Strength",
                                     units.pressure), ref row, ref col, true, "Layer");
 
             // write mobilized stress results
