@@ -552,15 +552,15 @@ namespace DeepSoilProject
 
             _infoGrid = new List<List<InfoTableCell>>(_num_rows);
 
-            for (int i2 = 0; i2 < _num_rows; i2++)
+            for (int row = 0; row < _num_rows; row++)
             {
                 _infoGrid.Add(new List<InfoTableCell>(_num_cols));
                 for (int j = 0; j < _num_cols; j++)
                 {
-                    _infoGrid[i2].Add(new InfoTableCell());
+                    _infoGrid[row].Add(new InfoTableCell());
                     // Every cell gets an empty label first, so columns a property doesn't fill
                     // still render with the body style.
-                    setLabel("", i2, j, tableDrawParam);
+                    setLabel("", row, j, tableDrawParam);
                 }
             }
 

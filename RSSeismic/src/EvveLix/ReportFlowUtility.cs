@@ -745,8 +745,8 @@ namespace EvveLix
                     spectralSection.addDataRow(LORRAVIAInfoTableRow.addDescriptionRow(["Fourier amplitude: ", minMax]));
 
                     // Fourier acceleration spectrum amplitude ratio
-                    IList<ChartDoubleData> fasRaioData = results.GetFASRatioData(motion, soilLayer).Where(x => x.Argument >= 0.1).ToList();
-                    minMax = String.Format(this.MIN_MAX_TEMPLATE, fasRaioData.Min(x => x.Value), fasRaioData.Max(x => x.Value),
+                    IList<ChartDoubleData> fasRatioData = results.GetFASRatioData(motion, soilLayer).Where(x => x.Argument >= 0.1).ToList();
+                    minMax = String.Format(this.MIN_MAX_TEMPLATE, fasRatioData.Min(x => x.Value), fasRatioData.Max(x => x.Value),
                         "surface/input");
                     spectralSection.addDataRow(LORRAVIAInfoTableRow.addDescriptionRow(["Fourier amplitude ratio: ", minMax]));
                 }
