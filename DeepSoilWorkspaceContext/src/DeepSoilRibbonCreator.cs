@@ -277,7 +277,7 @@ public class DeepSoilRibbonCreator : RibbonCreator
     }
 
     /// <summary>
-    /// This tab uses the same name as CreateRibbon_Motions. It is not part of addAllRibbonTabs.
+    /// This tab uses the same name as CreateRibbonTab_Motions. It is not part of addAllRibbonTabs.
     /// </summary>
     public static RibbonTabModel CreateRibbonTab_MotionManager(CommandManager cm, bool includeStandardItems = true, InputMotionConfiguration inputMotionConfiguration = null)
     {

@@ -174,7 +174,7 @@ namespace EvveLix
 
             if (reportProgress != null)
                 reportProgress(this.baseProgress * this.sectionCount++);
-            // The damping section is only added in Damping analysis mode, and it adds no progress
+            // The damping section is only added in Nonlinear analysis mode, and it adds no progress
             // step of its own.
             if (Proj.settings.analysisMode == DeepSoilFile.eAnalysisMode.Nonlinear)
                 sections.Add(AddDampingDefinition());
@@ -545,7 +545,7 @@ namespace EvveLix
             String modeOrFreq = damping.rayleighDampingType == Damping.eRayleighDampingType.Modes ?
                 "Mode " :
                 "Frequency ";
-            // First gives 1 value and First2 gives 2; every other option is taken as 4.
+            // One gives 1 value and Two gives 2; every other option is taken as 4.
             int numModeFrequencies = damping.modeFrequencyOption switch
             {
                 Damping.eModeFrequencyOption.One => 1,
@@ -565,7 +565,7 @@ namespace EvveLix
 
         /// <summary>
         /// Convergence is shown for equivalent-linear frequency-domain runs, and for coupled
-        /// effective-stress runs in Damping mode with the equivalent-linear setting on.
+        /// effective-stress runs in Nonlinear mode with the equivalent-linear setting on.
         /// </summary>
         public Boolean showConvergenceInfo =>
             (this.Proj.settings.solutionType == eSolutionType.FrequencyDomain && this.Proj.settings.analysisMode == DeepSoilFile.eAnalysisMode.EquivalentLinear)

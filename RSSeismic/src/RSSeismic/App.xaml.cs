@@ -1623,11 +1623,11 @@ namespace RSSeismic
         }
 
         /// <summary>
-        /// Update the report registry with latest chart views from LORRAVIAResultsVM
+        /// Update the report registry with latest chart views from ResultsViewVM
         /// </summary>
         private void UpdateChartRegistry()
         {
-            // Get the LORRAVIAResultsVM from the current project and trigger update
+            // Get the ResultsViewVM from the current project and trigger update
             var resultsView = workspace.DocumentViews
                 .FirstOrDefault(x => x.ContentViewModel is DeepSoilProject.ViewModels.ResultsViewVM)
                 ?.ContentViewModel as DeepSoilProject.ViewModels.ResultsViewVM;
