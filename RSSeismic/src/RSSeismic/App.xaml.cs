@@ -1381,7 +1381,7 @@ namespace RSSeismic
             if (lookup?.themeIconLookup is not null)
             {
                 object dialogImageSource = ThemeControl.GetFromCurrentTheme(ThemedControlType.Icon, lookup.themeIconLookup);
-                if (dialogImageSource is string path && path.EndsWith(".svg"))
+                if (dialogImageSource is string path && path.EndsWith(svg_ext))
                 {
                     Uri uri = new Uri($"pack://application:,,,{dialogImageSource}");
                     try
