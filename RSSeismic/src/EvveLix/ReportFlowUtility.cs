@@ -849,7 +849,6 @@ namespace EvveLix
         public LORRAVIAReportSection? AddDisplacementInfo(IList<IMotion> motions, IndividualProfileResultsProvider results)
         {
             LORRAVIAReportSection section = new("Displacement", LORRAVIAReportSection.eSectionLevel.SUB_SECTION);
-            DeepSoilUnitsVM units = this.Proj.units;
 
             this.AddChartImage(section, nameof(DisplacementAnimationUC));
 
@@ -898,7 +897,6 @@ namespace EvveLix
         public LORRAVIAReportSection? AddConvergenceInfo(IList<IMotion> motions, IndividualProfileResultsProvider results)
         {
             LORRAVIAReportSection section = new("Convergence", LORRAVIAReportSection.eSectionLevel.SUB_SECTION);
-            DeepSoilUnitsVM units = this.Proj.units;
 
             this.AddChartImage(section, nameof(CheckConvergenceUC));
 
