@@ -427,9 +427,9 @@ namespace DeepSoilWorkspaceContext
                  viewVM.Unsubscribe();
                 return;
             }
-            else if (documentView.ContentViewModel is ViewVM viewVM2)
+            else if (documentView.ContentViewModel is ViewVM contentViewVM)
             {
-                viewVM2.Unsubscribe();
+                contentViewVM.Unsubscribe();
           
             }
         }
