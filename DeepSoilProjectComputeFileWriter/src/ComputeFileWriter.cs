@@ -221,15 +221,15 @@ namespace DeepSoilProject.ComputeFileWriter {
 
 			String formatTopBoundary = FormatKeyValue(PorePressureSettingIdentifiers.TopBoundaryPermeable.FileString, BoolType.ToFileString(porePressureSet.isTopBoundaryPermeable));
 			String formatBottomBoundary = FormatKeyValue(PorePressureSettingIdentifiers.BottomBoundaryPermeable.FileString, BoolType.ToFileString(porePressureSet.isBottomBoundaryPermeable));
-			String tempBuilder = $"{formatDissipation} {formatTopBoundary} {formatBottomBoundary}";
+			String formattedSettings = $"{formatDissipation} {formatTopBoundary} {formatBottomBoundary}";
 
 			if (analysis.analysisDomain == StrainControlled) {
 				// Invariant culture keeps a '.' decimal separator under any locale. Other doubles
 				// go through FormatHelpers.FormatDouble instead.
 				String formatDissipationTimeStep = FormatKeyValue(PorePressureSettingIdentifiers.DissipationTimeStep.FileString, porePressureSet.dissipationTimeStep.ToString(CultureInfo.InvariantCulture));
-				tempBuilder += " " + formatDissipationTimeStep;
+				formattedSettings += " " + formatDissipationTimeStep;
 			}
-			return tempBuilder;
+			return formattedSettings;
 		}
 		#endregion
 
@@ -243,8 +243,8 @@ namespace DeepSoilProject.ComputeFileWriter {
 
 		#region ComplexShearModulusTypeSection
 		private static String FormatComplexShearModulusTypeSection(ComplexShearModulusType type) {
-			String shearTypeLabel = type.FileString;
-			return FormatKeyValue(ComplexShearModulusType.SectionFileString, shearTypeLabel);
+			String complexShearModulusTypeLabel = type.FileString;
+			return FormatKeyValue(ComplexShearModulusType.SectionFileString, complexShearModulusTypeLabel);
 		}
 		#endregion
 
@@ -581,8 +581,8 @@ namespace DeepSoilProject.ComputeFileWriter {
 			String theta3 = FormatKeyValue(GQHModelPropertyIdentifiers.Theta3.FileString, FormatHelpers.FormatDouble(soilModel.theta3));
 			String theta4 = FormatKeyValue(GQHModelPropertyIdentifiers.Theta4.FileString, FormatHelpers.FormatDouble(soilModel.theta4));
 			String theta5 = FormatKeyValue(GQHModelPropertyIdentifiers.Theta5.FileString, FormatHelpers.FormatDouble(soilModel.theta5));
-			String gamma = FormatKeyValue(GQHModelPropertyIdentifiers.A.FileString, FormatHelpers.FormatDouble(soilModel.A));
-			return $"{soilModelLabel} {shearStrength} {theta1} {theta2} {theta3} {theta4} {theta5} {gamma}";
+			String a = FormatKeyValue(GQHModelPropertyIdentifiers.A.FileString, FormatHelpers.FormatDouble(soilModel.A));
+			return $"{soilModelLabel} {shearStrength} {theta1} {theta2} {theta3} {theta4} {theta5} {a}";
 		}
 
 		private static String FormatLinearModelProperties(ILinearModel soilModel) {
@@ -833,16 +833,14 @@ namespace DeepSoilProject.ComputeFileWriter {
 		}
 
 		private static String FormatElasticBedrockPropeties(IElasticBedrock elastic) {
-			// The local is named for tabs but holds a single space, matching the separator used in
-			// the other sections.
-			String tabSeperation = " ";
+			String separator = " ";
 
 			String settingType = FormatKeyValue(HalfspaceType.SectionFileString, HalfspaceType.Elastic.FileString);
 			String unitWeight = FormatKeyValue(ElasticHalfSpacePropertyIdentifiers.UnitWeight.FileString, FormatHelpers.FormatDouble(elastic.unitWeight));
 			String shearWave = FormatKeyValue(ElasticHalfSpacePropertyIdentifiers.ShearWaveVelocity.FileString, FormatHelpers.FormatDouble(elastic.shearWaveVelocity));
 			String dampingRatio = FormatKeyValue(ElasticHalfSpacePropertyIdentifiers.DampingRatio.FileString, FormatHelpers.FormatDouble(elastic.dampingRatio));
 
-			return String.Join(tabSeperation, [settingType, unitWeight, shearWave, dampingRatio]);
+			return String.Join(separator, [settingType, unitWeight, shearWave, dampingRatio]);
 		}
 		#endregion
 
@@ -852,12 +850,12 @@ namespace DeepSoilProject.ComputeFileWriter {
 				throw new ArgumentNullException(nameof(responseSpectrum));
 			}
 
-			String tabSeperation = " ";
+			String separator = " ";
 
 			String settingsType = FormatKeyValue(ResponseSpectrumType.SectionFileString, responseSpectrum.type.FileString);
 			String dampingRatio = FormatKeyValue(ResponseSpectrumPropertyIdentifiers.DampingRatio.FileString, FormatHelpers.FormatDouble(responseSpectrum.dampingRatio));
 
-			return String.Join(tabSeperation, [settingsType, dampingRatio]);
+			return String.Join(separator, [settingsType, dampingRatio]);
 		}
 		#endregion
 
