@@ -153,23 +153,23 @@ namespace DeepSoilProject.ComputeFileWriter {
 		/// tab-indented second line of settings.
 		/// </summary>
 		private static String FormatAnalysisDomainSection(IAnalysisControl analysis) {
-			StringBuilder tempBuilder = new StringBuilder();
-			String tempDomainLabel = LabelResolver.GetAnalysisDomainLabel(analysis);
+			StringBuilder builder = new StringBuilder();
+			String domainLabel = LabelResolver.GetAnalysisDomainLabel(analysis);
 
-			tempBuilder.Append(FormatKeyValue(AnalysisDomain.SectionFileString, tempDomainLabel));
+			builder.Append(FormatKeyValue(AnalysisDomain.SectionFileString, domainLabel));
 
-			if (tempDomainLabel == Deconvolution.FileString) {
-				tempBuilder.AppendLine();
-				tempBuilder.Append("\t" + FormatDeconvolutionDomainSettings(analysis.deconvolutionSettings));
+			if (domainLabel == Deconvolution.FileString) {
+				builder.AppendLine();
+				builder.Append("\t" + FormatDeconvolutionDomainSettings(analysis.deconvolutionSettings));
 			}
-			else if (tempDomainLabel == TimeAndFrequency.FileString) {
-				tempBuilder.AppendLine();
+			else if (domainLabel == TimeAndFrequency.FileString) {
+				builder.AppendLine();
 				// The combined domain also writes equivalent-linear frequency settings. Iterations
 				// are labelled as Frequency and EquivalentLinear whatever the analysis type is.
-				tempBuilder.Append("\t" + FormatComplementaryEquivalentLinearFrequencyAnalysisSection(analysis.convergenceSettings.maxIterations, analysis.complexShearModulusType,
+				builder.Append("\t" + FormatComplementaryEquivalentLinearFrequencyAnalysisSection(analysis.convergenceSettings.maxIterations, analysis.complexShearModulusType,
 																	analysis.effectiveShearStrainSettings));
 			}
-			return tempBuilder.ToString();
+			return builder.ToString();
 		}
 
 		private static String FormatDeconvolutionDomainSettings(IDeconvolutionSettings deconvolutionSettings) {
@@ -180,15 +180,14 @@ namespace DeepSoilProject.ComputeFileWriter {
 		}
 
 		/// <summary>
-		/// Joins the three frequency settings on one line with single spaces. The spelling of the
-		/// local name is kept as written.
+		/// Joins the three frequency settings on one line with single spaces.
 		/// </summary>
 		private static String FormatComplementaryEquivalentLinearFrequencyAnalysisSection(Int32 maxIterations, ComplexShearModulusType complexShearModulusType, IEffectiveShearStrainSettings effectiveShearStrainSettings) {
 			var formatMaxIterations = FormatMaxIterationsSection(Frequency, EquivalentLinear, maxIterations);
 			var formatComplexShearModulusType = FormatComplexShearModulusTypeSection(complexShearModulusType);
-			var formatEffectiveShearStrainSettins = FormatEffectiveShearStrainSettingsSection(effectiveShearStrainSettings);
+			var formatEffectiveShearStrainSettings = FormatEffectiveShearStrainSettingsSection(effectiveShearStrainSettings);
 
-			return $"{formatMaxIterations} {formatComplexShearModulusType} {formatEffectiveShearStrainSettins}";
+			return $"{formatMaxIterations} {formatComplexShearModulusType} {formatEffectiveShearStrainSettings}";
 		}
 		#endregion
 
@@ -197,16 +196,16 @@ namespace DeepSoilProject.ComputeFileWriter {
 		/// A NonlinearPWP label adds a second line with the pore-pressure settings.
 		/// </summary>
 		private static String FormatAnalysisTypeSection(IAnalysisControl analysis) {
-			StringBuilder tempBuilder = new StringBuilder();
+			StringBuilder builder = new StringBuilder();
 			String analysisTypeLabel = LabelResolver.GetAnalysisTypeLabel(analysis);
 
-			tempBuilder.Append(FormatKeyValue(AnalysisType.SectionFileString, analysisTypeLabel));
+			builder.Append(FormatKeyValue(AnalysisType.SectionFileString, analysisTypeLabel));
 
 			if (analysisTypeLabel == NonlinearPWP.FileString) {
-				tempBuilder.AppendLine();
-				tempBuilder.Append(FormatPorePressureSettings(analysis));
+				builder.AppendLine();
+				builder.Append(FormatPorePressureSettings(analysis));
 			}
-			return tempBuilder.ToString();
+			return builder.ToString();
 		}
 
 		/// <summary>
@@ -347,17 +346,17 @@ namespace DeepSoilProject.ComputeFileWriter {
 		}
 
 		private static String FormatRayleighDampingProperties(IRayleighDamping rayleighDamping) {
-			StringBuilder tempBuilder = new StringBuilder();
+			StringBuilder builder = new StringBuilder();
 			// The Rayleigh label is chosen from how many values there are. The values then follow
 			// as bracketed tokens in their stored order, with no keys.
-			tempBuilder.Append(FormatKeyValue(ViscousDampingType.SectionFileString, LabelResolver.GetRayleighDampingTypeLabel(rayleighDamping.values.Count())));
-			tempBuilder.Append(" " + FormatKeyValue(RayleighDampingType.SectionFileString, rayleighDamping.type.FileString));
+			builder.Append(FormatKeyValue(ViscousDampingType.SectionFileString, LabelResolver.GetRayleighDampingTypeLabel(rayleighDamping.values.Count())));
+			builder.Append(" " + FormatKeyValue(RayleighDampingType.SectionFileString, rayleighDamping.type.FileString));
 
 			foreach (var value in rayleighDamping.values) {
-				tempBuilder.Append(" " + FormatValue(FormatHelpers.FormatDouble(value)));
+				builder.Append(" " + FormatValue(FormatHelpers.FormatDouble(value)));
 			}
 
-			return tempBuilder.ToString();
+			return builder.ToString();
 		}
 		#endregion
 
@@ -378,20 +377,20 @@ namespace DeepSoilProject.ComputeFileWriter {
 			// its own.
 			if (soillayers.Count() <= 0) { throw new InvalidOperationException("Invalid empty points list for soil layers"); }
 
-			StringBuilder tempBuilder = new StringBuilder();
+			StringBuilder builder = new StringBuilder();
 			if (analysisDomain != StrainControlled) {
-				tempBuilder.AppendLine(FormatNumberOfSoilLayersSection(soillayers.Count()));
-				tempBuilder.AppendLine(FormatWaterTableSection(soillayers, applyWaterTable));
+				builder.AppendLine(FormatNumberOfSoilLayersSection(soillayers.Count()));
+				builder.AppendLine(FormatWaterTableSection(soillayers, applyWaterTable));
 			}
 			// Layers are written in list order. The written index comes from soilLayer.index, not
 			// from the position in the list.
 			for (Int32 i = 0; i < soillayers.Count; i++) {
-				tempBuilder.Append(FormatSoilLayerPropertiesSection(analysisDomain, analysisType, soillayers[i], isDissipationEnabled, isMRDF, isPWPGenerated));
+				builder.Append(FormatSoilLayerPropertiesSection(analysisDomain, analysisType, soillayers[i], isDissipationEnabled, isMRDF, isPWPGenerated));
 				if (i < soillayers.Count - 1) {
-					tempBuilder.AppendLine();
+					builder.AppendLine();
 				}
 			}
-			return tempBuilder.ToString();
+			return builder.ToString();
 		}
 
 		private static String FormatNumberOfSoilLayersSection(Int32 numLayers) {
@@ -408,9 +407,9 @@ namespace DeepSoilProject.ComputeFileWriter {
 		/// nonlinear-parameter models only, then the output flag outside strain-controlled runs.
 		/// </summary>
 		private static String FormatSoilLayerPropertiesSection(AnalysisDomain analysisDomain, AnalysisType analysisType, ISoilLayer soilLayer, Boolean isDissipationEnabled, Boolean isMRDF, Boolean isPWPGenerated) {
-			StringBuilder tempBuilder = new StringBuilder();
-			tempBuilder.AppendLine(FormatKeyValue(SoilLayerPropertyIdentifiers.LayerIndex.FileString, soilLayer.index.ToString()));
-			tempBuilder.Append(FormatSoilModelSection(analysisDomain, analysisType, soilLayer.thickness, soilLayer.soilModel, isDissipationEnabled));
+			StringBuilder builder = new StringBuilder();
+			builder.AppendLine(FormatKeyValue(SoilLayerPropertyIdentifiers.LayerIndex.FileString, soilLayer.index.ToString()));
+			builder.Append(FormatSoilModelSection(analysisDomain, analysisType, soilLayer.thickness, soilLayer.soilModel, isDissipationEnabled));
 
 			// Linear, discrete-point and user-defined models, and every model in a linear
 			// frequency run, have no MRDF or PWP lines.
@@ -420,20 +419,20 @@ namespace DeepSoilProject.ComputeFileWriter {
 										&& soilLayer.soilModel is IUserDefinedModel == false);
 
 			if (isNonLinearModel) {
-				tempBuilder.AppendLine();
-				tempBuilder.Append(FormatHelpers.IndentLines(FormatMRDFSection(isMRDF, soilLayer.MRDF), "\t"));
+				builder.AppendLine();
+				builder.Append(FormatHelpers.IndentLines(FormatMRDFSection(isMRDF, soilLayer.MRDF), "\t"));
 				// PWP parameters follow MRDF only when pore-pressure generation is on, and they
 				// are indented the same way.
 				if (isPWPGenerated) {
-					tempBuilder.AppendLine();
-					tempBuilder.Append(FormatHelpers.IndentLines(FormatPWPModelSection(soilLayer.PWPModel, isDissipationEnabled), "\t"));
+					builder.AppendLine();
+					builder.Append(FormatHelpers.IndentLines(FormatPWPModelSection(soilLayer.PWPModel, isDissipationEnabled), "\t"));
 				}
 			}
 			if (analysisDomain != StrainControlled) {
-				tempBuilder.AppendLine();
-				tempBuilder.Append("\t" + FormatKeyValue(SoilLayerPropertyIdentifiers.WantOutput.FileString, BoolType.ToFileString(soilLayer.wantOutput)));
+				builder.AppendLine();
+				builder.Append("\t" + FormatKeyValue(SoilLayerPropertyIdentifiers.WantOutput.FileString, BoolType.ToFileString(soilLayer.wantOutput)));
 			}
-			return tempBuilder.ToString();
+			return builder.ToString();
 		}
 
 		#region SoilModelSection
@@ -805,10 +804,10 @@ namespace DeepSoilProject.ComputeFileWriter {
 		/// after the real layers.
 		/// </summary>
 		private static String FormatTopOfRockOutputSection(Boolean outputTopOfRock) {
-			StringBuilder tempBuilder = new StringBuilder();
-			tempBuilder.AppendLine(FormatKeyValue(SoilLayerPropertyIdentifiers.LayerIndex.FileString, SoilLayerPropertyIdentifiers.TopOfRock.FileString));
-			tempBuilder.Append("\t" + FormatKeyValue(SoilLayerPropertyIdentifiers.WantOutput.FileString, BoolType.ToFileString(outputTopOfRock)));
-			return tempBuilder.ToString();
+			StringBuilder builder = new StringBuilder();
+			builder.AppendLine(FormatKeyValue(SoilLayerPropertyIdentifiers.LayerIndex.FileString, SoilLayerPropertyIdentifiers.TopOfRock.FileString));
+			builder.Append("\t" + FormatKeyValue(SoilLayerPropertyIdentifiers.WantOutput.FileString, BoolType.ToFileString(outputTopOfRock)));
+			return builder.ToString();
 		}
 		#endregion
 
