@@ -67,12 +67,12 @@ namespace DeepSoilProject.ComputeFileWriter
                 // Linear frequency analysis does not iterate; Equivalent linear
                 // models still require iteration between effective strain
                 // ratio and stiffness/damping calculations.
-                return (analysisType == AnalysisType.Linear) ? "1" : maxIterations.ToString();
+                return (analysisType == AnalysisType.Linear) ? ConvergenceSettingDefaults.MaxIterations_FrequencyLinear.ToString(CultureInfo.InvariantCulture) : maxIterations.ToString();
             }
             else if (analysisDomain == AnalysisDomain.Time)
             {
                 // The time domain always writes 5, whatever maxIterations is passed in.
-                return "5";
+                return ConvergenceSettingDefaults.MaxIterations_Time.ToString(CultureInfo.InvariantCulture);
             }
 
             throw new InvalidOperationException(
@@ -87,7 +87,7 @@ namespace DeepSoilProject.ComputeFileWriter
             // The frequency domain always writes 1E-05 and ignores errorTol. Only the time domain
             // uses the value supplied by the caller.
             if (analysisDomain == AnalysisDomain.Frequency)
-                return 1e-5.ToString(CultureInfo.InvariantCulture);
+                return ConvergenceSettingDefaults.ErrorTol_Frequency.ToString(CultureInfo.InvariantCulture);
             else if (analysisDomain == AnalysisDomain.Time)
                 return errorTol.ToString(CultureInfo.InvariantCulture);
 
