@@ -299,12 +299,11 @@ namespace DeepSoilProject.ComputeFileWriter {
 
 			// Only flexible and fixed step control are supported. Any other implementation throws,
 			// so no partial section is produced.
-			String formattedStepControl = stepControl switch {
+			return stepControl switch {
 				IFlexibleStepControl flexibleStepControl => FormatFlexibleStepControl(flexibleStepControl),
 				IFixedStepControl fixedStepControl => FormatFixedStepControl(fixedStepControl),
 				_ => throw new InvalidOperationException("Unsupported step control type: " + stepControl.GetType().Name),
 			};
-			return formattedStepControl;
 		}
 
 		private static String FormatFlexibleStepControl(IFlexibleStepControl stepControl) {
@@ -332,17 +331,15 @@ namespace DeepSoilProject.ComputeFileWriter {
 			if (viscousDamping == null) {
 				throw new ArgumentNullException(nameof(viscousDamping));
 			}
-			String formattedDamping = viscousDamping switch {
+			return viscousDamping switch {
 				IFrequencyIndependentDamping frequencyIndependentDamping => FormatFrequencyIndependentDampingProperties(frequencyIndependentDamping),
 				IRayleighDamping rayleighDamping => FormatRayleighDampingProperties(rayleighDamping),
 				_ => throw new InvalidOperationException("Unsupported viscuous damping type: " + viscousDamping.GetType().Name),
 			};
-			return formattedDamping;
 		}
 
 		private static String FormatFrequencyIndependentDampingProperties(IFrequencyIndependentDamping frequencyIndependentDamping) {
-			String settingTypeProp = FormatKeyValue(ViscousDampingType.SectionFileString, ViscousDampingType.FrequencyIndependent.FileString);
-			return settingTypeProp;
+			return FormatKeyValue(ViscousDampingType.SectionFileString, ViscousDampingType.FrequencyIndependent.FileString);
 		}
 
 		private static String FormatRayleighDampingProperties(IRayleighDamping rayleighDamping) {
@@ -544,7 +541,7 @@ namespace DeepSoilProject.ComputeFileWriter {
 		}
 
 		private static String FormatNonDiscretePointsSoilModelProperties(ISoilModel soilModel) {
-			String formattedSoilModel = soilModel switch {
+			return soilModel switch {
 				IMKZModel mkzModel => FormatHelpers.IndentLines(FormatMKZModelProperties(mkzModel), "\t"),
 				IGQHModel gqhModel => FormatHelpers.IndentLines(FormatGQHModelProperties(gqhModel), "\t"),
 				ILinearModel linearModel => FormatHelpers.IndentLines(FormatLinearModelProperties(linearModel), "\t"),
@@ -552,7 +549,6 @@ namespace DeepSoilProject.ComputeFileWriter {
 				IUserDefinedModel userDefinedModel => FormatUserDefinedModelProperties(userDefinedModel),
 				_ => throw new InvalidOperationException("Unsupported soil model type: " + soilModel.GetType().Name),
 			};
-			return formattedSoilModel;
 		}
 
 		private static String FormatMKZModelProperties(IMKZModel soilModel) {
@@ -588,8 +584,7 @@ namespace DeepSoilProject.ComputeFileWriter {
 			if (soilModel == null) {
 				throw new ArgumentNullException(nameof(soilModel));
 			}
-			String soilModelLabel = FormatKeyValue(SoilModelType.SectionFileString, SoilModelType.Linear.FileString);
-			return soilModelLabel;
+			return FormatKeyValue(SoilModelType.SectionFileString, SoilModelType.Linear.FileString);
 		}
 
 		private static String FormatYeeModelProperties(IYeeModel soilModel) {
@@ -818,17 +813,15 @@ namespace DeepSoilProject.ComputeFileWriter {
 			}
 			// Rigid bedrock writes only its type. Elastic bedrock also writes unit weight,
 			// shear-wave velocity and damping ratio.
-			String formattedBedrock = bedrock switch {
+			return bedrock switch {
 				IRigidBedrock rigidBedrock => FormatRigidBedrockProperties(rigidBedrock),
 				IElasticBedrock elasticBedrock => FormatElasticBedrockPropeties(elasticBedrock),
 				_ => throw new InvalidOperationException("Unsupported bedrock type: " + bedrock.GetType().Name),
 			};
-			return formattedBedrock;
 		}
 
 		private static String FormatRigidBedrockProperties(IRigidBedrock rigid) {
-			String settingType = FormatKeyValue(HalfspaceType.SectionFileString, HalfspaceType.Rigid.FileString);
-			return settingType;
+			return FormatKeyValue(HalfspaceType.SectionFileString, HalfspaceType.Rigid.FileString);
 		}
 
 		private static String FormatElasticBedrockPropeties(IElasticBedrock elastic) {
@@ -863,12 +856,11 @@ namespace DeepSoilProject.ComputeFileWriter {
 			if (timeHistory == null) {
 				throw new ArgumentNullException(nameof(timeHistory));
 			}
-			var formattedTimeHistory = timeHistory switch {
+			return timeHistory switch {
 				IExternalTimeHistory externalData => FormatExternalAccelerationTimeHistorySection(externalData),
 				IInternalTimeHistory internalData => FormatInternalAccelerationTimeHistorySection(internalData),
 				_ => throw new InvalidOperationException("Unsupported time history type: " + timeHistory.GetType().Name)
 			};
-			return formattedTimeHistory;
 		}
 
 		private static String FormatExternalAccelerationTimeHistorySection(IExternalTimeHistory externalData) {
