@@ -1289,14 +1289,14 @@ namespace DeepSoilLegacyFileReader
 
                     // The index of the number token is captured in a local variable so the lambda
                     // below does not capture the ref parameter.
-                    var layerNumber = currIndex;
+                    var layerNumberIndex = currIndex;
 
                     try
                     {
                         // The name is the token right after the layer number. A number that is not
                         // a valid integer, or matches no layer, is swallowed and leaves that layer
                         // unnamed.
-                        model.profileList[0].soilLayers.First(x => x.Index1Based == int.Parse(input[layerNumber])).Name = input[currIndex + 1];
+                        model.profileList[0].soilLayers.First(x => x.Index1Based == int.Parse(input[layerNumberIndex])).Name = input[currIndex + 1];
                     }
                     catch (Exception)
                     {
@@ -1611,9 +1611,9 @@ namespace DeepSoilLegacyFileReader
             // A missing RandomizationSettings entry leaves all randomization inputs unchanged.
             if (stream == null) return;
 
-            var ele = XDocument.Load(stream);
+            var document = XDocument.Load(stream);
 
-            var values = ele?.Root?.Element("values");
+            var values = document?.Root?.Element("values");
             if (values != null)
             {
                 settings.ThicknessRandomization = string.Equals(values.Element("isThicknessRandomized")?.Value, "true", StringComparison.OrdinalIgnoreCase);
@@ -1656,14 +1656,14 @@ namespace DeepSoilLegacyFileReader
         {
             if (stream == null) return;
 
-            var ele = XDocument.Load(stream);
+            var document = XDocument.Load(stream);
 
             for (int i = 0; i < model.profileList[0].soilLayers.Count; i++)
             {
                 var dynamicCurveData = new List<DeepSoilFile.SoilLayerDynamics>();
 
                 //Get the Randomized_Dynamic_Curves node, then the node for the layer. Then get the descendents (the values are space-delimited), and split on the ' '
-                var values = ele?.Root?.Element("Randomized_Dynamic_Curves")?.Descendants($@"Layer{i + 1}").First()?.Elements();
+                var values = document?.Root?.Element("Randomized_Dynamic_Curves")?.Descendants($@"Layer{i + 1}").First()?.Elements();
 
                 if (values != null)
                 {
