@@ -598,8 +598,7 @@ namespace DeepSoilLegacyFileReader
             {
                 // applyWaterTable is touched only when a water layer was given. With 0 it keeps
                 // whatever value the model already had.
-                bool waterTableAtTop = soilLayers.Any(layer => layer.waterTableAtTop);
-                settings.applyWaterTable = waterTableAtTop;
+                settings.applyWaterTable = soilLayers.Any(layer => layer.waterTableAtTop);
             }
 
             return true;
@@ -1351,8 +1350,7 @@ namespace DeepSoilLegacyFileReader
                 currIndex++; //LAYER_NUMBER
                 currIndex++;
 
-                var layerNumberIndex = currIndex;
-                var layerNumber = int.Parse(input[layerNumberIndex]);
+                var layerNumber = int.Parse(input[currIndex]);
 
 
                 // First throws when the file names a layer that does not exist, which fails the
