@@ -286,15 +286,15 @@ namespace DeepSoilProject
             }
 
             var temp1 = 0d;
-            var temp2 = 0d;
+            var totalThickness = 0d;
             for (int i = 0; i < newV.Count; i++)
             {
                 // This is a geometric mean weighted by thickness. For example, 2 m at 200 and 1 m
                 // at 400 give exp((2·ln200 + ln400)/3), about 252.
                 temp1 += Math.Log(newV[i]) * newH[i];
-                temp2 += newH[i];
+                totalThickness += newH[i];
             }
-            temp1 = Math.Exp(temp1 / temp2);
+            temp1 = Math.Exp(temp1 / totalThickness);
 
             // No matching segment gives 0/0, which is NaN. A zero or negative velocity also makes
             // Math.Log fail. Either way the result is forced to 0 instead of NaN.
@@ -346,13 +346,13 @@ namespace DeepSoilProject
             }
 
             var temp1 = 0d;
-            var temp2 = 0d;
+            var totalThickness = 0d;
             for (int i = 0; i < newV.Count; i++)
             {
                 temp1 += newV[i] * newH[i];
-                temp2 += newH[i];
+                totalThickness += newH[i];
             }
-            temp1 = temp1 / temp2;
+            temp1 = temp1 / totalThickness;
 
             return Tuple.Create(previousSearchIndex, temp1);
         }

@@ -1679,10 +1679,10 @@ namespace DeepSoilProject.Calculators
 
             for (int i = 1; i < Layers.Count; i++)
             {
-                double temp = 4 * Layers[i].Thickness / Layers[i].ShearWaveVelocity * ((Math.Sqrt(1 + Math.Pow(Layers[i].DMin, 2))) - Layers[i].DMin);
+                double layerCriticalTimestep = 4 * Layers[i].Thickness / Layers[i].ShearWaveVelocity * ((Math.Sqrt(1 + Math.Pow(Layers[i].DMin, 2))) - Layers[i].DMin);
 
-                if (temp < CriticalTimestep)
-                    CriticalTimestep = temp;
+                if (layerCriticalTimestep < CriticalTimestep)
+                    CriticalTimestep = layerCriticalTimestep;
             }
 
             // The smallest layer limit is divided by π and by 10, and the result never exceeds the
