@@ -26,7 +26,7 @@ namespace DeepSoilProject
         /// is created.
         /// </summary>
         public DeepSoilDocumentViewModel(Project project, string name, string iconKey)
-        : base((IProject)project, name, iconKey)
+        : base(project, name, iconKey)
         {
             displayOptionsVM = new DocumentViewDisplayOptionsVM(project.DefaultDataFactory.GetDefault<DocumentViewDisplayOptions>());
         }

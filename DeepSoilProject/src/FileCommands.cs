@@ -223,7 +223,7 @@ namespace DeepSoilProject
         public static void LaunchPreferences()
         {
             IDialogLauncher dialogLauncher = WeakReferenceMessenger.Default.Send<DialogLauncherRequestMessage>().Response!;
-            var options = (DeepSoilPreferences)WeakReferenceMessenger.Default.Send(new PreferencesRequestMessage<DeepSoilPreferences>()).Response!;
+            var options = WeakReferenceMessenger.Default.Send(new PreferencesRequestMessage<DeepSoilPreferences>()).Response!;
             var optionDirectoryProvider = new OptionDirectoryProvider(options);
             var vm = new PreferencesUCVM(optionDirectoryProvider, options);
             // The edited values are copied back only when the dialog returns true; a cancelled

@@ -120,23 +120,23 @@ namespace DeepSoilProject.Calculators
             tempPWPData = new PWPCalculationData(Length);
 
             Damping = Matrix<double>.Build.Dense(Length, Length);
-            mass = (SparseMatrix)SparseMatrix.OfMatrix(Damping);
-            massInverse = (SparseMatrix)SparseMatrix.OfMatrix(Damping);
-            Stiffness = (SparseMatrix)SparseMatrix.OfMatrix(Damping);
+            mass = SparseMatrix.OfMatrix(Damping);
+            massInverse = SparseMatrix.OfMatrix(Damping);
+            Stiffness = SparseMatrix.OfMatrix(Damping);
             massDiag = Vector<double>.Build.Dense(Length);
             tempStiffness = Vector<double>.Build.Dense(Length);
             newStiffness = Vector<double>.Build.Dense(Length);
 
-            rayleighA0 = (SparseMatrix)SparseMatrix.OfMatrix(Damping);
-            rayleighA1 = (SparseMatrix)SparseMatrix.OfMatrix(Damping);
-            rayleighA2 = (SparseMatrix)SparseMatrix.OfMatrix(Damping);
-            rayleighA3 = (SparseMatrix)SparseMatrix.OfMatrix(Damping);
+            rayleighA0 = SparseMatrix.OfMatrix(Damping);
+            rayleighA1 = SparseMatrix.OfMatrix(Damping);
+            rayleighA2 = SparseMatrix.OfMatrix(Damping);
+            rayleighA3 = SparseMatrix.OfMatrix(Damping);
             rayleigh = Vector<double>.Build.Dense(Length);
 
             A = Matrix<double>.Build.Dense(Length, Length);
             A2 = Matrix<double>.Build.Dense(Length, Length);
             stiffnessIteration = Matrix<double>.Build.Dense(Length, Length);
-            A1 = (SparseMatrix)SparseMatrix.OfMatrix(A);
+            A1 = SparseMatrix.OfMatrix(A);
             B = Vector<double>.Build.Dense(Length);
 
             delVel = Vector<double>.Build.Dense(Length);
