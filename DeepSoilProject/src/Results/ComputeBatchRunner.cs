@@ -157,7 +157,7 @@ namespace DeepSoilProject.Results
                 System.Threading.Tasks.Task.WhenAll(progressTasks).Wait();
 
                 var message = FormatComputeReportProgressMessage(GetNumCompletedComputeTasks(taskProgress), taskProgress.Count);
-                ReportProgressSnapshot(options, 100, taskProgress, message);
+                ReportProgressSnapshot(options, DeepSoilEngineVM.PercentComputeCompleted, taskProgress, message);
             }
             catch (AggregateException)
             {
