@@ -242,7 +242,7 @@ public static class MiniSEEDParser
             }
 
             // Round dt to reasonable precision
-            dt = Math.Round(dt, 6);
+            dt = Math.Round(dt, GroundMotionConstants.TIMESTEP_DECIMAL_PLACES);
 
             // Determine decimal places for time step
             int decimalPlaces = GetDecimalPlaces(dt);
@@ -768,7 +768,7 @@ public static class MiniSEEDParser
             }
         }
 
-        return count > 0 ? Math.Round(sum / count, 6) : 0.0;
+        return count > 0 ? Math.Round(sum / count, GroundMotionConstants.TIMESTEP_DECIMAL_PLACES) : 0.0;
     }
 
     /// <summary>

@@ -43,10 +43,10 @@ namespace DeepSoilProject.Clients
                     {
                         // Round time to nearest interval (e.g., 0.02, 0.01)
                         var roundedTime = RoundToNearestInterval(timeData[i], dt);
-                        var roundedAccel = Math.Round(accelData[i], 9);
+                        var roundedAccel = Math.Round(accelData[i], GroundMotionConstants.ACCELERATION_DECIMAL_PLACES);
 
                         // Format with consistent decimal places based on dt
-                        writer.WriteLine($"{roundedTime.ToString($"F{GetDecimalPlaces(dt)}")}\t{roundedAccel.ToString($"F{9}")}");
+                        writer.WriteLine($"{roundedTime.ToString($"F{GetDecimalPlaces(dt)}")}\t{roundedAccel.ToString($"F{GroundMotionConstants.ACCELERATION_DECIMAL_PLACES}")}");
                     }
                 }
 
