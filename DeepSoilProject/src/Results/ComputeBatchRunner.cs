@@ -32,8 +32,6 @@ namespace DeepSoilProject.Results
             var resultsErrorTracker = new ResultsErrorTracker();
             var taskProgress = new ConcurrentDictionary<IComputeTask, int>();
             var progressTasks = new List<System.Threading.Tasks.Task>();
-            // Computed but not used below; the core budget alone limits concurrency.
-            int maxConcurrent = Math.Max(1, options.MaxConcurrentEngineRuns);
             // At least four cores are budgeted even on smaller machines, so a task costing up to
             // four threads can still acquire its share.
             var coreBudget = new CoreBudget(Math.Max(4, Environment.ProcessorCount));
