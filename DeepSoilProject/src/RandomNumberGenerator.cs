@@ -11,7 +11,7 @@ namespace DeepSoilProject
     public class RandomNumberGenerator: IRandomNumberGenerator
 
     {
-        private Random r;
+        private Random random;
  
         /// <summary>
         /// A random number source, seeded when a seed is given
@@ -22,11 +22,11 @@ namespace DeepSoilProject
 
             if (int.MaxValue != seed)
             {
-                r = new Random(seed);
+                random = new Random(seed);
             }
             else
             {
-                r = new Random();
+                random = new Random();
             }
         }
 
@@ -36,8 +36,8 @@ namespace DeepSoilProject
         /// </summary>
         public double GetNormalRandomNumber(double mean, double stdv)
         {
-            double u1 = r.NextDouble();   //these are uniform(0,1) random doubles
-            double u2 = r.NextDouble();
+            double u1 = random.NextDouble();   //these are uniform(0,1) random doubles
+            double u2 = random.NextDouble();
             double randStdNormal = Math.Sqrt(-2.0 * Math.Log(u1)) * Math.Cos(2.0 * Math.PI * u2); //random normal(0,1)
             return mean + randStdNormal * stdv; //random normal(mean,stdDev^2)
         }
@@ -47,7 +47,7 @@ namespace DeepSoilProject
         /// </summary>
         public double NextDouble()
         {
-            return r.NextDouble();
+            return random.NextDouble();
         }
     }
 
