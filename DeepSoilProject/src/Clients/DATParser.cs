@@ -45,29 +45,29 @@ public class DATParser : BaseRawRecordParser
     /// </summary>
     protected override List<List<string>> ExtractAccelData(int startIndex, List<string> lines, double timeStep, double unitFactor)
     {
-        var time = new List<string>();
-        var ns = new List<string>();
-        var ew = new List<string>();
+        var h1Rows = new List<string>();
+        var h2Rows = new List<string>();
+        var vRows = new List<string>();
         for (int i = startIndex; i < lines.Count; i++)
         {
             var line = lines[i];
             if (string.IsNullOrEmpty(line)) continue;
-            var y = line.Trim().Split((char[])null, System.StringSplitOptions.RemoveEmptyEntries);
-            if (y.Count() < 4) continue;
-            if (!double.TryParse(y[1], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out double hOneAccel)) continue;
-            if (!double.TryParse(y[2], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out double hTwoAccel)) continue;
-            if (!double.TryParse(y[3], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out double vAccel)) continue;
+            var fields = line.Trim().Split((char[])null, System.StringSplitOptions.RemoveEmptyEntries);
+            if (fields.Count() < 4) continue;
+            if (!double.TryParse(fields[1], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out double hOneAccel)) continue;
+            if (!double.TryParse(fields[2], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out double hTwoAccel)) continue;
+            if (!double.TryParse(fields[3], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out double vAccel)) continue;
             var hOnefAccel = hOneAccel * unitFactor;
             var hTwofAccel = hTwoAccel * unitFactor;
             var vfAccel = vAccel * unitFactor;
             // The time token is kept as written, not rebuilt from timeStep. Each entry is
             // "time<TAB>scaled acceleration".
-            time.Add(y[0].ToString(System.Globalization.CultureInfo.InvariantCulture) + "\t" + hOnefAccel.ToString(System.Globalization.CultureInfo.InvariantCulture));
-            ns.Add(y[0].ToString(System.Globalization.CultureInfo.InvariantCulture) + "\t" + hTwofAccel.ToString(System.Globalization.CultureInfo.InvariantCulture));
-            ew.Add(y[0].ToString(System.Globalization.CultureInfo.InvariantCulture) + "\t" + vfAccel.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            h1Rows.Add(fields[0].ToString(System.Globalization.CultureInfo.InvariantCulture) + "\t" + hOnefAccel.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            h2Rows.Add(fields[0].ToString(System.Globalization.CultureInfo.InvariantCulture) + "\t" + hTwofAccel.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            vRows.Add(fields[0].ToString(System.Globalization.CultureInfo.InvariantCulture) + "\t" + vfAccel.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
         // The list order must match DetermineFilePrefix: index 0 is H1, 1 is H2, 2 is V.
-        return [time, ns, ew];
+        return [h1Rows, h2Rows, vRows];
     }
 
     protected override string DetermineFilePrefix(int index)
