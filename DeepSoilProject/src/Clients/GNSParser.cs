@@ -36,8 +36,7 @@ public class GNSParser : BaseRawRecordParser
     /// </summary>
     protected override double ExtractAccelUnitFactor(string accelHeader)
     {
-        var y = Acceleration.FromStandardGravity(1);
-        return 1 / y.MillimeterPerSecondSquared;
+        return 1 / Acceleration.FromStandardGravity(1).MillimeterPerSecondSquared;
     }
 
     /// <summary>
