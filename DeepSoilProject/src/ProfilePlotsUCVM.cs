@@ -246,45 +246,45 @@ public class ProfilePlotsUCVM : ObservableObject
         var data = profilePlotCalculator.VelocityData.Select(x => new ChartDoubleData(x.Depth, x.Velocity)).ToList();
         // Enumerable.Max throws on an empty sequence, so VelocityData must hold at least one
         // point. The strength panes use MaxOrDefault instead.
-        var tempMaxVal = profilePlotCalculator.VelocityData.Max(x => x.Velocity) * marginValue;
-        var chart = CreateChartPane(data, chartViewModel, $"Shear wave velocity ({units.VelocityString})", shearWaveVelPane, tempMaxVal);
+        var paddedMaxVal = profilePlotCalculator.VelocityData.Max(x => x.Velocity) * marginValue;
+        var chart = CreateChartPane(data, chartViewModel, $"Shear wave velocity ({units.VelocityString})", shearWaveVelPane, paddedMaxVal);
 
         return chart;
     }
     private IChartSeries CreateMaxFrequency(ChartMultipaneViewModel chartViewModel)
     {
         var data = profilePlotCalculator.FrequencyData.Select(x => new ChartDoubleData(x.Depth, x.Frequency)).ToList();
-        var tempMaxVal = profilePlotCalculator.FrequencyData.Max(x => x.Frequency) * marginValue;
-        var chart = CreateChartPane(data, chartViewModel, $"Max frequency (Hz)", maxFrequencyPane, tempMaxVal);
+        var paddedMaxVal = profilePlotCalculator.FrequencyData.Max(x => x.Frequency) * marginValue;
+        var chart = CreateChartPane(data, chartViewModel, $"Max frequency (Hz)", maxFrequencyPane, paddedMaxVal);
         return chart;
     }
     private IChartSeries CreateSmallStrain(ChartMultipaneViewModel chartViewModel)
     {
         var data = profilePlotCalculator.DampingData.Select(x => new ChartDoubleData(x.Depth, x.Damping)).ToList();
-        var tempMaxVal = profilePlotCalculator.DampingData.Max(x => x.Damping) * marginValue;
-        var chart = CreateChartPane(data, chartViewModel, $"Small strain damping ratio (%)", smallStrainPane, tempMaxVal);
+        var paddedMaxVal = profilePlotCalculator.DampingData.Max(x => x.Damping) * marginValue;
+        var chart = CreateChartPane(data, chartViewModel, $"Small strain damping ratio (%)", smallStrainPane, paddedMaxVal);
 
         return chart;
     }
     private IChartSeries CreateImpliedShearStrength(ChartMultipaneViewModel chartViewModel)
     {
         var data = profilePlotCalculator.StrengthData.Select(x => new ChartDoubleData(x.Depth, x.Strength)).ToList();
-        var tempMaxVal = MaxOrDefault(profilePlotCalculator.StrengthData) * marginValue;
-        var chart = CreateChartPane(data, chartViewModel, $"Implied shear strength ({units?.pressure?.Unit})", impliedShearStrengthPane, tempMaxVal);
+        var paddedMaxVal = MaxOrDefault(profilePlotCalculator.StrengthData) * marginValue;
+        var chart = CreateChartPane(data, chartViewModel, $"Implied shear strength ({units?.pressure?.Unit})", impliedShearStrengthPane, paddedMaxVal);
         return chart;
     }
     private IChartSeries CreateNormalizedShearStrength(ChartMultipaneViewModel chartViewModel)
     {
         var data = profilePlotCalculator.NormStrengthData.Select(x => new ChartDoubleData(x.Depth, x.NormalizedStrength)).ToList();
-        var tempMaxVal = MaxOrDefault(profilePlotCalculator.NormStrengthData) * marginValue;
-        var chart = CreateChartPane(data, chartViewModel, "Normalized implied shear strength", normalizedShearStrengthPane, tempMaxVal);
+        var paddedMaxVal = MaxOrDefault(profilePlotCalculator.NormStrengthData) * marginValue;
+        var chart = CreateChartPane(data, chartViewModel, "Normalized implied shear strength", normalizedShearStrengthPane, paddedMaxVal);
         return chart;
     }
     private IChartSeries CreateImpliedFrictionAngle(ChartMultipaneViewModel chartViewModel)
     {
         var data = profilePlotCalculator.FrictionAngleData.Select(x => new ChartDoubleData(x.Depth, x.Angle)).ToList();
-        var tempMaxVal = MaxOrDefault(profilePlotCalculator.FrictionAngleData) * marginValue;
-        var chart = CreateChartPane(data, chartViewModel, "Implied friction angle (deg)", impliedFrictionAnglePane, tempMaxVal);
+        var paddedMaxVal = MaxOrDefault(profilePlotCalculator.FrictionAngleData) * marginValue;
+        var chart = CreateChartPane(data, chartViewModel, "Implied friction angle (deg)", impliedFrictionAnglePane, paddedMaxVal);
         return chart;
     }
     private static double MaxOrDefault(IList<(double y, double depth)> data, double fallback = 1D)
@@ -295,18 +295,18 @@ public class ProfilePlotsUCVM : ObservableObject
         return data.Max(x => x.y);
     }
 
-    private IChartSeries CreateChartPane(IList<ChartDoubleData> dataRetriever, ChartMultipaneViewModel chartViewModel, string titleWithUnit, PaneViewModel pane, double tempMaxVal)
+    private IChartSeries CreateChartPane(IList<ChartDoubleData> dataRetriever, ChartMultipaneViewModel chartViewModel, string titleWithUnit, PaneViewModel pane, double paddedMaxVal)
     {
         // Both margins scale the padded top, not the raw peak. With marginValue 1.1 and
         // minFactorValue -0.1, a raw peak of 200 gives a top of 220 and a bottom of 220 × (-0.1 /
         // 1.1) = -20. That is 10% of the raw peak below zero.
-        var minVal = tempMaxVal * (minFactorValue / marginValue);
+        var minVal = paddedMaxVal * (minFactorValue / marginValue);
 
         pane.Title = titleWithUnit;
         var yAxis = new AxisViewModel(new AxisModel
         {
             Min = minVal,
-            Max = tempMaxVal,
+            Max = paddedMaxVal,
             axisOptionsModel = new AxisOptionsModel
             {
                 Title = titleWithUnit,
