@@ -57,8 +57,7 @@ namespace DeepSoilProject.Clients
         {
             // Convert from cm/s² to g
             // 1 g = 980.665 cm/s²
-            var factor = 1.0 / Acceleration.FromStandardGravity(1).CentimeterPerSecondSquared;
-            return factor;
+            return 1.0 / Acceleration.FromStandardGravity(1).CentimeterPerSecondSquared;
         }
 
         protected override double ExtractTimeStep(List<string> lines)
