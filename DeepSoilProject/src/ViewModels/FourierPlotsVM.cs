@@ -110,7 +110,7 @@ namespace DeepSoilProject.ViewModels
             if (this.chartViewModel is CopyableMultipaneChartVM copyableMultipaneVM)
                 copyableMultipaneVM.ExportChartToExcelCommand = this.ExportChartToExcelCommand;
 
-            // Register for tooltip mode changes (Issue #152)
+            // Register for tooltip mode changes
             RegisterChartTooltipMessages();
         }
 
@@ -127,7 +127,7 @@ namespace DeepSoilProject.ViewModels
                 ChartTooltipModeChangedMessageResponse(this.chartViewModel, m);
             });
 
-            // Register for chart properties mode changes (Issue #164)
+            // Register for chart properties mode changes
             WeakReferenceMessenger.Default.Register<ChartPropertiesModeChangedMessage>(this, (r, m) =>
             {
                 ChartPropertiesModeChangedMessageResponse(this.chartViewModel, m);
