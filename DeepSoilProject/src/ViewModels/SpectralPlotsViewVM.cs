@@ -56,10 +56,8 @@ namespace DeepSoilProject.ViewModels
             amplitudeVals = fasXy.Item2;
             // The ratio arrays share the same instances as the amplitude arrays, so the ratio pane
             // shows the plain amplitude curve.
-            double[] array = amplitudeArgs;
-            double[] array2 = amplitudeVals;
-            amplitudeRatioArgs = array;
-            amplitudeRatioVals = array2;
+            amplitudeRatioArgs = amplitudeArgs;
+            amplitudeRatioVals = amplitudeVals;
         }
         /// <summary>
         /// Non-positive arguments or values map to NaN, since a base-10 log is only defined above
