@@ -198,7 +198,7 @@ namespace DeepSoilProject.ViewModels
             // Velocity and displacement are scaled after integration by 0.5*gravity and 1/2
             // respectively, so they are in gravity-based units rather than raw integrals of
             // acceleration in g.
-            var velocity = EarthquakeDataGenerator.IntegrateSignal(acceleration, newTimeStep).Select(v => v * 0.5 * gravity).ToArray();
+            var velocity = EarthquakeDataGenerator.IntegrateSignal(acceleration, newTimeStep).Select(v => v * SCALE_FACTOR * gravity).ToArray();
             var displacement = EarthquakeDataGenerator.IntegrateSignal(velocity, newTimeStep).Select(d => d / 2).ToArray();
             var ariasIntensitySignal = new double[num];
             DSHelper.Calculate_AriasIntensity(acceleration, num, newTimeStep, gravity, ariasIntensitySignal);
