@@ -136,9 +136,9 @@ namespace DeepSoilProject.ViewModels
                     CurrentRows++;
                     StrainPathRecord record = new()
                     {
-                        StartingStrain = double.TryParse(rowValues.ElementAtOrDefault(0), NumberStyles.Float, CultureInfo.InvariantCulture, out double startingStrain) ? startingStrain : default,
-                        EndingStrain = double.TryParse(rowValues.ElementAtOrDefault(1), NumberStyles.Float, CultureInfo.InvariantCulture, out double endingStrain) ? endingStrain : default,
-                        Increments = int.TryParse(rowValues.ElementAtOrDefault(2), NumberStyles.Integer, CultureInfo.InvariantCulture, out int increments) ? increments : default,
+                        StartingStrain = double.TryParse(rowValues.ElementAtOrDefault(START_STRAIN_COL_INDEX), NumberStyles.Float, CultureInfo.InvariantCulture, out double startingStrain) ? startingStrain : default,
+                        EndingStrain = double.TryParse(rowValues.ElementAtOrDefault(END_STRAIN_COL_INDEX), NumberStyles.Float, CultureInfo.InvariantCulture, out double endingStrain) ? endingStrain : default,
+                        Increments = int.TryParse(rowValues.ElementAtOrDefault(INCREMENTS_COL_INDEX), NumberStyles.Integer, CultureInfo.InvariantCulture, out int increments) ? increments : default,
                     };
                     DataSource[CurrentRows - 1] = record;
                     // Chains each imported row to the previous one, overwriting the file's
