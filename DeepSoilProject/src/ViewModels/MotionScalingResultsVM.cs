@@ -417,7 +417,7 @@ namespace DeepSoilProject.ViewModels
             // The denominator for per-motion progress is 1 for the pre-scaling step plus the
             // motion count minus 2. With 6 new motions, total = 1 + 6 - 2 = 5, so the first motion
             // reports 2 * 100 / 5 = 40%.
-            int total = 1 //pre-scaling
+            int total = preScalingProgressModifier //pre-scaling
                         + newMotions.Count + sufScalingProgressModifier
                         ;/* + 0 post-scaling*/
             // Progress starts at 2 because the caller already reported 1. Each non-mean motion
@@ -562,7 +562,7 @@ namespace DeepSoilProject.ViewModels
                     x.Name.Contains(TargetSpectraCalculatorVM.TARGET_SPECTRA_NAME)))
                 {
                     List<string> lines = motion.spectralAccelerationPeriodData.Select(x => $"{x.Item1}\t{x.Item2}").ToList();
-                    File.WriteAllLines(Path.Combine(path, $"{motion.Name}.txt"), lines);
+                    File.WriteAllLines(Path.Combine(path, $"{motion.Name}.{fileExtension}"), lines);
                 }
             }
             catch
