@@ -233,14 +233,14 @@ public partial class SoilDynamicsChartVM : DeepSoilChartViewModel
 
         // Axes start just below zero and end 20% above the largest value, but never below 1. For
         // example, maxStrength 50 gives -0.5 to 60, while maxDamping 0.5 gives -0.005 to 1.
-        yAxisStrength.Min = 0 - maxStrength * MIN_MARGIN;
+        yAxisStrength.Min = MIN_YAXIS - maxStrength * MIN_MARGIN;
         yAxisStrength.Max = Math.Max(MAX_YAXIS, maxStrength + maxStrength * MAX_MARGIN);
 
-        yAxisDamping.Min = 0 - maxDamping * MIN_MARGIN;  
+        yAxisDamping.Min = MIN_YAXIS - maxDamping * MIN_MARGIN;  
         yAxisDamping.Max = Math.Max(MAX_YAXIS, maxDamping + maxDamping * MAX_MARGIN);
 
         // G/Gmax is a fixed -0.01 to 1.01, since the ratio lies between 0 and 1.
-        yAxisGgmax.Min = 0 - MAX_MARGIN / 20;
+        yAxisGgmax.Min = MIN_YAXIS - MAX_MARGIN / 20;
         yAxisGgmax.Max = MAX_YAXIS + MAX_MARGIN / 20;
 
         // build fitting ranges
