@@ -95,8 +95,8 @@ namespace DeepSoilProject.ViewModels
                 if (OpenFILE != null)
                 {
                     //send the open file message
-                    var msg1 = new OpenFileMessage(OpenFILE);
-                    WeakReferenceMessenger.Default.Send(msg1);
+                    var openFileMessage = new OpenFileMessage(OpenFILE);
+                    WeakReferenceMessenger.Default.Send(openFileMessage);
                 }
             }
         }
