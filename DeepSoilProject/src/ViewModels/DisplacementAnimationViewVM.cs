@@ -308,11 +308,11 @@ public partial class DisplacementAnimationViewVM : DeepSoilChartViewModel, ITime
         }
         if (Speed < median)
         {
-            var factor = median / Speed;
-            return timeInterval * factor;
+            var stretchFactor = median / Speed;
+            return timeInterval * stretchFactor;
         }
-        var factor2 = Speed / median;
-        return timeInterval / factor2;
+        var shrinkFactor = Speed / median;
+        return timeInterval / shrinkFactor;
     }
 
     [RelayCommand]
