@@ -675,9 +675,9 @@ namespace DeepSoilProject.ViewModels
                 // not listed by itself.
                 if (motion.Type == eMotionVMType.Standard && setMap.Any(x => x.Value is ITuple t
                                                                        && t.Length == 2
-                                                                       && t[0] is IMotion
+                                                                       && t[0] is IMotion firstMotionTriplet
                                                                        && t[1] is IMotion secondMotionTriplet
-                                                                       && (((IMotion)t[0]).FileName == motion.FileName || secondMotionTriplet.FileName == motion.FileName)))
+                                                                       && (firstMotionTriplet.FileName == motion.FileName || secondMotionTriplet.FileName == motion.FileName)))
                 {
                     continue;
                 }
