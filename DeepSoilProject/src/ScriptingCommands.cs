@@ -65,7 +65,7 @@ namespace DeepSoilProject
             int? provided = this.getDefaultPortNumber?.Invoke();
             // 49152 is the first port of the dynamic/private range, used only when no provider
             // value exists.
-            return provided ?? 49152;
+            return provided ?? Dallatix.Scripting.RPCSupport.GRPCServer.MinScriptingPort;
         }
 
         /// <summary>

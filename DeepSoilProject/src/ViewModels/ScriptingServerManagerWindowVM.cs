@@ -42,8 +42,8 @@ public partial class ScriptingServerManagerWindowVM : DialogViewModelBase
 
     public override string DefaultTitle => "Scripting Server Manager";
 
-    public int MinPort => 49152;
-    public int MaxPort => 65535;
+    public int MinPort => GRPCServer.MinScriptingPort;
+    public int MaxPort => GRPCServer.MaxScriptingPort;
 
     public bool EnablePortSetting => !IsConnected;
 
