@@ -872,7 +872,7 @@ namespace EvveLix
                     spectralSection.addDataRow(new(LORRAVIAInfoTableRow.eRowType.DATA_TITLE_LEFT, [String.Format("- {0}:", motion.Name)]));
 
                     // Spectral acceleration
-                    IList<(Double time, Double accel)> spectralData = motion.Type == eMotionVMType.Standard ?
+                    IList<(Double period, Double accel)> spectralData = motion.Type == eMotionVMType.Standard ?
                         motion.SourceMotion.spectralAccelerationPeriodData :
                         motion.spectralAccelerationPeriodData;
                     String minMax = String.Format(this.MIN_MAX_TEMPLATE, spectralData.Min(x => x.accel), spectralData.Max(x => x.accel),
