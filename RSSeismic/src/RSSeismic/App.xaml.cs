@@ -262,9 +262,6 @@ namespace RSSeismic
         #endregion
         #region export to excel
 
-        [DllImport("gdi32.dll")]
-        private static extern bool DeleteObject(IntPtr hObject);
-
         protected void ImageStreamToClipboard(ImageStreamToClipboardMessage m)
         {
             MemoryStream stream = m.stream;
@@ -278,19 +275,7 @@ namespace RSSeismic
 
                     using (Bitmap bitmap = new Bitmap(stream))
                     {
-                        IntPtr hBitmap = bitmap.GetHbitmap();
-                        try
-                        {
-                            bitmapSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
-                                hBitmap,
-                                IntPtr.Zero,
-                                Int32Rect.Empty,
-                                BitmapSizeOptions.FromWidthAndHeight(bitmap.Width, bitmap.Height));
-                        }
-                        finally
-                        {
-                            DeleteObject(hBitmap);
-                        }
+                        bitmapSource = ChartHelper.ToBitmapSource(bitmap);
                     }
                 }
                 finally

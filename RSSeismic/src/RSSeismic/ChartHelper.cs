@@ -109,21 +109,8 @@ namespace RSSeismic
                             currentPos += StackVertically ? bitmap.Height : bitmap.Width;
                         }
 
-                        // Convert to BitmapSource; the HBITMAP copy is deleted once it is read.
-                        IntPtr hBitmap = combinedBitmap.GetHbitmap();
-                        BitmapSource bitmapSource;
-                        try
-                        {
-                            bitmapSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
-                                hBitmap,
-                                IntPtr.Zero,
-                                Int32Rect.Empty,
-                                BitmapSizeOptions.FromWidthAndHeight((int)combinedBitmap.Width, (int)combinedBitmap.Height));
-                        }
-                        finally
-                        {
-                            DeleteObject(hBitmap);
-                        }
+                        // Convert to BitmapSource
+                        var bitmapSource = ToBitmapSource(combinedBitmap);
 
                         // The BitmapSource is created from an HBITMAP copy, so it stays usable
                         // after the combined bitmap is disposed by the using block.
@@ -142,6 +129,24 @@ namespace RSSeismic
                 {
                     stream?.Close();
                 }
+            }
+        }
+
+        // Converts a bitmap to a BitmapSource; the HBITMAP copy is deleted once it is read.
+        public static BitmapSource ToBitmapSource(Bitmap bitmap)
+        {
+            IntPtr hBitmap = bitmap.GetHbitmap();
+            try
+            {
+                return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
+                    hBitmap,
+                    IntPtr.Zero,
+                    Int32Rect.Empty,
+                    BitmapSizeOptions.FromWidthAndHeight(bitmap.Width, bitmap.Height));
+            }
+            finally
+            {
+                DeleteObject(hBitmap);
             }
         }
 
