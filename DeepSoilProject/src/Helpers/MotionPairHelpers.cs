@@ -164,6 +164,9 @@ public static class MotionPairHelpers
         // Adaptive parallelism for RS: serial isolated calls need internal parallelism, batching does not
         int rsParallel = enableParallel <= 1 ? 1 : 0;
 
+        // The same NFFT rule as MotionHelpers.Rs, the same for every rotation.
+        int NFFT = 2; while (NFFT < Math.Max(length, (int)Math.Ceiling(100.0 / dt))) NFFT *= 2;
+
         Action<int> processAngle = angleIdx =>
         {
             // Angles are spread evenly over [0, π). With 180 angles the step is 1°, and 180°
@@ -179,9 +182,8 @@ public static class MotionPairHelpers
                 accRotated[i] = accH1[i] * cosTheta + accH2[i] * sinTheta;
             }
 
-            // Compute Sa spectrum for this rotation at periodsArray, with the NFFT rule of MotionHelpers.Rs
+            // Compute Sa spectrum for this rotation at periodsArray
             var sa = new double[numPeriods];
-            int NFFT = 2; while (NFFT < Math.Max(length, (int)Math.Ceiling(100.0 / dt))) NFFT *= 2;
             DSHelper.RsFrequency(accRotated, length, dt, NFFT, damping, periodsArray, numPeriods, sa, rsParallel);
 
             // Store Sa values in matrix
