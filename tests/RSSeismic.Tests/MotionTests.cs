@@ -1,3 +1,4 @@
+using System.Buffers.Binary;
 using System.Globalization;
 using CommunityToolkit.Mvvm.Messaging;
 using DeepSoilFile;
@@ -326,6 +327,44 @@ public class MotionTests : IDisposable
         Assert.True(V2AParser.ConvertToTextFile(path, output));
         var motion = new MotionVM(new Motion { Name = "geonet" }, library.Units, output);
         Assert.Equal((0.02, 6, 0.5), (motion.timeStep, motion.numPoints, motion.PGA));
+    }
+
+    [Fact]
+    public void MiniSEEDSteimRecordsDecodeToTheirSamples()
+    {
+        var path = Path.Combine(dir, "record.mseed");
+        var cases = new (byte[] record, double[] samples)[]
+        {
+            // STEIM2, one frame: control word, X0 100, Xn 300613; four 8-bit differences 5 (to the previous record), 1, -2, 3;
+            // dnib 01 one 30-bit 300000; dnib 10 two 15-bit -1000, 2000; dnib 11 three 10-bit -500, 1, 2;
+            // dnib 00 five 6-bit -30, 1, 2, 3, 31; dnib 01 six 5-bit -16, 15, -1, 0, 2, 3; dnib 10 seven 4-bit -8, 7, -1, 1, 0, 2, -3
+            (MiniSEEDRecord(11, 28, 0x01ABF000, 100, 300613, 0x0501FE03, 0x400493E0, 0xBE0C07D0, 0xE0C00402, 0x220420DF, 0x60FF8043, 0x887F102D),
+                new double[] { 100, 101, 99, 102, 300102, 299102, 301102, 300602, 300603, 300605, 300575, 300576, 300578, 300581,
+                    300612, 300596, 300611, 300610, 300610, 300612, 300615, 300607, 300614, 300613, 300614, 300614, 300616, 300613 }),
+        };
+        foreach (var (record, samples) in cases)
+        {
+            File.WriteAllBytes(path, record);
+            Assert.Equal(samples, MiniSEEDParser.ParseMiniSEED(path).accelerationData);
+        }
+    }
+
+    /// <summary>A 512-byte miniSEED record at 100 samples/s: the fixed header, one blockette 1000 (encoding,
+    /// big-endian words, record length 2^9), then the data words, big-endian, from byte 64.</summary>
+    static byte[] MiniSEEDRecord(int encoding, int samples, params uint[] words)
+    {
+        var record = new byte[512];
+        "000001D TEST 00HNZXX"u8.CopyTo(record);
+        BinaryPrimitives.WriteUInt16BigEndian(record.AsSpan(30), (ushort)samples);
+        BinaryPrimitives.WriteInt16BigEndian(record.AsSpan(32), 100); // sample rate factor
+        BinaryPrimitives.WriteInt16BigEndian(record.AsSpan(34), 1); // sample rate multiplier
+        record[39] = 1; // number of blockettes
+        BinaryPrimitives.WriteUInt16BigEndian(record.AsSpan(44), 64); // beginning of data
+        BinaryPrimitives.WriteUInt16BigEndian(record.AsSpan(46), 48); // first blockette
+        new byte[] { 0x03, 0xE8, 0, 0, (byte)encoding, 1, 9, 0 }.CopyTo(record, 48);
+        for (int i = 0; i < words.Length; i++)
+            BinaryPrimitives.WriteUInt32BigEndian(record.AsSpan(64 + 4 * i), words[i]);
+        return record;
     }
 
     /// <summary>The host's dialog service: a dialog gets the user's action, a save dialog returns SavePath.</summary>

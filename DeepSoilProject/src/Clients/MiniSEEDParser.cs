@@ -504,13 +504,16 @@ public static class MiniSEEDParser
         ref List<double> accelerationData, ref List<double> timeSteps,
         double startTime, double dt, double calibrationFactor)
     {
-        // 2-bit codes: 0=none, 1=1 byte, 2=2 bytes, 3=4 bytes
+        // 64-byte frames: a control word with a 2-bit code per word of the frame, then 15 words.
+        // Codes: 0=none, 1=four 8-bit differences, 2 and 3=by dnib, the word's top 2 bits (below)
 
         if (reader.BaseStream.Position >= (recordEnd - 4))
             return 0;
 
-        // Read X0 (first sample - full 32-bit integer)
+        // Read X0 (first sample - full 32-bit integer, word 1 of the first frame)
+        reader.BaseStream.Position += 4;
         int X0 = ReadInt32BigEndian(reader);
+        reader.BaseStream.Position -= 8; // Back to the first control word; the X0 and Xn words have code 0
         
         // Add first sample
         double dv = X0 * calibrationFactor;
@@ -520,48 +523,58 @@ public static class MiniSEEDParser
         int samplesRead = 1;
         double currentTime = startTime + dt;
         int Xj = X0; // Current predictor value
+        bool firstDiff = true; // The first difference links to the previous record; X0 is this one's first sample
 
         // Decode difference frames
         while (samplesRead < numSamples && reader.BaseStream.Position < (recordEnd - 4))
         {
-            // Read 32-bit data word (16 differences of 2 bits each for STEIM2)
+            // Read the frame's control word (16 codes of 2 bits, one per word of the frame)
             uint dataWord = (uint)ReadInt32BigEndian(reader);
 
-            // Process 16 differences (2 bits each)
-            for (int i = 0; i < 16 && samplesRead < numSamples; i++)
+            // Process the 15 words after the control word
+            for (int i = 1; i < 16 && samplesRead < numSamples; i++)
             {
                 // Extract 2-bit difference code
                 int diffCode = (int)((dataWord >> (30 - (i * 2))) & 0x3);
                 
+                // Check if enough bytes remain
+                if (reader.BaseStream.Position + 4 > recordEnd)
+                    break;
+                uint word = (uint)ReadInt32BigEndian(reader);
+
                 if (diffCode == 0) continue; // No difference
                 
-                // Determine byte width based on STEIM2 code
-                int diffBytes = 0;
-                switch (diffCode)
+                // Count and bit width of the word's differences, by code and dnib
+                int diffCount = 0, diffBits = 0;
+                switch (diffCode << 2 | (int)(word >> 30))
                 {
-                    case 1: diffBytes = 1; break;
-                    case 2: diffBytes = 2; break;
-                    case 3: diffBytes = 4; break;
+                    case 4: case 5: case 6: case 7: diffCount = 4; diffBits = 8; break; // 01: four 8-bit
+                    case 9: diffCount = 1; diffBits = 30; break; // 10, dnib 01: one 30-bit
+                    case 10: diffCount = 2; diffBits = 15; break; // 10, dnib 10: two 15-bit
+                    case 11: diffCount = 3; diffBits = 10; break; // 10, dnib 11: three 10-bit
+                    case 12: diffCount = 5; diffBits = 6; break; // 11, dnib 00: five 6-bit
+                    case 13: diffCount = 6; diffBits = 5; break; // 11, dnib 01: six 5-bit
+                    case 14: diffCount = 7; diffBits = 4; break; // 11, dnib 10: seven 4-bit
                     default: continue;
                 }
 
-                // Check if enough bytes remain
-                if (reader.BaseStream.Position + diffBytes > recordEnd)
-                    break;
+                for (int k = diffCount - 1; k >= 0 && samplesRead < numSamples; k--)
+                {
+                    // Read difference value: the k-th field from the right, sign-extended
+                    int diff = (int)(word << (32 - diffBits * (k + 1))) >> (32 - diffBits);
+                    if (firstDiff) { firstDiff = false; continue; }
 
-                // Read difference value
-                int diff = ReadDifference(reader, diffBytes);
-                
-                // Reconstruction: x_i = x_{i-1} + d_i
-                Xj += diff;
-                
-                // Apply calibration factor
-                dv = Xj * calibrationFactor;
-                accelerationData.Add(dv);
-                timeSteps.Add(currentTime);
-                
-                currentTime += dt;
-                samplesRead++;
+                    // Reconstruction: x_i = x_{i-1} + d_i
+                    Xj += diff;
+
+                    // Apply calibration factor
+                    dv = Xj * calibrationFactor;
+                    accelerationData.Add(dv);
+                    timeSteps.Add(currentTime);
+
+                    currentTime += dt;
+                    samplesRead++;
+                }
             }
         }
 
