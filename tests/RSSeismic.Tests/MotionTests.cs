@@ -341,6 +341,10 @@ public class MotionTests : IDisposable
             (MiniSEEDRecord(11, 28, 0x01ABF000, 100, 300613, 0x0501FE03, 0x400493E0, 0xBE0C07D0, 0xE0C00402, 0x220420DF, 0x60FF8043, 0x887F102D),
                 new double[] { 100, 101, 99, 102, 300102, 299102, 301102, 300602, 300603, 300605, 300575, 300576, 300578, 300581,
                     300612, 300596, 300611, 300610, 300610, 300612, 300615, 300607, 300614, 300613, 300614, 300614, 300616, 300613 }),
+            // STEIM1, one frame: control word, X0 100, Xn 100802; four 8-bit differences 7 (to the previous record), 1, -2, 3;
+            // two 16-bit 1000, -300; one 32-bit 100000
+            (MiniSEEDRecord(10, 7, 0x01B00000, 100, 100802, 0x0701FE03, 0x03E8FED4, 100000),
+                new double[] { 100, 101, 99, 102, 1102, 802, 100802 }),
         };
         foreach (var (record, samples) in cases)
         {

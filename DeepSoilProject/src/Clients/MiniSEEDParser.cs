@@ -404,7 +404,7 @@ public static class MiniSEEDParser
 
     /// <summary>
     /// Decompresses STEIM1 encoded data.
-    /// STEIM1 uses difference encoding with two-word blocks containing packed nibbles.
+    /// STEIM1 uses difference encoding in 64-byte frames: a control word with a 2-bit code per word, then 15 words.
     /// </summary>
     private static int DecompressSTEIM1(BinaryReader reader, ushort numSamples, long recordEnd,
         ref List<double> accelerationData, ref List<double> timeSteps, 
@@ -414,8 +414,10 @@ public static class MiniSEEDParser
         if (reader.BaseStream.Position >= (recordEnd - 4))
             return 0;
 
-        // Read X0 (first sample - full 32-bit integer)
+        // Read X0 (first sample - full 32-bit integer, word 1 of the first frame)
+        reader.BaseStream.Position += 4;
         int X0 = ReadInt32BigEndian(reader);
+        reader.BaseStream.Position -= 8; // Back to the first control word; the X0 and Xn words have code 0
         
         // Add first sample
         double dv = X0 * calibrationFactor;
@@ -425,39 +427,34 @@ public static class MiniSEEDParser
         int samplesRead = 1;
         double currentTime = startTime + dt;
         int Xj = X0; // Current predictor value
+        bool firstDiff = true; // The first difference links to the previous record; X0 is this one's first sample
 
         // Decode difference frames
         while (samplesRead < numSamples && reader.BaseStream.Position < (recordEnd - 4))
         {
-            // Read 32-bit data word (8 nibbles/differences per word)
+            // Read the frame's control word (16 codes of 2 bits, one per word of the frame)
             uint dataWord = (uint)ReadInt32BigEndian(reader);
 
-            // Process 8 nibbles (differences) in this word
-            for (int i = 0; i < 8 && samplesRead < numSamples; i++)
+            // Process the 15 words after the control word
+            for (int i = 1; i < 16 && samplesRead < numSamples; i++)
             {
-                // Extract 4-bit nibble
-                int nibble = (int)((dataWord >> (28 - (i * 4))) & 0xF);
+                // Extract the word's 2-bit code
+                int nibble = (int)((dataWord >> (30 - (i * 2))) & 0x3);
                 
-                // A zero code adds no sample and reads no bytes.
-                if (nibble == 0) continue; // No difference
+                // A zero code (X0, Xn or an unused word) adds no sample; its word is passed over.
+                if (nibble == 0) { reader.BaseStream.Position += 4; continue; } // No difference
                 
-                // Determine byte width and difference count based on nibble code
-                // Pattern: 0=none, 1=1 byte, 2=2 bytes, 3=3 bytes, 4=4 bytes, 5=2 bytes(2 diffs), 
-                // 6=4 bytes(2 diffs), 7=3 bytes(3 diffs), 8=4 bytes(4 diffs)
+                // Determine byte width and difference count based on the code
+                // Pattern: 0=none, 1=4 bytes(4 diffs), 2=4 bytes(2 diffs), 3=4 bytes(1 diff)
                 int diffBytes = 0;
                 int diffCount = 0;
                 int currentDiff = 0;
                 
                 switch (nibble)
                 {
-                    case 1: diffBytes = 1; diffCount = 1; break;
-                    case 2: diffBytes = 2; diffCount = 1; break;
-                    case 3: diffBytes = 3; diffCount = 1; break;
-                    case 4: diffBytes = 4; diffCount = 1; break;
-                    case 5: diffBytes = 2; diffCount = 2; break;
-                    case 6: diffBytes = 4; diffCount = 2; break;
-                    case 7: diffBytes = 3; diffCount = 3; break;
-                    case 8: diffBytes = 4; diffCount = 4; break;
+                    case 1: diffBytes = 4; diffCount = 4; break;
+                    case 2: diffBytes = 4; diffCount = 2; break;
+                    case 3: diffBytes = 4; diffCount = 1; break;
                     default: continue; // Invalid nibble code
                 }
 
@@ -466,7 +463,7 @@ public static class MiniSEEDParser
                     break;
 
                 // Read and decode differences
-                for (int diff = 0; diff < diffCount && samplesRead < numSamples; diff++, samplesRead++)
+                for (int diff = 0; diff < diffCount && samplesRead < numSamples; diff++)
                 {
                     // Read appropriate byte width
                     if (diffCount == 1)
@@ -479,6 +476,7 @@ public static class MiniSEEDParser
                         int bytesPerDiff = diffBytes / diffCount;
                         currentDiff = ReadDifference(reader, bytesPerDiff);
                     }
+                    if (firstDiff) { firstDiff = false; continue; }
 
                     // Add to predictor (difference encoding)
                     Xj += currentDiff;
@@ -489,6 +487,7 @@ public static class MiniSEEDParser
                     timeSteps.Add(currentTime);
                     
                     currentTime += dt;
+                    samplesRead++;
                 }
             }
         }
