@@ -353,6 +353,16 @@ public class MotionTests : IDisposable
         }
     }
 
+    [Fact]
+    public void MiniSEEDRecordsAreSteppedByTheirBlockette1000Length()
+    {
+        // Nine 512-byte records (4608 bytes) of ten 32-bit integers each: record r holds 10r to 10r + 9
+        var path = Path.Combine(dir, "records.mseed");
+        File.WriteAllBytes(path, Enumerable.Range(0, 9)
+            .SelectMany(r => MiniSEEDRecord(3, 10, Enumerable.Range(10 * r, 10).Select(v => (uint)v).ToArray())).ToArray());
+        Assert.Equal(Enumerable.Range(0, 90).Select(v => (double)v), MiniSEEDParser.ParseMiniSEED(path).accelerationData);
+    }
+
     /// <summary>A 512-byte miniSEED record at 100 samples/s: the fixed header, one blockette 1000 (encoding,
     /// big-endian words, record length 2^9), then the data words, big-endian, from byte 64.</summary>
     static byte[] MiniSEEDRecord(int encoding, int samples, params uint[] words)

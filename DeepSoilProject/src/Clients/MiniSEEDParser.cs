@@ -125,7 +125,7 @@ public static class MiniSEEDParser
                     ushort dataOffset = ReadUInt16BigEndian(reader);
                     ushort firstBlockette = ReadUInt16BigEndian(reader);
 
-                    // Determine record size (typically 512, 1024, 2048, or 4096 bytes)
+                    // Determine record size (typically 512, 1024, 2048, or 4096 bytes); blockette 1000 gives it below
                     int recordSize = DetermineRecordSize(fs.Length, recordStart);
 
                     // Read blockettes if present
@@ -139,6 +139,7 @@ public static class MiniSEEDParser
                         fs.Position = recordStart + firstBlockette;
                         var blocketteInfo = ReadBlockettes(reader, numBlockettes, recordStart + firstBlockette, recordSize);
                         dataFormat = blocketteInfo.dataFormat;
+                        if (blocketteInfo.recordLength > 0) recordSize = blocketteInfo.recordLength;
                         double calibrationFactor = blocketteInfo.calibrationFactor;
                         
                         // Store calibration factor for all records
@@ -317,12 +318,13 @@ public static class MiniSEEDParser
     }
 
     /// <summary>
-    /// Reads all blockettes and returns data format and calibration factor from Blockette 1000 if present.
+    /// Reads all blockettes and returns data format and record length from Blockette 1000 and the calibration factor if present.
     /// </summary>
-    private static (int dataFormat, double calibrationFactor) ReadBlockettes(BinaryReader reader, byte numBlockettes, long blocketteStart, int recordSize)
+    private static (int dataFormat, double calibrationFactor, int recordLength) ReadBlockettes(BinaryReader reader, byte numBlockettes, long blocketteStart, int recordSize)
     {
         int dataFormat = DATA_FORMAT_STEIM2; // Default to STEIM2 (most common for MiniSEED)
         double calibrationFactor = 0.0;
+        int recordLength = 0;
 
         try
         {
@@ -345,7 +347,7 @@ public static class MiniSEEDParser
                     
                     // Data word order (1 byte) and other fields...
                     reader.ReadByte(); // Data word order
-                    byte dataRecordLength = reader.ReadByte(); // Data record length
+                    recordLength = 1 << reader.ReadByte(); // Data record length, as a power of 2
                     reader.ReadByte(); // Reserved
                 }
                 // Blockette 1001
@@ -399,7 +401,7 @@ public static class MiniSEEDParser
             // Error reading blockettes, use defaults
         }
 
-        return (dataFormat, calibrationFactor);
+        return (dataFormat, calibrationFactor, recordLength);
     }
 
     /// <summary>
