@@ -356,11 +356,15 @@ public class MotionTests : IDisposable
     [Fact]
     public void MiniSEEDRecordsAreSteppedByTheirBlockette1000Length()
     {
-        // Nine 512-byte records (4608 bytes) of ten 32-bit integers each: record r holds 10r to 10r + 9
+        // Nine 512-byte records (4608 bytes) of 32-bit integers counting on from 0: the first record full (112 values,
+        // its last ending at the record's end), the other eight of ten each; at 100 samples/s sample i is at i / 100 s
         var path = Path.Combine(dir, "records.mseed");
-        File.WriteAllBytes(path, Enumerable.Range(0, 9)
-            .SelectMany(r => MiniSEEDRecord(3, 10, Enumerable.Range(10 * r, 10).Select(v => (uint)v).ToArray())).ToArray());
-        Assert.Equal(Enumerable.Range(0, 90).Select(v => (double)v), MiniSEEDParser.ParseMiniSEED(path).accelerationData);
+        File.WriteAllBytes(path, Enumerable.Range(0, 9).SelectMany(r => r == 0
+            ? MiniSEEDRecord(3, 112, Enumerable.Range(0, 112).Select(v => (uint)v).ToArray())
+            : MiniSEEDRecord(3, 10, Enumerable.Range(102 + 10 * r, 10).Select(v => (uint)v).ToArray())).ToArray());
+        var (timeSteps, samples, _) = MiniSEEDParser.ParseMiniSEED(path);
+        Assert.Equal(Enumerable.Range(0, 192).Select(v => (double)v), samples);
+        Assert.Equal(Enumerable.Range(0, 192).Select(v => (double)v), timeSteps.Select(t => Math.Round(t * 100, 6)));
     }
 
     /// <summary>A 512-byte miniSEED record at 100 samples/s: the fixed header, one blockette 1000 (encoding,

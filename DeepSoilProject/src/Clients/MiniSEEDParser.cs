@@ -163,7 +163,7 @@ public static class MiniSEEDParser
                     int samplesRead = ReadSamples(reader, dataFormat, sampleCount, 
                         recordStart + recordSize, 
                         ref accelerationData, ref timeSteps, 
-                        startTime + (recordCount * sampleCount * dt), dt, 
+                        startTime + (accelerationData.Count * dt), dt, 
                         globalCalibrationFactor);
 
                     recordCount++;
@@ -629,8 +629,7 @@ public static class MiniSEEDParser
             switch (dataFormat)
             {
                 case DATA_FORMAT_INT16:
-                    // The strict less-than drops a value that would end exactly at recordEnd.
-                    for (int i = 0; i < numSamples && reader.BaseStream.Position < (recordEnd - 2); i++)
+                    for (int i = 0; i < numSamples && reader.BaseStream.Position <= (recordEnd - 2); i++)
                     {
                         short sample = ReadInt16BigEndian(reader);
                         double accel = sample * calibrationFactor;
@@ -642,7 +641,7 @@ public static class MiniSEEDParser
                     break;
 
                 case DATA_FORMAT_INT32:
-                    for (int i = 0; i < numSamples && reader.BaseStream.Position < (recordEnd - 4); i++)
+                    for (int i = 0; i < numSamples && reader.BaseStream.Position <= (recordEnd - 4); i++)
                     {
                         int sample = ReadInt32BigEndian(reader);
                         double accel = sample * calibrationFactor;
@@ -654,7 +653,7 @@ public static class MiniSEEDParser
                     break;
 
                 case DATA_FORMAT_FLOAT32:
-                    for (int i = 0; i < numSamples && reader.BaseStream.Position < (recordEnd - 4); i++)
+                    for (int i = 0; i < numSamples && reader.BaseStream.Position <= (recordEnd - 4); i++)
                     {
                         byte[] bytes = reader.ReadBytes(4);
                         if (BitConverter.IsLittleEndian) Array.Reverse(bytes);
@@ -668,7 +667,7 @@ public static class MiniSEEDParser
                     break;
 
                 case DATA_FORMAT_FLOAT64:
-                    for (int i = 0; i < numSamples && reader.BaseStream.Position < (recordEnd - 8); i++)
+                    for (int i = 0; i < numSamples && reader.BaseStream.Position <= (recordEnd - 8); i++)
                     {
                         byte[] bytes = reader.ReadBytes(8);
                         if (BitConverter.IsLittleEndian) Array.Reverse(bytes);
@@ -697,7 +696,7 @@ public static class MiniSEEDParser
 
                 default:
                     // Unknown format - treat as INT32
-                    for (int i = 0; i < numSamples && reader.BaseStream.Position < (recordEnd - 4); i++)
+                    for (int i = 0; i < numSamples && reader.BaseStream.Position <= (recordEnd - 4); i++)
                     {
                         try
                         {
