@@ -367,6 +367,16 @@ public class MotionTests : IDisposable
         Assert.Equal(Enumerable.Range(0, 192).Select(v => (double)v), timeSteps.Select(t => Math.Round(t * 100, 6)));
     }
 
+    [Fact]
+    public void MiniSEEDSampleRateBelowOneHertzIsReadFromItsNegativeFactor()
+    {
+        var path = Path.Combine(dir, "slow.mseed");
+        var record = MiniSEEDRecord(3, 1, 7);
+        BinaryPrimitives.WriteInt16BigEndian(record.AsSpan(32), -10); // one sample every 10 s
+        File.WriteAllBytes(path, record);
+        Assert.Equal(0.1, MiniSEEDParser.ParseMiniSEED(path).sampleRate);
+    }
+
     /// <summary>A 512-byte miniSEED record at 100 samples/s: the fixed header, one blockette 1000 (encoding,
     /// big-endian words, record length 2^9), then the data words, big-endian, from byte 64.</summary>
     static byte[] MiniSEEDRecord(int encoding, int samples, params uint[] words)

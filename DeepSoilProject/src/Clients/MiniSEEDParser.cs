@@ -289,7 +289,7 @@ public static class MiniSEEDParser
         }
         else if (factor < 0 && multiplier > 0)
         {
-            return (double)Math.Abs(factor) / multiplier;
+            return (double)multiplier / Math.Abs(factor);
         }
         else if (factor > 0 && multiplier < 0)
         {
@@ -297,7 +297,7 @@ public static class MiniSEEDParser
         }
         else if (factor < 0 && multiplier < 0)
         {
-            return (double)Math.Abs(factor) / Math.Abs(multiplier);
+            return 1.0 / ((double)Math.Abs(factor) * Math.Abs(multiplier));
         }
         return 1.0; // Default fallback
     }
