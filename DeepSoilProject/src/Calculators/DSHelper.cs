@@ -369,7 +369,7 @@ namespace DeepSoilProject.Calculators
             var numerator = xVals.Zip(yVals, (x, y) => x * y).Average() - meanX * meanY;
             // With identical x values, or a single point, the denominator is zero and the slope is
             // infinite or NaN.
-            var denominator = xVals.Select(x => Math.Pow(x - meanX, 2)).Sum() / (numPoints - 1);
+            var denominator = xVals.Select(x => Math.Pow(x - meanX, 2)).Sum() / numPoints;
 
             slope = numerator / denominator;
             intercept = meanY - slope * meanX;
