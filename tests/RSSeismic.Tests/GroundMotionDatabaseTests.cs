@@ -397,4 +397,15 @@ public class GroundMotionDatabaseTests : IDisposable
         Assert.All(records, r => Assert.InRange(double.Parse(Assert.Single(r.Select(m => m.Name.Split('=')[1]).Distinct()), CultureInfo.InvariantCulture), 0.5, 4));
         Assert.Equal(10, results.ScaledMotions.Count);
     }
+
+    [Theory]
+    [InlineData(0.6, 0.2533471031357998)]
+    [InlineData(0.3, -0.5244005127080407)]
+    [InlineData(0.9, 1.2815515655446008)]
+    public void LatinHypercubeMapsItsDrawsThroughTheStandardNormalQuantile(double p, double z)
+    {
+        // The record selection's simulated targets take their normal draws from this quantile;
+        // the values are python's statistics.NormalDist().inv_cdf(p).
+        Assert.Equal(z, SimulateLhs.NormInv(p), 1e-8);
+    }
 }
