@@ -15,7 +15,7 @@ public static class SimulateLhs
         double q = p - 0.5;
         double r;
         // Central region |q| <= 0.425 uses one rational form; the tails use a second form in
-        // sqrt(-ln p).
+        // sqrt(-2 ln p).
         if (Math.Abs(q) <= 0.425)
         {
             r = q * q;
@@ -27,10 +27,10 @@ public static class SimulateLhs
                  + -13.28068155288572) * r + 1.0);
         }
         r = q < 0 ? p : (1.0 - p);
-        r = Math.Sqrt(-Math.Log(r));
-        double x = (((-0.007784894002 * r + -0.322396458) * r + -2.400758276) * r + -2.549732539)
-             / (((0.007745784141 * r + 0.322467129) * r + 2.75581346) * r + 1.0);
-        if (q < 0) x = -x;
+        r = Math.Sqrt(-2.0 * Math.Log(r));
+        double x = (((((-0.007784894002430293 * r + -0.3223964580411365) * r + -2.400758277161838) * r + -2.549732539343734) * r + 4.374664141464968) * r + 2.938163982698783)
+             / ((((0.007784695709041462 * r + 0.3224671290700398) * r + 2.445134137142996) * r + 3.754408661907416) * r + 1.0);
+        if (q > 0) x = -x;
         return x;
     }
 

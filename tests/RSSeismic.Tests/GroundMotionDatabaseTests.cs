@@ -400,12 +400,28 @@ public class GroundMotionDatabaseTests : IDisposable
 
     [Theory]
     [InlineData(0.6, 0.2533471031357998)]
-    [InlineData(0.3, -0.5244005127080407)]
-    [InlineData(0.9, 1.2815515655446008)]
+    [InlineData(0.01, -2.3263478740408408)]
+    [InlineData(0.99, 2.3263478740408408)]
     public void LatinHypercubeMapsItsDrawsThroughTheStandardNormalQuantile(double p, double z)
     {
         // The record selection's simulated targets take their normal draws from this quantile;
         // the values are python's statistics.NormalDist().inv_cdf(p).
         Assert.Equal(z, SimulateLhs.NormInv(p), 1e-8);
+    }
+
+    [Fact]
+    public void LatinHypercubeTargetSpectraSpreadAroundTheMeanWithTheGivenSigma()
+    {
+        // 200 simulated spectra of two uncorrelated periods, ln SA means 0 and -1 and sigma 0.5, as
+        // the record selection asks for them: the draws in the tails keep the log spread at 0.5.
+        var mean = MathNet.Numerics.LinearAlgebra.Vector<double>.Build.DenseOfArray(new[] { 0.0, -1.0 });
+        var cov = MathNet.Numerics.LinearAlgebra.Matrix<double>.Build.DenseDiagonal(2, 2, 0.25);
+        var sa = SimulateLhs.SimulateSpectraLhs(mean, cov, 200, 1, 1, 1, 1, new Random(1));
+        for (int j = 0; j < 2; j++)
+        {
+            var ln = sa.Column(j).Select(v => Math.Log(v)).ToArray();
+            Assert.Equal(mean[j], ln.Average(), 0.02);
+            Assert.Equal(0.5, Math.Sqrt(ln.Select(v => Math.Pow(v - ln.Average(), 2)).Average()), 0.02);
+        }
     }
 }
