@@ -225,4 +225,23 @@ public class ComputeTests : IDisposable
         Compute(p);
         Assert.IsType<AnalysisCancelledMessage>(Assert.Single(notices));
     }
+
+    [Fact]
+    public void FixedStepControlTurnsTheFlexibleOnlyBoxOffAtOnce()
+    {
+        project = new Project(new Model(), false);
+        project.settings.solutionType = eSolutionType.TimeDomain;
+        WeakReferenceMessenger.Default.Register<ComputeTests, HelpPageRetrieverRequestMessage>(this, (r, m) => m.Reply(null!));
+        // As App opens the compute view.
+        var options = new ComputeViewVM(project).computeOptionsVM;
+        views.Add(options);
+        options.isFlexible = true;
+        Assert.True(options.isFlexibleEnabled);
+        var raised = new List<string?>();
+        options.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+        // The max strain increment box is enabled through isFlexibleEnabled.
+        options.isFixed = true;
+        Assert.False(options.isFlexibleEnabled);
+        Assert.Contains(nameof(options.isFlexibleEnabled), raised);
+    }
 }

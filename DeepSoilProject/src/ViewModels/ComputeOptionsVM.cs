@@ -234,13 +234,13 @@ namespace DeepSoilProject.ViewModels
             get { return stepControl == eStepControl.FIXED; }
             set
             {
-                // isFlexibleEnabled is not raised here, so it only updates through another
-                // refresh.
+                // isFlexibleEnabled is raised with the radio pair, as in isFlexible.
                 if (value)
                 {
                     stepControl = eStepControl.FIXED;
                     OnPropertyChanged(nameof(isFlexible));
                     OnPropertyChanged(nameof(isFixed));
+                    OnPropertyChanged(nameof(isFlexibleEnabled));
                 }
             }
         }
