@@ -424,4 +424,15 @@ public class GroundMotionDatabaseTests : IDisposable
             Assert.Equal(0.5, Math.Sqrt(ln.Select(v => Math.Pow(v - ln.Average(), 2)).Average()), 0.02);
         }
     }
+
+    [Fact]
+    public void HazardModelParametersEditedAreKeptAfterVisitingTheUserDefinedProfile()
+    {
+        var target = new MotionScalingTargetSpectraVM(new MotionLibrary(preferences).Units).TargetSpectraCalculator;
+        target.SelectedSpectraProfile = eTargetSpectraModel.REXEL;
+        ((REXELSpectraParametersVM)target.SpectraParamsGridVM.Property!).Latitude = 45.46;
+        target.SelectedSpectraProfile = eTargetSpectraModel.UserDefined;
+        target.SelectedSpectraProfile = eTargetSpectraModel.REXEL;
+        Assert.Equal(45.46, ((REXELSpectraParametersVM)target.SpectraParamsGridVM.Property!).Latitude);
+    }
 }

@@ -253,6 +253,10 @@ public partial class TargetSpectraCalculatorVM : ObservableObject
 
         if (IsUserDefined)
         {
+            // Leaving a hazard model for UserDefined caches its parameters too, as below.
+            if (oldValue.HasValue && SpectraParamsVM != null)
+                SpectraParamsVMMap[oldValue.Value] = SpectraParamsVM;
+
             if (UserSpectraData.Any())
             {
                 // Zeroing the count before the restore and setting it back to the stored count
