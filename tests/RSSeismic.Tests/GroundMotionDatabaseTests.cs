@@ -33,7 +33,8 @@ public class GroundMotionDatabaseTests : IDisposable
         public void ShowErrorMessageBox(string title, string message) => Messages.Add(message);
         public bool ShowOkCancelErrorMessageBox(string title, string message) => true;
         public bool ShowYesNoMessageBox(string title, string message, out bool wasCanceled, bool includeCancel = false) => wasCanceled = false;
-        public bool ShowOpenFileDialog(out IList<string> filenames, string filterString, bool multiSelect = false, string initialDir = "") { filenames = new List<string>(); return false; }
+        public string? OpenFile;
+        public bool ShowOpenFileDialog(out IList<string> filenames, string filterString, bool multiSelect = false, string initialDir = "") { filenames = new List<string>(); if (OpenFile != null) filenames.Add(OpenFile); return OpenFile != null; }
         public bool ShowSaveFileDialog(string defaultFilename, string filterString, out string fileName, string initialDir = "") { fileName = string.Empty; return false; }
         public bool ShowPickFolderDialog(out string folderPath, string initialDir = "") => (folderPath = Folder!) != null;
         public IHelpPageRetriever helpPageRetriever => null!;
@@ -434,5 +435,22 @@ public class GroundMotionDatabaseTests : IDisposable
         target.SelectedSpectraProfile = eTargetSpectraModel.UserDefined;
         target.SelectedSpectraProfile = eTargetSpectraModel.REXEL;
         Assert.Equal(45.46, ((REXELSpectraParametersVM)target.SpectraParamsGridVM.Property!).Latitude);
+    }
+
+    [Fact]
+    public void UserDefinedSpectrumImportReportsAFileThatCannotBeReadAsGenerationDoes()
+    {
+        var target = new MotionScalingTargetSpectraVM(new MotionLibrary(preferences).Units).TargetSpectraCalculator;
+        target.SelectedSpectraProfile = eTargetSpectraModel.UserDefined;
+        dialogs.OpenFile = Path.Combine(dir, "target.txt");
+        File.WriteAllLines(dialogs.OpenFile, new[] { "Period Sa", "0.1 0.5", "1 0.2" });
+        target.ImportSpectraDataCommand.Execute(null);
+        Assert.Equal(2, target.UserDefinedRow);
+        Assert.Empty(dialogs.Messages);
+
+        // The file is gone by the time it is read.
+        dialogs.OpenFile = Path.Combine(dir, "moved.txt");
+        target.ImportSpectraDataCommand.Execute(null);
+        Assert.StartsWith("Failed to extract target spectrum: ", Assert.Single(dialogs.Messages));
     }
 }

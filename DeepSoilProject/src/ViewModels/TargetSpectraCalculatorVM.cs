@@ -238,7 +238,16 @@ public partial class TargetSpectraCalculatorVM : ObservableObject
         // Same zero-then-count order as in GenerateSpectraData, so the row handler does not resize
         // the grid that the import just filled.
         UserDefinedRow = 0;
-        SpectraDataVM.UpdateDataFromFile(fileNames[0]);
+        try
+        {
+            SpectraDataVM.UpdateDataFromFile(fileNames[0]);
+        }
+        catch (Exception ex)
+        {
+            // Reported as a failed generation is.
+            dialogLauncher.ShowErrorMessageBox("Error", "Failed to extract target spectrum: " + ex.Message);
+            return;
+        }
 
         UserDefinedRow = SpectraDataVM.SpectraSource.Count;
         UpdateSpectralDataToMotion();
