@@ -222,6 +222,10 @@ namespace DeepSoilProject
         /// <param name="profileModels">The list of profiles to replace the current profiles with.</param>
         internal void ReplaceProfileListFromModels(IList<Profile> profileModels)
         {
+            // A project always keeps a profile, so an empty list leaves the profiles as they are.
+            if (profileModels.Count == 0)
+                return;
+
             string? activeProfileName = activeProfile?.Name;
 
             // Clear and rebuild the model's profile list
@@ -242,7 +246,7 @@ namespace DeepSoilProject
             if (!string.IsNullOrWhiteSpace(activeProfileName))
             {
                 // The active profile is kept by a case-insensitive name match; otherwise the first
-                // profile is used. An empty incoming list makes First() throw.
+                // profile is used.
                 activeProfile = profileList.FirstOrDefault(p => 
                     string.Equals(p.Name, activeProfileName, StringComparison.OrdinalIgnoreCase)) ?? profileList.First();
             }

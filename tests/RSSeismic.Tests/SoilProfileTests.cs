@@ -93,6 +93,23 @@ public class SoilProfileTests : IDisposable
     }
 
     [Fact]
+    public void ProfilesMessageWithNoProfilesLeavesTheProjectAndItsProfilesViewAsTheyAre()
+    {
+        var view = new ProfilesViewVM(project.profileList, project.units, project.projectSettings, project, project.DefaultDataFactory);
+        var profile = project.activeProfile;
+        // Views that earlier tests left would hear the broadcast and its settings message too.
+        GC.Collect();
+        GC.WaitForPendingFinalizers();
+
+        // As scripting sends it, with the project as sender.
+        WeakReferenceMessenger.Default.Send(new ProfilesChangedMessage(new List<Profile>(), project));
+
+        Assert.Same(profile, Assert.Single(project.profileList));
+        Assert.Same(profile, project.activeProfile);
+        Assert.Same(profile, Assert.Single(view.soilProfiles));
+    }
+
+    [Fact]
     public void ThreeLayerProfileEditedByInsertMoveAndDeleteKeepsDepthsConsistent()
     {
         var view = new ProfilesViewVM(project.profileList, project.units, project.projectSettings, project, project.DefaultDataFactory);

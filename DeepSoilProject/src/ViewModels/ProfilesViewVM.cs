@@ -80,11 +80,13 @@ namespace DeepSoilProject.ViewModels
 
         protected void RebuildProfiles(IList<Profile> profiles)
         {
+            // A project always keeps a profile, so an empty list leaves the profiles as they are.
+            if (profiles.Count == 0)
+                return;
             soilProfiles.Clear();
             foreach (Profile profile in profiles)
                 soilProfiles.Add(new ProfileVM(profile, null));
-            // First() throws if the message carried no profiles, and the old selection is dropped
-            // even if it still exists.
+            // The old selection is dropped even if it still exists.
             SelectedSoilProfile = soilProfiles.First(); // Change selected profile to first one.
         }
 

@@ -95,13 +95,15 @@ namespace DeepSoilProject.ViewModels
             // sent.
             if (m.sender == this)
                 return;
+            // A project always keeps a profile, so an empty list leaves the profiles as they are.
+            if (m.Value.Count == 0)
+                return;
             soilProfiles.Clear();
             // Every item in the message is cast to Profile, and each is wrapped in a new
             // ProfileVM, so earlier view models are dropped.
             foreach (Profile profile in m.Value)
                 soilProfiles.Add(new ProfileVM(profile));
 
-            // Throws if the message carried no profiles.
             this.SelectedSoilProfile = this.soilProfiles.First();
         }
 
