@@ -426,4 +426,28 @@ public class MotionTests : IDisposable
         public bool ShowSaveFileDialog(string defaultFilename, string filterString, out string fileName, string initialDir = "") => (fileName = SavePath!) != null;
         public bool ShowPickFolderDialog(out string folderPath, string initialDir = "") => (folderPath = null!) != null;
     }
+
+    [Fact]
+    public void PairViewScaledByAFactorScalesItsEasAndRotDByThatFactor()
+    {
+        var acc = Sine(500, 0.02, 0.2, 0.6);
+        Motion("EQ_000", 0.02, acc);
+        Motion("EQ_090", 0.02, acc.Select(a => 0.5 * a).ToArray());
+        library.ReloadFromPreferences(preferences);
+        ((MotionProvider)library.MotionProvider).UpdateMotionPairs();
+        var pair = Assert.Single(library.MotionProvider.MotionPairs);
+        MotionPairViewUCVM? view = null;
+        Menu(pair.MenuCommands, "Motion pair view", vm => view = (MotionPairViewUCVM)vm);
+        var spectra = view!.SpectralPlots;
+        var (eas, rotD50) = (spectra.EAS.ToList(), spectra.RotD50.ToList());
+        Assert.NotEmpty(eas);
+
+        (view.TimeHistoryPlots.SelectedScaleMethod, view.TimeHistoryPlots.ScaleValue) = (eMotionScale.By_Multiply, 2.5);
+        view.TimeHistoryPlots.ApplyScaleFactorCommand.Execute(null);
+
+        // Both spectra are linear in the motions, so they scale by the factor, in the plots and in the data table alike.
+        Assert.Equal(eas.Select(x => 2.5 * x.Item2), spectra.EAS.Select(x => x.Item2), (a, b) => Math.Abs(a - b) <= 1e-9 + 1e-6 * a);
+        Assert.Equal(rotD50.Select(x => 2.5 * x.Item2), spectra.RotD50.Select(x => x.Item2), (a, b) => Math.Abs(a - b) <= 1e-9 + 1e-6 * a);
+        Assert.Equal(spectra.EAS.Select(x => x.Item2), view.DirectionIndependentData.FourierSource.Select(x => x.Amplitude));
+    }
 }

@@ -87,12 +87,14 @@ namespace DeepSoilProject.ViewModels
         {
             // On a machine with 2 or fewer cores this value is zero or negative.
             int maxDegreeOfParallelism = System.Environment.ProcessorCount - 2;
-            // The geometric means are always computed from this dialog's motions, so entries left
-            // on the pair by an earlier scale or an earlier dialog are dropped first.
+            // The geometric means, EAS and RotD are always computed from this dialog's motions, so
+            // the ones left on the pair by an earlier scale or an earlier dialog are dropped first.
             lock (_geoMeanMapLock)
             {
                 _pair.GeoMeanMap.Clear();
             }
+            _pair.EAS = [];
+            _pair.RotDResult = new RotDResult();
             // compute EAS and GM spectra for all spectral options
 
             // Geometric mean (parallelized per option)
@@ -108,14 +110,13 @@ namespace DeepSoilProject.ViewModels
             // ENERGY SPECTRUM
             if (_pair.EAS.Count == 0)
             {
-                // EAS is computed only when it is empty, so a pair that already holds EAS keeps
-                // it. 188.5 is passed through unchanged.
-                _pair.EAS = MotionPairHelpers.ComputeSmoothedEAS(_pair.pair, 188.5, maxDegreeOfParallelism);
+                // 188.5 is passed through unchanged.
+                _pair.EAS = MotionPairHelpers.ComputeSmoothedEAS(motionH1, motionH2, 188.5, maxDegreeOfParallelism);
             }
 
-            // ROTATED SPECTRA (RotD0, RotD50, RotD100), computed once per pair like EAS
+            // ROTATED SPECTRA (RotD0, RotD50, RotD100), computed like EAS
             if (_pair.RotDResult.Periods.Count == 0)
-                _pair.RotDResult = MotionPairHelpers.ComputeRotD(_pair.pair, DSHelper.defaultDamping, enableParallel: maxDegreeOfParallelism);
+                _pair.RotDResult = MotionPairHelpers.ComputeRotD(new HorizontalMotionPair(_pair.pair.id, motionH1, motionH2), DSHelper.defaultDamping, enableParallel: maxDegreeOfParallelism);
 
             // EAS runs on this thread while the geometric-mean tasks run. Waiting here means all
             // map entries exist before the plots read them, and any task exception is rethrown.
