@@ -413,4 +413,22 @@ public class SoilProfileTests : IDisposable
         Assert.Equal(120 / (9.8065 / 0.3048) * 600 * 600, SoilLayerHelpers.CalculateShearModulus(layer.ShearWaveVelocity, layer.UnitWeight, project.units.Gravity), 1e-3);
         Assert.Equal((10d, 120d), (layer.Thickness, layer.UnitWeight));
     }
+
+    [Fact]
+    public void MeanProfileLayerOffersTheShearStrengthThatTheCheckAsksOfGqhAndYee()
+    {
+        project.projectSettings.analysisMode = AnalysisMode.Nonlinear;
+        var layer = (MeanProfileSoilLayerVM)project.CreateNewSoilLayer(project.meanProfile.soilLayers, project.meanProfile);
+        project.meanProfile.soilLayers.Add(layer);
+        SetLayer(layer, 10, 18, 200);
+        foreach (var model in new[] { eSoilModel.GQ_H, eSoilModel.Yee })
+        {
+            layer.soilModel = model;
+            Assert.False(MeanProfileViewVM.CheckMeanProfile(project.meanProfile, project.projectSettings, out var errors));
+            Assert.Equal(layer.Name + " has invalid properties. Shear strength must be greater than zero.", errors.Single());
+            // The layer's property grid has the field to mend it, as the mean profile table has.
+            Assert.Contains(nameof(layer.ShearStrength), QuasaLiaGeneratorModel.GetDataValueLookup(layer).Keys);
+        }
+    }
+
 }

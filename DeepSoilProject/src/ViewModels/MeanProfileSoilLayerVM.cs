@@ -58,12 +58,14 @@ namespace DeepSoilProject.ViewModels
             tree.AddNodeToRoot(nameof(IMeanProfileSoilLayer.UnitWeight));
             tree.AddNodeToRoot(nameof(IMeanProfileSoilLayer.EffectiveVerticalStress));
 
-            // Only GQ/H and Darendeli expose shear strength; Yee and Vucetic and Dobry show
-            // velocity only. Other soil models show only unit weight and stress.
+            // GQ/H and Yee use shear strength, as in the layer table; MKZ shows it too, since the
+            // mean profile check asks every nonlinear layer for it. Linear shows velocity only.
+            // Other soil models show only unit weight and stress.
             switch (soilModel)
             {
                 case eSoilModel.GQ_H:
                 case eSoilModel.MKZ:
+                case eSoilModel.Yee:
 
                     tree.AddNodeToRoot(nameof(IMeanProfileSoilLayer.shearWaveVelocityVariation));
                     // A constant value is edited inline, and any other option hides the field
@@ -81,7 +83,6 @@ namespace DeepSoilProject.ViewModels
                     }
 
                     break;
-                case eSoilModel.Yee:
                 case eSoilModel.Linear:
 
                     tree.AddNodeToRoot(nameof(IMeanProfileSoilLayer.shearWaveVelocityVariation));
