@@ -431,4 +431,21 @@ public class SoilProfileTests : IDisposable
         }
     }
 
+    [Fact]
+    public void RSLogTestHoleWithDrillingGroundwaterShowsItsFirstReadingAsTheChosenLevel()
+    {
+        var json = Path.Combine(dir, "rslog.json");
+        File.WriteAllText(json, """
+            [ { "project": { "id": "p1", "title": "Site", "isMetric": true, "totalTestholes": 1 },
+                "boreholes": [ { "id": "b1", "name": "BH-1", "drillingGroundwaterLevels": { "groundwaterDepth": 4, "groundwaterDepthAfterLongTerm": 3 } } ] } ]
+            """);
+        var page = new ImportRSLogTestHoleSelectionVM();
+        page.UpdateTestHoleListFromFile(json, new Dallatix.ImportRSLog.RSLogProject { Id = "p1", IsMetric = true });
+
+        var hole = Assert.Single(page.TestHoleList);
+        Assert.Equal(new double?[] { 4, 3, null }, hole.GroundwaterLevels.Select(x => x.Depth));
+        // The choice shown is the listed reading whose depth the import takes.
+        Assert.Same(hole.GroundwaterLevels[0], hole.SelectedGroundwaterLevel);
+        Assert.Equal(("4", 4.0), (hole.SelectedGroundwaterText, hole.TestHole.GroundwaterDepth));
+    }
 }

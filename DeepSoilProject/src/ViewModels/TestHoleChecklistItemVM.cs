@@ -41,9 +41,9 @@ namespace DeepSoilProject.ViewModels
             _login = login;
 
             InitGroundwaterObservationList(isMetric);
-            // Placeholder selection, replaced in InitGroundwaterObservationList when drilling data
-            // exists.
-            _selectedGroundwaterLevel = new GroundwaterLevelVM(null, eGroundwaterObservation.None);
+            // Placeholder selection, kept only when InitGroundwaterObservationList selected nothing
+            // because there is no drilling data.
+            _selectedGroundwaterLevel ??= new GroundwaterLevelVM(null, eGroundwaterObservation.None);
         }
 
         // populate from drilling groundwater
