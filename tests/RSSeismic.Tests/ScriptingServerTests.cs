@@ -146,4 +146,44 @@ public class ScriptingServerTests
             Directory.Delete(dir, true);
         }
     }
+
+    [Fact]
+    public void ParallelFlowsInsideAScriptingScopeEachSeeTheProjectTheyEntered()
+    {
+        var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+        var host = new object();
+        WeakReferenceMessenger.Default.Register<PreferencesRequestMessage<DeepSoilPreferences>>(host, (r, m) => m.Reply(new DeepSoilPreferences(null) { motionDirectories = { dir } }));
+        var projects = new List<Project>();
+        try
+        {
+            for (int i = 0; i < 3; i++)
+                projects.Add(new Project(new DeepSoilFile.Model(), false));
+            using (ScriptingRequestContext.Enter(projects[0]))
+            {
+                // Both children are inside their scopes before either reads, and both have read before either leaves.
+                using var barrier = new Barrier(2);
+                var children = projects.Skip(1).Select(p => Task.Run(() =>
+                {
+                    using (ScriptingRequestContext.Enter(p))
+                    {
+                        barrier.SignalAndWait();
+                        var seen = ScriptingRequestContext.CurrentProject;
+                        barrier.SignalAndWait();
+                        return seen;
+                    }
+                })).ToArray();
+
+                Assert.Equal(projects.Skip(1), children.Select(t => t.Result));
+                Assert.Same(projects[0], ScriptingRequestContext.CurrentProject);
+            }
+            Assert.Null(ScriptingRequestContext.CurrentProject);
+        }
+        finally
+        {
+            foreach (var p in projects)
+                p.Unregister();
+            WeakReferenceMessenger.Default.UnregisterAll(host);
+            Directory.Delete(dir, true);
+        }
+    }
 }

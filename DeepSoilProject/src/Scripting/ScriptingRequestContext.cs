@@ -1,5 +1,6 @@
 #nullable enable
 using System.Collections.Generic;
+using System.Collections.Immutable;
 using System.Threading;
 using DeepSoilProject;
 
@@ -44,16 +45,17 @@ public static class ScriptingRequestContext
 {
     /// <summary>
     /// AsyncLocal gives each async flow its own stack, so concurrent requests never see each
-    /// other's project. Nested Enter calls stack, and the innermost one wins.
+    /// other's project. The stack is immutable, so a child flow's Enter makes its own copy instead
+    /// of pushing onto its parent's. Nested Enter calls stack, and the innermost one wins.
     /// </summary>
-    private static readonly AsyncLocal<Stack<Project>?> _projectStack = new();
+    private static readonly AsyncLocal<ImmutableStack<Project>?> _projectStack = new();
 
     public static Project? CurrentProject
     {
         get
         {
             var stack = _projectStack.Value;
-            return stack is { Count: > 0 } ? stack.Peek() : null;
+            return stack is { IsEmpty: false } ? stack.Peek() : null;
         }
     }
 
@@ -61,8 +63,7 @@ public static class ScriptingRequestContext
     {
         ArgumentNullException.ThrowIfNull(project);
 
-        _projectStack.Value ??= new Stack<Project>();
-        _projectStack.Value.Push(project);
+        _projectStack.Value = (_projectStack.Value ?? ImmutableStack<Project>.Empty).Push(project);
 
         return new Scope();
     }
@@ -81,9 +82,9 @@ public static class ScriptingRequestContext
             var stack = _projectStack.Value;
             // Guards against a flow that never pushed onto its stack, such as one whose stack was
             // created elsewhere.
-            if (stack is { Count: > 0 })
+            if (stack is { IsEmpty: false })
             {
-                _projectStack.Value!.Pop();
+                _projectStack.Value = stack.Pop();
             }
         }
     }
