@@ -260,10 +260,10 @@ namespace DeepSoilProject
             // nodes 1..16, with z = 0 at the base of the last layer.
             for (int i = 0; i <= soilLayers.Count; i++)
             {
-                dynaModel.Add((i * NODE_ROWS + 1).ToString().PadLeft(8) + "               0               0" + totalThickness.ToString().PadLeft(16) + "       0       0");
-                dynaModel.Add((i * NODE_ROWS + 2).ToString().PadLeft(8) + "               1               0" + totalThickness.ToString().PadLeft(16) + "       0       0");
-                dynaModel.Add((i * NODE_ROWS + 3).ToString().PadLeft(8) + "               1               1" + totalThickness.ToString().PadLeft(16) + "       0       0");
-                dynaModel.Add((i * NODE_ROWS + 4).ToString().PadLeft(8) + "               0               1" + totalThickness.ToString().PadLeft(16) + "       0       0");
+                dynaModel.Add((i * NODE_ROWS + 1).ToString().PadLeft(8) + "               0               0" + totalThickness.ToString("E").PadLeft(16) + "       0       0");
+                dynaModel.Add((i * NODE_ROWS + 2).ToString().PadLeft(8) + "               1               0" + totalThickness.ToString("E").PadLeft(16) + "       0       0");
+                dynaModel.Add((i * NODE_ROWS + 3).ToString().PadLeft(8) + "               1               1" + totalThickness.ToString("E").PadLeft(16) + "       0       0");
+                dynaModel.Add((i * NODE_ROWS + 4).ToString().PadLeft(8) + "               0               1" + totalThickness.ToString("E").PadLeft(16) + "       0       0");
 
                 // The last pass, i == soilLayers.Count, writes the top horizon and must not add
                 // thickness, because there is no layer above it.
