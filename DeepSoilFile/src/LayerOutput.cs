@@ -69,11 +69,11 @@ namespace DeepSoilFile
         public double maxDis { set; get; }
 
         /// <summary>
-        /// Typed int while the other extreme values are double, so fractional values written here
-        /// are truncated.
+        /// Files saved while this was an int read alike: protobuf-net leaves a zero out, and BSON
+        /// reads an int into a double.
         /// </summary>
         [ProtoMember(19)]
-        public int minDis { set; get; }
+        public double minDis { set; get; }
 
     }
 }

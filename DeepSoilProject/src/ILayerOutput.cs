@@ -50,7 +50,7 @@ namespace DeepSoilProject
 
         IList<double> dis { get; set; }
         double maxDis { get; set; }
-        int minDis { get; set; }
+        double minDis { get; set; }
 
         /// <summary>
         /// Reset output data before calculation

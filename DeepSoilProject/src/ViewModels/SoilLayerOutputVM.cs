@@ -183,7 +183,7 @@ public class SoilLayerOutputVM : ObservableObject, ILayerOutput
         get => model.maxDis;        
         set => SetProperty(model.maxDis, value, model, (m,v) => m.maxDis = v); 
     }
-    public int           minDis        
+    public double        minDis        
     { 
         get => model.minDis;        
         set => SetProperty(model.minDis, value, model, (m,v) => m.minDis = v); 
