@@ -1495,7 +1495,11 @@ namespace DeepSoilLegacyFileReader
                                         allProfileModels.Add(new DeepSoilFile.Model()); //Create a new model for all other profiles
 
                                     //We want to read the average profile too, should be the one when i = 1
-                                    LoadSavedProfile(allProfileModels.Last(), filePath: null, profileStream, i == 1);
+                                    if (!LoadSavedProfile(allProfileModels.Last(), filePath: null, profileStream, i == 1))
+                                    {
+                                        errorMsg = @"The selected profile could not be loaded.";
+                                        return false;
+                                    }
                                 }
                             }
 

@@ -135,4 +135,24 @@ public class PlainPartsLegacyFileTests
             (settings.ThicknessRandomization, settings.VelocityRandomization, settings.DynamicCurveRandomization, settings.VelocityRand_InputMethod,
              settings.numProfiles, settings.VelocityRand_Sigma, settings.ThicknessRand_MinThickness));
     }
+
+    [Fact]
+    public void DpzArchiveWithAProfileThatCannotBeParsedReportsTheFailure()
+    {
+        var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".dpz");
+        using (var zip = ZipFile.Open(path, ZipArchiveMode.Create))
+            foreach (var (name, text) in new[] { ("Profile1", Dp(1, 200) + "[SHEAR_WAVE_VELOCITY]:[0] [CV_STRENGTH]:[0]"),
+                ("Profile2", Dp(1, 230).Replace("[MODEL]:[MKZ]", "[MODEL]:[UNKNOWN]")) })
+            {
+                using var w = new StreamWriter(zip.CreateEntry(name).Open());
+                w.Write(text);
+            }
+
+        var model = new Model();
+        var ok = FileIO.LoadSavedRandomization(model, new AutoProfileGenerationSettings(), path, out var error);
+        File.Delete(path);
+
+        Assert.Equal((false, "The selected profile could not be loaded."), (ok, error));
+        Assert.Equal(new[] { 200.0 }, model.profileList.Select(p => p.soilLayers[0].ShearWaveVelocity));
+    }
 }

@@ -123,6 +123,7 @@ public class ProjectFileTests : IDisposable, IActiveOpViewRetriever
         [HALFSPACE]:[ELASTIC] [UNIT_WEIGHT]:[22] [SHEAR]:[760] [DAMPING]:[0.02]
         [RS_TYPE]:[FREQUENCY] [BELOW]:[FALSE]
         [UNITS]:[METRIC]
+        [LAYER_NAMES]:[0]
 
         """;
 
@@ -152,7 +153,7 @@ public class ProjectFileTests : IDisposable, IActiveOpViewRetriever
     {
         var path = Path.Combine(dir, "random.dpz");
         using (var zip = ZipFile.Open(path, ZipArchiveMode.Create))
-            foreach (var (name, text) in new[] { ("Profile1", Dp), ("Profile2", Dp.Replace("[SHEAR]:[200]", "[SHEAR]:[230]")),
+            foreach (var (name, text) in new[] { ("Profile1", Dp + "[SHEAR_WAVE_VELOCITY]:[0] [CV_STRENGTH]:[0]"), ("Profile2", Dp.Replace("[SHEAR]:[200]", "[SHEAR]:[230]")),
                 ("RandomizationSettings", "<root><values><isThicknessRandomized>false</isThicknessRandomized><isVelocityRandomized>true</isVelocityRandomized>" +
                 "<isDynamicCurveRandomized>false</isDynamicCurveRandomized><VRandomMethod>USGS_C</VRandomMethod><NumberOfRealizations>2</NumberOfRealizations>" +
                 "<sigma>0.3</sigma><min_thickness>1.5</min_thickness><IsWaterTableChecked>true</IsWaterTableChecked></values></root>") })
