@@ -221,7 +221,12 @@ namespace DeepSoilProject
                 if (dialogLauncher.ShowSaveFileDialog(defaultFilename, DYNA_FILTER_STR, out var filePath))
                 {
                     if (File.Exists(filePath)) File.Delete(filePath);
-                    string contents = string.Join("\r\n", GenerateModelContent(dialogLauncher));
+                    // The keyword file takes a decimal point, whatever the user's culture.
+                    var culture = System.Globalization.CultureInfo.CurrentCulture;
+                    System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+                    string contents;
+                    try { contents = string.Join("\r\n", GenerateModelContent(dialogLauncher)); }
+                    finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
                     File.WriteAllText(filePath, contents);
                     string file = Path.GetFileName(filePath);
                     dialogLauncher.ShowErrorMessageBox(string.Empty, string.Format(SAVE_TEXT, file, filePath));

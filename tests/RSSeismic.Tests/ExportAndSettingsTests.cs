@@ -450,16 +450,20 @@ public class ExportAndSettingsTests : IDisposable
     [Fact]
     public void LsDynaExportKeepsEachNodeCoordinateInItsSixteenColumnField()
     {
-        // 2.2 + 1.1 sums to 3.3000000000000003, which prints wider than 16 columns.
+        // 2.2 + 1.1 sums to 3.3000000000000003, which prints wider than 16 columns; a comma-decimal
+        // culture still writes decimal points.
         var p = NewProject(new[] { (1.1, 200.0), (2.2, 300.0) });
         var vm = new LSDYNAExportUCVM(p.activeProfile.soilLayers, p.motionProvider, p.units, p.activeProfile.bedrockLayer, eDYNAExportType.MAT79);
         dialogs.SavePath = Path.Combine(dir, "model.k");
-        vm.WriteShearBeamModelCommand.Execute(null);
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try { vm.WriteShearBeamModelCommand.Execute(null); }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
 
         var nodes = File.ReadAllLines(dialogs.SavePath).SkipWhile(l => l != "*NODE").Skip(2).Take(12).ToList();
         // nid 8, x, y and z 16 each, tc and rc 8 each.
         Assert.All(nodes, l => Assert.Equal(72, l.Length));
-        Assert.Equal(new double[] { 0, 2.2, 3.3 }.SelectMany(x => Enumerable.Repeat(x, 4)), nodes.Select(l => Math.Round(double.Parse(l[40..56]), 9)));
+        Assert.Equal(new double[] { 0, 2.2, 3.3 }.SelectMany(x => Enumerable.Repeat(x, 4)), nodes.Select(l => Math.Round(double.Parse(l[40..56], System.Globalization.CultureInfo.InvariantCulture), 9)));
         Assert.All(nodes, l => Assert.Equal("       0       0", l[56..]));
     }
 }
