@@ -466,4 +466,28 @@ public class ExportAndSettingsTests : IDisposable
         Assert.Equal(new double[] { 0, 2.2, 3.3 }.SelectMany(x => Enumerable.Repeat(x, 4)), nodes.Select(l => Math.Round(double.Parse(l[40..56], System.Globalization.CultureInfo.InvariantCulture), 9)));
         Assert.All(nodes, l => Assert.Equal("       0       0", l[56..]));
     }
+
+    [Fact]
+    public void ReportControlsFollowEachMarginChangeInThePreview()
+    {
+        // A full-width line on a page with half-inch margins, printed once as the preview does.
+        var report = new ReportFlow.ResizableMergeableReport { Margins = new(50, 50, 50, 50) };
+        var line = new ReportFlow.LORRAVIALine(750);
+        var band = new DevExpress.XtraReports.UI.DetailBand();
+        band.Controls.Add(line);
+        report.Bands.Add(band);
+        report.CreateDocument();
+        // The user sets new side margins in the preview, which then raises its margins-changed event.
+        void SetSideMargins(int side)
+        {
+            report.PrintingSystem.PageMargins = new(side, side, 50, 50);
+            var changed = (MulticastDelegate)typeof(DevExpress.XtraPrinting.PrintingSystemBase)
+                .GetField("AfterMarginsChange", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.GetValue(report.PrintingSystem)!;
+            changed.DynamicInvoke(report.PrintingSystem, new DevExpress.XtraPrinting.MarginsChangeEventArgs());
+        }
+        SetSideMargins(100);
+        Assert.Equal(650, line.WidthF, 2);
+        SetSideMargins(150);
+        Assert.Equal(550, line.WidthF, 2);
+    }
 }

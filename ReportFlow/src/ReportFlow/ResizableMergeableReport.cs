@@ -17,6 +17,9 @@ namespace ReportFlow
         /// </summary>
         public System.EventHandler AfterCreateDocument = (object sender, System.EventArgs args) => { };
 
+        // Content width the controls' default sizes were recorded at, taken at the first change.
+        private int? default_width;
+
         public ResizableMergeableReport() 
         {
             PrintingSystem.AfterMarginsChange += on_after_margins_change;
@@ -40,9 +43,10 @@ namespace ReportFlow
             {
                 return;
             }
-            // Example: margins widened from 50 to 100 each side on 850 gives ow 650, nw 750, scale
-            // about 0.867.
-            var scale = (float)ow / (float)nw;
+            // Controls scale from their default sizes, so the scale is taken against the width those
+            // were recorded at. Example: margins widened from 50 to 100 each side on 850 gives ow
+            // 650, nw 750, scale about 0.867.
+            var scale = (float)ow / (float)(default_width ??= nw);
             foreach (var i in items)
             {
                 i.Resize(ow, scale);
