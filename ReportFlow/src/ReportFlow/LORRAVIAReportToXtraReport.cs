@@ -261,6 +261,9 @@ namespace ReportFlow
                             // needs both a label and a value.
                             xr_row = ((row.data.Length == 1) ? table.InsertDataRow(row.data) : table.InsertDescriptionRow(row.data[0], row.data[1]));
                             break;
+                        case LORRAVIAInfoTableRow.eRowType.DESC_ROW_NO_HEADER:
+                            xr_row = ((row.data.Length == 1) ? table.InsertDataRowNoHeader(row.data) : table.InsertDescriptionRowNoHeader(row.data[0], row.data[1]));
+                            break;
                         case LORRAVIAInfoTableRow.eRowType.MULTIPLE_HEADER:
                             xr_row = table.InsertMultipleHeaderRow(row.data);
                             break;
