@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.ObjectModel;
 using System.Data;
 using System.Dynamic;
+using System.Globalization;
 
 namespace LORRAVIA.CommonCode;
 
@@ -298,19 +299,19 @@ public partial class CoordinateDataGridVM : ObservableObject
 
     private object? TryParse(string input, Type targetType)
     {
-        // Parsing uses the current culture, so "1,5" or "1.5" as a decimal can read differently on
-        // different machines; a numeric type not listed here always yields null.
-        if (targetType == typeof(int) && int.TryParse(input, out var intResult)) return intResult;
-        else if (targetType == typeof(uint) && uint.TryParse(input, out var uintResult)) return uintResult;
-        else if (targetType == typeof(long) && long.TryParse(input, out var longResult)) return longResult;
-        else if (targetType == typeof(ulong) && ulong.TryParse(input, out var ulongResult)) return ulongResult;
-        else if (targetType == typeof(short) && short.TryParse(input, out var shortResult)) return shortResult;
-        else if (targetType == typeof(ushort) && ushort.TryParse(input, out var ushortResult)) return ushortResult;
-        else if (targetType == typeof(byte) && byte.TryParse(input, out var byteResult)) return byteResult;
-        else if (targetType == typeof(sbyte) && sbyte.TryParse(input, out var sbyteResult)) return sbyteResult;
-        else if (targetType == typeof(float) && float.TryParse(input, out var floatResult)) return floatResult;
-        else if (targetType == typeof(double) && double.TryParse(input, out var doubleResult)) return doubleResult;
-        else if (targetType == typeof(decimal) && decimal.TryParse(input, out var decimalResult)) return decimalResult;
+        // Parsing uses the invariant culture, as ExportCSV writes, so a comma never stands for a
+        // decimal point; a numeric type not listed here always yields null.
+        if (targetType == typeof(int) && int.TryParse(input, CultureInfo.InvariantCulture, out var intResult)) return intResult;
+        else if (targetType == typeof(uint) && uint.TryParse(input, CultureInfo.InvariantCulture, out var uintResult)) return uintResult;
+        else if (targetType == typeof(long) && long.TryParse(input, CultureInfo.InvariantCulture, out var longResult)) return longResult;
+        else if (targetType == typeof(ulong) && ulong.TryParse(input, CultureInfo.InvariantCulture, out var ulongResult)) return ulongResult;
+        else if (targetType == typeof(short) && short.TryParse(input, CultureInfo.InvariantCulture, out var shortResult)) return shortResult;
+        else if (targetType == typeof(ushort) && ushort.TryParse(input, CultureInfo.InvariantCulture, out var ushortResult)) return ushortResult;
+        else if (targetType == typeof(byte) && byte.TryParse(input, CultureInfo.InvariantCulture, out var byteResult)) return byteResult;
+        else if (targetType == typeof(sbyte) && sbyte.TryParse(input, CultureInfo.InvariantCulture, out var sbyteResult)) return sbyteResult;
+        else if (targetType == typeof(float) && float.TryParse(input, CultureInfo.InvariantCulture, out var floatResult)) return floatResult;
+        else if (targetType == typeof(double) && double.TryParse(input, CultureInfo.InvariantCulture, out var doubleResult)) return doubleResult;
+        else if (targetType == typeof(decimal) && decimal.TryParse(input, CultureInfo.InvariantCulture, out var decimalResult)) return decimalResult;
 
         return null;
     }
@@ -327,8 +328,8 @@ public partial class CoordinateDataGridVM : ObservableObject
 
         if (dg.ShowSaveFileDialog("Coordinates", filter, out var filename))
         {
-            // Write to csv file.
-            File.WriteAllLines(filename, GridData.Select(row => string.Join(",", (row as IDictionary<string, object>).Values)));
+            // Write to csv file, numbers in the invariant culture that ImportCSV reads.
+            File.WriteAllLines(filename, GridData.Select(row => string.Join(",", (row as IDictionary<string, object>).Values.Select(v => Convert.ToString(v, CultureInfo.InvariantCulture)))));
         }
     }
 }

@@ -490,4 +490,21 @@ public class ExportAndSettingsTests : IDisposable
         SetSideMargins(150);
         Assert.Equal(550, line.WidthF, 2);
     }
+
+    [Fact]
+    public void CoordinateGridExportedUnderACommaDecimalCultureImportsBackUnchanged()
+    {
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            var columns = new[] { new ColumnHeader("X", "m", true, typeof(double)), new ColumnHeader("Y", "m", true, typeof(double)), new ColumnHeader("Name", "", false, typeof(string)) };
+            var grid = new CoordinateDataGridVM(columns, new List<System.Collections.IList> { new object[] { 1.5, 2.25, "A" } });
+            dialogs.SavePath = dialogs.OpenPath = Path.Combine(dir, "coordinates.csv");
+            grid.ExportCSV();
+            grid.ImportCSV();
+            Assert.Equal(new object[] { 1.5, 2.25, "A" }, ((IDictionary<string, object>)Assert.Single(grid.GridData)).Values);
+        }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+    }
 }
