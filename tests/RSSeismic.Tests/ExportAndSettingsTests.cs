@@ -446,4 +446,65 @@ public class ExportAndSettingsTests : IDisposable
         loaded.FileIO(true, file);
         Assert.Equal(new[] { 25, 75 }, loaded.GetSections()[0].column_percent_widths);
     }
+
+    [Fact]
+    public void LsDynaExportKeepsEachNodeCoordinateInItsSixteenColumnField()
+    {
+        // 2.2 + 1.1 sums to 3.3000000000000003, which prints wider than 16 columns; a comma-decimal
+        // culture still writes decimal points.
+        var p = NewProject(new[] { (1.1, 200.0), (2.2, 300.0) });
+        var vm = new LSDYNAExportUCVM(p.activeProfile.soilLayers, p.motionProvider, p.units, p.activeProfile.bedrockLayer, eDYNAExportType.MAT79);
+        dialogs.SavePath = Path.Combine(dir, "model.k");
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try { vm.WriteShearBeamModelCommand.Execute(null); }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+
+        var nodes = File.ReadAllLines(dialogs.SavePath).SkipWhile(l => l != "*NODE").Skip(2).Take(12).ToList();
+        // nid 8, x, y and z 16 each, tc and rc 8 each.
+        Assert.All(nodes, l => Assert.Equal(72, l.Length));
+        Assert.Equal(new double[] { 0, 2.2, 3.3 }.SelectMany(x => Enumerable.Repeat(x, 4)), nodes.Select(l => Math.Round(double.Parse(l[40..56], System.Globalization.CultureInfo.InvariantCulture), 9)));
+        Assert.All(nodes, l => Assert.Equal("       0       0", l[56..]));
+    }
+
+    [Fact]
+    public void ReportControlsFollowEachMarginChangeInThePreview()
+    {
+        // A full-width line on a page with half-inch margins, printed once as the preview does.
+        var report = new ReportFlow.ResizableMergeableReport { Margins = new(50, 50, 50, 50) };
+        var line = new ReportFlow.LORRAVIALine(750);
+        var band = new DevExpress.XtraReports.UI.DetailBand();
+        band.Controls.Add(line);
+        report.Bands.Add(band);
+        report.CreateDocument();
+        // The user sets new side margins in the preview, which then raises its margins-changed event.
+        void SetSideMargins(int side)
+        {
+            report.PrintingSystem.PageMargins = new(side, side, 50, 50);
+            var changed = (MulticastDelegate)typeof(DevExpress.XtraPrinting.PrintingSystemBase)
+                .GetField("AfterMarginsChange", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.GetValue(report.PrintingSystem)!;
+            changed.DynamicInvoke(report.PrintingSystem, new DevExpress.XtraPrinting.MarginsChangeEventArgs());
+        }
+        SetSideMargins(100);
+        Assert.Equal(650, line.WidthF, 2);
+        SetSideMargins(150);
+        Assert.Equal(550, line.WidthF, 2);
+    }
+
+    [Fact]
+    public void CoordinateGridExportedUnderACommaDecimalCultureImportsBackUnchanged()
+    {
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            var columns = new[] { new ColumnHeader("X", "m", true, typeof(double)), new ColumnHeader("Y", "m", true, typeof(double)), new ColumnHeader("Name", "", false, typeof(string)) };
+            var grid = new CoordinateDataGridVM(columns, new List<System.Collections.IList> { new object[] { 1.5, 2.25, "A" } });
+            dialogs.SavePath = dialogs.OpenPath = Path.Combine(dir, "coordinates.csv");
+            grid.ExportCSV();
+            grid.ImportCSV();
+            Assert.Equal(new object[] { 1.5, 2.25, "A" }, ((IDictionary<string, object>)Assert.Single(grid.GridData)).Values);
+        }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+    }
 }

@@ -33,7 +33,8 @@ public class GroundMotionDatabaseTests : IDisposable
         public void ShowErrorMessageBox(string title, string message) => Messages.Add(message);
         public bool ShowOkCancelErrorMessageBox(string title, string message) => true;
         public bool ShowYesNoMessageBox(string title, string message, out bool wasCanceled, bool includeCancel = false) => wasCanceled = false;
-        public bool ShowOpenFileDialog(out IList<string> filenames, string filterString, bool multiSelect = false, string initialDir = "") { filenames = new List<string>(); return false; }
+        public string? OpenFile;
+        public bool ShowOpenFileDialog(out IList<string> filenames, string filterString, bool multiSelect = false, string initialDir = "") { filenames = new List<string>(); if (OpenFile != null) filenames.Add(OpenFile); return OpenFile != null; }
         public bool ShowSaveFileDialog(string defaultFilename, string filterString, out string fileName, string initialDir = "") { fileName = string.Empty; return false; }
         public bool ShowPickFolderDialog(out string folderPath, string initialDir = "") => (folderPath = Folder!) != null;
         public IHelpPageRetriever helpPageRetriever => null!;
@@ -396,5 +397,60 @@ public class GroundMotionDatabaseTests : IDisposable
         Assert.All(records, r => Assert.Matches("^fdsn_motion_EMSC-(20161030_0000029|20201229_0000082)_[A-Z]{3}$", r.Key));
         Assert.All(records, r => Assert.InRange(double.Parse(Assert.Single(r.Select(m => m.Name.Split('=')[1]).Distinct()), CultureInfo.InvariantCulture), 0.5, 4));
         Assert.Equal(10, results.ScaledMotions.Count);
+    }
+
+    [Theory]
+    [InlineData(0.6, 0.2533471031357998)]
+    [InlineData(0.01, -2.3263478740408408)]
+    [InlineData(0.99, 2.3263478740408408)]
+    public void LatinHypercubeMapsItsDrawsThroughTheStandardNormalQuantile(double p, double z)
+    {
+        // The record selection's simulated targets take their normal draws from this quantile;
+        // the values are python's statistics.NormalDist().inv_cdf(p).
+        Assert.Equal(z, SimulateLhs.NormInv(p), 1e-8);
+    }
+
+    [Fact]
+    public void LatinHypercubeTargetSpectraSpreadAroundTheMeanWithTheGivenSigma()
+    {
+        // 200 simulated spectra of two uncorrelated periods, ln SA means 0 and -1 and sigma 0.5, as
+        // the record selection asks for them: the draws in the tails keep the log spread at 0.5.
+        var mean = MathNet.Numerics.LinearAlgebra.Vector<double>.Build.DenseOfArray(new[] { 0.0, -1.0 });
+        var cov = MathNet.Numerics.LinearAlgebra.Matrix<double>.Build.DenseDiagonal(2, 2, 0.25);
+        var sa = SimulateLhs.SimulateSpectraLhs(mean, cov, 200, 1, 1, 1, 1, new Random(1));
+        for (int j = 0; j < 2; j++)
+        {
+            var ln = sa.Column(j).Select(v => Math.Log(v)).ToArray();
+            Assert.Equal(mean[j], ln.Average(), 0.02);
+            Assert.Equal(0.5, Math.Sqrt(ln.Select(v => Math.Pow(v - ln.Average(), 2)).Average()), 0.02);
+        }
+    }
+
+    [Fact]
+    public void HazardModelParametersEditedAreKeptAfterVisitingTheUserDefinedProfile()
+    {
+        var target = new MotionScalingTargetSpectraVM(new MotionLibrary(preferences).Units).TargetSpectraCalculator;
+        target.SelectedSpectraProfile = eTargetSpectraModel.REXEL;
+        ((REXELSpectraParametersVM)target.SpectraParamsGridVM.Property!).Latitude = 45.46;
+        target.SelectedSpectraProfile = eTargetSpectraModel.UserDefined;
+        target.SelectedSpectraProfile = eTargetSpectraModel.REXEL;
+        Assert.Equal(45.46, ((REXELSpectraParametersVM)target.SpectraParamsGridVM.Property!).Latitude);
+    }
+
+    [Fact]
+    public void UserDefinedSpectrumImportReportsAFileThatCannotBeReadAsGenerationDoes()
+    {
+        var target = new MotionScalingTargetSpectraVM(new MotionLibrary(preferences).Units).TargetSpectraCalculator;
+        target.SelectedSpectraProfile = eTargetSpectraModel.UserDefined;
+        dialogs.OpenFile = Path.Combine(dir, "target.txt");
+        File.WriteAllLines(dialogs.OpenFile, new[] { "Period Sa", "0.1 0.5", "1 0.2" });
+        target.ImportSpectraDataCommand.Execute(null);
+        Assert.Equal(2, target.UserDefinedRow);
+        Assert.Empty(dialogs.Messages);
+
+        // The file is gone by the time it is read.
+        dialogs.OpenFile = Path.Combine(dir, "moved.txt");
+        target.ImportSpectraDataCommand.Execute(null);
+        Assert.StartsWith("Failed to extract target spectrum: ", Assert.Single(dialogs.Messages));
     }
 }

@@ -1,3 +1,4 @@
+using System.Buffers.Binary;
 using System.Globalization;
 using CommunityToolkit.Mvvm.Messaging;
 using DeepSoilFile;
@@ -186,6 +187,21 @@ public class MotionTests : IDisposable
     }
 
     [Fact]
+    public void KappaOverANarrowBandOfAFewFrequenciesIsStillTheSpectrumsSlope()
+    {
+        // The same pulse as in the test above; between 1 and 1.03 Hz only five frequencies lie on its straight
+        // log spectrum, and their least-squares slope is still -pi kappa.
+        const double kappa = 0.04, dt = 0.01, k = Math.PI * kappa;
+        var motion = Motion("narrow", dt, Enumerable.Range(0, 4000).Select(i => 0.01 * 2 * k / (k * k + Math.Pow(2 * Math.PI * (i * dt - 20), 2))).ToArray());
+        EstimateKappaUCVM? estimate = null;
+        Menu(motion.MenuCommands, "Estimate Kappa", vm => estimate = (EstimateKappaUCVM)vm);
+        estimate!.StartFreqInputStr = "1";
+        estimate.EndFreqInputStr = "1.03";
+        estimate.UpdateCommand.Execute(null);
+        Assert.Equal(kappa, estimate.KappaInput!.Value, 0.002);
+    }
+
+    [Fact]
     public void ScalingByAFactorSavesTheScaledMotion()
     {
         var motion = Motion("base", 0.01, Sine(500, 0.01, 0.1, 0.5));
@@ -328,6 +344,72 @@ public class MotionTests : IDisposable
         Assert.Equal((0.02, 6, 0.5), (motion.timeStep, motion.numPoints, motion.PGA));
     }
 
+    [Fact]
+    public void MiniSEEDSteimRecordsDecodeToTheirSamples()
+    {
+        var path = Path.Combine(dir, "record.mseed");
+        var cases = new (byte[] record, double[] samples)[]
+        {
+            // STEIM2, one frame: control word, X0 100, Xn 300613; four 8-bit differences 5 (to the previous record), 1, -2, 3;
+            // dnib 01 one 30-bit 300000; dnib 10 two 15-bit -1000, 2000; dnib 11 three 10-bit -500, 1, 2;
+            // dnib 00 five 6-bit -30, 1, 2, 3, 31; dnib 01 six 5-bit -16, 15, -1, 0, 2, 3; dnib 10 seven 4-bit -8, 7, -1, 1, 0, 2, -3
+            (MiniSEEDRecord(11, 28, 0x01ABF000, 100, 300613, 0x0501FE03, 0x400493E0, 0xBE0C07D0, 0xE0C00402, 0x220420DF, 0x60FF8043, 0x887F102D),
+                new double[] { 100, 101, 99, 102, 300102, 299102, 301102, 300602, 300603, 300605, 300575, 300576, 300578, 300581,
+                    300612, 300596, 300611, 300610, 300610, 300612, 300615, 300607, 300614, 300613, 300614, 300614, 300616, 300613 }),
+            // STEIM1, one frame: control word, X0 100, Xn 100802; four 8-bit differences 7 (to the previous record), 1, -2, 3;
+            // two 16-bit 1000, -300; one 32-bit 100000
+            (MiniSEEDRecord(10, 7, 0x01B00000, 100, 100802, 0x0701FE03, 0x03E8FED4, 100000),
+                new double[] { 100, 101, 99, 102, 1102, 802, 100802 }),
+        };
+        foreach (var (record, samples) in cases)
+        {
+            File.WriteAllBytes(path, record);
+            Assert.Equal(samples, MiniSEEDParser.ParseMiniSEED(path).accelerationData);
+        }
+    }
+
+    [Fact]
+    public void MiniSEEDRecordsAreSteppedByTheirBlockette1000Length()
+    {
+        // Nine 512-byte records (4608 bytes) of 32-bit integers counting on from 0: the first record full (112 values,
+        // its last ending at the record's end), the other eight of ten each; at 100 samples/s sample i is at i / 100 s
+        var path = Path.Combine(dir, "records.mseed");
+        File.WriteAllBytes(path, Enumerable.Range(0, 9).SelectMany(r => r == 0
+            ? MiniSEEDRecord(3, 112, Enumerable.Range(0, 112).Select(v => (uint)v).ToArray())
+            : MiniSEEDRecord(3, 10, Enumerable.Range(102 + 10 * r, 10).Select(v => (uint)v).ToArray())).ToArray());
+        var (timeSteps, samples, _) = MiniSEEDParser.ParseMiniSEED(path);
+        Assert.Equal(Enumerable.Range(0, 192).Select(v => (double)v), samples);
+        Assert.Equal(Enumerable.Range(0, 192).Select(v => (double)v), timeSteps.Select(t => Math.Round(t * 100, 6)));
+    }
+
+    [Fact]
+    public void MiniSEEDSampleRateBelowOneHertzIsReadFromItsNegativeFactor()
+    {
+        var path = Path.Combine(dir, "slow.mseed");
+        var record = MiniSEEDRecord(3, 1, 7);
+        BinaryPrimitives.WriteInt16BigEndian(record.AsSpan(32), -10); // one sample every 10 s
+        File.WriteAllBytes(path, record);
+        Assert.Equal(0.1, MiniSEEDParser.ParseMiniSEED(path).sampleRate);
+    }
+
+    /// <summary>A 512-byte miniSEED record at 100 samples/s: the fixed header, one blockette 1000 (encoding,
+    /// big-endian words, record length 2^9), then the data words, big-endian, from byte 64.</summary>
+    static byte[] MiniSEEDRecord(int encoding, int samples, params uint[] words)
+    {
+        var record = new byte[512];
+        "000001D TEST 00HNZXX"u8.CopyTo(record);
+        BinaryPrimitives.WriteUInt16BigEndian(record.AsSpan(30), (ushort)samples);
+        BinaryPrimitives.WriteInt16BigEndian(record.AsSpan(32), 100); // sample rate factor
+        BinaryPrimitives.WriteInt16BigEndian(record.AsSpan(34), 1); // sample rate multiplier
+        record[39] = 1; // number of blockettes
+        BinaryPrimitives.WriteUInt16BigEndian(record.AsSpan(44), 64); // beginning of data
+        BinaryPrimitives.WriteUInt16BigEndian(record.AsSpan(46), 48); // first blockette
+        new byte[] { 0x03, 0xE8, 0, 0, (byte)encoding, 1, 9, 0 }.CopyTo(record, 48);
+        for (int i = 0; i < words.Length; i++)
+            BinaryPrimitives.WriteUInt32BigEndian(record.AsSpan(64 + 4 * i), words[i]);
+        return record;
+    }
+
     /// <summary>The host's dialog service: a dialog gets the user's action, a save dialog returns SavePath.</summary>
     sealed class Dialogs : IDialogLauncher
     {
@@ -343,5 +425,29 @@ public class MotionTests : IDisposable
         public bool ShowOpenFileDialog(out IList<string> filenames, string filterString, bool multiSelect = false, string initialDir = "") => (filenames = new List<string>()).Count > 0;
         public bool ShowSaveFileDialog(string defaultFilename, string filterString, out string fileName, string initialDir = "") => (fileName = SavePath!) != null;
         public bool ShowPickFolderDialog(out string folderPath, string initialDir = "") => (folderPath = null!) != null;
+    }
+
+    [Fact]
+    public void PairViewScaledByAFactorScalesItsEasAndRotDByThatFactor()
+    {
+        var acc = Sine(500, 0.02, 0.2, 0.6);
+        Motion("EQ_000", 0.02, acc);
+        Motion("EQ_090", 0.02, acc.Select(a => 0.5 * a).ToArray());
+        library.ReloadFromPreferences(preferences);
+        ((MotionProvider)library.MotionProvider).UpdateMotionPairs();
+        var pair = Assert.Single(library.MotionProvider.MotionPairs);
+        MotionPairViewUCVM? view = null;
+        Menu(pair.MenuCommands, "Motion pair view", vm => view = (MotionPairViewUCVM)vm);
+        var spectra = view!.SpectralPlots;
+        var (eas, rotD50) = (spectra.EAS.ToList(), spectra.RotD50.ToList());
+        Assert.NotEmpty(eas);
+
+        (view.TimeHistoryPlots.SelectedScaleMethod, view.TimeHistoryPlots.ScaleValue) = (eMotionScale.By_Multiply, 2.5);
+        view.TimeHistoryPlots.ApplyScaleFactorCommand.Execute(null);
+
+        // Both spectra are linear in the motions, so they scale by the factor, in the plots and in the data table alike.
+        Assert.Equal(eas.Select(x => 2.5 * x.Item2), spectra.EAS.Select(x => x.Item2), (a, b) => Math.Abs(a - b) <= 1e-9 + 1e-6 * a);
+        Assert.Equal(rotD50.Select(x => 2.5 * x.Item2), spectra.RotD50.Select(x => x.Item2), (a, b) => Math.Abs(a - b) <= 1e-9 + 1e-6 * a);
+        Assert.Equal(spectra.EAS.Select(x => x.Item2), view.DirectionIndependentData.FourierSource.Select(x => x.Amplitude));
     }
 }

@@ -93,6 +93,23 @@ public class SoilProfileTests : IDisposable
     }
 
     [Fact]
+    public void ProfilesMessageWithNoProfilesLeavesTheProjectAndItsProfilesViewAsTheyAre()
+    {
+        var view = new ProfilesViewVM(project.profileList, project.units, project.projectSettings, project, project.DefaultDataFactory);
+        var profile = project.activeProfile;
+        // Views that earlier tests left would hear the broadcast and its settings message too.
+        GC.Collect();
+        GC.WaitForPendingFinalizers();
+
+        // As scripting sends it, with the project as sender.
+        WeakReferenceMessenger.Default.Send(new ProfilesChangedMessage(new List<Profile>(), project));
+
+        Assert.Same(profile, Assert.Single(project.profileList));
+        Assert.Same(profile, project.activeProfile);
+        Assert.Same(profile, Assert.Single(view.soilProfiles));
+    }
+
+    [Fact]
     public void ThreeLayerProfileEditedByInsertMoveAndDeleteKeepsDepthsConsistent()
     {
         var view = new ProfilesViewVM(project.profileList, project.units, project.projectSettings, project, project.DefaultDataFactory);
@@ -395,5 +412,40 @@ public class SoilProfileTests : IDisposable
         Assert.Equal(62.4, project.units.WaterWeight);
         Assert.Equal(120 / (9.8065 / 0.3048) * 600 * 600, SoilLayerHelpers.CalculateShearModulus(layer.ShearWaveVelocity, layer.UnitWeight, project.units.Gravity), 1e-3);
         Assert.Equal((10d, 120d), (layer.Thickness, layer.UnitWeight));
+    }
+
+    [Fact]
+    public void MeanProfileLayerOffersTheShearStrengthThatTheCheckAsksOfGqhAndYee()
+    {
+        project.projectSettings.analysisMode = AnalysisMode.Nonlinear;
+        var layer = (MeanProfileSoilLayerVM)project.CreateNewSoilLayer(project.meanProfile.soilLayers, project.meanProfile);
+        project.meanProfile.soilLayers.Add(layer);
+        SetLayer(layer, 10, 18, 200);
+        foreach (var model in new[] { eSoilModel.GQ_H, eSoilModel.Yee })
+        {
+            layer.soilModel = model;
+            Assert.False(MeanProfileViewVM.CheckMeanProfile(project.meanProfile, project.projectSettings, out var errors));
+            Assert.Equal(layer.Name + " has invalid properties. Shear strength must be greater than zero.", errors.Single());
+            // The layer's property grid has the field to mend it, as the mean profile table has.
+            Assert.Contains(nameof(layer.ShearStrength), QuasaLiaGeneratorModel.GetDataValueLookup(layer).Keys);
+        }
+    }
+
+    [Fact]
+    public void RSLogTestHoleWithDrillingGroundwaterShowsItsFirstReadingAsTheChosenLevel()
+    {
+        var json = Path.Combine(dir, "rslog.json");
+        File.WriteAllText(json, """
+            [ { "project": { "id": "p1", "title": "Site", "isMetric": true, "totalTestholes": 1 },
+                "boreholes": [ { "id": "b1", "name": "BH-1", "drillingGroundwaterLevels": { "groundwaterDepth": 4, "groundwaterDepthAfterLongTerm": 3 } } ] } ]
+            """);
+        var page = new ImportRSLogTestHoleSelectionVM();
+        page.UpdateTestHoleListFromFile(json, new Dallatix.ImportRSLog.RSLogProject { Id = "p1", IsMetric = true });
+
+        var hole = Assert.Single(page.TestHoleList);
+        Assert.Equal(new double?[] { 4, 3, null }, hole.GroundwaterLevels.Select(x => x.Depth));
+        // The choice shown is the listed reading whose depth the import takes.
+        Assert.Same(hole.GroundwaterLevels[0], hole.SelectedGroundwaterLevel);
+        Assert.Equal(("4", 4.0), (hole.SelectedGroundwaterText, hole.TestHole.GroundwaterDepth));
     }
 }

@@ -125,7 +125,7 @@ public static class MiniSEEDParser
                     ushort dataOffset = ReadUInt16BigEndian(reader);
                     ushort firstBlockette = ReadUInt16BigEndian(reader);
 
-                    // Determine record size (typically 512, 1024, 2048, or 4096 bytes)
+                    // Determine record size (typically 512, 1024, 2048, or 4096 bytes); blockette 1000 gives it below
                     int recordSize = DetermineRecordSize(fs.Length, recordStart);
 
                     // Read blockettes if present
@@ -139,6 +139,7 @@ public static class MiniSEEDParser
                         fs.Position = recordStart + firstBlockette;
                         var blocketteInfo = ReadBlockettes(reader, numBlockettes, recordStart + firstBlockette, recordSize);
                         dataFormat = blocketteInfo.dataFormat;
+                        if (blocketteInfo.recordLength > 0) recordSize = blocketteInfo.recordLength;
                         double calibrationFactor = blocketteInfo.calibrationFactor;
                         
                         // Store calibration factor for all records
@@ -162,7 +163,7 @@ public static class MiniSEEDParser
                     int samplesRead = ReadSamples(reader, dataFormat, sampleCount, 
                         recordStart + recordSize, 
                         ref accelerationData, ref timeSteps, 
-                        startTime + (recordCount * sampleCount * dt), dt, 
+                        startTime + (accelerationData.Count * dt), dt, 
                         globalCalibrationFactor);
 
                     recordCount++;
@@ -288,7 +289,7 @@ public static class MiniSEEDParser
         }
         else if (factor < 0 && multiplier > 0)
         {
-            return (double)Math.Abs(factor) / multiplier;
+            return (double)multiplier / Math.Abs(factor);
         }
         else if (factor > 0 && multiplier < 0)
         {
@@ -296,7 +297,7 @@ public static class MiniSEEDParser
         }
         else if (factor < 0 && multiplier < 0)
         {
-            return (double)Math.Abs(factor) / Math.Abs(multiplier);
+            return 1.0 / ((double)Math.Abs(factor) * Math.Abs(multiplier));
         }
         return 1.0; // Default fallback
     }
@@ -317,12 +318,13 @@ public static class MiniSEEDParser
     }
 
     /// <summary>
-    /// Reads all blockettes and returns data format and calibration factor from Blockette 1000 if present.
+    /// Reads all blockettes and returns data format and record length from Blockette 1000 and the calibration factor if present.
     /// </summary>
-    private static (int dataFormat, double calibrationFactor) ReadBlockettes(BinaryReader reader, byte numBlockettes, long blocketteStart, int recordSize)
+    private static (int dataFormat, double calibrationFactor, int recordLength) ReadBlockettes(BinaryReader reader, byte numBlockettes, long blocketteStart, int recordSize)
     {
         int dataFormat = DATA_FORMAT_STEIM2; // Default to STEIM2 (most common for MiniSEED)
         double calibrationFactor = 0.0;
+        int recordLength = 0;
 
         try
         {
@@ -345,7 +347,7 @@ public static class MiniSEEDParser
                     
                     // Data word order (1 byte) and other fields...
                     reader.ReadByte(); // Data word order
-                    byte dataRecordLength = reader.ReadByte(); // Data record length
+                    recordLength = 1 << reader.ReadByte(); // Data record length, as a power of 2
                     reader.ReadByte(); // Reserved
                 }
                 // Blockette 1001
@@ -399,12 +401,12 @@ public static class MiniSEEDParser
             // Error reading blockettes, use defaults
         }
 
-        return (dataFormat, calibrationFactor);
+        return (dataFormat, calibrationFactor, recordLength);
     }
 
     /// <summary>
     /// Decompresses STEIM1 encoded data.
-    /// STEIM1 uses difference encoding with two-word blocks containing packed nibbles.
+    /// STEIM1 uses difference encoding in 64-byte frames: a control word with a 2-bit code per word, then 15 words.
     /// </summary>
     private static int DecompressSTEIM1(BinaryReader reader, ushort numSamples, long recordEnd,
         ref List<double> accelerationData, ref List<double> timeSteps, 
@@ -414,8 +416,10 @@ public static class MiniSEEDParser
         if (reader.BaseStream.Position >= (recordEnd - 4))
             return 0;
 
-        // Read X0 (first sample - full 32-bit integer)
+        // Read X0 (first sample - full 32-bit integer, word 1 of the first frame)
+        reader.BaseStream.Position += 4;
         int X0 = ReadInt32BigEndian(reader);
+        reader.BaseStream.Position -= 8; // Back to the first control word; the X0 and Xn words have code 0
         
         // Add first sample
         double dv = X0 * calibrationFactor;
@@ -425,39 +429,34 @@ public static class MiniSEEDParser
         int samplesRead = 1;
         double currentTime = startTime + dt;
         int Xj = X0; // Current predictor value
+        bool firstDiff = true; // The first difference links to the previous record; X0 is this one's first sample
 
         // Decode difference frames
         while (samplesRead < numSamples && reader.BaseStream.Position < (recordEnd - 4))
         {
-            // Read 32-bit data word (8 nibbles/differences per word)
+            // Read the frame's control word (16 codes of 2 bits, one per word of the frame)
             uint dataWord = (uint)ReadInt32BigEndian(reader);
 
-            // Process 8 nibbles (differences) in this word
-            for (int i = 0; i < 8 && samplesRead < numSamples; i++)
+            // Process the 15 words after the control word
+            for (int i = 1; i < 16 && samplesRead < numSamples; i++)
             {
-                // Extract 4-bit nibble
-                int nibble = (int)((dataWord >> (28 - (i * 4))) & 0xF);
+                // Extract the word's 2-bit code
+                int nibble = (int)((dataWord >> (30 - (i * 2))) & 0x3);
                 
-                // A zero code adds no sample and reads no bytes.
-                if (nibble == 0) continue; // No difference
+                // A zero code (X0, Xn or an unused word) adds no sample; its word is passed over.
+                if (nibble == 0) { reader.BaseStream.Position += 4; continue; } // No difference
                 
-                // Determine byte width and difference count based on nibble code
-                // Pattern: 0=none, 1=1 byte, 2=2 bytes, 3=3 bytes, 4=4 bytes, 5=2 bytes(2 diffs), 
-                // 6=4 bytes(2 diffs), 7=3 bytes(3 diffs), 8=4 bytes(4 diffs)
+                // Determine byte width and difference count based on the code
+                // Pattern: 0=none, 1=4 bytes(4 diffs), 2=4 bytes(2 diffs), 3=4 bytes(1 diff)
                 int diffBytes = 0;
                 int diffCount = 0;
                 int currentDiff = 0;
                 
                 switch (nibble)
                 {
-                    case 1: diffBytes = 1; diffCount = 1; break;
-                    case 2: diffBytes = 2; diffCount = 1; break;
-                    case 3: diffBytes = 3; diffCount = 1; break;
-                    case 4: diffBytes = 4; diffCount = 1; break;
-                    case 5: diffBytes = 2; diffCount = 2; break;
-                    case 6: diffBytes = 4; diffCount = 2; break;
-                    case 7: diffBytes = 3; diffCount = 3; break;
-                    case 8: diffBytes = 4; diffCount = 4; break;
+                    case 1: diffBytes = 4; diffCount = 4; break;
+                    case 2: diffBytes = 4; diffCount = 2; break;
+                    case 3: diffBytes = 4; diffCount = 1; break;
                     default: continue; // Invalid nibble code
                 }
 
@@ -466,7 +465,7 @@ public static class MiniSEEDParser
                     break;
 
                 // Read and decode differences
-                for (int diff = 0; diff < diffCount && samplesRead < numSamples; diff++, samplesRead++)
+                for (int diff = 0; diff < diffCount && samplesRead < numSamples; diff++)
                 {
                     // Read appropriate byte width
                     if (diffCount == 1)
@@ -479,6 +478,7 @@ public static class MiniSEEDParser
                         int bytesPerDiff = diffBytes / diffCount;
                         currentDiff = ReadDifference(reader, bytesPerDiff);
                     }
+                    if (firstDiff) { firstDiff = false; continue; }
 
                     // Add to predictor (difference encoding)
                     Xj += currentDiff;
@@ -489,6 +489,7 @@ public static class MiniSEEDParser
                     timeSteps.Add(currentTime);
                     
                     currentTime += dt;
+                    samplesRead++;
                 }
             }
         }
@@ -504,13 +505,16 @@ public static class MiniSEEDParser
         ref List<double> accelerationData, ref List<double> timeSteps,
         double startTime, double dt, double calibrationFactor)
     {
-        // 2-bit codes: 0=none, 1=1 byte, 2=2 bytes, 3=4 bytes
+        // 64-byte frames: a control word with a 2-bit code per word of the frame, then 15 words.
+        // Codes: 0=none, 1=four 8-bit differences, 2 and 3=by dnib, the word's top 2 bits (below)
 
         if (reader.BaseStream.Position >= (recordEnd - 4))
             return 0;
 
-        // Read X0 (first sample - full 32-bit integer)
+        // Read X0 (first sample - full 32-bit integer, word 1 of the first frame)
+        reader.BaseStream.Position += 4;
         int X0 = ReadInt32BigEndian(reader);
+        reader.BaseStream.Position -= 8; // Back to the first control word; the X0 and Xn words have code 0
         
         // Add first sample
         double dv = X0 * calibrationFactor;
@@ -520,48 +524,58 @@ public static class MiniSEEDParser
         int samplesRead = 1;
         double currentTime = startTime + dt;
         int Xj = X0; // Current predictor value
+        bool firstDiff = true; // The first difference links to the previous record; X0 is this one's first sample
 
         // Decode difference frames
         while (samplesRead < numSamples && reader.BaseStream.Position < (recordEnd - 4))
         {
-            // Read 32-bit data word (16 differences of 2 bits each for STEIM2)
+            // Read the frame's control word (16 codes of 2 bits, one per word of the frame)
             uint dataWord = (uint)ReadInt32BigEndian(reader);
 
-            // Process 16 differences (2 bits each)
-            for (int i = 0; i < 16 && samplesRead < numSamples; i++)
+            // Process the 15 words after the control word
+            for (int i = 1; i < 16 && samplesRead < numSamples; i++)
             {
                 // Extract 2-bit difference code
                 int diffCode = (int)((dataWord >> (30 - (i * 2))) & 0x3);
                 
+                // Check if enough bytes remain
+                if (reader.BaseStream.Position + 4 > recordEnd)
+                    break;
+                uint word = (uint)ReadInt32BigEndian(reader);
+
                 if (diffCode == 0) continue; // No difference
                 
-                // Determine byte width based on STEIM2 code
-                int diffBytes = 0;
-                switch (diffCode)
+                // Count and bit width of the word's differences, by code and dnib
+                int diffCount = 0, diffBits = 0;
+                switch (diffCode << 2 | (int)(word >> 30))
                 {
-                    case 1: diffBytes = 1; break;
-                    case 2: diffBytes = 2; break;
-                    case 3: diffBytes = 4; break;
+                    case 4: case 5: case 6: case 7: diffCount = 4; diffBits = 8; break; // 01: four 8-bit
+                    case 9: diffCount = 1; diffBits = 30; break; // 10, dnib 01: one 30-bit
+                    case 10: diffCount = 2; diffBits = 15; break; // 10, dnib 10: two 15-bit
+                    case 11: diffCount = 3; diffBits = 10; break; // 10, dnib 11: three 10-bit
+                    case 12: diffCount = 5; diffBits = 6; break; // 11, dnib 00: five 6-bit
+                    case 13: diffCount = 6; diffBits = 5; break; // 11, dnib 01: six 5-bit
+                    case 14: diffCount = 7; diffBits = 4; break; // 11, dnib 10: seven 4-bit
                     default: continue;
                 }
 
-                // Check if enough bytes remain
-                if (reader.BaseStream.Position + diffBytes > recordEnd)
-                    break;
+                for (int k = diffCount - 1; k >= 0 && samplesRead < numSamples; k--)
+                {
+                    // Read difference value: the k-th field from the right, sign-extended
+                    int diff = (int)(word << (32 - diffBits * (k + 1))) >> (32 - diffBits);
+                    if (firstDiff) { firstDiff = false; continue; }
 
-                // Read difference value
-                int diff = ReadDifference(reader, diffBytes);
-                
-                // Reconstruction: x_i = x_{i-1} + d_i
-                Xj += diff;
-                
-                // Apply calibration factor
-                dv = Xj * calibrationFactor;
-                accelerationData.Add(dv);
-                timeSteps.Add(currentTime);
-                
-                currentTime += dt;
-                samplesRead++;
+                    // Reconstruction: x_i = x_{i-1} + d_i
+                    Xj += diff;
+
+                    // Apply calibration factor
+                    dv = Xj * calibrationFactor;
+                    accelerationData.Add(dv);
+                    timeSteps.Add(currentTime);
+
+                    currentTime += dt;
+                    samplesRead++;
+                }
             }
         }
 
@@ -615,8 +629,7 @@ public static class MiniSEEDParser
             switch (dataFormat)
             {
                 case DATA_FORMAT_INT16:
-                    // The strict less-than drops a value that would end exactly at recordEnd.
-                    for (int i = 0; i < numSamples && reader.BaseStream.Position < (recordEnd - 2); i++)
+                    for (int i = 0; i < numSamples && reader.BaseStream.Position <= (recordEnd - 2); i++)
                     {
                         short sample = ReadInt16BigEndian(reader);
                         double accel = sample * calibrationFactor;
@@ -628,7 +641,7 @@ public static class MiniSEEDParser
                     break;
 
                 case DATA_FORMAT_INT32:
-                    for (int i = 0; i < numSamples && reader.BaseStream.Position < (recordEnd - 4); i++)
+                    for (int i = 0; i < numSamples && reader.BaseStream.Position <= (recordEnd - 4); i++)
                     {
                         int sample = ReadInt32BigEndian(reader);
                         double accel = sample * calibrationFactor;
@@ -640,7 +653,7 @@ public static class MiniSEEDParser
                     break;
 
                 case DATA_FORMAT_FLOAT32:
-                    for (int i = 0; i < numSamples && reader.BaseStream.Position < (recordEnd - 4); i++)
+                    for (int i = 0; i < numSamples && reader.BaseStream.Position <= (recordEnd - 4); i++)
                     {
                         byte[] bytes = reader.ReadBytes(4);
                         if (BitConverter.IsLittleEndian) Array.Reverse(bytes);
@@ -654,7 +667,7 @@ public static class MiniSEEDParser
                     break;
 
                 case DATA_FORMAT_FLOAT64:
-                    for (int i = 0; i < numSamples && reader.BaseStream.Position < (recordEnd - 8); i++)
+                    for (int i = 0; i < numSamples && reader.BaseStream.Position <= (recordEnd - 8); i++)
                     {
                         byte[] bytes = reader.ReadBytes(8);
                         if (BitConverter.IsLittleEndian) Array.Reverse(bytes);
@@ -683,7 +696,7 @@ public static class MiniSEEDParser
 
                 default:
                     // Unknown format - treat as INT32
-                    for (int i = 0; i < numSamples && reader.BaseStream.Position < (recordEnd - 4); i++)
+                    for (int i = 0; i < numSamples && reader.BaseStream.Position <= (recordEnd - 4); i++)
                     {
                         try
                         {

@@ -238,7 +238,16 @@ public partial class TargetSpectraCalculatorVM : ObservableObject
         // Same zero-then-count order as in GenerateSpectraData, so the row handler does not resize
         // the grid that the import just filled.
         UserDefinedRow = 0;
-        SpectraDataVM.UpdateDataFromFile(fileNames[0]);
+        try
+        {
+            SpectraDataVM.UpdateDataFromFile(fileNames[0]);
+        }
+        catch (Exception ex)
+        {
+            // Reported as a failed generation is.
+            dialogLauncher.ShowErrorMessageBox("Error", "Failed to extract target spectrum: " + ex.Message);
+            return;
+        }
 
         UserDefinedRow = SpectraDataVM.SpectraSource.Count;
         UpdateSpectralDataToMotion();
@@ -253,6 +262,10 @@ public partial class TargetSpectraCalculatorVM : ObservableObject
 
         if (IsUserDefined)
         {
+            // Leaving a hazard model for UserDefined caches its parameters too, as below.
+            if (oldValue.HasValue && SpectraParamsVM != null)
+                SpectraParamsVMMap[oldValue.Value] = SpectraParamsVM;
+
             if (UserSpectraData.Any())
             {
                 // Zeroing the count before the restore and setting it back to the stored count
