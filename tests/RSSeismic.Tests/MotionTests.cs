@@ -184,18 +184,9 @@ public class MotionTests : IDisposable
         estimate.EndFreqInputStr = "10";
         estimate.UpdateCommand.Execute(null);
         Assert.Equal(kappa, estimate.KappaInput!.Value, 0.002);
-    }
 
-    [Fact]
-    public void KappaOverANarrowBandOfAFewFrequenciesIsStillTheSpectrumsSlope()
-    {
-        // The same pulse as in the test above; between 1 and 1.03 Hz only five frequencies lie on its straight
-        // log spectrum, and their least-squares slope is still -pi kappa.
-        const double kappa = 0.04, dt = 0.01, k = Math.PI * kappa;
-        var motion = Motion("narrow", dt, Enumerable.Range(0, 4000).Select(i => 0.01 * 2 * k / (k * k + Math.Pow(2 * Math.PI * (i * dt - 20), 2))).ToArray());
-        EstimateKappaUCVM? estimate = null;
-        Menu(motion.MenuCommands, "Estimate Kappa", vm => estimate = (EstimateKappaUCVM)vm);
-        estimate!.StartFreqInputStr = "1";
+        // Between 1 and 1.03 Hz only five frequencies lie on the straight log spectrum; their
+        // least-squares slope is still -pi kappa.
         estimate.EndFreqInputStr = "1.03";
         estimate.UpdateCommand.Execute(null);
         Assert.Equal(kappa, estimate.KappaInput!.Value, 0.002);
