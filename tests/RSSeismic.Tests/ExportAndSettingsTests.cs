@@ -443,8 +443,11 @@ public class ExportAndSettingsTests : IDisposable
         Assert.True(report.FileIO(false, file));
 
         var loaded = new ReportFlowCreator.LORRAVIAReportCreator("", "");
-        loaded.FileIO(true, file);
+        Assert.True(loaded.FileIO(true, file));
         Assert.Equal(new[] { 25, 75 }, loaded.GetSections()[0].column_percent_widths);
+        // A corrupt file is reported as not read.
+        File.WriteAllText(file, "<ReportCreator");
+        Assert.False(loaded.FileIO(true, file));
     }
 
     [Fact]

@@ -34,7 +34,7 @@ namespace ReportFlowCreator
 
         /// <summary>
         /// bRead true loads into this instance, and false saves it. The return value is true only
-        /// when a save completes.
+        /// when the save or load completes.
         /// </summary>
         public bool FileIO(bool bRead, string fileName)
         {
@@ -90,6 +90,7 @@ namespace ReportFlowCreator
                     if (metaDataElement != null)
                     {
                         fromXML(metaDataElement, loadDoc);
+                        retVal = true;
                     }
                 }
             }
