@@ -184,6 +184,10 @@ namespace QuasaLia
             b.Mode = existingBinding.Mode;
             b.IsAsync = existingBinding.IsAsync;
             b.UpdateSourceTrigger = existingBinding.UpdateSourceTrigger;
+            b.ValidatesOnDataErrors = existingBinding.ValidatesOnDataErrors;
+            b.ValidatesOnExceptions = existingBinding.ValidatesOnExceptions;
+            b.NotifyOnValidationError = existingBinding.NotifyOnValidationError;
+            foreach (ValidationRule rule in existingBinding.ValidationRules) b.ValidationRules.Add(rule);
 
             // The rule is added after SetBinding; a Binding is sealed once in use, so changing its
             // rules afterwards may throw.
@@ -243,6 +247,8 @@ namespace QuasaLia
             b.Mode = Mode;
             b.UpdateSourceTrigger = UpdateSourceTrigger;
             b.IsAsync = IsAsync;
+            b.ValidatesOnDataErrors = ValidatesOnDataErrors;
+            b.ValidatesOnExceptions = ValidatesOnExceptions;
             if (IsFloat)
             {
                 b.ValidationRules.Insert(0, new DoubleRangedValidationRule(Range, BackingClass));
