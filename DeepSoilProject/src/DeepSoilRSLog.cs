@@ -596,8 +596,8 @@ namespace DeepSoilProject
 
                         if (shearTestsInStrata?.Any() == true)
                         {
-                            // With several tests and auto mode still off after the prompt, no
-                            // shear wave velocity is set for this layer at all.
+                            // With several tests and auto mode still off after the prompt, the
+                            // layer takes the average of the tests' velocities.
                             if (shearTestsInStrata.Count() > 1)//we have seen some weirdness here so ask the user about manual strength mode
                             {
                                 if (!projectSettings.automaticProfileGeneration && !autoProfileWarning)
@@ -628,6 +628,16 @@ namespace DeepSoilProject
                                         }
                                     }
                                     soilLayer.shearWaveVelocityVariation = eVaryWithDepthOption.Vary_With_Depth;
+                                }
+                                else
+                                {
+                                    // As the strength tests of a sample are averaged, tests without
+                                    // a Vs value are left out; if none has one, nothing is set.
+                                    double? averageVs = shearTestsInStrata.Average(x => x.Vs);
+                                    if (averageVs != null)
+                                    {
+                                        soilLayer.ShearWaveVelocity = averageVs.Value;
+                                    }
                                 }
 
 

@@ -448,4 +448,23 @@ public class SoilProfileTests : IDisposable
         Assert.Same(hole.GroundwaterLevels[0], hole.SelectedGroundwaterLevel);
         Assert.Equal(("4", 4.0), (hole.SelectedGroundwaterText, hole.TestHole.GroundwaterDepth));
     }
+
+    [Fact]
+    public void RSLogStratumWithSeveralShearWaveTestsTakesTheirAverageWhenAutoProfileIsOff()
+    {
+        var json = Path.Combine(dir, "rslog.json");
+        File.WriteAllText(json, """
+            [ { "project": { "id": "p1", "title": "Site", "isMetric": true, "totalTestholes": 1 },
+                "boreholes": [ { "id": "b1", "name": "BH-1",
+                  "stratigraphy": [ { "id": "s1", "title": "Sand", "fromDepth": 0, "toDepth": 10, "thickness": 10, "unitWeight": 19 } ],
+                  "shearWaveVelocityFieldTest": [ { "Depth": 2, "Vs": 180 }, { "Depth": 8, "Vs": 320 } ] } ] } ]
+            """);
+        var page = new ImportRSLogTestHoleSelectionVM();
+        page.UpdateTestHoleListFromFile(json, new Dallatix.ImportRSLog.RSLogProject { Id = "p1", IsMetric = true });
+
+        // The user declines auto profile generation when asked.
+        Assert.True(DeepSoilRSLog.ConvertRSLogBoreholeToProfile(page.TestHoleList.Single().TestHole, project.DefaultDataFactory, project.settings, out var profile, dialogs));
+        Assert.False(project.settings.automaticProfileGeneration);
+        Assert.Equal(250, profile.soilLayers.Single().ShearWaveVelocity);
+    }
 }
