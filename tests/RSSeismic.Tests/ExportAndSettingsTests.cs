@@ -194,6 +194,10 @@ public class ExportAndSettingsTests : IDisposable
         Assert.Equal(accel.Select(x => x.Value), accel.Select((x, i) => double.Parse(sheets[1].cells[$"B{i + 2}"])));
         var pga = results.GetPGAData(motion);
         Assert.Equal(pga.SelectMany(x => new[] { x.Argument, x.Value }), pga.SelectMany((x, i) => new[] { double.Parse(sheets[4].cells[$"D{i + 3}"]), double.Parse(sheets[4].cells[$"E{i + 3}"]) }));
+        // The mobilized stress sheet's column C holds the mobilized friction angle, one row per depth.
+        var friction = results.GetMobilizedFrictionAngleData(motion);
+        var angles = friction.Where((x, i) => i == 0 || x.Argument != friction[i - 1].Argument).Select(x => Math.Round(x.Value, 1)).ToList();
+        Assert.Equal(angles, angles.Select((x, i) => double.Parse(sheets[5].cells[$"C{i + 2}"])));
     }
 
     [Fact]

@@ -393,8 +393,8 @@ namespace RSSeismic
         }
 
         /// <summary>
-        /// Strength and mobilized values are both taken from the same mobilized-stress data,
-        /// keeping the first entry of each run of equal arguments.
+        /// Strength values come from the mobilized-stress data and friction values from the
+        /// mobilized friction angle data, keeping the first entry of each run of equal arguments.
         /// </summary>
         private void AddMobilizedStressSheet(Excel.Worksheet xlSheet, IMotion motion, IIndividualProfileResultsProvider results)
         {
@@ -421,14 +421,14 @@ namespace RSSeismic
             WriteChartDoubleData(xlSheet, ShearStrength, units.addUnitString("Shear Strength",
                                     units.pressure), ref row, ref col, true, "Layer");
 
-            // write mobilized stress results
-            var MobilizedStress = results.GetMobilizedStressData(motion);
+            // write mobilized friction angle results
+            var MobilizedStress = results.GetMobilizedFrictionAngleData(motion);
 
             // Create a new list to store the results
             var MobilizedFriction = new List<ChartDoubleData>(MobilizedStress.Count);
 
-            // Loops over data.Count, which matches MobilizedStress only because both come from the
-            // same call.
+            // Loops over data.Count, which matches MobilizedStress because both are read from the
+            // same mobilized-stress points.
             for (int i = 0; i < data.Count; i++)
             {
                 // Check if it's the first occurrence of Argument or if it's different from the previous one
