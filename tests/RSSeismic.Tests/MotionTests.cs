@@ -336,6 +336,19 @@ public class MotionTests : IDisposable
     }
 
     [Fact]
+    public void V2AParserTakesTheTimeStepFromTheSampleRateInTheHeader()
+    {
+        // 26 header lines: 16 of text, 4 of integers, 6 of reals, the first real the sample rate (200 samples/s)
+        var path = Path.Combine(dir, "record200.V2A");
+        File.WriteAllLines(path, Enumerable.Range(0, 26).Select(i => i == 20 ? "   200.0   1.000" : $"header line {i}")
+            .Concat(new[] { "0.0 100.0 -200.0 300.0", "400.0 -500.0" }));
+        var output = Path.Combine(motionDir, "geonet200.txt");
+        Assert.True(V2AParser.ConvertToTextFile(path, output));
+        var motion = new MotionVM(new Motion { Name = "geonet200" }, library.Units, output);
+        Assert.Equal((0.005, 6), (motion.timeStep, motion.numPoints));
+    }
+
+    [Fact]
     public void MiniSEEDSteimRecordsDecodeToTheirSamples()
     {
         var path = Path.Combine(dir, "record.mseed");

@@ -62,7 +62,7 @@ namespace DeepSoilProject.Clients
         {
             var timeData = new List<double>();
             var accelData = new List<double>();
-            // The text path never reads a step from the file, so text output always uses 0.02 s.
+            // Kept when the text header gives no sampling rate.
             var dt = 0.02; // Default time step
 
             try
@@ -89,6 +89,15 @@ namespace DeepSoilProject.Clients
                             break;
                         }
                     }
+                }
+
+                // Above the data, the first real-header line (line 21) starts with the sampling rate,
+                // so 200 gives dt = 1/200 = 0.005 s.
+                if (dataStartIndex > 20 &&
+                    double.TryParse(lines[20].Trim().Split(' ', '\t')[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var sampleRate) &&
+                    sampleRate > 0)
+                {
+                    dt = 1.0 / sampleRate; // Convert sampling rate to time step
                 }
 
                 for (var i = dataStartIndex; i < lines.Length; i++)
