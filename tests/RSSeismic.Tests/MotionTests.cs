@@ -349,6 +349,21 @@ public class MotionTests : IDisposable
     }
 
     [Fact]
+    public void V2ABinaryRecordKeepsItsLastValue()
+    {
+        // A count of 3 and 50 samples/s before three floats; then floats alone (a zero first word is no count)
+        byte[] floats(params float[] v) => v.SelectMany(BitConverter.GetBytes).ToArray();
+        var path = Path.Combine(dir, "binary.V2A");
+        var output = Path.Combine(motionDir, "binary.txt");
+        foreach (var bytes in new[] { BitConverter.GetBytes(3).Concat(floats(50, 1000, 2000, 3000)).ToArray(), floats(0, 1000, 2000) })
+        {
+            File.WriteAllBytes(path, bytes);
+            Assert.True(V2AParser.ConvertToTextFile(path, output));
+            Assert.Equal(3, new MotionVM(new Motion { Name = "binary" }, library.Units, output).numPoints);
+        }
+    }
+
+    [Fact]
     public void MiniSEEDSteimRecordsDecodeToTheirSamples()
     {
         var path = Path.Combine(dir, "record.mseed");

@@ -189,8 +189,8 @@ namespace DeepSoilProject.Clients
                         return ParseV2AAlternative(reader, fileStream.Length);
                     }
 
-                    // The bound leaves the last 4 bytes unread, so the final float is never read.
-                    for (var i = 0; i < numberOfPoints && fileStream.Position < fileStream.Length - 4; i++)
+                    // Reads while a whole float is left, the last one ending at the file's end included.
+                    for (var i = 0; i < numberOfPoints && fileStream.Position <= fileStream.Length - 4; i++)
                     {
                         try
                         {
@@ -227,7 +227,7 @@ namespace DeepSoilProject.Clients
                 var estimatedCount = (int)(fileLength / 4);
                 for (var i = 0; i < estimatedCount; i++)
                 {
-                    if (reader.BaseStream.Position >= fileLength - 4)
+                    if (reader.BaseStream.Position > fileLength - 4)
                     {
                         break;
                     }
