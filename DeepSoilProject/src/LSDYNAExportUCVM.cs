@@ -614,10 +614,9 @@ namespace DeepSoilProject
                     }
                     else
                     {
-                        dialogLauncher.ShowErrorMessageBox(string.Empty, string.Format(INVALID_MOTION_TEXT, "X-Motion"));
-                        // An invalid motion returns the model as it stands, without control cards
-                        // or *END. The caller still writes this partial file.
-                        return dynaModel;
+                        // An invalid motion fails the export, which the caller reports without
+                        // writing the file.
+                        throw new Exception(string.Format(INVALID_MOTION_TEXT, "X-Motion"));
                     }
                 }
                 if (ApplyYDirection)
@@ -630,8 +629,7 @@ namespace DeepSoilProject
                     }
                     else
                     {
-                        dialogLauncher.ShowErrorMessageBox(string.Empty, string.Format(INVALID_MOTION_TEXT, "Y-Motion"));
-                        return dynaModel;
+                        throw new Exception(string.Format(INVALID_MOTION_TEXT, "Y-Motion"));
                     }
                 }
 

@@ -475,6 +475,20 @@ public class ExportAndSettingsTests : IDisposable
     }
 
     [Fact]
+    public void LsDynaExportWithAMotionTheProjectHasNotLoadedWritesNoFileAndReportsTheFailure()
+    {
+        var p = NewProject(new[] { (5.0, 200.0) });
+        // A motion put in the folder after the project loaded its motions.
+        File.WriteAllLines(Path.Combine(dir, "motions", "late.txt"), new[] { "2 0.01", "0 0", "0.01 0.1" });
+        var vm = new LSDYNAExportUCVM(p.activeProfile.soilLayers, p.motionProvider, p.units, p.activeProfile.bedrockLayer, eDYNAExportType.MAT79) { ApplyXDirection = true };
+        dialogs.SavePath = Path.Combine(dir, "model.k");
+        vm.WriteShearBeamModelCommand.Execute(null);
+
+        Assert.False(File.Exists(dialogs.SavePath));
+        Assert.Equal("Failed to generate model. Details:\nThe selected X-Motion is invalid. Please choose another one.", Assert.Single(dialogs.Messages));
+    }
+
+    [Fact]
     public void ReportControlsFollowEachMarginChangeInThePreview()
     {
         // A full-width line on a page with half-inch margins, printed once as the preview does.
