@@ -61,7 +61,7 @@ namespace DeepSoilProject
         private static string INVALID_MOTION_TEXT = "The selected {0} is invalid. Please choose another one.";
         private static string VALIDATE_INPUT = "The provided value of {0} for layer {1} {2}. Please input another value.";
         private static string LESS_THAN_ZERO = "is lesser than 0";
-        private static string GREATER_THAN_HALF = "is greater than 0.5";
+        private static string GREATER_THAN_HALF = "is greater than or equal to 0.5";
         private static string GREATER_THAN_ONE = "is greater than 1";
         private static string POSSION_GREATER = "results In a Poisson's ratio greater than 0.5";
         private static string POSSION_LESSER = "results in a Poisson's Ratio lesser than 0";
@@ -932,7 +932,8 @@ namespace DeepSoilProject
                 }
                 else
                 {
-                    if (this.TableData[i].DefinitionRatio > 0.5)
+                    // A ratio of 0.5 would make the bulk modulus infinite.
+                    if (this.TableData[i].DefinitionRatio >= 0.5)
                     {
                         dialogLaucher.ShowErrorMessageBox(string.Empty, string.Format(VALIDATE_INPUT, POISSON_RATIO, i + 1, GREATER_THAN_HALF));
                         return false;

@@ -489,6 +489,19 @@ public class ExportAndSettingsTests : IDisposable
     }
 
     [Fact]
+    public void LsDynaExportRefusesAPoissonsRatioOfOneHalf()
+    {
+        var p = NewProject(new[] { (5.0, 200.0) });
+        var vm = new LSDYNAExportUCVM(p.activeProfile.soilLayers, p.motionProvider, p.units, p.activeProfile.bedrockLayer, eDYNAExportType.MAT79);
+        vm.TableData[0].DefinitionRatio = 0.5;
+        dialogs.SavePath = Path.Combine(dir, "model.k");
+        vm.WriteShearBeamModelCommand.Execute(null);
+
+        Assert.False(File.Exists(dialogs.SavePath));
+        Assert.Equal("The provided value of Poisson's ratio for layer 1 is greater than or equal to 0.5. Please input another value.", Assert.Single(dialogs.Messages));
+    }
+
+    [Fact]
     public void ReportControlsFollowEachMarginChangeInThePreview()
     {
         // A full-width line on a page with half-inch margins, printed once as the preview does.
