@@ -1009,9 +1009,11 @@ namespace DeepSoilProject
                 // The stress comes from the closed-form backbone τ = τmax/(2D)·(1 + x − √((1 + x)²
                 // − 4Dx)), with x = γ/γr. A D of 0 would divide by zero.
                 var g = layer.ShearStrength * (1 / (2 * DampingRatio)) * (1 + strains[i] / RefStrain - term3);
-                // The value is rounded to 4 decimals here and parsed back by the modulus code.
-                // This rounding can make nearby tangent moduli equal and so fail checkGtan.
-                result[i] = g.ToString("0.0000");
+                // The value keeps as many digits as fit its 10-column field: fixed point with up
+                // to 8 decimals, or E notation below 0.001, where that keeps more. It is parsed
+                // back by the modulus code, so rounding can still make nearby tangent moduli equal
+                // and so fail checkGtan.
+                result[i] = g < 0.001 ? g.ToString("0.00000E+0") : g.ToString("F" + Math.Clamp(8 - (int)Math.Floor(Math.Log10(g)), 0, 8));
             }
 
             return result;
