@@ -708,7 +708,7 @@ namespace DeepSoilProject
                 layer.Add("1,0,0,0,0,28");
                 layer.Add($"{ConfiningStressforIsoil(layerPosition - 1)},{TableData[layerPosition - 1].P0},30,{BulkModulusforIsoil(layerPosition - 1)},{ShearModulusforIsoil(layerPosition - 1)[0].ToString("0.0##E+000").PadLeft(10)},{TableData[layerPosition - 1].a0},{TableData[layerPosition - 1].a1},{TableData[layerPosition - 1].a2}");
                 string finalstring = string.Empty;
-                finalstring += $"{TableData[layerPosition - 1].b.ToString("0.#")},{soilLayers[layerPosition - 1].P1.ToString("0.###")},{soilLayers[layerPosition - 1].P2.ToString("0.###")},{soilLayers[layerPosition - 1].P3.ToString("0.###")},";
+                finalstring += $"{TableData[layerPosition - 1].b.ToString("0.########")},{soilLayers[layerPosition - 1].P1.ToString("0.###")},{soilLayers[layerPosition - 1].P2.ToString("0.###")},{soilLayers[layerPosition - 1].P3.ToString("0.###")},";
                 for (int i = 0; i <= s.Length - 1; i++)
                 {
                     finalstring += s[i];

@@ -502,7 +502,7 @@ public class ExportAndSettingsTests : IDisposable
     }
 
     [Fact]
-    public void LsDynaISoilExportWritesTheSmallStrainStressesWithTheDigitsOfTheirField()
+    public void LsDynaISoilExportWritesBAndTheSmallStrainStressesWithTheDigitsOfTheirField()
     {
         // A soft GQ/H layer: the stress at the first strain, 1e-6, is about 0.04 kPa.
         var p = NewProject(new[] { (5.0, 150.0) });
@@ -511,6 +511,7 @@ public class ExportAndSettingsTests : IDisposable
         layer.ShearStrength = 50;
         (layer.Theta1, layer.Theta2, layer.Theta3, layer.Theta4, layer.Theta5) = (0, 0.95, 5, 1, 0.8);
         var vm = new LSDYNAExportUCVM(p.activeProfile.soilLayers, p.motionProvider, p.units, p.activeProfile.bedrockLayer, eDYNAExportType.ISoil);
+        vm.TableData[0].b = 0.45;
         dialogs.SavePath = Path.Combine(dir, "model.k");
         vm.WriteShearBeamModelCommand.Execute(null);
 
@@ -518,6 +519,7 @@ public class ExportAndSettingsTests : IDisposable
         // b, P1, P2, P3, then the stresses, each within the ten columns of its field.
         var fields = File.ReadAllLines(dialogs.SavePath).SkipWhile(l => l != "*MAT_USER_DEFINED_MATERIAL_MODELS").ElementAt(4).Split(',');
         Assert.All(fields, f => Assert.True(f.Length <= 10));
+        Assert.Equal("0.45", fields[0]);
         Assert.Equal(0.0435556, double.Parse(fields[4], System.Globalization.CultureInfo.InvariantCulture), 7);
     }
 
