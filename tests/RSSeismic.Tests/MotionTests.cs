@@ -155,6 +155,12 @@ public class MotionTests : IDisposable
         Assert.Equal(drift * 20 / 2, motion.accelerationData.Average(), 1e-4);
         Assert.True(Math.Abs(corrected.accelerationData.Average()) < 1e-3 * motion.accelerationData.Average());
         Assert.True(Math.Abs(corrected.velocityData.Last()) < 1e-3 * motion.velocityData.Last());
+
+        // A record that never changes sign is corrected as a whole.
+        var silent = Motion("silent", dt, new double[500]);
+        dialogs.SavePath = Path.Combine(motionDir, "silentCorrected.txt");
+        Menu(silent.MenuCommands, "Baseline correction", vm => ((BaselineCorrectionUCVM)vm).SaveCorrectedMotionCommand.Execute(null));
+        Assert.All(Listed("silentCorrected").accelerationData, a => Assert.Equal(0, a));
     }
 
     [Fact]

@@ -23,7 +23,7 @@ namespace DeepSoilProject.Calculators
         {
             //assumes zeroth entry of input is zero or similar to it or part of the record before the start.
 
-            int[] bounds = { -1, length };
+            int[] bounds = { 0, length };
             //may be unnecessary if... algorithm begins at zero
             //but we want to select the start before any jump
             //basically ignore the ground vibrations before the ground motion
