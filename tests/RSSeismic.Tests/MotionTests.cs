@@ -176,6 +176,15 @@ public class MotionTests : IDisposable
         Assert.Equal((dt / 2, 2 * n - 1), (fine.timeStep, fine.numPoints));
         for (int i = 0; i < n; i++)
             Assert.Equal(motion.accelerationData[i], fine.accelerationData[2 * i], 1e-6);
+
+        // An odd count keeps every sample on its time, the last one too.
+        var odd = Motion("odd", dt, Sine(n + 1, dt, 0.2, 0.4));
+        dialogs.SavePath = Path.Combine(motionDir, "oddFine.txt");
+        Menu(odd.MenuCommands, "Timestep reduction", vm => ((TimestepReductionUCVM)vm).SaveCorrectedMotionCommand.Execute(null));
+        var oddFine = Listed("oddFine");
+        Assert.Equal(2 * n + 1, oddFine.numPoints);
+        for (int i = 0; i <= n; i++)
+            Assert.Equal(odd.accelerationData[i], oddFine.accelerationData[2 * i], 1e-6);
     }
 
     [Fact]

@@ -125,9 +125,9 @@ namespace DeepSoilProject.Calculators
         {
             int len = input.Length;
 
-            // Output length is 2*((len/2)*padFactor) - padFactor + 1; for len = 1000 and padFactor
-            // = 4 that is 2*2000 - 4 + 1 = 3997 samples.
-            double[] output = new double[2 * ((len / 2) * padFactor) - padFactor + 1];
+            // Output length is len*padFactor - padFactor + 1; for len = 1000 and padFactor = 4 that
+            // is 4000 - 4 + 1 = 3997 samples.
+            double[] output = new double[len * padFactor - padFactor + 1];
             Complex[] complexInput = new Complex[len];
 
             for (int i = 0; i < len; i++)
@@ -149,14 +149,14 @@ namespace DeepSoilProject.Calculators
             {
                 centerClip[i] = complexInput[i];
             }
-            // For even len the Nyquist bin has no mirror partner, so it is carried over by itself
-            // only when the padded half is long enough to hold it.
-            if (len % 2 == 0 && padOut > halfLen)
+            // The last bin (for even len the Nyquist bin, which has no mirror partner) is carried
+            // over only when the padded half is long enough to hold it.
+            if (padOut > halfLen)
             {
                 centerClip[halfLen] = complexInput[halfLen];
             }
 
-            int padInLen = 2 * (padOut - 1);
+            int padInLen = len * padFactor;
             Complex[] padChunk = new Complex[padInLen];
 
             for (int i = 0; i < padOut; i++)
