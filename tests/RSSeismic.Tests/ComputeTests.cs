@@ -1,6 +1,7 @@
 using CommunityToolkit.Mvvm.Messaging;
 using DeepSoilFile;
 using DeepSoilProject;
+using DeepSoilProject.Calculators;
 using DeepSoilProject.Results;
 using DeepSoilProject.ViewModels;
 using DeepSoilProject.ViewModels.Motions;
@@ -243,5 +244,26 @@ public class ComputeTests : IDisposable
         options.isFixed = true;
         Assert.False(options.isFlexibleEnabled);
         Assert.Contains(nameof(options.isFlexibleEnabled), raised);
+    }
+
+    [Fact]
+    public void TimeDomainCalculatorOnRigidRockGivesTheSurfaceMotion()
+    {
+        var p = SavedProject();
+        ((ProfileVM)p.activeProfile).model.bedrockLayer.ElasticHalfSpace = false;
+        (p.settings.analysisMode, p.settings.solutionType, p.settings.stepControl, p.settings.numSubIncrements) = (eAnalysisMode.Linear, eSolutionType.TimeDomain, eStepControl.FIXED, 2);
+        var motion = p.motionProvider.motionList.Single();
+        var input = motion.accelerationData.ToArray();
+        double pga = input.Max(Math.Abs);
+        double[] Surface(TimeDomainCalculator calculator)
+        {
+            calculator.TimeAnalysis();
+            return p.activeProfile.soilLayers[0].output.acceleration.ToArray();
+        }
+
+        // Ten times stiffer, the column's site frequency is far above the 2.5 Hz pulse, so it moves with the rock.
+        foreach (var layer in p.activeProfile.soilLayers)
+            layer.ShearWaveVelocity *= 10;
+        Assert.All(Surface(new(p, motion, p.projectSettings, p.units)).Zip(input), x => Assert.Equal(x.Second, x.First, 0.03 * pga));
     }
 }

@@ -486,7 +486,7 @@ namespace DeepSoilProject.Calculators
             A = A1 / timeStep + A2;
             // Right-hand side M·Δa + (4M/Δt + 2C)·v + 2M·a. B holds 2·M's diagonal and is applied
             // element-wise to acceleration.
-            Vector<double> C = massDiag * accelInc + (A * tempHyperbolicData.vel) + (B % tempHyperbolicData.acc); ;
+            Vector<double> C = massDiag * accelInc + (A * tempHyperbolicData.vel) + B.PointwiseMultiply(tempHyperbolicData.acc); ;
 
             // Each row of the effective stiffness and of the right-hand side is divided by the
             // 2-norm of that row. The scaled system is solved for the displacement increment used
@@ -1390,7 +1390,7 @@ namespace DeepSoilProject.Calculators
             Vector<double> totalDelU = 0.5 * timeStep * (tempHyperbolicData.vel - (tempHyperbolicData.vel + delVel));
 
             currentHyperbolicData.acc = tempHyperbolicData.acc +
-                massDiagInverse % ((accelInc * massDiag) - (Stiffness.Multiply(totalDelU)) - (Damping * delVel));
+                massDiagInverse.PointwiseMultiply((accelInc * massDiag) - (Stiffness.Multiply(totalDelU)) - (Damping * delVel));
 
             delVel = 0.5 * timeStep * (tempHyperbolicData.acc + currentHyperbolicData.acc);
 
@@ -1404,7 +1404,7 @@ namespace DeepSoilProject.Calculators
             for (int num = 0; num < iterations; num++)
             {
                 currentHyperbolicData.acc = tempHyperbolicData.acc +
-                    massDiagInverse % ((accelInc * massDiag) - (Stiffness * totalDelU) - (Damping * delVel));
+                    massDiagInverse.PointwiseMultiply((accelInc * massDiag) - (Stiffness * totalDelU) - (Damping * delVel));
 
                 delVel = 0.5 * timeStep * (tempHyperbolicData.acc + currentHyperbolicData.acc);
 
@@ -1433,7 +1433,7 @@ namespace DeepSoilProject.Calculators
 
             // The acceleration is recomputed with the final displacement and velocity increments.
             currentHyperbolicData.acc = tempHyperbolicData.acc +
-                   massDiagInverse % ((accelInc * massDiag) - (Stiffness.Multiply(totalDelU)) - (Damping * delVel));
+                   massDiagInverse.PointwiseMultiply((accelInc * massDiag) - (Stiffness.Multiply(totalDelU)) - (Damping * delVel));
         }
 
         public void CopyCurrentData()
