@@ -265,5 +265,12 @@ public class ComputeTests : IDisposable
         foreach (var layer in p.activeProfile.soilLayers)
             layer.ShearWaveVelocity *= 10;
         Assert.All(Surface(new(p, motion, p.projectSettings, p.units)).Zip(input), x => Assert.Equal(x.Second, x.First, 0.03 * pga));
+
+        // As saved, sub-increments interpolated by zero-padding the spectrum give the motion of linear ones.
+        foreach (var layer in p.activeProfile.soilLayers)
+            layer.ShearWaveVelocity /= 10;
+        var linear = Surface(new(p, motion, p.projectSettings, p.units));
+        p.settings.timeHistoryInterpolationMethod = eTimeHistoryInterpolationMethod.ZERO_PADDED;
+        Assert.All(Surface(new(p, motion, p.projectSettings, p.units)).Zip(linear), x => Assert.Equal(x.Second, x.First, 0.01 * pga));
     }
 }

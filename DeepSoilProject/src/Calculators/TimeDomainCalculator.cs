@@ -1294,10 +1294,12 @@ namespace DeepSoilProject.Calculators
                     }
                 }
 
+                // The densified motion holds n·f − f + 1 points, interpolated by zero-padding the
+                // record's spectrum.
                 InterpolatedMotion interpolatedMotion = new()
                 {
                     reductionFactor = size,
-                    motions = new List<double>(inputMotion.numPoints * size - size + 1)
+                    motions = DSHelper.ReduceTimestep(inputMotion.accelerationData.ToArray(), size).ToList()
                 };
 
                 interpolatedMotions.Add(interpolatedMotion);
