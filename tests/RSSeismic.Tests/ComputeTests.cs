@@ -272,5 +272,18 @@ public class ComputeTests : IDisposable
         var linear = Surface(new(p, motion, p.projectSettings, p.units));
         p.settings.timeHistoryInterpolationMethod = eTimeHistoryInterpolationMethod.ZERO_PADDED;
         Assert.All(Surface(new(p, motion, p.projectSettings, p.units)).Zip(linear), x => Assert.Equal(x.Second, x.First, 0.01 * pga));
+
+        // Asked to redo, the run leaves the densified motion, at half the step, to be run again with
+        // one linear increment per point; that run gives the same motion at the record's points.
+        var redo = new TimeDomainCalculator(p, motion, p.projectSettings, p.units) { ZeroPaddedRedo = true };
+        Surface(redo);
+        Assert.Equal((0.005, 1999, eTimeHistoryInterpolationMethod.LINEAR), (motion.timeStep, motion.numPoints, p.settings.timeHistoryInterpolationMethod));
+        Assert.All(input.Select((a, i) => (a, i, point: motion.seismicData[2 * i])), x =>
+        {
+            Assert.Equal(x.a, x.point.Acceleration, 1e-6);
+            Assert.Equal(x.i * 0.01, x.point.Time, 1e-9);
+        });
+        var fine = Surface(redo);
+        Assert.All(linear.Select((a, i) => (a, fine[2 * i])), x => Assert.Equal(x.a, x.Item2, 0.01 * pga));
     }
 }

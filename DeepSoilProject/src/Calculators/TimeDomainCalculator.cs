@@ -1357,13 +1357,17 @@ namespace DeepSoilProject.Calculators
                 SoilLayerHelpers.ResizeDataHolders(profilesProvider.activeProfile, maxSize, projectSettings);
                 ISeismicData[] temp = inputMotion.seismicData.ToArray();
                 Array.Resize(ref temp, maxSize);
+                IList<double> densified = interpolatedMotions.First(x => x.reductionFactor == reductionFactor).motions;
 
                 inputMotion.seismicData.Clear();
                 for (int i = 0; i < temp.Length; i++)
                 {
-                    ISeismicData newPoint = temp[i];
-                    newPoint.Time *= 1 / unitProvider.Gravity;
-                    inputMotion.seismicData.Add(temp[i]);
+                    // Points past the old count are new. Every point takes the densified value,
+                    // which is stored times gravity, on the new step.
+                    ISeismicData newPoint = temp[i] ?? new SeismicRecord();
+                    newPoint.Time = temp[0].Time + i * inputMotion.timeStep;
+                    newPoint.Acceleration = densified[i] / unitProvider.Gravity;
+                    inputMotion.seismicData.Add(newPoint);
                 }
 
                 // Settings switch to one linear increment per point so a rerun integrates the
