@@ -61,7 +61,7 @@ namespace DeepSoilProject
         private static string INVALID_MOTION_TEXT = "The selected {0} is invalid. Please choose another one.";
         private static string VALIDATE_INPUT = "The provided value of {0} for layer {1} {2}. Please input another value.";
         private static string LESS_THAN_ZERO = "is lesser than 0";
-        private static string GREATER_THAN_HALF = "is greater than 0.5";
+        private static string GREATER_THAN_HALF = "is greater than or equal to 0.5";
         private static string GREATER_THAN_ONE = "is greater than 1";
         private static string POSSION_GREATER = "results In a Poisson's ratio greater than 0.5";
         private static string POSSION_LESSER = "results in a Poisson's Ratio lesser than 0";
@@ -614,10 +614,9 @@ namespace DeepSoilProject
                     }
                     else
                     {
-                        dialogLauncher.ShowErrorMessageBox(string.Empty, string.Format(INVALID_MOTION_TEXT, "X-Motion"));
-                        // An invalid motion returns the model as it stands, without control cards
-                        // or *END. The caller still writes this partial file.
-                        return dynaModel;
+                        // An invalid motion fails the export, which the caller reports without
+                        // writing the file.
+                        throw new Exception(string.Format(INVALID_MOTION_TEXT, "X-Motion"));
                     }
                 }
                 if (ApplyYDirection)
@@ -630,8 +629,7 @@ namespace DeepSoilProject
                     }
                     else
                     {
-                        dialogLauncher.ShowErrorMessageBox(string.Empty, string.Format(INVALID_MOTION_TEXT, "Y-Motion"));
-                        return dynaModel;
+                        throw new Exception(string.Format(INVALID_MOTION_TEXT, "Y-Motion"));
                     }
                 }
 
@@ -710,7 +708,7 @@ namespace DeepSoilProject
                 layer.Add("1,0,0,0,0,28");
                 layer.Add($"{ConfiningStressforIsoil(layerPosition - 1)},{TableData[layerPosition - 1].P0},30,{BulkModulusforIsoil(layerPosition - 1)},{ShearModulusforIsoil(layerPosition - 1)[0].ToString("0.0##E+000").PadLeft(10)},{TableData[layerPosition - 1].a0},{TableData[layerPosition - 1].a1},{TableData[layerPosition - 1].a2}");
                 string finalstring = string.Empty;
-                finalstring += $"{TableData[layerPosition - 1].b.ToString("0.#")},{soilLayers[layerPosition - 1].P1.ToString("0.###")},{soilLayers[layerPosition - 1].P2.ToString("0.###")},{soilLayers[layerPosition - 1].P3.ToString("0.###")},";
+                finalstring += $"{TableData[layerPosition - 1].b.ToString("0.########")},{soilLayers[layerPosition - 1].P1.ToString("0.###")},{soilLayers[layerPosition - 1].P2.ToString("0.###")},{soilLayers[layerPosition - 1].P3.ToString("0.###")},";
                 for (int i = 0; i <= s.Length - 1; i++)
                 {
                     finalstring += s[i];
@@ -934,7 +932,8 @@ namespace DeepSoilProject
                 }
                 else
                 {
-                    if (this.TableData[i].DefinitionRatio > 0.5)
+                    // A ratio of 0.5 would make the bulk modulus infinite.
+                    if (this.TableData[i].DefinitionRatio >= 0.5)
                     {
                         dialogLaucher.ShowErrorMessageBox(string.Empty, string.Format(VALIDATE_INPUT, POISSON_RATIO, i + 1, GREATER_THAN_HALF));
                         return false;
@@ -1010,9 +1009,11 @@ namespace DeepSoilProject
                 // The stress comes from the closed-form backbone τ = τmax/(2D)·(1 + x − √((1 + x)²
                 // − 4Dx)), with x = γ/γr. A D of 0 would divide by zero.
                 var g = layer.ShearStrength * (1 / (2 * DampingRatio)) * (1 + strains[i] / RefStrain - term3);
-                // The value is rounded to 4 decimals here and parsed back by the modulus code.
-                // This rounding can make nearby tangent moduli equal and so fail checkGtan.
-                result[i] = g.ToString("0.0000");
+                // The value keeps as many digits as fit its 10-column field: fixed point with up
+                // to 8 decimals, or E notation below 0.001, where that keeps more. It is parsed
+                // back by the modulus code, so rounding can still make nearby tangent moduli equal
+                // and so fail checkGtan.
+                result[i] = g < 0.001 ? g.ToString("0.00000E+0") : g.ToString("F" + Math.Clamp(8 - (int)Math.Floor(Math.Log10(g)), 0, 8));
             }
 
             return result;

@@ -1,6 +1,7 @@
 using CommunityToolkit.Mvvm.Messaging;
 using DeepSoilFile;
 using DeepSoilProject;
+using DeepSoilProject.Calculators;
 using DeepSoilProject.Results;
 using DeepSoilProject.ViewModels;
 using DeepSoilProject.ViewModels.Motions;
@@ -243,5 +244,46 @@ public class ComputeTests : IDisposable
         options.isFixed = true;
         Assert.False(options.isFlexibleEnabled);
         Assert.Contains(nameof(options.isFlexibleEnabled), raised);
+    }
+
+    [Fact]
+    public void TimeDomainCalculatorOnRigidRockGivesTheSurfaceMotion()
+    {
+        var p = SavedProject();
+        ((ProfileVM)p.activeProfile).model.bedrockLayer.ElasticHalfSpace = false;
+        (p.settings.analysisMode, p.settings.solutionType, p.settings.stepControl, p.settings.numSubIncrements) = (eAnalysisMode.Linear, eSolutionType.TimeDomain, eStepControl.FIXED, 2);
+        var motion = p.motionProvider.motionList.Single();
+        var input = motion.accelerationData.ToArray();
+        double pga = input.Max(Math.Abs);
+        double[] Surface(TimeDomainCalculator calculator)
+        {
+            calculator.TimeAnalysis();
+            return p.activeProfile.soilLayers[0].output.acceleration.ToArray();
+        }
+
+        // Ten times stiffer, the column's site frequency is far above the 2.5 Hz pulse, so it moves with the rock.
+        foreach (var layer in p.activeProfile.soilLayers)
+            layer.ShearWaveVelocity *= 10;
+        Assert.All(Surface(new(p, motion, p.projectSettings, p.units)).Zip(input), x => Assert.Equal(x.Second, x.First, 0.03 * pga));
+
+        // As saved, sub-increments interpolated by zero-padding the spectrum give the motion of linear ones.
+        foreach (var layer in p.activeProfile.soilLayers)
+            layer.ShearWaveVelocity /= 10;
+        var linear = Surface(new(p, motion, p.projectSettings, p.units));
+        p.settings.timeHistoryInterpolationMethod = eTimeHistoryInterpolationMethod.ZERO_PADDED;
+        Assert.All(Surface(new(p, motion, p.projectSettings, p.units)).Zip(linear), x => Assert.Equal(x.Second, x.First, 0.01 * pga));
+
+        // Asked to redo, the run leaves the densified motion, at half the step, to be run again with
+        // one linear increment per point; that run gives the same motion at the record's points.
+        var redo = new TimeDomainCalculator(p, motion, p.projectSettings, p.units) { ZeroPaddedRedo = true };
+        Surface(redo);
+        Assert.Equal((0.005, 1999, eTimeHistoryInterpolationMethod.LINEAR), (motion.timeStep, motion.numPoints, p.settings.timeHistoryInterpolationMethod));
+        Assert.All(input.Select((a, i) => (a, i, point: motion.seismicData[2 * i])), x =>
+        {
+            Assert.Equal(x.a, x.point.Acceleration, 1e-6);
+            Assert.Equal(x.i * 0.01, x.point.Time, 1e-9);
+        });
+        var fine = Surface(redo);
+        Assert.All(linear.Select((a, i) => (a, fine[2 * i])), x => Assert.Equal(x.a, x.Item2, 0.01 * pga));
     }
 }

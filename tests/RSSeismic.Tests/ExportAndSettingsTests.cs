@@ -194,6 +194,10 @@ public class ExportAndSettingsTests : IDisposable
         Assert.Equal(accel.Select(x => x.Value), accel.Select((x, i) => double.Parse(sheets[1].cells[$"B{i + 2}"])));
         var pga = results.GetPGAData(motion);
         Assert.Equal(pga.SelectMany(x => new[] { x.Argument, x.Value }), pga.SelectMany((x, i) => new[] { double.Parse(sheets[4].cells[$"D{i + 3}"]), double.Parse(sheets[4].cells[$"E{i + 3}"]) }));
+        // The mobilized stress sheet's column C holds the mobilized friction angle, one row per depth.
+        var friction = results.GetMobilizedFrictionAngleData(motion);
+        var angles = friction.Where((x, i) => i == 0 || x.Argument != friction[i - 1].Argument).Select(x => Math.Round(x.Value, 1)).ToList();
+        Assert.Equal(angles, angles.Select((x, i) => double.Parse(sheets[5].cells[$"C{i + 2}"])));
     }
 
     [Fact]
@@ -443,8 +447,11 @@ public class ExportAndSettingsTests : IDisposable
         Assert.True(report.FileIO(false, file));
 
         var loaded = new ReportFlowCreator.LORRAVIAReportCreator("", "");
-        loaded.FileIO(true, file);
+        Assert.True(loaded.FileIO(true, file));
         Assert.Equal(new[] { 25, 75 }, loaded.GetSections()[0].column_percent_widths);
+        // A corrupt file is reported as not read.
+        File.WriteAllText(file, "<ReportCreator");
+        Assert.False(loaded.FileIO(true, file));
     }
 
     [Fact]
@@ -465,6 +472,55 @@ public class ExportAndSettingsTests : IDisposable
         Assert.All(nodes, l => Assert.Equal(72, l.Length));
         Assert.Equal(new double[] { 0, 2.2, 3.3 }.SelectMany(x => Enumerable.Repeat(x, 4)), nodes.Select(l => Math.Round(double.Parse(l[40..56], System.Globalization.CultureInfo.InvariantCulture), 9)));
         Assert.All(nodes, l => Assert.Equal("       0       0", l[56..]));
+    }
+
+    [Fact]
+    public void LsDynaExportWithAMotionTheProjectHasNotLoadedWritesNoFileAndReportsTheFailure()
+    {
+        var p = NewProject(new[] { (5.0, 200.0) });
+        // A motion put in the folder after the project loaded its motions.
+        File.WriteAllLines(Path.Combine(dir, "motions", "late.txt"), new[] { "2 0.01", "0 0", "0.01 0.1" });
+        var vm = new LSDYNAExportUCVM(p.activeProfile.soilLayers, p.motionProvider, p.units, p.activeProfile.bedrockLayer, eDYNAExportType.MAT79) { ApplyXDirection = true };
+        dialogs.SavePath = Path.Combine(dir, "model.k");
+        vm.WriteShearBeamModelCommand.Execute(null);
+
+        Assert.False(File.Exists(dialogs.SavePath));
+        Assert.Equal("Failed to generate model. Details:\nThe selected X-Motion is invalid. Please choose another one.", Assert.Single(dialogs.Messages));
+    }
+
+    [Fact]
+    public void LsDynaExportRefusesAPoissonsRatioOfOneHalf()
+    {
+        var p = NewProject(new[] { (5.0, 200.0) });
+        var vm = new LSDYNAExportUCVM(p.activeProfile.soilLayers, p.motionProvider, p.units, p.activeProfile.bedrockLayer, eDYNAExportType.MAT79);
+        vm.TableData[0].DefinitionRatio = 0.5;
+        dialogs.SavePath = Path.Combine(dir, "model.k");
+        vm.WriteShearBeamModelCommand.Execute(null);
+
+        Assert.False(File.Exists(dialogs.SavePath));
+        Assert.Equal("The provided value of Poisson's ratio for layer 1 is greater than or equal to 0.5. Please input another value.", Assert.Single(dialogs.Messages));
+    }
+
+    [Fact]
+    public void LsDynaISoilExportWritesBAndTheSmallStrainStressesWithTheDigitsOfTheirField()
+    {
+        // A soft GQ/H layer: the stress at the first strain, 1e-6, is about 0.04 kPa.
+        var p = NewProject(new[] { (5.0, 150.0) });
+        var layer = p.activeProfile.soilLayers[0];
+        layer.soilModel = DeepSoilFile.eSoilModel.GQ_H;
+        layer.ShearStrength = 50;
+        (layer.Theta1, layer.Theta2, layer.Theta3, layer.Theta4, layer.Theta5) = (0, 0.95, 5, 1, 0.8);
+        var vm = new LSDYNAExportUCVM(p.activeProfile.soilLayers, p.motionProvider, p.units, p.activeProfile.bedrockLayer, eDYNAExportType.ISoil);
+        vm.TableData[0].b = 0.45;
+        dialogs.SavePath = Path.Combine(dir, "model.k");
+        vm.WriteShearBeamModelCommand.Execute(null);
+
+        Assert.StartsWith("File was succesfully created", Assert.Single(dialogs.Messages));
+        // b, P1, P2, P3, then the stresses, each within the ten columns of its field.
+        var fields = File.ReadAllLines(dialogs.SavePath).SkipWhile(l => l != "*MAT_USER_DEFINED_MATERIAL_MODELS").ElementAt(4).Split(',');
+        Assert.All(fields, f => Assert.True(f.Length <= 10));
+        Assert.Equal("0.45", fields[0]);
+        Assert.Equal(0.0435556, double.Parse(fields[4], System.Globalization.CultureInfo.InvariantCulture), 7);
     }
 
     [Fact]

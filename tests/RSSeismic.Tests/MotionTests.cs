@@ -155,6 +155,12 @@ public class MotionTests : IDisposable
         Assert.Equal(drift * 20 / 2, motion.accelerationData.Average(), 1e-4);
         Assert.True(Math.Abs(corrected.accelerationData.Average()) < 1e-3 * motion.accelerationData.Average());
         Assert.True(Math.Abs(corrected.velocityData.Last()) < 1e-3 * motion.velocityData.Last());
+
+        // A record that never changes sign is corrected as a whole.
+        var silent = Motion("silent", dt, new double[500]);
+        dialogs.SavePath = Path.Combine(motionDir, "silentCorrected.txt");
+        Menu(silent.MenuCommands, "Baseline correction", vm => ((BaselineCorrectionUCVM)vm).SaveCorrectedMotionCommand.Execute(null));
+        Assert.All(Listed("silentCorrected").accelerationData, a => Assert.Equal(0, a));
     }
 
     [Fact]
@@ -170,6 +176,15 @@ public class MotionTests : IDisposable
         Assert.Equal((dt / 2, 2 * n - 1), (fine.timeStep, fine.numPoints));
         for (int i = 0; i < n; i++)
             Assert.Equal(motion.accelerationData[i], fine.accelerationData[2 * i], 1e-6);
+
+        // An odd count keeps every sample on its time, the last one too.
+        var odd = Motion("odd", dt, Sine(n + 1, dt, 0.2, 0.4));
+        dialogs.SavePath = Path.Combine(motionDir, "oddFine.txt");
+        Menu(odd.MenuCommands, "Timestep reduction", vm => ((TimestepReductionUCVM)vm).SaveCorrectedMotionCommand.Execute(null));
+        var oddFine = Listed("oddFine");
+        Assert.Equal(2 * n + 1, oddFine.numPoints);
+        for (int i = 0; i <= n; i++)
+            Assert.Equal(odd.accelerationData[i], oddFine.accelerationData[2 * i], 1e-6);
     }
 
     [Fact]
@@ -333,6 +348,34 @@ public class MotionTests : IDisposable
         Assert.True(V2AParser.ConvertToTextFile(path, output));
         var motion = new MotionVM(new Motion { Name = "geonet" }, library.Units, output);
         Assert.Equal((0.02, 6, 0.5), (motion.timeStep, motion.numPoints, motion.PGA));
+    }
+
+    [Fact]
+    public void V2AParserTakesTheTimeStepFromTheSampleRateInTheHeader()
+    {
+        // 26 header lines: 16 of text, 4 of integers, 6 of reals, the first real the sample rate (200 samples/s)
+        var path = Path.Combine(dir, "record200.V2A");
+        File.WriteAllLines(path, Enumerable.Range(0, 26).Select(i => i == 20 ? "   200.0   1.000" : $"header line {i}")
+            .Concat(new[] { "0.0 100.0 -200.0 300.0", "400.0 -500.0" }));
+        var output = Path.Combine(motionDir, "geonet200.txt");
+        Assert.True(V2AParser.ConvertToTextFile(path, output));
+        var motion = new MotionVM(new Motion { Name = "geonet200" }, library.Units, output);
+        Assert.Equal((0.005, 6), (motion.timeStep, motion.numPoints));
+    }
+
+    [Fact]
+    public void V2ABinaryRecordKeepsItsLastValue()
+    {
+        // A count of 3 and 50 samples/s before three floats; then floats alone (a zero first word is no count)
+        byte[] floats(params float[] v) => v.SelectMany(BitConverter.GetBytes).ToArray();
+        var path = Path.Combine(dir, "binary.V2A");
+        var output = Path.Combine(motionDir, "binary.txt");
+        foreach (var bytes in new[] { BitConverter.GetBytes(3).Concat(floats(50, 1000, 2000, 3000)).ToArray(), floats(0, 1000, 2000) })
+        {
+            File.WriteAllBytes(path, bytes);
+            Assert.True(V2AParser.ConvertToTextFile(path, output));
+            Assert.Equal(3, new MotionVM(new Motion { Name = "binary" }, library.Units, output).numPoints);
+        }
     }
 
     [Fact]

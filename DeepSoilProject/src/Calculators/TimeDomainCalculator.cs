@@ -486,7 +486,7 @@ namespace DeepSoilProject.Calculators
             A = A1 / timeStep + A2;
             // Right-hand side M·Δa + (4M/Δt + 2C)·v + 2M·a. B holds 2·M's diagonal and is applied
             // element-wise to acceleration.
-            Vector<double> C = massDiag * accelInc + (A * tempHyperbolicData.vel) + (B % tempHyperbolicData.acc); ;
+            Vector<double> C = massDiag * accelInc + (A * tempHyperbolicData.vel) + B.PointwiseMultiply(tempHyperbolicData.acc); ;
 
             // Each row of the effective stiffness and of the right-hand side is divided by the
             // 2-norm of that row. The scaled system is solved for the displacement increment used
@@ -1294,10 +1294,12 @@ namespace DeepSoilProject.Calculators
                     }
                 }
 
+                // The densified motion holds n·f − f + 1 points, interpolated by zero-padding the
+                // record's spectrum.
                 InterpolatedMotion interpolatedMotion = new()
                 {
                     reductionFactor = size,
-                    motions = new List<double>(inputMotion.numPoints * size - size + 1)
+                    motions = DSHelper.ReduceTimestep(inputMotion.accelerationData.ToArray(), size).ToList()
                 };
 
                 interpolatedMotions.Add(interpolatedMotion);
@@ -1355,13 +1357,17 @@ namespace DeepSoilProject.Calculators
                 SoilLayerHelpers.ResizeDataHolders(profilesProvider.activeProfile, maxSize, projectSettings);
                 ISeismicData[] temp = inputMotion.seismicData.ToArray();
                 Array.Resize(ref temp, maxSize);
+                IList<double> densified = interpolatedMotions.First(x => x.reductionFactor == reductionFactor).motions;
 
                 inputMotion.seismicData.Clear();
                 for (int i = 0; i < temp.Length; i++)
                 {
-                    ISeismicData newPoint = temp[i];
-                    newPoint.Time *= 1 / unitProvider.Gravity;
-                    inputMotion.seismicData.Add(temp[i]);
+                    // Points past the old count are new. Every point takes the densified value,
+                    // which is stored times gravity, on the new step.
+                    ISeismicData newPoint = temp[i] ?? new SeismicRecord();
+                    newPoint.Time = temp[0].Time + i * inputMotion.timeStep;
+                    newPoint.Acceleration = densified[i] / unitProvider.Gravity;
+                    inputMotion.seismicData.Add(newPoint);
                 }
 
                 // Settings switch to one linear increment per point so a rerun integrates the
@@ -1390,7 +1396,7 @@ namespace DeepSoilProject.Calculators
             Vector<double> totalDelU = 0.5 * timeStep * (tempHyperbolicData.vel - (tempHyperbolicData.vel + delVel));
 
             currentHyperbolicData.acc = tempHyperbolicData.acc +
-                massDiagInverse % ((accelInc * massDiag) - (Stiffness.Multiply(totalDelU)) - (Damping * delVel));
+                massDiagInverse.PointwiseMultiply((accelInc * massDiag) - (Stiffness.Multiply(totalDelU)) - (Damping * delVel));
 
             delVel = 0.5 * timeStep * (tempHyperbolicData.acc + currentHyperbolicData.acc);
 
@@ -1404,7 +1410,7 @@ namespace DeepSoilProject.Calculators
             for (int num = 0; num < iterations; num++)
             {
                 currentHyperbolicData.acc = tempHyperbolicData.acc +
-                    massDiagInverse % ((accelInc * massDiag) - (Stiffness * totalDelU) - (Damping * delVel));
+                    massDiagInverse.PointwiseMultiply((accelInc * massDiag) - (Stiffness * totalDelU) - (Damping * delVel));
 
                 delVel = 0.5 * timeStep * (tempHyperbolicData.acc + currentHyperbolicData.acc);
 
@@ -1433,7 +1439,7 @@ namespace DeepSoilProject.Calculators
 
             // The acceleration is recomputed with the final displacement and velocity increments.
             currentHyperbolicData.acc = tempHyperbolicData.acc +
-                   massDiagInverse % ((accelInc * massDiag) - (Stiffness.Multiply(totalDelU)) - (Damping * delVel));
+                   massDiagInverse.PointwiseMultiply((accelInc * massDiag) - (Stiffness.Multiply(totalDelU)) - (Damping * delVel));
         }
 
         public void CopyCurrentData()
